@@ -1,0 +1,31 @@
+using System;
+using VallaLio.DataTransferObject;
+using VallaLio.Impl.ActionClass;
+using AC_CommonData;
+using Rendalor.Calibration;
+using Rendalor.Calibration.Algorithm;
+using Rendalor.Utility;
+using ObneTec;
+using VallaLio.Impl.MeasureEventArg;
+
+namespace VallaLio.Impl.PostProcessing
+{
+    /// <summary>
+    /// Base for receiver calibration post-processing controls.
+    /// </summary>
+    [Serializable]
+    internal abstract class RcvrCalBase : PostProcessingControlBase, IIPostProcessingControl
+    {
+        /// <summary>
+        /// Does nothing by default; derived classes override it when they need interpolation.
+        /// </summary>
+        internal virtual void Interpolate()
+ {
+ }
+ 
+        public RcvrCalBase(IIActionClass action)
+            : base(action)
+        {
+        }
+    }
+}
