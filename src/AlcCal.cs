@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 
 using AC_ManagedDspTypes;
-using VallaLio.Impl.BindingData;
 
 using ObneTec;
 using ObneTec.Utilities;
@@ -1656,8 +1655,8 @@ namespace VallaLio.Impl
                     w.WriteStartElement(a.PortNum.ToString() + "_AlcCal");
                     DspConst.ALC_CAL_COEFFICIENTS coeff = ((AlcPort)a).HighBandSavedCal;
                     DspConst.ALC_CAL_COEFFICIENTS coeff2 = ((AlcPort)a).LowBandSavedCal;
-                    GenerateAlcCalFileToSave(w, ref coeff, a.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
-                    GenerateAlcCalFileToSave(w, ref coeff2, a.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
+                    GenerateAlcCalFileToSave(w, ref coeff, (DspConst.PORT_NUM_TYPE)a.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
+                    GenerateAlcCalFileToSave(w, ref coeff2, (DspConst.PORT_NUM_TYPE)a.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
                     w.WriteEndElement();
                 }
             }
@@ -1672,12 +1671,12 @@ namespace VallaLio.Impl
                         if (a.HighBandCalInfo.CalExist)
                         {
                             DspConst.ALC_CAL_COEFFICIENTS coeff = ((AlcPort)a).HighBandSavedCal;
-                            GenerateAlcCalFileToSave(w, ref coeff, a.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
+                            GenerateAlcCalFileToSave(w, ref coeff, (DspConst.PORT_NUM_TYPE)a.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
                         }
                         if (a.LowBandCalInfo.CalExist)
                         {
                             DspConst.ALC_CAL_COEFFICIENTS coeff2 = ((AlcPort)a).LowBandSavedCal;
-                            GenerateAlcCalFileToSave(w, ref coeff2, a.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
+                            GenerateAlcCalFileToSave(w, ref coeff2, (DspConst.PORT_NUM_TYPE)a.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
                         }
                         w.WriteEndElement();
                     }
@@ -1765,13 +1764,13 @@ namespace VallaLio.Impl
                 if (a.HighBandCalInfo.CalExist)
                 {
                     DspConst.ALC_CAL_COEFFICIENTS coeff = CreateNewAlcCoefficientCalStruct();
-                    GetAlcCal(a.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ, ref coeff);
+                    GetAlcCal((DspConst.PORT_NUM_TYPE)a.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ, ref coeff);
                     ((AlcPort)a).HighBandSavedCal = coeff;
                 }
                 if (a.LowBandCalInfo.CalExist)
                 {
                     DspConst.ALC_CAL_COEFFICIENTS coeff = CreateNewAlcCoefficientCalStruct();
-                    GetAlcCal(a.PortNum, DspConst.FREQ_TYPE.LOW_FREQ, ref coeff);
+                    GetAlcCal((DspConst.PORT_NUM_TYPE)a.PortNum, DspConst.FREQ_TYPE.LOW_FREQ, ref coeff);
                     ((AlcPort)a).LowBandSavedCal = coeff;
                 }
             }
@@ -2655,7 +2654,7 @@ namespace VallaLio.Impl
                                         = MTEnum.HardwareCalEnum.ModularBBAlcCal;
                                 }
                                 HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.LOW_FREQ;
-                                HardwareController.CurrentLoadCal.Port = a.PortNum;
+                                HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)a.PortNum;
                                 HardwareController.LoadCalFile(this);
                                 readStatus = HardwareController.CurrentLoadCal.Status;
                                 LogLoadedCal(MTEnum.HardwareCalBand.LowBand, readStatus, (AlcPort)a);
@@ -2675,7 +2674,7 @@ namespace VallaLio.Impl
                                 }
 
                                 HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.HIGH_FREQ;
-                                HardwareController.CurrentLoadCal.Port = a.PortNum;
+                                HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)a.PortNum;
                                 HardwareController.LoadCalFile(this);
                                 readStatus = HardwareController.CurrentLoadCal.Status;
                                 LogLoadedCal(MTEnum.HardwareCalBand.HighBand, readStatus, (AlcPort)a);
@@ -2772,7 +2771,7 @@ namespace VallaLio.Impl
                                             MTEnum.HardwareCalEnum.ModularBBAlcCal;
                                     }
                                     HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.LOW_FREQ;
-                                    HardwareController.CurrentLoadCal.Port = a.PortNum;
+                                    HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)a.PortNum;
                                     HardwareController.LoadCalFile(this);
                                     readStatus = HardwareController.CurrentLoadCal.Status;
                                     LogLoadedCal(MTEnum.HardwareCalBand.LowBand, readStatus, (AlcPort)a);
@@ -2799,7 +2798,7 @@ namespace VallaLio.Impl
                                     }
 
                                     HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.HIGH_FREQ;
-                                    HardwareController.CurrentLoadCal.Port = a.PortNum;
+                                    HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)a.PortNum;
                                     HardwareController.LoadCalFile(this);
                                     readStatus = HardwareController.CurrentLoadCal.Status;
                                     LogLoadedCal(MTEnum.HardwareCalBand.HighBand, readStatus, (AlcPort)a);

@@ -3,7 +3,7 @@ using System;
 
 using ObneTec;
 using RalleRa;
-using RalleRa.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using ObneTec.MTEnum;
 
 namespace VallaLio.Impl

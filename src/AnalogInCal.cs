@@ -4,7 +4,7 @@ using System.Xml;
 
 using ObneTec;
 using ObneTec.MTEnum;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using AC_IntCommonInterfaces;
 using ObneTec.VNAException;
 

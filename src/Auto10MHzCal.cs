@@ -1,5 +1,5 @@
 using System;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
 using ObneTec.MTEnum;

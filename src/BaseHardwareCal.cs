@@ -3,13 +3,8 @@ using System.Xml;
 using ObneTec;
 using System.Threading;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.HardwareState;
-using VallaLio.Impl.DspComponents;
-using VallaLio.Impl.SApp;
 using System.Timers;
-using ACMath;
 using AC_IntCommonInterfaces;
-using AC;
 using AC_ManagedDspTypes;
 
 namespace VallaLio.Impl

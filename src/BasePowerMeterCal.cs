@@ -13,12 +13,10 @@ namespace VallaLio.Impl
     using System.Xml.Serialization.Advanced;
     using ObneTec;
     using ObneTec.VNAException;
-    using VallaLio.Impl.Operation.Serialization;
     using Mobius_USB_Interface;
     using Mobius_USB_Interface_Krakatoa;
-    using Mobius_USB_Interface.HardwareConfiguration;
+    using static Mobius_USB_Interface.HardwareConfiguration;
     using VallaLio.Impl.ActionClass.ActionBitField;
-    using VallaLio.HardwareMiddleTier;
     
     /// <summary>
     /// BasePowerMeterCalibration class to perform SMART cal

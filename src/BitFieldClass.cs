@@ -1,6 +1,5 @@
 using System;
 
-using lorbeRo_EventLog;
 
 namespace VallaLio.Impl
 {

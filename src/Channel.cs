@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using ObneTec;
 using ObneTec.Sweep;
 using VallaLio.Impl.Validation;
-using VallaLio.Impl.HW.Resources;
 
 
 #endregion

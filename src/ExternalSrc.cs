@@ -1,12 +1,8 @@
 using System;
-using AC_CommonInterfaces;
 using AC_IntCommonInterfaces;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
-using VallaLio.Common;
 using ObneTec.Sweep;
-using AC_CalServices.Cal.Impl;
-using AC_CalServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 namespace VallaLio.Impl

@@ -1,9 +1,6 @@
 using System;
-using AC_CalServices;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
-using AC_CalServices.Cal.Impl;
-using VallaLio.Common;
 using ObneTec.Sweep;
 using System.Runtime.Serialization;
 

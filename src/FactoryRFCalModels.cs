@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization; 
 using ObneTec;
-using Wrapper;
 namespace VallaLio.Impl
 {
     /// <summary>

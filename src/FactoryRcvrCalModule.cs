@@ -9,7 +9,6 @@ using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.Sweep;
 using ObneTec.VNAException;
-using VelroNia;
 using VallaLio.Impl.PostProcessing;
 
 namespace VallaLio.Impl

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EventLogAPIs;
 using System.IO;
 using ObneTec;
 using System.Xml.XPath;

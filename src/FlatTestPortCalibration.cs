@@ -5,7 +5,7 @@ using System.IO;
 using System.Collections.Generic;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 namespace VallaLio.Impl
 {
     [Serializable]

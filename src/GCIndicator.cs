@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using ObneTec;
-using NetAnalyzerTypes;
 
 namespace VallaLio.Impl
 {

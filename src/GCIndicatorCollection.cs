@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.Serialization;
 
 using ObneTec;
-using NetAnalyzerTypes;
 
 namespace VallaLio.Impl
 {

@@ -5,8 +5,6 @@ using VallaLio.Impl.Validation;
 using ObneTec;
 using ObneTec.MTEnum;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.NIHardwareResourceList;
-using VallaLio.Impl.Evno;
 
 namespace VallaLio.Impl
 {

@@ -9,16 +9,12 @@ using AC_IntCommonInterfaces;
 using System.Windows.Forms;
 using Mobius_USB_Interface;
 using Mobius_USB_Interface_Krakatoa;
-using VallaLioErrorLog;
 using System.IO;
-using AC_EEPROMParms;
-using AC_CommonParms;
 using System.Collections.Generic;
-using VallaLioUtilities;
 
 namespace VallaLio.Impl
 {
-    internal class HardwareCal : MTObjectsWithSystemControl, IHardwareCal, ObneTec.IIHardwareCalController
+    internal class HardwareCal : MTObjectsWithSystemControl, IHardwareCal, IIHardwareCalController
     {
         private static bool serviceingPowerMeterError = false;
 
@@ -590,7 +586,7 @@ namespace VallaLio.Impl
         /// Makes a USB sensor manager on first use and subscribes to meter changes once. Returns
         /// true only when a meter for calibration was found.
         /// </summary>
-        public bool CheckPowerMeterConnectivity(ObneTec.IIHardwareCal activeHardwareCal)
+        public bool CheckPowerMeterConnectivity(IIHardwareCal activeHardwareCal)
         {
             bool validPowerMeter = false;
             this.ActiveHardwareCal = activeHardwareCal;
@@ -697,7 +693,7 @@ namespace VallaLio.Impl
             }
         }
 
-        public void EnumeratedPowerMeters(ObneTec.IIHardwareCal activeHardwareCal,
+        public void EnumeratedPowerMeters(IIHardwareCal activeHardwareCal,
             out int numPowerMeters)
         {
             this.ActiveHardwareCal = activeHardwareCal;
@@ -728,7 +724,7 @@ namespace VallaLio.Impl
             }
         }
 
-        public void GetPowerMeterDisplayString(ObneTec.IIHardwareCal activeHardwareCal,
+        public void GetPowerMeterDisplayString(IIHardwareCal activeHardwareCal,
                                                                             int sensorNumber,
                                                            out string  powerMeterString)
         {
@@ -758,7 +754,7 @@ namespace VallaLio.Impl
             }
         }
 
-        public void GetPowerMeterDisplayString(ObneTec.IIHardwareCal activeHardwareCal,
+        public void GetPowerMeterDisplayString(IIHardwareCal activeHardwareCal,
                                                                             out string powerMeterString)
         {
             this.ActiveHardwareCal = activeHardwareCal;
@@ -787,7 +783,7 @@ namespace VallaLio.Impl
             }
         }
 
-        public void GetPowerMeterIDAndComPort(ObneTec.IIHardwareCal activeHardwareCal,
+        public void GetPowerMeterIDAndComPort(IIHardwareCal activeHardwareCal,
                                                             out int powerMeterId,out int comPort)
         {
             powerMeterId = 0;
@@ -819,7 +815,7 @@ namespace VallaLio.Impl
             
         }
 
-        public void GetPowerMeterComPort(ObneTec.IIHardwareCal activeHardwareCal,
+        public void GetPowerMeterComPort(IIHardwareCal activeHardwareCal,
                                                             int sensorID,
                                                             out int comPort)
         {
@@ -851,7 +847,7 @@ namespace VallaLio.Impl
 
         }
 
-        public bool SetPowerMeterUsingID(ObneTec.IIHardwareCal activeHardwareCal,
+        public bool SetPowerMeterUsingID(IIHardwareCal activeHardwareCal,
                                                 int sensorID)
         {
             bool powerMeterSet = false;
@@ -881,7 +877,7 @@ namespace VallaLio.Impl
             return powerMeterSet;
         }
 
-        public bool SetPowerMeterUsingComPort(ObneTec.IIHardwareCal activeHardwareCal,
+        public bool SetPowerMeterUsingComPort(IIHardwareCal activeHardwareCal,
                                                             int comPort)
         {
             bool powerMeterSet = false;

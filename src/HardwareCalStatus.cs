@@ -2,7 +2,7 @@ using System;
 using AC_IntCommonInterfaces;
 using ObneTec;
 using ObneTec.MTEnum;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 
 namespace VallaLio.Impl
 {

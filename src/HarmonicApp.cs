@@ -2,9 +2,7 @@ using System;
 using ObneTec;
 using ObneTec.MTEnum;
 using VallaLio.Impl.ActionClass;
-using ObneTec.Enums;
 using VallaLio.Impl.Validation;
-using VallaLio.Impl.DSPCommandLogic;
 
 namespace VallaLio.Impl
 {

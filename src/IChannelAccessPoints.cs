@@ -1,15 +1,10 @@
 using System.Collections.Generic;
-using VallaLio.Impl.Executor;
 using System.Collections;
 using ObneTec;
 using AC_ManagedDspTypes;
-using AC_ManagedDspTypes.Marshaling;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl;
 using VallaLio.Impl.Validation;
-using Rendalor.Mobius2;
-using Rendalor.GpibInterface;
-using Rendalor.WQDC;
 using Rendalor.Calibration;
 
 namespace VallaLio.Impl

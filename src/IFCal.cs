@@ -6,7 +6,6 @@ using AC_IntCommonInterfaces;
 using ObneTec;
 using ObneTec.VNAException;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.HwSettingsClass;
 using AC_ManagedDspTypes;
 
 namespace VallaLio.Impl

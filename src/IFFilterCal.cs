@@ -6,7 +6,6 @@ using AC_IntCommonInterfaces;
 using ObneTec;
 using ObneTec.VNAException;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.HwSettingsClass;
 
 namespace VallaLio.Impl
 {  

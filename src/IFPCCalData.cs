@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using ObneTec;
 using VallaLio.Impl.PostProcessing.Calibration;
-using Rendalor.WQDC;
-using Rendalor.Mobius2;
 
 
 namespace VallaLio.Impl

@@ -1,17 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
-using NMath;
-using Ham;
-using niECal;
-using VNASIGOUTLib;
 using ObneTec;
-using DspTypes;
-using VNATYPES;
-using TraceClassLib;
-using DAC_Mt2MobLib;
-using CalKitLib;
-using VNAEVENTLogLib;
 
 namespace VallaLio.Impl 
 {

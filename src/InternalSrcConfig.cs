@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ObneTec;
 using VallaLio.Impl.ActionClass;
-using ObneTec.ActionClass;
 using System.Runtime.Serialization;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;

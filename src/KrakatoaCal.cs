@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using IAcDs = AC_ManagedDspTypes;
 
-using MtEL = AC_EventLogNet;
 using System.Xml;
 using VallaLio;
 using VallaLio.Impl;

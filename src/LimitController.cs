@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.Serialization;
 
-using NetAnalyzerTypes;
 using ObneTec;
 using ObneTec.Utilities;
-using VNA_Architecture_BaseClasses_2;
-using MathLibraryDataTypes;
-using DataPump;
 
 namespace VallaLio.Impl
 {

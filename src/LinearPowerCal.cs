@@ -8,7 +8,6 @@ using System.ComponentModel;
 
 using ObneTec;
 using ObneTec.VNAException;
-using MTEnum = ObneTec.MTEnum;
 
 using AC_ManagedDspTypes;
 using DspConfig = Mobius_USB_Interface_Krakatoa.DspConfig;

@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
 using ObneTec.MTEnum;

@@ -7,12 +7,8 @@ using System.Text;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
 
-using AC_CommonInterfaces;
 using AC_IntCommonInterfaces;
 using AC_ManagedDspTypes;
-using AC_PnaiCalibrations;
-using AC_SW_Ham;
-using AC_VesuviusDriverWrapper;
 using ObneTec;
 
 namespace VallaLio.Impl

@@ -12,7 +12,7 @@ namespace VallaLio.Impl
     abstract class MTSerializable : MTObjectsWithSystemControl, ISerializable
     {
         private string versionNum = "2.0.0f1";
-        private Boolean is100KSetup = VallaLio.Impl.IntMTConstants.Is100KSetup;
+        private Boolean is100KSetup = VallaLio.IntMTConstants.Is100KSetup;
         private MTEnum.InstrumentType instrumentType;
         public MTEnum.InstrumentType InstrumentType
 

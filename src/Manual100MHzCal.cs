@@ -5,11 +5,8 @@ using AC_ManagedDspTypes;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;
-using AC_Hardware;
 
 using Mobius_USB_Interface;
-using AC_Mobius_Interface;
-using Cal_Interface;
 
 
 namespace VallaLio.Impl

@@ -4,7 +4,6 @@ using ObneTec;
 using mtError = ObneTec.VNAException;
 //for new mobius
 using Mobius_USB_Interface;
-using lorbeRo.EventLog.Wrapper;
 using System.Windows.Forms;
 
 namespace VallaLio.Impl

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ObneTec;
-using niVNAAn_DspTypesPublic;
-using VallaLioInternalInterfaces;
 namespace VallaLio.Impl
 {
     class SearchLeftRightProp : ISearchLeftRightProp

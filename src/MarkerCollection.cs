@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using ObneTec;
 using ObneTec.VNAException;
 using System.Runtime.Serialization;
-using NationalInstruments.DynamicProps;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.Security.Permissions;
-using ObneTec.AttributesEditor;
 using ObneTec.MTEnum;
-using VallaLioImplementations.DataClass;
 
 
 

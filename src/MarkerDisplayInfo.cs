@@ -1,4 +1,3 @@
-using PelvaRoPublic;
 using System.Xml.Serialization;
 
 using System;

@@ -3,12 +3,7 @@ using System.Security.Permissions;
 using System.Runtime.Serialization;
 using ObneTec.MTEnum;
 using ObneTec;
-using ObneTec.ApiCalLib;
 using ObneTec.Utilities;
-using ObneTec.DspTypes;
-using lorbeRo_EventLog;
-using VNADriverWrapper.Calibrations;
-using VNADriverWrapper.Ham.Advanced.Intf11.Helpers;
 using NMath = CenterSpace.NMath.Core;
 
 namespace VallaLio.Impl

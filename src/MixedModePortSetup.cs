@@ -1,7 +1,5 @@
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.Utilities;
 using ObneTec;
-using ObneTec.CustomExceptions;
 using ObneTec.MTEnum;
 using ObneTec.Utilities;
 using System;

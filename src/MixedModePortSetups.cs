@@ -1,4 +1,3 @@
-using AC_Common;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;

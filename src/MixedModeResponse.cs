@@ -1,5 +1,4 @@
 using System;
-using AC_Common;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;

@@ -5,7 +5,6 @@ using System.Data;
 using System.Runtime.Serialization;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
-using VNAException = ObneTec.VNAException;
 using VallaLio.Impl.Sweep;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl.Validation;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using ObneTec;
-using ObneTec.Util;
 
 namespace VallaLio.Impl
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using AC_CommonInterfaces;
 using VallaLio.Impl.ActionClass;
 using VallaLio.Impl.Validation;
 using VallaLio.Impl.HardwareAbstraction;
@@ -14,10 +13,8 @@ using VallaLio.Impl.StateMachine;
 using Rendalor.Calibration;
 using Rendalor.Devices;
 using Rendalor.Devices.Driver;
-using VallaLio.Impl.HardwareAbstraction.Driver;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl.PostProcessing.Calibration;
-using VallaLio.Impl.Harmonic;
 using DriverWrapper_Vesuvius;
 
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Runtime.Serialization;
 using ObneTec;
 using VallaLio.Impl.Validation;
-using lorbeRo_EventLog;
 
 namespace VallaLio.Impl
 {

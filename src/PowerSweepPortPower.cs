@@ -6,9 +6,7 @@ using VallaLio.Impl.Validation;
 using System.Runtime.Serialization;
 using VallaLio.Impl.ActionClass;
 using VallaLio.Impl.PostProcessing;
-using VallaLio.Impl.Commands;
 using ObneTec.VNAException;
-using VallaLio.PostProcessing;
 using VallaLio.Impl;
 using ObneTec.PostProcessing;
 

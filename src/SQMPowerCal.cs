@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using VallaLio.Impl.ActionClass;
 using AC_ManagedDspTypes;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using VallaLio.Impl;
 using ObneTec;
 using ObneTec.Utilities;

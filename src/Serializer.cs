@@ -8,7 +8,6 @@ using System.Runtime.Serialization.Formatters;
 using System.Diagnostics;
 
 using VallaLio.Impl;
-using AC_CommonInterfaces;
 
 namespace VallaLio.Impl
 {

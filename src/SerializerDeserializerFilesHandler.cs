@@ -1051,7 +1051,7 @@ namespace VallaLio.Impl
 
         private static void DeserializeSingleChannel(string workingPath, string entireFilePath, ObneTec.IChannel channel, bool includeCoeff, ObneTec.ISystemControl sysCtrl)
         {
-            string tempZipPath = ObneTec.IntMTConstants.TempZipFiles;
+            string tempZipPath = VallaLio.IntMTConstants.TempZipFiles;
             Channel refChannel = null;
 
             try
@@ -1662,9 +1662,9 @@ namespace VallaLio.Impl
                     }
                     if (System.IO.Directory.Exists(workingPath))
                     {
-                        string lastSetupFilePath = ObneTec.IntMTConstants.LastSetupFilePath;
+                        string lastSetupFilePath = VallaLio.IntMTConstants.LastSetupFilePath;
                         ZipWrap.ZipFiles(sysCtrl.SystemPath.SerializationPath, lastSetupFilePath);
-                        CopyFile(lastSetupFilePath, ObneTec.IntMTConstants.DefaultSetupFilePath);
+                        CopyFile(lastSetupFilePath, VallaLio.IntMTConstants.DefaultSetupFilePath);
                         CopyFile(IntMTConstants.DefaultSetupFilePath, IntMTConstants.PresetSetupFilePath);                        
                     }
                 }

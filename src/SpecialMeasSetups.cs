@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Runtime.Serialization;
 using ObneTec;
-using lorbeRo_EventLog;
 using System.IO;
 
 namespace VallaLio.Impl

@@ -13,8 +13,6 @@ using VallaLio.Impl.StateMachine;
 using VallaLio.Impl.HardwareAbstraction;
 using VallaLio.Impl.Sweep;
 using ObneTec.Utilities;
-using ObneTec.PostProcessing.SParamUncertainty;
-using DIFClassLibrary;
 using VallaLio.Impl.PostProcessing;
 using ObneTec;
 using ObneTec.Sweep;
@@ -4125,8 +4123,8 @@ namespace VallaLio.Impl
 
             msl.SuspendLog();
 
-            System.Diagnostics.EventLog elog = AC_EventLog.ManagedServiceLog.GetInstance().OrderManagedServiceLog("MiddleTier");
-            foreach (System.Diagnostics.EventLogEntry entry in elog.Entries)
+            AC_EventLog.ManagedLogView elog = AC_EventLog.ManagedServiceLog.GetInstance().OrderManagedServiceLog("MiddleTier");
+            foreach (AC_EventLog.ManagedLogEntry entry in elog.Entries)
             {
                 if (entry.EntryType == System.Diagnostics.EventLogEntryType.Error)
                 {
@@ -4144,7 +4142,7 @@ namespace VallaLio.Impl
             string finalString = "";
             bool errorsFound = false;
 
-            System.Diagnostics.EventLog elog = AC_EventLog.ManagedServiceLog.GetInstance().OrderManagedServiceLog("MiddleTier");
+            AC_EventLog.ManagedLogView elog = AC_EventLog.ManagedServiceLog.GetInstance().OrderManagedServiceLog("MiddleTier");
 
             string lastWriteTime = System.DateTime.Now.ToString("G");
             string fileName = path;
@@ -4170,7 +4168,7 @@ namespace VallaLio.Impl
                     errorsFound = false;
                     // Every entry is written, not only errors. "No Errors" appears only when the
                     // log is empty.
-                    foreach (System.Diagnostics.EventLogEntry entry in elog.Entries)
+                    foreach (AC_EventLog.ManagedLogEntry entry in elog.Entries)
                     {
                         DateTime dt = entry.TimeWritten;
                         finalString = (dt.ToString("G") + "  ");

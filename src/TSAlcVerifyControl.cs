@@ -1,11 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.ATTENUATOR_SETUP;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;
-using ObneTec.Utilities.MyProfile;
 using ObneTec.Utilities;
 
 namespace VallaLio.Impl

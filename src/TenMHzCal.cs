@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;
@@ -231,7 +231,7 @@ namespace VallaLio.Impl
             HWC_10MHZ_CAL_COEFF calStruct = new HWC_10MHZ_CAL_COEFF();
             // The time stamp is set explicitly so later field assignments and copies start from a
             // zeroed stamp.
-            calStruct.time_stamp = new TIME_STAMP_STRUCT();
+            calStruct.time_stamp = new AC_ManagedDspTypes.DspConst.TIME_STAMP_STRUCT();
             return calStruct;
         }
 
@@ -545,7 +545,7 @@ namespace VallaLio.Impl
             // makes the DateTime constructor throw.
             if (status == CalStatus.DONE || status == CalStatus.WARNING)
             {
-                TIME_STAMP_STRUCT ts = loadedCal.time_stamp;
+                AC_ManagedDspTypes.DspConst.TIME_STAMP_STRUCT ts = loadedCal.time_stamp;
                 InternalCalInfo.TimeStamp = new DateTime((int)ts.Year, (int)ts.Month, (int)ts.Date, (int)ts.Hour, (int)ts.Minute, (int)ts.Second);
                 InternalCalInfo.CalExist = true;
                 if ((SysCtrl.NIVNAModel == NIVNAModel.ONEPORT) ||

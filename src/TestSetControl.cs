@@ -4,17 +4,10 @@ using VallaLio.Impl.ActionClass;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl.Sweep;
 using ObneTec;
-using ObneTec.AppConfiguration;
-using ObneTec.ConfigurationItem;
-using ObneTec.DataFormat;
-using ObneTec.FixtureArrayWindow;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing;
-using ObneTec.SCPIStrings;
 using ObneTec.Sweep;
-using ObneTec.SystemConfiguration;
 using ObneTec.VNAException;
-using ObneTec.VNAFilterUISetting;
 
 namespace VallaLio.Impl
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.IO;
 using System.Xml;
 using ObneTec;
-using static ObneTec.MTEnum;
+using ObneTec.MTEnum;
 using CenterSpace.NMath.Core;
 using ObneTec.PostProcessing;
 using ObneTec.VNAException;
@@ -29,7 +29,7 @@ namespace VallaLio.Impl
         /// <summary>
         /// A property to get the channel components.
         /// </summary>
-        private ObneTec.IIApplicationAccessPoint ChannelComponents
+        private IIApplicationAccessPoint ChannelComponents
         {
             get
             {
@@ -1301,7 +1301,7 @@ namespace VallaLio.Impl
                 w.WriteStartAttribute("Graphtype");
                 // The graph type is saved by its name in GraphTypeString. ParseFormattedDataFile
                 // finds it again by its position in that array.
-                w.WriteValue(MTEnum.GraphTypeString[(Int32)Parent.GraphType]);
+                w.WriteValue(Enum.GetNames(typeof(GraphTypeEnum))[(Int32)Parent.GraphType]);
                 w.WriteEndAttribute();
                 w.WriteStartAttribute("NumPoints");
                 w.WriteValue(ZInt52);
@@ -1648,9 +1648,9 @@ namespace VallaLio.Impl
                     reader.ReadToFollowing("DataFile");
                     string gt =reader.GetAttribute("Graphtype");
                     int i;
-                    for (i = 0; i < MTEnum.GraphTypeString.Length; i++)
+                    for (i = 0; i < Enum.GetNames(typeof(GraphTypeEnum)).Length; i++)
                     {
-                        if (MTEnum.GraphTypeString[i].CompareTo(gt) == 0)
+                        if (Enum.GetNames(typeof(GraphTypeEnum))[i].CompareTo(gt) == 0)
                         {
                             break;
                         }

@@ -7,7 +7,6 @@ using ObneTec;
 using ObneTec.VNAException;
 using AC_ManagedDspTypes;
 using CenterSpace.NMath.Core;
-using TORROVEL.AC.MiddleTier.Impl;
 
 
 namespace VallaLio.Impl

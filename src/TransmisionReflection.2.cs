@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Constants;
-using InstrumentIO;
 using System.IO;
-using Mobius.ComOps;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.Utilities;
-using lorbeRo_CommonInterfaces;
-using ObneTec.ExceptionManagement;
-using ObneTec.ExportAndImport;
 
 namespace VallaLio.Impl
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using ObneTec;
 using ObneTec.VNAException;
-using ObneTec.Utility;
 using ObneTec.PostProcessing;
-using ObneTec.VNAData;
 using CenterSpace.NMath.Core;
 using System.Windows.Forms;
-using ObneTec.DSP;
 
 
 namespace VallaLio.Impl

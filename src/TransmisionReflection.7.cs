@@ -6,12 +6,7 @@ using System.Runtime.Serialization.Formatters.Soap;             // for SOAP seri
 using System.Windows.Forms;
 using CenterSpace.NMath.Core;
 using AC_CommonExceptions;                                                                          // For MtUtilities
-using AC_FormattedIO;
-using AC_MathUtilities;
-using ActiveCal.AcqControlPublic;
 using ObneTec;
-using DateTimeUI;
-using MiddleTierSupport;
 #endregion
 namespace VallaLio.Impl
 { //vallalio.impl

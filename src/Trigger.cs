@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 
 
 using ObneTec;
-using VNAException = ObneTec.VNAException;
 namespace VallaLio.Impl
 {
     [Serializable()]

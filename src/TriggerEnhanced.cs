@@ -5,7 +5,6 @@ namespace VallaLio.Impl
 
 	using ObneTec;
 	using ObneTec.VNAException;
-	using ObneTec.MiscPropertyClasses;
 	using System.Runtime.Serialization;
 
 	using ObneTec.MTEnum;

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using AC_VUAppCvr;
-using AC_CryptCtrl;
 
 
 namespace VallaLio.Impl

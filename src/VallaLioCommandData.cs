@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ObneTec;
-using VallaLio.Impl.Data_Entity;
-using VallaLio.Impl.ActionObjProperties;
-using VallaLio.Impl.ActionObject;
 
 namespace VallaLio.Impl
 {

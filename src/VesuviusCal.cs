@@ -761,7 +761,7 @@ namespace VallaLio.Impl
                 {
                     // This is an out parameter, so the struct created just above is fully replaced
                     // by the instrument's value.
-                    Mobius2.GetTimeBaseCalConfig(out timeBaseSavedCal);
+                    Mobius2.GetTimeBaseCalConfig(ref timeBaseSavedCal);
                 }
                 catch (Exception ex)
                 {
@@ -1015,7 +1015,7 @@ namespace VallaLio.Impl
                 this.kFactorSavedCal = CreateKFactorStruct();
                 try
                 {
-                    Mobius2.GetRefChannelIFGainCorrections(out this.kFactorSavedCal);
+                    Mobius2.GetRefChannelIFGainCorrections(ref this.kFactorSavedCal);
 
                 }
                 catch (Exception ex)
@@ -1329,7 +1329,7 @@ namespace VallaLio.Impl
                 this.ifNormSavedCal = CreateIFNormalizationStruct();
                 try
                 {
-                    Mobius2.GetIFNormalizationData(out this.ifNormSavedCal);
+                    Mobius2.GetIFNormalizationData(ref this.ifNormSavedCal);
                 }
                 catch (Exception ex)
                 {
@@ -1656,7 +1656,7 @@ namespace VallaLio.Impl
                 {
                     // This is an out parameter, so the pre-allocated arrays are replaced by the
                     // instrument's struct.
-                    Mobius2.GetFlatPowerCalData(out flatPwrSavedCal);
+                    Mobius2.GetFlatPowerCalData(ref flatPwrSavedCal);
                 }
                 catch (Exception ex)
                 {

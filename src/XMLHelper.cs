@@ -1,8 +1,6 @@
 using System;
-using VallaLio.Registry;
-using AC_ConstMT;
 using System.Xml;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 
 namespace VallaLio.Impl
 {

@@ -3,15 +3,10 @@
 using System;
 using System.Runtime.Serialization;
 using System.Threading;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using VallaLio.Impl.Channel;
-using VallaLio.Impl.Router;
 using ObneTec;
-using ObneTec.Channel;
 using ObneTec.MTEnum;
-using ObneTec.PortConfiguration;
-using ObneTec.Router;
-using ObneTec.SparamCalibration;
 using ObneTec.VNAException;
 
 #endregion

@@ -6,15 +6,11 @@ using VallaLio.Impl.PostProcessing.Calibration;
 using ObneTec.Sweep;
 using VallaLio.Impl.PostProcessing;
 using AC_IntCommonInterfaces;
-using MTEnum = ObneTec.MTEnum;
 using DspIf = AC_ManagedDspTypes.DspConst;
-using Vesuvius;
 using AC_ManagedDspTypes;
 using AC_Ham;
 using ObneTec.VNAException;
 using System.Collections;
-using ObneTec.Diagnostics.TroubleShooting;
-using VallaLio.Impl.Calibration;
 
 namespace VallaLio.Impl.ActionClass
 {

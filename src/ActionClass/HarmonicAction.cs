@@ -5,7 +5,6 @@ namespace VallaLio.Impl.ActionClass
     using ObneTec;
     using ObneTec.MTEnum;
     using ObneTec.VNAException;
-    using VallaLio.Impl.IState;
     
     /// <summary>
     /// Harmonic Action class

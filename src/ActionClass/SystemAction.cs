@@ -2,23 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
-using AC_CommonInterfaces;
-using AC_DspTypes;
 using AC_EventLog;
 using AC_IntCommonInterfaces;
 using AC_ManagedDspTypes;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl.Sweep;
-using VallaLio.Impl.Utilities;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.Sweep;
 using ObneTec.Utilities;
 using ObneTec.VNAException;
-using UtilityFunctions;
 using Mobius_USB_Interface;
 using Mobius_USB_Interface_Krakatoa;
-using Mobius_USB_Interface.HardwareConfiguration;
+using static Mobius_USB_Interface.HardwareConfiguration;
 
 namespace VallaLio.Impl.ActionClass
 {
@@ -1752,7 +1748,7 @@ namespace VallaLio.Impl.ActionClass
                     if (systemState == SystemStateEnum.Incomplete)
                     {
                         //clear the queue to allow any error messages to be displayed for the front panel interface.
-                        for (ChannelEnum i = ChannelEnum.Channel1; i < (ChannelEnum)MTObjectPropertyConfigurator.MaxChannels; i++)
+                        for (ChannelEnum i = ChannelEnum.Channel1; i < (ChannelEnum)IntMTConstants.MaxChannels; i++)
                         {
                             SysCtrl.HamClass.ClearChannelQueue(i);
                         }

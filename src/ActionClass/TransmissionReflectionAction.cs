@@ -5,31 +5,18 @@ using System.Threading;
 using ObneTec;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl.Sweep;
-using VallaLio.Impl.HardwareControl;
 using AC_ManagedDspTypes;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using AC_IntCommonInterfaces;
 using ObneTec.MTEnum;
-using ObneTec.Calibration;
-using ObneTec.Diagnostics;
-using ObneTec.Diagnostics.HardwareCal;
-using ObneTec.Magnitude;
-using ObneTec.Phase;
 using ObneTec.Sweep;
 using ObneTec.Utilities;
-using ObneTec.ErrorHandling;
 using ObneTec.PostProcessing;
 using ObneTec.VNAException;
-using ObneTec.SParameter;
-using ObneTec.Diagnostics.Streaming;
-using ObneTec.SParameter.ReferencePlane;
 using Mobius_USB_Interface;
 using Mobius_USB_Interface_Krakatoa;
 using Mobius_USB_Interface_Vesuvius;
 using VallaLio.Impl.PostProcessing.Calibration;
-using ObneTec.PostProcessing.TimeDomain;
-using ObneTec.Diagnostics.TroubleShooting;
-using ObneTec.Application.Multiple_Source;
 
 
 namespace VallaLio.Impl.ActionClass

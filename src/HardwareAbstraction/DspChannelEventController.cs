@@ -1,10 +1,8 @@
 using System.Threading;
-using VallaLio.Impl.ControlEngine.StateMachine;
 using ObneTec;
 using VallaLio.Impl.ControlEngine.HardwareAbstraction;
 using VallaLio.Impl.HardwareAbstraction;
 using VallaLio.Impl.ControlEngine;
-using VallaLio.Impl.BaseClasses;
 using AC_ManagedDspTypes;
 
 namespace VallaLio.Impl.HardwareAbstraction
@@ -90,7 +88,7 @@ namespace VallaLio.Impl.HardwareAbstraction
             this.UnRegisterTraceEvent(channelIndex);
 
             DataTracelockQueueServers[(int)channelIndex] = new BlockingQueueServer(this.HamClass);
-            DataTracelockQueueServers[(int)channelIndex].Run(DspConst.STATUS_TYPE.SYSTEM_STATUS, channelIndex);
+            DataTracelockQueueServers[(int)channelIndex].Run(1, channelIndex);
         }
 
         /// <summary>

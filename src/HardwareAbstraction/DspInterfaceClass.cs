@@ -153,7 +153,7 @@ namespace VallaLio.Impl.HardwareAbstraction
                     rawDspDataQueue[(int)channelInex].Dequeue();
                 }
                 LockandEnqueue(args, channelInex);
-                HamClass.ChannelEventController.SignalTraceEvent(channelInex);
+                HamClass.ChannelEventController.SignalTraceEvent((ObneTec.MTEnum.ChannelEnum)channelInex);
                 return;
             }
             else
@@ -162,7 +162,7 @@ namespace VallaLio.Impl.HardwareAbstraction
                 // holds, then enqueues anyway, so the queue can grow past its size.
                 WaitForDataQueueReady(args, channelInex);
                 LockandEnqueue(args, channelInex);
-                HamClass.ChannelEventController.SignalTraceEvent(channelInex);
+                HamClass.ChannelEventController.SignalTraceEvent((ObneTec.MTEnum.ChannelEnum)channelInex);
             }
             
         }

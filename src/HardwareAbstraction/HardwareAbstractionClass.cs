@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
-using AC_ManagedDspTypes.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 using AC_ManagedDspTypes;
 using System.Diagnostics;
 using VallaLio.Impl.StateMachine;

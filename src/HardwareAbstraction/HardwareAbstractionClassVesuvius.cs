@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
-using AsyncUtility;
 using AC_ManagedDspTypes;
 using ObneTec;
-using TORROVEL.AC.Utilities;
 using VallaLio.Impl.ActionClass;
 using System.Threading;
 using ObneTec.VNAException;
-using VallaLio.Impl.MainFunctions;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using AC_Ham.Dsp;
 
 namespace VallaLio.Impl.HardwareAbstraction
 {

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using VallaLio.Impl.PostProcessing.Measurement;
-using VallaLio.Impl.Stimulus;
 using ObneTec;
 
 namespace VallaLio.Impl.PostProcessing

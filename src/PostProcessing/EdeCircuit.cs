@@ -10,7 +10,6 @@ namespace VallaLio.Impl.PostProcessing
 	using ObneTec.PostProcessing;
     using System.Runtime.Serialization;
     using System.Runtime.CompilerServices;
-    using lorbeRo_CommonInterfaces;
 
     [Serializable]
     public class EdeCircuit : MTP.IEdeCircuit, ISerializable

@@ -8,7 +8,6 @@ using VallaLio.Impl.PostProcessing.Calibration;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using Rendalor.Calibration;
-using MtELWrapper = Rendalor.TORVAVIA.Shared.Impl.EventLog.MTEventLogWrapper;
 
 #endregion
 

@@ -8,7 +8,6 @@ using VallaLio.Impl.ActionClass;
 using ObneTec.PostProcessing;
 using ObneTec.Utilities;
 using ObneTec.MTEnum;
-using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Impl.PostProcessing
 {

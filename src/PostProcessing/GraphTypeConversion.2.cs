@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using VallaLio.Impl.PostProcessing;
-using ZalbeLor;
 using CenterSpace.NMath.Core;
 using ObneTec;
-using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Impl.PostProcessing {
     internal partial class GraphTypeConversion : PostProcessingControlBase {

@@ -27,15 +27,6 @@ namespace VallaLio.Impl.PostProcessing
 
 		#region Private Methods
 
-		public override int StartProcessIndex
-		{
-			get { return (int)trace.IchanMode.StartProcInd; }
-		}
-
-		public override int StopProcessIndex
-		{
-			get { return (int)trace.IchanMode.StopProcInd; }
-		}
 
 		private bool ApplyPhaseUnWrapping
 		{

@@ -5,23 +5,18 @@ using System.Collections;
 using System.Collections.Generic;
 using ObneTec.VNAException;
 using VallaLio.Impl.Sweep;
-using VallaLio.Impl.TroubleShooting;
 using VallaLio.Impl.PostProcessing.Calibration;
 using ObneTec;
-using ObneTec.CalPath;
+using ObneTec.MTEnum;
 using ObneTec.Sweep;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.TopologyCtrl;
 
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
 using Rendalor.Calibration;
 
-using ObneTec.ExtTestSet;
-using VallaLio.Impl.ExtTestSet;
-using MtELWrapper = Rendalor.MiddleTier.EventLog.MiddleTierEventLogWrapper;
 
 #endregion
 

@@ -4,16 +4,9 @@ using ObneTec.PostProcessing;
 using ObneTec.VNAException;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using MTEnum = ObneTec.MTEnum;
 using MTS = ObneTec.MTEnum.TransmissionPort;
-using ObneTec.MTLogging;
 using VallaLio.Impl.PostProcessing.Calibration;
-using VallaLio.Factory;
-using ObneTec.MTSerialization;
-using VallaLio.Impl.Channels;
-using VallaLio.Impl.PostProcessing.USBControl;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.Hardware.TestSetControl;
 
 namespace VallaLio.Impl.PostProcessing
 {

@@ -6,6 +6,7 @@ using ObneTec.PostProcessing.Calibration;
 using CenterSpace.NMath.Core;
 using ActionBitField = VallaLio.Impl.ActionClass.ActionBitField;
 using ExceptionEnum = ObneTec.VNAException.ExceptionEnum;
+using VallaLio.Impl.PostProcessing.Calibration;
 
 namespace VallaLio.Impl.PostProcessing
 {

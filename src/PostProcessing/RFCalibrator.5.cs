@@ -8,7 +8,6 @@ using ObneTec.Sweep;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec.VNAException;
-using ObneTec.VNAMath;
 using VallaLio.Impl;
 using VallaLio.Impl.Sweep;
 using VallaLio.Impl.PostProcessing.Calibration;

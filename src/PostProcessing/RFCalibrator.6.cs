@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 
-using HAM_LIB;
 
-using VallaLio.Impl.Database;
 using VallaLio.Impl.PostProcessing.Calibration;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;

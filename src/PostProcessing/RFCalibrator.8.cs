@@ -4,12 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization.Formatters.Soap;
 
 using VallaLio.Impl;
-using VallaLio.Impl.Collections;
 using VallaLio.Impl.PostProcessing.Calibration;
-using VallaLio.Impl.Transformations;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
-using ObneTec.Response;
 using ObneTec.Sweep;
 using ObneTec.VNAException;
 using ObneTec.PostProcessing;

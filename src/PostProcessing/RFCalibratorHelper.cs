@@ -4,8 +4,6 @@ using ObneTec;
 using System.IO;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec.PostProcessing;
-using VNAIOUtil;
-using CommonInterface;
 namespace VallaLio.Impl.PostProcessing
 {
     class RFCalibratorHelper

@@ -1,12 +1,7 @@
 using System;
-using VallaLio.DataTransferObject;
 using VallaLio.Impl.ActionClass;
-using AC_CommonData;
 using Rendalor.Calibration;
-using Rendalor.Calibration.Algorithm;
-using Rendalor.Utility;
 using ObneTec;
-using VallaLio.Impl.MeasureEventArg;
 
 namespace VallaLio.Impl.PostProcessing
 {

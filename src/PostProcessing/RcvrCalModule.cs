@@ -9,7 +9,6 @@ using VallaLio.Impl.ActionClass;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.Sweep;
-using ObneTec.IntPublic;
 using ObneTec.VNAException;
 
 namespace VallaLio.Impl.PostProcessing

@@ -6,22 +6,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
-using Rendalor.AcuityCal.Interop;
 using VallaLio.Impl.ActionClass;
 using VallaLio.Impl.PostProcessing.Calibration;
-using VallaLio.Impl.VfdStateInfo;
 using ObneTec;
 using ObneTec.MTEnum;
-using ObneTec.MTEnum.Trace;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
-using ObneTec.PostProcessing.Smoothing;
-using VallaLioInternalPublic;
 using ObneTec.VNAException;
-using ObneTec.VfdState;
 using CalFuzz = VallaLioInternalPublic.CalFuzz;
 using CenterSpace.NMath.Core;
-using VallaLio.Impl.PanelData;
 
 #endregion
 

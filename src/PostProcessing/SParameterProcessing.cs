@@ -1,10 +1,7 @@
 using System;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.SParam;
-using VallaLio.Impl.Generator;
 using VallaLio.Impl.Response;
 using VallaLio.Impl.ExternalAnalogIn;
-using VallaLio.Impl.Math;
 using CenterSpace.NMath.Core;
 using VallaLio.Impl.Trace;
 using ObneTec;

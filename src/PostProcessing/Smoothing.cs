@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using ObneTec;
 using ObneTec.PostProcessing;
 using VallaLio.Impl.Validation;
-using VallaLio.Impl.AsyncProcessing;
 using VallaLio.Impl.ActionClass;
 using ObneTec.MTEnum;
 using System.Runtime.Serialization;

@@ -12,8 +12,6 @@ using System.Runtime.Serialization;
 
 using VallaLio.Impl.Validation;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.ChannelComponents;
-using VallaLio.Misc;
 
 using ETR = ObneTec.VNAException;
 using UTILS = ObneTec.Utilities;

@@ -1,9 +1,7 @@
 using System;
 using ObneTec;
 using Rendalor.Calibration;
-using Rendalor.LicenseAPI;
 using VallaLio.Impl.ActionClass;
-using AC_CommonData;
 
 namespace VallaLio.Impl.PostProcessing
 {

@@ -5,7 +5,6 @@ using ObneTec.MTEnum;
 using System.Xml.Serialization;
 using VallaLio.Impl.VectorStar;
 using ObneTec.PostProcessing.Calibration;
-using ObneTec.ApplicationSettings;
 namespace VallaLio.Impl.StateMachine
 {
     #region machine states (for an instance of this class)

@@ -6,8 +6,6 @@ using VallaLio.Impl.HardwareAbstraction;
 using VallaLio.Impl.PostProcessing;
 using ObneTec;
 using ObneTec.Utilities;
-using Agilent.CommonUtilities.Logging;
-using MTEnum = ObneTec.MTEnum;
 using System.Runtime.Serialization;
 
 namespace VallaLio.Impl.StateMachine {

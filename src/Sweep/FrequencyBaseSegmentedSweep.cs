@@ -5,12 +5,9 @@ using System.Xml;
 using System.Windows.Forms;
 
 using ObneTec;
-using VallaLio.Impl.ApplicationClass;
 using ObneTec.Sweep;
 using ObneTec.VNAException;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.Head;
-using ObneTec.AccurracyCal;
 
 namespace VallaLio.Impl.Sweep
 {

@@ -22,7 +22,7 @@ namespace VallaLio.Impl.Sweep
         private EventHandler<ObneTec.ThreeParamEventArgs<int>> StartIndexChanged;
         private EventHandler<ObneTec.ThreeParamEventArgs<int>> StopIndexChanged;
 
-        public IndexBaseSegmentedSweep(ChannelEnum chanNum, double min, double max, ObneTec.IIApplicationAccessPoint accessPt)
+        public IndexBaseSegmentedSweep(ChannelEnum chanNum, double min, double max, IIApplicationAccessPoint accessPt)
             : base(chanNum, min, max, accessPt)
         {
         }
@@ -43,7 +43,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception ex)
             {
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("error in GetObjectData of IndexBaseSegmentedSweep.cs", ex);
+                MtELWrapper.WriteErrorToEventLog("error in GetObjectData of IndexBaseSegmentedSweep.cs", ex);
             }
         }
 
@@ -213,7 +213,7 @@ namespace VallaLio.Impl.Sweep
 
         }
 
-        protected override void CreateInitialSeg(double min, double max, ObneTec.IIApplicationAccessPoint accessPt)
+        protected override void CreateInitialSeg(double min, double max, IIApplicationAccessPoint accessPt)
         {
             FrequencySweepSegment newSeg;
             // VNA1010 and VNA1020 use the caller's max. Other models cap the default segment's
@@ -448,7 +448,7 @@ namespace VallaLio.Impl.Sweep
                 }
                 catch (System.Exception ex)
                 {
-                    VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("Error in setting startIndex in segmented sweep.", ex);
+                    MtELWrapper.WriteErrorToEventLog("Error in setting startIndex in segmented sweep.", ex);
                 }
                 finally
                 {
@@ -500,7 +500,7 @@ namespace VallaLio.Impl.Sweep
                 }
                 catch (System.Exception ex)
                 {
-                    VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("Error in setting StopIndex.", ex);
+                    MtELWrapper.WriteErrorToEventLog("Error in setting StopIndex.", ex);
                 }
                 finally
                 {
@@ -592,7 +592,7 @@ namespace VallaLio.Impl.Sweep
                 success = false;
                 // Errors other than argument errors are logged and reported as false rather than
                 // thrown.
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("Error in ReadXMLFile of FrequencyBaseSegmentedSweep.", ex);
+                MtELWrapper.WriteErrorToEventLog("Error in ReadXMLFile of FrequencyBaseSegmentedSweep.", ex);
             }
             return success;
         }

@@ -2,12 +2,10 @@ using System;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using VallaLio.Interface;
 using ObneTec.Sweep;
 using ObneTec;
 using VallaLio.Impl.ActionClass;
 using ObneTec.VNAException;
-using VallaLio.Impl.Application;
 
 namespace VallaLio.Impl.Sweep
 {

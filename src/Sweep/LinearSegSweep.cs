@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ObneTec;
-using ObneTec.Ini;
 using ObneTec.Sweep;
 using ObneTec.MTEnum;
 namespace VallaLio.Impl.Sweep

@@ -103,7 +103,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception ex)
             {
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("error in Serialization of SegPortPowerCollection.", ex);
+                MtELWrapper.WriteErrorToEventLog("error in Serialization of SegPortPowerCollection.", ex);
             }
         }
 
@@ -116,7 +116,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception ex)
             {
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("error in GetObjectData of SegPortPowerCollection.cs", ex);
+                MtELWrapper.WriteErrorToEventLog("error in GetObjectData of SegPortPowerCollection.cs", ex);
             }
 
         }
@@ -294,7 +294,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception ex)
             {
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("error in Serialization of SegPortPower.", ex);
+                MtELWrapper.WriteErrorToEventLog("error in Serialization of SegPortPower.", ex);
             }
         }
 
@@ -312,7 +312,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception ex)
             {
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("error in GetObjectData of SegPortPower.cs", ex);
+                MtELWrapper.WriteErrorToEventLog("error in GetObjectData of SegPortPower.cs", ex);
             }
         }
 
@@ -387,7 +387,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception ex)
             {
-                VallaLio.EventLog.MtELWrapper.WriteErrorToEventLog("Exception caught in SetValidatorSpec of SegPortPower.", ex);
+                MtELWrapper.WriteErrorToEventLog("Exception caught in SetValidatorSpec of SegPortPower.", ex);
             }
         }
 

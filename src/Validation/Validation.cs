@@ -1,6 +1,5 @@
 #region using
 using System;
-using VallaLio.DSPShared;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;

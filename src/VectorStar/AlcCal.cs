@@ -8,7 +8,6 @@ using VallaLio.Impl.ActionClass;
 using System.Collections.Generic;
 using System.Xml;
 using ObneTec.Utilities;
-using VallaLio.Impl.Measurement;
 
 #endregion
 
@@ -1845,8 +1844,8 @@ namespace VallaLio.Impl.VectorStar
                     DspConst.ALC_CAL_COEFFICIENTS highBand = ((AlcPort)port).HighBandSavedCal;
                     DspConst.ALC_CAL_COEFFICIENTS lowBand = ((AlcPort)port).LowBandSavedCal;
 
-                    GenerateAlcCalFileToSave(w, ref highBand, port.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
-                    GenerateAlcCalFileToSave(w, ref lowBand, port.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
+                    GenerateAlcCalFileToSave(w, ref highBand, (DspConst.PORT_NUM_TYPE)port.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
+                    GenerateAlcCalFileToSave(w, ref lowBand, (DspConst.PORT_NUM_TYPE)port.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
                     w.WriteEndElement();
                 }
             }
@@ -1861,12 +1860,12 @@ namespace VallaLio.Impl.VectorStar
                         if (port.HighBandCalInfo.CalExist == true)
                         {
                             DspConst.ALC_CAL_COEFFICIENTS highBand = ((AlcPort)port).HighBandSavedCal;
-                            GenerateAlcCalFileToSave(w, ref highBand, port.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
+                            GenerateAlcCalFileToSave(w, ref highBand, (DspConst.PORT_NUM_TYPE)port.PortNum, DspConst.FREQ_TYPE.HIGH_FREQ);
                         }
                         if (port.LowBandCalInfo.CalExist == true)
                         {
                             DspConst.ALC_CAL_COEFFICIENTS lowBand = ((AlcPort)port).LowBandSavedCal;
-                            GenerateAlcCalFileToSave(w, ref lowBand, port.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
+                            GenerateAlcCalFileToSave(w, ref lowBand, (DspConst.PORT_NUM_TYPE)port.PortNum, DspConst.FREQ_TYPE.LOW_FREQ);
                         }
                         w.WriteEndElement();
                     }
@@ -1957,14 +1956,14 @@ namespace VallaLio.Impl.VectorStar
                 if (port.HighBandCalInfo.CalExist == true)
                 {
                     DspConst.ALC_CAL_COEFFICIENTS coefficients = CreateNewAlcCoefficientCalStruct();
-                    GetAlcCal(port.PortNum,
+                    GetAlcCal((DspConst.PORT_NUM_TYPE)port.PortNum,
                         DspConst.FREQ_TYPE.HIGH_FREQ, ref coefficients);
                     ((AlcPort)port).HighBandSavedCal = coefficients;
                 }
                 if (port.LowBandCalInfo.CalExist == true)
                 {
                     DspConst.ALC_CAL_COEFFICIENTS coefficients = CreateNewAlcCoefficientCalStruct();
-                    GetAlcCal(port.PortNum,
+                    GetAlcCal((DspConst.PORT_NUM_TYPE)port.PortNum,
                         DspConst.FREQ_TYPE.LOW_FREQ, ref coefficients);
                     ((AlcPort)port).LowBandSavedCal = coefficients;
                 }
@@ -2796,7 +2795,7 @@ namespace VallaLio.Impl.VectorStar
                             }
 
                             HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.LOW_FREQ;
-                            HardwareController.CurrentLoadCal.Port = p.PortNum;
+                            HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)p.PortNum;
                             HardwareController.LoadCalFile(this);
 
                             status = HardwareController.CurrentLoadCal.Status;
@@ -2817,7 +2816,7 @@ namespace VallaLio.Impl.VectorStar
                             }
 
                             HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.HIGH_FREQ;
-                            HardwareController.CurrentLoadCal.Port = p.PortNum;
+                            HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)p.PortNum;
                             HardwareController.LoadCalFile(this);
 
                             status = HardwareController.CurrentLoadCal.Status;
@@ -2915,7 +2914,7 @@ namespace VallaLio.Impl.VectorStar
                                 }
 
                                 HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.LOW_FREQ;
-                                HardwareController.CurrentLoadCal.Port = p.PortNum;
+                                HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)p.PortNum;
                                 HardwareController.LoadCalFile(this);
 
                                 status = HardwareController.CurrentLoadCal.Status;
@@ -2941,7 +2940,7 @@ namespace VallaLio.Impl.VectorStar
                                 }
 
                                 HardwareController.CurrentLoadCal.FreqType = DspConst.FREQ_TYPE.HIGH_FREQ;
-                                HardwareController.CurrentLoadCal.Port = p.PortNum;
+                                HardwareController.CurrentLoadCal.Port = (DspConst.PORT_NUM_TYPE)p.PortNum;
                                 HardwareController.LoadCalFile(this);
 
                                 status = HardwareController.CurrentLoadCal.Status;

@@ -5,7 +5,7 @@ using ObneTec.VNAException;
 using System;
 using System.Runtime.CompilerServices;
 
-using RalleRa.DspConst;
+using static AC_ManagedDspTypes.DspConst;
 
 namespace VallaLio.Impl.VectorStar
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using norriVio_MT_Wrapper;
 
 using ObneTec;
 using ObneTec.PostProcessing.Calibration;

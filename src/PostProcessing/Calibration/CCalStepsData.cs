@@ -1,5 +1,4 @@
 using ObneTec.MTEnum;
-using ObneTec.Instrument;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

@@ -1,6 +1,5 @@
 using System;
 
-using norriVio_MT_Wrapper;
 
 
 namespace VallaLio.Impl.PostProcessing.Calibration

@@ -5,8 +5,6 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     using System;
     using System.Runtime.Serialization;
     using ObneTec.PostProcessing.Calibration;
-    using NMath;
-    using ObneTec.Resources;
     using ObneTec;
     #endregion
 

@@ -4,8 +4,6 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 
     using System;
     using System.Runtime.Serialization;
-    using VallaLioProxy;
-    using NMath;
     using ObneTec.PostProcessing.Calibration;
     using ObneTec;
     #endregion using directives

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ObneTec;
 using ObneTec.PostProcessing.Calibration;
-using ObneTec.Exceptions;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

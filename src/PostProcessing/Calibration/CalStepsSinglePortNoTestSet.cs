@@ -1,6 +1,4 @@
 using ObneTec.MTEnum;
-using ObneTec.Instrument;
-using NMath;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using lorbeRo_IntCommonInterfaces;
 
 using ObneTec.PostProcessing.Calibration;
 using ObneTec.PostProcessing;
-using ObneTec.Measurements;
 using ObneTec.MTEnum;
 using ObneTec;
 
-using AC_CommonInterfaces.Controls.Driver;
 
 
 namespace VallaLio.Impl.PostProcessing.Calibration

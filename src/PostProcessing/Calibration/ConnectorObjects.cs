@@ -4,7 +4,6 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     using System;
     using System.Runtime.Serialization;
     using ObneTec.PostProcessing.Calibration;
-    using ObneTec.Resources;
     
     using ObneTec;
     #endregion using directives

@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using ObneTec;
 using ObneTec.VNAException;
 using ObneTec.PostProcessing;
-using VallaLio.Impl.PostProcessing.Cal;
 using VallaLio.Impl.ActionClass;
 using VallaLio.Impl;
 namespace VallaLio.Impl.PostProcessing.Calibration

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using VallaLio.Impl.CalibrationHelperClasses;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

@@ -8,7 +8,6 @@ using ObneTec.PostProcessing.Calibration;
 using ObneTec.PostProcessing;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;
-using NMathFunPrototypes;
 using ObneTec;
 using CenterSpace.NMath.Core;
 

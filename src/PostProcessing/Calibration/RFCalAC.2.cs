@@ -1,10 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
-using TRConstants;
-using CommonUtility;
-using VNAException;
-using VallaLioRemote;
+using ObneTec.VNAException;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
 

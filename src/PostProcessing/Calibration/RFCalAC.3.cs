@@ -481,7 +481,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             {
                 // err starts as Fail, so an exception thrown by the assurance run is also reported
                 // to the user as an assurance failure.
-                err = BaseCal.PerformAssurance();
+                err = (CalStatus)BaseCal.PerformAssurance();
             }
             catch (Exception ex)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Diagnostics;
-using VallaLio.Impl.Handler;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.Sweep;
@@ -10,7 +9,6 @@ using ObneTec.VNAException;
 using ObneTec.Utilities;
 using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl.Sweep;
-using VallaLio.Impl.Utilities;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {
@@ -279,7 +277,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             InStepTarget = DefaultStepTarget;
             InStepCount = InStepTarget;
             // Overwrites the REORIENT placeholder with the orientation found from the module.
-            testorientation = BaseCal.TestOrientation();
+            testorientation = (ACOrient)BaseCal.TestOrientation();
 
             // Restore to previous setting
             if (CommonRFStructures.IsInSegSweep())

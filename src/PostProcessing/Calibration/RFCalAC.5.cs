@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Threading;
-using MTEnum = ObneTec.MTEnum;
-using VNAException = ObneTec.VNAException;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

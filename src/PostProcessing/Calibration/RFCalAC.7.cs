@@ -10,7 +10,6 @@ using ObneTec.Utilities;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;
-using ClassCollection;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 

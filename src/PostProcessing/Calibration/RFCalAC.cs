@@ -5,12 +5,10 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using CenterSpace.NMath.Core;
-using NMathWrapper;
 
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
-using MtELWrapper = ObneTec.MtELWrapper;
 
 using AC_SerialIO;
 

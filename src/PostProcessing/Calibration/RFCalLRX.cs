@@ -7,7 +7,6 @@ using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
 
-using MTELogging = ObneTec.MTEventLogging;
 
 using Rendalor.Calibration;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ObneTec.PostProcessing.Calibration;
-using ObneTec.StimulusResponse;
 using System.Runtime.Serialization;
 using ObneTec.MTEnum;
 using Rendalor.Calibration;

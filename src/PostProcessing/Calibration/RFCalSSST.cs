@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec;
 using Rendalor.Calibration;
-using RTMemWrapper;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

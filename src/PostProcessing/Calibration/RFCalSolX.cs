@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Rendalor.Calibration;
-using Rendalor.Utility.CheckNull;
 
 using ObneTec;
 using ObneTec.PostProcessing.Calibration;
-using ObneTec.PostProcessing.TestResult;
-using ObneTec.ConfigFile;
 using ObneTec.MTEnum;
 
-using MTUtility;
 
 using System.Runtime.Serialization;
 using System.Runtime.InteropServices;

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ObneTec;
 using ObneTec.PostProcessing.Calibration;
-using MTEnum = ObneTec.MTEnum;
 
 #endregion
 

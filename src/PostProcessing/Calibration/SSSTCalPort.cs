@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec;
-using EventLogWrapper;
-using Validation;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using ObneTec.PostProcessing.Calibration;
-using EventLogWrapper;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

@@ -1,10 +1,8 @@
 #region Using Directives
 
 using System;
-using MTEnum = ObneTec.MTEnum;
 using ObneTec;
 using ObneTec.PostProcessing.Calibration;
-using caltaTo;
 
 
 

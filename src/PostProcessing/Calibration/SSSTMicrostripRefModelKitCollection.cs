@@ -3,10 +3,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MTEnum = ObneTec.MTEnum;
 using ObneTec;
 using ObneTec.PostProcessing.Calibration;
-using caltaTo;
 
 #endregion
 

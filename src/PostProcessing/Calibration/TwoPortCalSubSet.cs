@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using VallaLio.Impl.CalibrationHelperClasses;
-using ObneTec.Implementation;
 
 namespace VallaLio.Impl.PostProcessing.Calibration
 {

@@ -5,7 +5,7 @@ using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec.Utilities;
 using CenterSpace.NMath.Core;
-using static VallaLio.Impl.Utilities.MtELWrapper;
+using static VallaLio.Impl.MtELWrapper;
 using static ObneTec.MTEnum.ACType;
 using static ObneTec.MTEnum.SparamTableEnum;
 using static ObneTec.MTEnum.TraceEnum;

@@ -1,0 +1,1210 @@
+namespace ObneTec.MTEnum
+{
+    #region Channels, sweeps and ports
+
+    /// <summary>The averaging type values.</summary>
+    public enum AveragingTypeEnum
+    {
+        /// <summary>Epoch.</summary>
+        Epoch,
+        /// <summary>IFBW.</summary>
+        IFBW,
+        /// <summary>kFRPP.</summary>
+        kFRPP,
+        /// <summary>kFRSS.</summary>
+        kFRSS,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>OnePointSmoothing.</summary>
+        OnePointSmoothing,
+        /// <summary>POINT_BY_POINT.</summary>
+        POINT_BY_POINT,
+        /// <summary>Reduction.</summary>
+        Reduction,
+        /// <summary>Sweep.</summary>
+        Sweep,
+        /// <summary>SWEEP_BY_SWEEP.</summary>
+        SWEEP_BY_SWEEP
+    }
+
+    /// <summary>The channel values.</summary>
+    public enum ChannelEnum
+    {
+        /// <summary>AC_EMPTY.</summary>
+        AC_EMPTY = 0,
+        /// <summary>C_1.</summary>
+        C_1 = 0,
+        /// <summary>Ch1.</summary>
+        Ch1 = 0,
+        /// <summary>CH1.</summary>
+        CH1 = 0,
+        /// <summary>Ch_1.</summary>
+        Ch_1 = 0,
+        /// <summary>ChA.</summary>
+        ChA = 0,
+        /// <summary>Chan1.</summary>
+        Chan1 = 0,
+        /// <summary>CHAN_1.</summary>
+        CHAN_1 = 0,
+        /// <summary>Channel1.</summary>
+        Channel1 = 0,
+        /// <summary>channel1.</summary>
+        channel1 = 0,
+        /// <summary>Channel_1.</summary>
+        Channel_1 = 0,
+        /// <summary>CHANNEL_1.</summary>
+        CHANNEL_1 = 0,
+        /// <summary>Form1.</summary>
+        Form1 = 0,
+        /// <summary>One.</summary>
+        One = 0,
+        /// <summary>Port1.</summary>
+        Port1 = 0,
+        /// <summary>tsenmChannelOne.</summary>
+        tsenmChannelOne = 0,
+        /// <summary>C_2.</summary>
+        C_2 = 1,
+        /// <summary>Ch2.</summary>
+        Ch2 = 1,
+        /// <summary>Chan2.</summary>
+        Chan2 = 1,
+        /// <summary>Channel2.</summary>
+        Channel2 = 1,
+        /// <summary>Channel_2.</summary>
+        Channel_2 = 1,
+        /// <summary>tsenmChannelTwo.</summary>
+        tsenmChannelTwo = 1,
+        /// <summary>C_3.</summary>
+        C_3 = 2,
+        /// <summary>Ch3.</summary>
+        Ch3 = 2,
+        /// <summary>tsenmChannelThree.</summary>
+        tsenmChannelThree = 2,
+        /// <summary>C_4.</summary>
+        C_4 = 3,
+        /// <summary>Ch4.</summary>
+        Ch4 = 3,
+        /// <summary>tsenmChannelFour.</summary>
+        tsenmChannelFour = 3,
+        /// <summary>C_5.</summary>
+        C_5 = 4,
+        /// <summary>tsenmChannelFive.</summary>
+        tsenmChannelFive = 4,
+        /// <summary>C_6.</summary>
+        C_6 = 5,
+        /// <summary>Ch6.</summary>
+        Ch6 = 5,
+        /// <summary>tsenmChannelSix.</summary>
+        tsenmChannelSix = 5,
+        /// <summary>C_7.</summary>
+        C_7 = 6,
+        /// <summary>tsenmChannelSeven.</summary>
+        tsenmChannelSeven = 6,
+        /// <summary>C_8.</summary>
+        C_8 = 7,
+        /// <summary>Ch8.</summary>
+        Ch8 = 7,
+        /// <summary>tsenmChannelEight.</summary>
+        tsenmChannelEight = 7,
+        /// <summary>C_9.</summary>
+        C_9 = 8,
+        /// <summary>Ch9.</summary>
+        Ch9 = 8,
+        /// <summary>tsenmChannelNine.</summary>
+        tsenmChannelNine = 8,
+        /// <summary>C_10.</summary>
+        C_10 = 9,
+        /// <summary>Ch10.</summary>
+        Ch10 = 9,
+        /// <summary>tsenmChannelTen.</summary>
+        tsenmChannelTen = 9,
+        /// <summary>C_11.</summary>
+        C_11 = 10,
+        /// <summary>tsenmChannelEleven.</summary>
+        tsenmChannelEleven = 10,
+        /// <summary>C_12.</summary>
+        C_12 = 11,
+        /// <summary>Ch12.</summary>
+        Ch12 = 11,
+        /// <summary>tsenmChannelTwelve.</summary>
+        tsenmChannelTwelve = 11,
+        /// <summary>C_13.</summary>
+        C_13 = 12,
+        /// <summary>tsenmChannelThirteen.</summary>
+        tsenmChannelThirteen = 12,
+        /// <summary>C_14.</summary>
+        C_14 = 13,
+        /// <summary>tsenmChannelFourteen.</summary>
+        tsenmChannelFourteen = 13,
+        /// <summary>C_15.</summary>
+        C_15 = 14,
+        /// <summary>tsenmChannelFifteen.</summary>
+        tsenmChannelFifteen = 14,
+        /// <summary>C_16.</summary>
+        C_16 = 15,
+        /// <summary>Ch16.</summary>
+        Ch16 = 15,
+        /// <summary>tsenmChannelSixteen.</summary>
+        tsenmChannelSixteen = 15,
+        /// <summary>Count.</summary>
+        Count = 16,
+        /// <summary>MaxNumOfChannel.</summary>
+        MaxNumOfChannel = 16,
+        /// <summary>NumberChannelMax.</summary>
+        NumberChannelMax = 16,
+        /// <summary>All.</summary>
+        All = 17,
+        /// <summary>Both.</summary>
+        Both = 18,
+        /// <summary>CH_ALL.</summary>
+        CH_ALL = 19,
+        /// <summary>ChannelIter.</summary>
+        ChannelIter = 20,
+        /// <summary>ChannelNone.</summary>
+        ChannelNone = 21,
+        /// <summary>Common.</summary>
+        Common = 22,
+        /// <summary>LocalPortExtensionChannel.</summary>
+        LocalPortExtensionChannel = 23,
+        /// <summary>NA.</summary>
+        NA = 24,
+        /// <summary>None.</summary>
+        None = 25,
+        /// <summary>ServiceChannel.</summary>
+        ServiceChannel = 26,
+        /// <summary>System.</summary>
+        System = 27,
+        /// <summary>UNAVAILABLE_CHANNEL.</summary>
+        UNAVAILABLE_CHANNEL = 28
+    }
+
+    /// <summary>The channel state values.</summary>
+    public enum ChannelStateEnum
+    {
+        /// <summary>CAL.</summary>
+        CAL,
+        /// <summary>Cal1Port.</summary>
+        Cal1Port,
+        /// <summary>CalConfidenceCheck.</summary>
+        CalConfidenceCheck,
+        /// <summary>Calibrating.</summary>
+        Calibrating,
+        /// <summary>CalibratingState.</summary>
+        CalibratingState,
+        /// <summary>CalInProgress.</summary>
+        CalInProgress,
+        /// <summary>Holding.</summary>
+        Holding,
+        /// <summary>INITIALIZED.</summary>
+        INITIALIZED,
+        /// <summary>IntermediateState.</summary>
+        IntermediateState,
+        /// <summary>MEAS.</summary>
+        MEAS,
+        /// <summary>Measurement.</summary>
+        Measurement,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>PreDataSweep.</summary>
+        PreDataSweep,
+        /// <summary>ReadyToMeasure.</summary>
+        ReadyToMeasure,
+        /// <summary>Sweeping.</summary>
+        Sweeping,
+        /// <summary>Troubleshooting.</summary>
+        Troubleshooting,
+        /// <summary>Uninitialized.</summary>
+        Uninitialized
+    }
+
+    /// <summary>The freq mode values.</summary>
+    public enum FreqMode
+    {
+        /// <summary>GHz.</summary>
+        GHz,
+        /// <summary>GHZ.</summary>
+        GHZ,
+        /// <summary>Hz.</summary>
+        Hz,
+        /// <summary>HZ.</summary>
+        HZ,
+        /// <summary>kHz.</summary>
+        kHz,
+        /// <summary>KHZ.</summary>
+        KHZ,
+        /// <summary>KHz.</summary>
+        KHz,
+        /// <summary>MHz.</summary>
+        MHz,
+        /// <summary>MHZ.</summary>
+        MHZ,
+        /// <summary>Prim.</summary>
+        Prim,
+        /// <summary>StartStop.</summary>
+        StartStop
+    }
+
+    /// <summary>The hold function values.</summary>
+    public enum HoldFunctionEnum
+    {
+        /// <summary>Channel.</summary>
+        Channel,
+        /// <summary>CONT.</summary>
+        CONT,
+        /// <summary>ContContinue.</summary>
+        ContContinue,
+        /// <summary>Continue.</summary>
+        Continue,
+        /// <summary>ContinueChannel.</summary>
+        ContinueChannel,
+        /// <summary>Continuous.</summary>
+        Continuous,
+        /// <summary>GetNextSweep.</summary>
+        GetNextSweep,
+        /// <summary>Held.</summary>
+        Held,
+        /// <summary>Hold.</summary>
+        Hold,
+        /// <summary>hold.</summary>
+        hold,
+        /// <summary>HoldChannel.</summary>
+        HoldChannel,
+        /// <summary>HoldMeasure.</summary>
+        HoldMeasure,
+        /// <summary>HoldPerPoint.</summary>
+        HoldPerPoint,
+        /// <summary>HoldSingleSweep.</summary>
+        HoldSingleSweep,
+        /// <summary>ManualHold.</summary>
+        ManualHold,
+        /// <summary>None.</summary>
+        None,
+        /// <summary>Off.</summary>
+        Off,
+        /// <summary>On.</summary>
+        On,
+        /// <summary>Read.</summary>
+        Read,
+        /// <summary>Replace.</summary>
+        Replace,
+        /// <summary>SINGLE.</summary>
+        SINGLE,
+        /// <summary>Single.</summary>
+        Single,
+        /// <summary>SINGLE_HOLD.</summary>
+        SINGLE_HOLD,
+        /// <summary>SingleSweep.</summary>
+        SingleSweep,
+        /// <summary>singleSweep.</summary>
+        singleSweep,
+        /// <summary>Smoothing.</summary>
+        Smoothing,
+        /// <summary>Standard.</summary>
+        Standard,
+        /// <summary>Sweeps.</summary>
+        Sweeps,
+        /// <summary>TriggerHold.</summary>
+        TriggerHold,
+        /// <summary>unhold.</summary>
+        unhold
+    }
+
+    /// <summary>The ifbw values.</summary>
+    public enum IFBWEnum
+    {
+        /// <summary>E_1HZ.</summary>
+        E_1HZ,
+        /// <summary>E_1KHZ.</summary>
+        E_1KHZ,
+        /// <summary>E_1MHZ.</summary>
+        E_1MHZ,
+        /// <summary>E_3HZ.</summary>
+        E_3HZ,
+        /// <summary>E_3KHZ.</summary>
+        E_3KHZ,
+        /// <summary>E_5HZ.</summary>
+        E_5HZ,
+        /// <summary>E_5KHZ.</summary>
+        E_5KHZ,
+        /// <summary>E_7HZ.</summary>
+        E_7HZ,
+        /// <summary>E_7KHZ.</summary>
+        E_7KHZ,
+        /// <summary>E_10HZ.</summary>
+        E_10HZ,
+        /// <summary>E_10KHZ.</summary>
+        E_10KHZ,
+        /// <summary>E_30HZ.</summary>
+        E_30HZ,
+        /// <summary>E_30KHZ.</summary>
+        E_30KHZ,
+        /// <summary>E_50HZ.</summary>
+        E_50HZ,
+        /// <summary>E_50KHZ.</summary>
+        E_50KHZ,
+        /// <summary>E_70HZ.</summary>
+        E_70HZ,
+        /// <summary>E_70KHZ.</summary>
+        E_70KHZ,
+        /// <summary>E_100HZ.</summary>
+        E_100HZ,
+        /// <summary>E_100KHZ.</summary>
+        E_100KHZ,
+        /// <summary>E_300HZ.</summary>
+        E_300HZ,
+        /// <summary>E_300KHZ.</summary>
+        E_300KHZ,
+        /// <summary>E_500HZ.</summary>
+        E_500HZ,
+        /// <summary>E_500KHZ.</summary>
+        E_500KHZ,
+        /// <summary>E_700HZ.</summary>
+        E_700HZ,
+        /// <summary>E_700KHZ.</summary>
+        E_700KHZ,
+        /// <summary>FBW_1Khz.</summary>
+        FBW_1Khz,
+        /// <summary>Hz1.</summary>
+        Hz1,
+        /// <summary>Hz3.</summary>
+        Hz3,
+        /// <summary>Hz5.</summary>
+        Hz5,
+        /// <summary>Hz7.</summary>
+        Hz7,
+        /// <summary>Hz10.</summary>
+        Hz10,
+        /// <summary>Hz30.</summary>
+        Hz30,
+        /// <summary>Hz50.</summary>
+        Hz50,
+        /// <summary>Hz70.</summary>
+        Hz70,
+        /// <summary>Hz100.</summary>
+        Hz100,
+        /// <summary>Hz300.</summary>
+        Hz300,
+        /// <summary>Hz500.</summary>
+        Hz500,
+        /// <summary>Hz700.</summary>
+        Hz700,
+        /// <summary>HzTo1kHz.</summary>
+        HzTo1kHz,
+        /// <summary>HzTo1MHz.</summary>
+        HzTo1MHz,
+        /// <summary>HzTo3kHz.</summary>
+        HzTo3kHz,
+        /// <summary>HzTo5kHz.</summary>
+        HzTo5kHz,
+        /// <summary>HzTo7kHz.</summary>
+        HzTo7kHz,
+        /// <summary>HzTo10kHz.</summary>
+        HzTo10kHz,
+        /// <summary>HzTo30kHz.</summary>
+        HzTo30kHz,
+        /// <summary>HzTo50kHz.</summary>
+        HzTo50kHz,
+        /// <summary>HzTo70kHz.</summary>
+        HzTo70kHz,
+        /// <summary>HzTo100kHz.</summary>
+        HzTo100kHz,
+        /// <summary>HzTo300kHz.</summary>
+        HzTo300kHz,
+        /// <summary>HzTo500kHz.</summary>
+        HzTo500kHz,
+        /// <summary>HzTo700kHz.</summary>
+        HzTo700kHz,
+        /// <summary>IFBW1MHz.</summary>
+        IFBW1MHz,
+        /// <summary>IFBW100KHz.</summary>
+        IFBW100KHz,
+        /// <summary>IFBW_1.</summary>
+        IFBW_1,
+        /// <summary>IFBW_1Hz.</summary>
+        IFBW_1Hz,
+        /// <summary>IFBW_1kHz.</summary>
+        IFBW_1kHz,
+        /// <summary>IFBW_1KHz.</summary>
+        IFBW_1KHz,
+        /// <summary>IFBW_3.</summary>
+        IFBW_3,
+        /// <summary>IFBW_3Hz.</summary>
+        IFBW_3Hz,
+        /// <summary>IFBW_3kHz.</summary>
+        IFBW_3kHz,
+        /// <summary>IFBW_5Hz.</summary>
+        IFBW_5Hz,
+        /// <summary>IFBW_5kHz.</summary>
+        IFBW_5kHz,
+        /// <summary>IFBW_7Hz.</summary>
+        IFBW_7Hz,
+        /// <summary>IFBW_7kHz.</summary>
+        IFBW_7kHz,
+        /// <summary>IFBW_10.</summary>
+        IFBW_10,
+        /// <summary>IFBW_10Hz.</summary>
+        IFBW_10Hz,
+        /// <summary>IFBW_10kHz.</summary>
+        IFBW_10kHz,
+        /// <summary>IFBW_30Hz.</summary>
+        IFBW_30Hz,
+        /// <summary>IFBW_30kHz.</summary>
+        IFBW_30kHz,
+        /// <summary>IFBW_50Hz.</summary>
+        IFBW_50Hz,
+        /// <summary>IFBW_50kHz.</summary>
+        IFBW_50kHz,
+        /// <summary>IFBW_70Hz.</summary>
+        IFBW_70Hz,
+        /// <summary>IFBW_70kHz.</summary>
+        IFBW_70kHz,
+        /// <summary>IFBW_100Hz.</summary>
+        IFBW_100Hz,
+        /// <summary>IFBW_100kHz.</summary>
+        IFBW_100kHz,
+        /// <summary>IFBW_300Hz.</summary>
+        IFBW_300Hz,
+        /// <summary>IFBW_300kHz.</summary>
+        IFBW_300kHz,
+        /// <summary>IFBW_500Hz.</summary>
+        IFBW_500Hz,
+        /// <summary>IFBW_500kHz.</summary>
+        IFBW_500kHz,
+        /// <summary>IFBW_700Hz.</summary>
+        IFBW_700Hz,
+        /// <summary>IFBW_700kHz.</summary>
+        IFBW_700kHz,
+        /// <summary>IFBW_1000kHz.</summary>
+        IFBW_1000kHz,
+        /// <summary>IFBW_30000.</summary>
+        IFBW_30000,
+        /// <summary>IFBW_100000.</summary>
+        IFBW_100000,
+        /// <summary>IFBW_500000.</summary>
+        IFBW_500000,
+        /// <summary>IFBW_FIFTY.</summary>
+        IFBW_FIFTY,
+        /// <summary>IFBW_FIFTY_KHZ.</summary>
+        IFBW_FIFTY_KHZ,
+        /// <summary>IFBW_FIVE.</summary>
+        IFBW_FIVE,
+        /// <summary>IFBW_FIVE_HUNDRED.</summary>
+        IFBW_FIVE_HUNDRED,
+        /// <summary>IFBW_FIVE_HUNDRED_KHZ.</summary>
+        IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>IFBW_FIVE_KHZ.</summary>
+        IFBW_FIVE_KHZ,
+        /// <summary>IFBW_ONE.</summary>
+        IFBW_ONE,
+        /// <summary>IFBW_ONE_HUNDRED.</summary>
+        IFBW_ONE_HUNDRED,
+        /// <summary>IFBW_ONE_HUNDRED_KHZ.</summary>
+        IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>IFBW_ONE_KHZ.</summary>
+        IFBW_ONE_KHZ,
+        /// <summary>IFBW_ONE_MHZ.</summary>
+        IFBW_ONE_MHZ,
+        /// <summary>IFBW_SEVEN.</summary>
+        IFBW_SEVEN,
+        /// <summary>IFBW_SEVEN_HUNDRED.</summary>
+        IFBW_SEVEN_HUNDRED,
+        /// <summary>IFBW_SEVEN_HUNDRED_KHZ.</summary>
+        IFBW_SEVEN_HUNDRED_KHZ,
+        /// <summary>IFBW_SEVEN_KHZ.</summary>
+        IFBW_SEVEN_KHZ,
+        /// <summary>IFBW_SEVENTY.</summary>
+        IFBW_SEVENTY,
+        /// <summary>IFBW_SEVENTY_KHZ.</summary>
+        IFBW_SEVENTY_KHZ,
+        /// <summary>IFBW_TEN.</summary>
+        IFBW_TEN,
+        /// <summary>IFBW_TEN_KHZ.</summary>
+        IFBW_TEN_KHZ,
+        /// <summary>IFBW_THIRTY.</summary>
+        IFBW_THIRTY,
+        /// <summary>IFBW_THIRTY_KHZ.</summary>
+        IFBW_THIRTY_KHZ,
+        /// <summary>IFBW_THREE.</summary>
+        IFBW_THREE,
+        /// <summary>IFBW_THREE_HUNDRED.</summary>
+        IFBW_THREE_HUNDRED,
+        /// <summary>IFBW_THREE_HUNDRED_KHZ.</summary>
+        IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>IFBW_THREE_KHZ.</summary>
+        IFBW_THREE_KHZ,
+        /// <summary>kIFBW1.</summary>
+        kIFBW1,
+        /// <summary>kIFBW1KHZ.</summary>
+        kIFBW1KHZ,
+        /// <summary>kIFBW3.</summary>
+        kIFBW3,
+        /// <summary>kIFBW3KHZ.</summary>
+        kIFBW3KHZ,
+        /// <summary>kIFBW10.</summary>
+        kIFBW10,
+        /// <summary>kIFBW30.</summary>
+        kIFBW30,
+        /// <summary>kIFBW50_10labs.</summary>
+        kIFBW50_10labs,
+        /// <summary>kIFBW70_10labs.</summary>
+        kIFBW70_10labs,
+        /// <summary>kIFBW100.</summary>
+        kIFBW100,
+        /// <summary>kIFBW300.</summary>
+        kIFBW300,
+        /// <summary>kIFBW500_10labs.</summary>
+        kIFBW500_10labs,
+        /// <summary>kIFBW700_30labs.</summary>
+        kIFBW700_30labs,
+        /// <summary>kISBW1_3labs.</summary>
+        kISBW1_3labs,
+        /// <summary>kISBW2_3labs.</summary>
+        kISBW2_3labs,
+        /// <summary>kWBW1MHZ.</summary>
+        kWBW1MHZ,
+        /// <summary>kWBW5KHZ_3labs.</summary>
+        kWBW5KHZ_3labs,
+        /// <summary>kWBW7KHZ_3labs.</summary>
+        kWBW7KHZ_3labs,
+        /// <summary>kWBW10KHZ.</summary>
+        kWBW10KHZ,
+        /// <summary>kWBW30KHZ.</summary>
+        kWBW30KHZ,
+        /// <summary>kWBW50KHZ_10labs.</summary>
+        kWBW50KHZ_10labs,
+        /// <summary>kWBW70KHZ_10labs.</summary>
+        kWBW70KHZ_10labs,
+        /// <summary>kWBW100KHZ.</summary>
+        kWBW100KHZ,
+        /// <summary>kWBW300KHZ.</summary>
+        kWBW300KHZ,
+        /// <summary>kWBW500KHZ_10labs.</summary>
+        kWBW500KHZ_10labs,
+        /// <summary>kWBW700KHZ_30labs.</summary>
+        kWBW700KHZ_30labs,
+        /// <summary>SMALL.</summary>
+        SMALL
+    }
+
+    /// <summary>The measure sweep values.</summary>
+    public enum MeasureSweep
+    {
+        /// <summary>BoundSweep.</summary>
+        BoundSweep,
+        /// <summary>Fourth.</summary>
+        Fourth,
+        /// <summary>HighFrequency.</summary>
+        HighFrequency,
+        /// <summary>LowFrequency.</summary>
+        LowFrequency,
+        /// <summary>MEASURE.</summary>
+        MEASURE,
+        /// <summary>SWEEP.</summary>
+        SWEEP,
+        /// <summary>Sweep0.</summary>
+        Sweep0,
+        /// <summary>Sweep1.</summary>
+        Sweep1,
+        /// <summary>Sweep2.</summary>
+        Sweep2,
+        /// <summary>Sweep3.</summary>
+        Sweep3,
+        /// <summary>Sweep4.</summary>
+        Sweep4,
+        /// <summary>Sweep5.</summary>
+        Sweep5,
+        /// <summary>Sweep6.</summary>
+        Sweep6,
+        /// <summary>Sweep7.</summary>
+        Sweep7,
+        /// <summary>Sweep8.</summary>
+        Sweep8,
+        /// <summary>Sweep9.</summary>
+        Sweep9,
+        /// <summary>Sweep10.</summary>
+        Sweep10,
+        /// <summary>Sweep11.</summary>
+        Sweep11,
+        /// <summary>Sweep12.</summary>
+        Sweep12,
+        /// <summary>Sweep13.</summary>
+        Sweep13,
+        /// <summary>Sweep14.</summary>
+        Sweep14,
+        /// <summary>Sweep15.</summary>
+        Sweep15,
+        /// <summary>SweepNone.</summary>
+        SweepNone,
+        /// <summary>Third.</summary>
+        Third
+    }
+
+    /// <summary>The port number values.</summary>
+    public enum PortNumberEnum
+    {
+        /// <summary>ePort0.</summary>
+        ePort0 = 0,
+        /// <summary>EPort1.</summary>
+        EPort1 = 0,
+        /// <summary>ePortOne.</summary>
+        ePortOne = 0,
+        /// <summary>First.</summary>
+        First = 0,
+        /// <summary>One.</summary>
+        One = 0,
+        /// <summary>p1.</summary>
+        p1 = 0,
+        /// <summary>P1.</summary>
+        P1 = 0,
+        /// <summary>Port0.</summary>
+        Port0 = 0,
+        /// <summary>Port1.</summary>
+        Port1 = 0,
+        /// <summary>PORT1.</summary>
+        PORT1 = 0,
+        /// <summary>port1.</summary>
+        port1 = 0,
+        /// <summary>Port_0.</summary>
+        Port_0 = 0,
+        /// <summary>PORT_0.</summary>
+        PORT_0 = 0,
+        /// <summary>Port_1.</summary>
+        Port_1 = 0,
+        /// <summary>PORT_A.</summary>
+        PORT_A = 0,
+        /// <summary>PORT_ONE.</summary>
+        PORT_ONE = 0,
+        /// <summary>PortA.</summary>
+        PortA = 0,
+        /// <summary>PortNum1.</summary>
+        PortNum1 = 0,
+        /// <summary>PortNumA.</summary>
+        PortNumA = 0,
+        /// <summary>PortOne.</summary>
+        PortOne = 0,
+        /// <summary>Receiver_A.</summary>
+        Receiver_A = 0,
+        /// <summary>Src1.</summary>
+        Src1 = 0,
+        /// <summary>testPortOne.</summary>
+        testPortOne = 0,
+        /// <summary>ePort1.</summary>
+        ePort1 = 1,
+        /// <summary>ePortTwo.</summary>
+        ePortTwo = 1,
+        /// <summary>Ext_B.</summary>
+        Ext_B = 1,
+        /// <summary>p2.</summary>
+        p2 = 1,
+        /// <summary>P2.</summary>
+        P2 = 1,
+        /// <summary>Port2.</summary>
+        Port2 = 1,
+        /// <summary>PORT2.</summary>
+        PORT2 = 1,
+        /// <summary>port2.</summary>
+        port2 = 1,
+        /// <summary>PORT_1.</summary>
+        PORT_1 = 1,
+        /// <summary>Port_2.</summary>
+        Port_2 = 1,
+        /// <summary>PORT_B.</summary>
+        PORT_B = 1,
+        /// <summary>PortB.</summary>
+        PortB = 1,
+        /// <summary>PortNum2.</summary>
+        PortNum2 = 1,
+        /// <summary>PortNumB.</summary>
+        PortNumB = 1,
+        /// <summary>PortTwo.</summary>
+        PortTwo = 1,
+        /// <summary>Second.</summary>
+        Second = 1,
+        /// <summary>Src2.</summary>
+        Src2 = 1,
+        /// <summary>testPortTwo.</summary>
+        testPortTwo = 1,
+        /// <summary>ePort2.</summary>
+        ePort2 = 2,
+        /// <summary>EPort3.</summary>
+        EPort3 = 2,
+        /// <summary>ePortThree.</summary>
+        ePortThree = 2,
+        /// <summary>p3.</summary>
+        p3 = 2,
+        /// <summary>P3.</summary>
+        P3 = 2,
+        /// <summary>Port3.</summary>
+        Port3 = 2,
+        /// <summary>PORT3.</summary>
+        PORT3 = 2,
+        /// <summary>port3.</summary>
+        port3 = 2,
+        /// <summary>PORT_2.</summary>
+        PORT_2 = 2,
+        /// <summary>Port_3.</summary>
+        Port_3 = 2,
+        /// <summary>PortC.</summary>
+        PortC = 2,
+        /// <summary>PortNum3.</summary>
+        PortNum3 = 2,
+        /// <summary>testPortThree.</summary>
+        testPortThree = 2,
+        /// <summary>ePort3.</summary>
+        ePort3 = 3,
+        /// <summary>EPort4.</summary>
+        EPort4 = 3,
+        /// <summary>ePortFour.</summary>
+        ePortFour = 3,
+        /// <summary>p4.</summary>
+        p4 = 3,
+        /// <summary>P4.</summary>
+        P4 = 3,
+        /// <summary>Port4.</summary>
+        Port4 = 3,
+        /// <summary>PORT4.</summary>
+        PORT4 = 3,
+        /// <summary>port4.</summary>
+        port4 = 3,
+        /// <summary>PORT_3.</summary>
+        PORT_3 = 3,
+        /// <summary>PORT_FOUR.</summary>
+        PORT_FOUR = 3,
+        /// <summary>PortD.</summary>
+        PortD = 3,
+        /// <summary>PortNum4.</summary>
+        PortNum4 = 3,
+        /// <summary>testPortFour.</summary>
+        testPortFour = 3,
+        /// <summary>PORT_4.</summary>
+        PORT_4 = 4,
+        /// <summary>PORT_E.</summary>
+        PORT_E = 4,
+        /// <summary>PortE.</summary>
+        PortE = 4,
+        /// <summary>ePort5.</summary>
+        ePort5 = 5,
+        /// <summary>NumberPortsMax.</summary>
+        NumberPortsMax = 6,
+        /// <summary>Select.</summary>
+        Select = 6,
+        /// <summary>AuxPort1.</summary>
+        AuxPort1 = 7,
+        /// <summary>AuxPort2.</summary>
+        AuxPort2 = 8,
+        /// <summary>BOTH_PORT.</summary>
+        BOTH_PORT = 9,
+        /// <summary>E_1.</summary>
+        E_1 = 10,
+        /// <summary>E_2.</summary>
+        E_2 = 11,
+        /// <summary>E_3.</summary>
+        E_3 = 12,
+        /// <summary>E_4.</summary>
+        E_4 = 13,
+        /// <summary>Empty.</summary>
+        Empty = 14,
+        /// <summary>Invalid.</summary>
+        Invalid = 15,
+        /// <summary>MULTI_PORT.</summary>
+        MULTI_PORT = 16,
+        /// <summary>NO_PORT.</summary>
+        NO_PORT = 17,
+        /// <summary>NONE.</summary>
+        NONE = 18,
+        /// <summary>NotSupported.</summary>
+        NotSupported = 19,
+        /// <summary>PN_1.</summary>
+        PN_1 = 20,
+        /// <summary>PN_3.</summary>
+        PN_3 = 21,
+        /// <summary>Port1_1stParam.</summary>
+        Port1_1stParam = 22,
+        /// <summary>Port2_2ndParam.</summary>
+        Port2_2ndParam = 23,
+        /// <summary>Port5_1st3Port.</summary>
+        Port5_1st3Port = 24,
+        /// <summary>Port5_2nd3Port.</summary>
+        Port5_2nd3Port = 25,
+        /// <summary>PORT_PHYSICAL_1.</summary>
+        PORT_PHYSICAL_1 = 26,
+        /// <summary>PORT_PHYSICAL_2.</summary>
+        PORT_PHYSICAL_2 = 27,
+        /// <summary>PortX.</summary>
+        PortX = 28,
+        /// <summary>PortY.</summary>
+        PortY = 29,
+        /// <summary>R1.</summary>
+        R1 = 30,
+        /// <summary>R2.</summary>
+        R2 = 31,
+        /// <summary>Undefined.</summary>
+        Undefined = 32,
+        /// <summary>UNDEFINED0.</summary>
+        UNDEFINED0 = 33,
+        /// <summary>UNKNOWN.</summary>
+        UNKNOWN = 34,
+        /// <summary>UNKNOWN_PORT.</summary>
+        UNKNOWN_PORT = 35,
+        /// <summary>Unused.</summary>
+        Unused = 36
+    }
+
+    /// <summary>The range type values.</summary>
+    public enum RangeType
+    {
+        /// <summary>CENTER.</summary>
+        CENTER,
+        /// <summary>SPAN.</summary>
+        SPAN,
+        /// <summary>Start.</summary>
+        Start,
+        /// <summary>START.</summary>
+        START,
+        /// <summary>Stop.</summary>
+        Stop,
+        /// <summary>STOP.</summary>
+        STOP
+    }
+
+    /// <summary>The seg sweep type values.</summary>
+    public enum SegSweepType
+    {
+        /// <summary>DISCRETE_FREQ_SWEEP.</summary>
+        DISCRETE_FREQ_SWEEP,
+        /// <summary>EachIndex.</summary>
+        EachIndex,
+        /// <summary>EachPoint.</summary>
+        EachPoint,
+        /// <summary>Error_No_Seg_Sweep.</summary>
+        Error_No_Seg_Sweep,
+        /// <summary>FREQ_BASED.</summary>
+        FREQ_BASED,
+        /// <summary>FreqBased.</summary>
+        FreqBased,
+        /// <summary>FreqBasedSS.</summary>
+        FreqBasedSS,
+        /// <summary>FreqSweep.</summary>
+        FreqSweep,
+        /// <summary>FrequencyBased.</summary>
+        FrequencyBased,
+        /// <summary>FrequencySweep.</summary>
+        FrequencySweep,
+        /// <summary>Index.</summary>
+        Index,
+        /// <summary>INDEX_BASED.</summary>
+        INDEX_BASED,
+        /// <summary>IndexBased.</summary>
+        IndexBased,
+        /// <summary>IndexBasedSegSweep.</summary>
+        IndexBasedSegSweep,
+        /// <summary>IndexSweep.</summary>
+        IndexSweep,
+        /// <summary>LINEAR.</summary>
+        LINEAR,
+        /// <summary>LOG.</summary>
+        LOG,
+        /// <summary>POINT_SWEEP.</summary>
+        POINT_SWEEP,
+        /// <summary>SegmentedIPSweep.</summary>
+        SegmentedIPSweep
+    }
+
+    /// <summary>The sweep delay type values.</summary>
+    public enum SweepDelayType
+    {
+        /// <summary>Delay.</summary>
+        Delay,
+        /// <summary>Delay_Ramp.</summary>
+        Delay_Ramp,
+        /// <summary>Measurement.</summary>
+        Measurement,
+        /// <summary>None.</summary>
+        None,
+        /// <summary>Ramp.</summary>
+        Ramp
+    }
+
+    /// <summary>The sweep time type values.</summary>
+    public enum SweepTimeType
+    {
+        /// <summary>Auto.</summary>
+        Auto,
+        /// <summary>Minimum.</summary>
+        Minimum
+    }
+
+    /// <summary>The sweep type values.</summary>
+    public enum SweepTypeEnum
+    {
+        /// <summary>AmpSegment.</summary>
+        AmpSegment,
+        /// <summary>AutoSweep.</summary>
+        AutoSweep,
+        /// <summary>Barely.</summary>
+        Barely,
+        /// <summary>CATALOG.</summary>
+        CATALOG,
+        /// <summary>CW.</summary>
+        CW,
+        /// <summary>CW_Point.</summary>
+        CW_Point,
+        /// <summary>CWMode.</summary>
+        CWMode,
+        /// <summary>CWSweep.</summary>
+        CWSweep,
+        /// <summary>CwTime.</summary>
+        CwTime,
+        /// <summary>CwTimeSweep.</summary>
+        CwTimeSweep,
+        /// <summary>DAC_Swept.</summary>
+        DAC_Swept,
+        /// <summary>DCTkSweep.</summary>
+        DCTkSweep,
+        /// <summary>FlexSweep.</summary>
+        FlexSweep,
+        /// <summary>FREQ_LINEAR.</summary>
+        FREQ_LINEAR,
+        /// <summary>FREQ_LOG.</summary>
+        FREQ_LOG,
+        /// <summary>FREQ_SEGMENTED.</summary>
+        FREQ_SEGMENTED,
+        /// <summary>FreqBasedSegmentSweep.</summary>
+        FreqBasedSegmentSweep,
+        /// <summary>Frequency.</summary>
+        Frequency,
+        /// <summary>Frequency_Swept.</summary>
+        Frequency_Swept,
+        /// <summary>FrequencySweep.</summary>
+        FrequencySweep,
+        /// <summary>FullBand.</summary>
+        FullBand,
+        /// <summary>HighPower.</summary>
+        HighPower,
+        /// <summary>Horizontal_Segmented.</summary>
+        Horizontal_Segmented,
+        /// <summary>IFBW.</summary>
+        IFBW,
+        /// <summary>INDEX_SEGMENTED.</summary>
+        INDEX_SEGMENTED,
+        /// <summary>IndexBased.</summary>
+        IndexBased,
+        /// <summary>IndexBasedSegmentSweep.</summary>
+        IndexBasedSegmentSweep,
+        /// <summary>IndexBaseSegmented.</summary>
+        IndexBaseSegmented,
+        /// <summary>IndexSegmented.</summary>
+        IndexSegmented,
+        /// <summary>INTERNAL_LIST.</summary>
+        INTERNAL_LIST,
+        /// <summary>IQ.</summary>
+        IQ,
+        /// <summary>Iterative.</summary>
+        Iterative,
+        /// <summary>LIN_FREQ_LIST.</summary>
+        LIN_FREQ_LIST,
+        /// <summary>LIN_FREQ_SEGM.</summary>
+        LIN_FREQ_SEGM,
+        /// <summary>Linear.</summary>
+        Linear,
+        /// <summary>Linear_f.</summary>
+        Linear_f,
+        /// <summary>LINEAR_FREQUENCY.</summary>
+        LINEAR_FREQUENCY,
+        /// <summary>LINEAR_POWER.</summary>
+        LINEAR_POWER,
+        /// <summary>Linear_Power.</summary>
+        Linear_Power,
+        /// <summary>Linear_SegmentedByFreq.</summary>
+        Linear_SegmentedByFreq,
+        /// <summary>Linear_SegmentedByIndex.</summary>
+        Linear_SegmentedByIndex,
+        /// <summary>Linear_SpecifyFreq.</summary>
+        Linear_SpecifyFreq,
+        /// <summary>LinearFrequency.</summary>
+        LinearFrequency,
+        /// <summary>LinearFrequencySweep.</summary>
+        LinearFrequencySweep,
+        /// <summary>LinearLogFrequency.</summary>
+        LinearLogFrequency,
+        /// <summary>LinearPower.</summary>
+        LinearPower,
+        /// <summary>LinearPowerSweep.</summary>
+        LinearPowerSweep,
+        /// <summary>LinearSeg.</summary>
+        LinearSeg,
+        /// <summary>LinearSegmented.</summary>
+        LinearSegmented,
+        /// <summary>LinPower.</summary>
+        LinPower,
+        /// <summary>List.</summary>
+        List,
+        /// <summary>ListFrequency.</summary>
+        ListFrequency,
+        /// <summary>Log.</summary>
+        Log,
+        /// <summary>Log_f.</summary>
+        Log_f,
+        /// <summary>Logarithmic.</summary>
+        Logarithmic,
+        /// <summary>LogFreq.</summary>
+        LogFreq,
+        /// <summary>LogFrequency.</summary>
+        LogFrequency,
+        /// <summary>LogFrequencySweep.</summary>
+        LogFrequencySweep,
+        /// <summary>LogPower.</summary>
+        LogPower,
+        /// <summary>ManualFrequencySweep.</summary>
+        ManualFrequencySweep,
+        /// <summary>MultiPort.</summary>
+        MultiPort,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>OFFSET.</summary>
+        OFFSET,
+        /// <summary>PhaseLockedAlignment.</summary>
+        PhaseLockedAlignment,
+        /// <summary>Power.</summary>
+        Power,
+        /// <summary>POWER.</summary>
+        POWER,
+        /// <summary>POWER_LINEAR.</summary>
+        POWER_LINEAR,
+        /// <summary>POWER_LOG.</summary>
+        POWER_LOG,
+        /// <summary>POWER_SWEEP.</summary>
+        POWER_SWEEP,
+        /// <summary>Power_sweep.</summary>
+        Power_sweep,
+        /// <summary>PowerSlopeFrequency.</summary>
+        PowerSlopeFrequency,
+        /// <summary>PowerSlopePowerLevel.</summary>
+        PowerSlopePowerLevel,
+        /// <summary>PowerSpectrum.</summary>
+        PowerSpectrum,
+        /// <summary>PowerSweep.</summary>
+        PowerSweep,
+        /// <summary>POWERSWEEP_RF_R_SEGM.</summary>
+        POWERSWEEP_RF_R_SEGM,
+        /// <summary>PowerSweepSweptFreq.</summary>
+        PowerSweepSweptFreq,
+        /// <summary>Reflective_TDR.</summary>
+        Reflective_TDR,
+        /// <summary>S_SLICE.</summary>
+        S_SLICE,
+        /// <summary>S_XVERSUS_Y.</summary>
+        S_XVERSUS_Y,
+        /// <summary>SCW.</summary>
+        SCW,
+        /// <summary>SegEach.</summary>
+        SegEach,
+        /// <summary>SegFrequency.</summary>
+        SegFrequency,
+        /// <summary>SegIndex.</summary>
+        SegIndex,
+        /// <summary>SegIndexSweep.</summary>
+        SegIndexSweep,
+        /// <summary>SegLinear.</summary>
+        SegLinear,
+        /// <summary>Segment.</summary>
+        Segment,
+        /// <summary>Segmented.</summary>
+        Segmented,
+        /// <summary>Segmented_f.</summary>
+        Segmented_f,
+        /// <summary>SEGMENTED_LIN_FREQ.</summary>
+        SEGMENTED_LIN_FREQ,
+        /// <summary>SEGMENTED_LOG_FREQ.</summary>
+        SEGMENTED_LOG_FREQ,
+        /// <summary>Segmented_RF_f.</summary>
+        Segmented_RF_f,
+        /// <summary>Segmented_RF_index.</summary>
+        Segmented_RF_index,
+        /// <summary>SegmentedByFrequency.</summary>
+        SegmentedByFrequency,
+        /// <summary>SegmentedByIndex.</summary>
+        SegmentedByIndex,
+        /// <summary>SegmentedFrequencySweep.</summary>
+        SegmentedFrequencySweep,
+        /// <summary>SegmentedIndexBased.</summary>
+        SegmentedIndexBased,
+        /// <summary>SegmentedLinearSweep.</summary>
+        SegmentedLinearSweep,
+        /// <summary>SegmentedPowerSweep.</summary>
+        SegmentedPowerSweep,
+        /// <summary>SegmentedSweep.</summary>
+        SegmentedSweep,
+        /// <summary>SegmentedSweep_Freq.</summary>
+        SegmentedSweep_Freq,
+        /// <summary>SegmentedSweep_Index.</summary>
+        SegmentedSweep_Index,
+        /// <summary>SegmentedSweepNormal.</summary>
+        SegmentedSweepNormal,
+        /// <summary>SEGMENTSWEEP.</summary>
+        SEGMENTSWEEP,
+        /// <summary>SegSweep.</summary>
+        SegSweep,
+        /// <summary>SelfTest.</summary>
+        SelfTest,
+        /// <summary>SingleFrequency.</summary>
+        SingleFrequency,
+        /// <summary>SinglePowerSweep.</summary>
+        SinglePowerSweep,
+        /// <summary>Span.</summary>
+        Span,
+        /// <summary>ST_CUSTOMER.</summary>
+        ST_CUSTOMER,
+        /// <summary>ST_LINEAR.</summary>
+        ST_LINEAR,
+        /// <summary>ST_LOGARITHMIC.</summary>
+        ST_LOGARITHMIC,
+        /// <summary>ST_POWER.</summary>
+        ST_POWER,
+        /// <summary>ST_SEGMENTED.</summary>
+        ST_SEGMENTED,
+        /// <summary>ST_SEGMENTED_MIXED.</summary>
+        ST_SEGMENTED_MIXED,
+        /// <summary>StepFrequency.</summary>
+        StepFrequency,
+        /// <summary>stLINEARFREQUENCY.</summary>
+        stLINEARFREQUENCY,
+        /// <summary>stLINEARSEGMENTED.</summary>
+        stLINEARSEGMENTED,
+        /// <summary>stLOGFREQUENCY.</summary>
+        stLOGFREQUENCY,
+        /// <summary>stLOGSEGMENTED.</summary>
+        stLOGSEGMENTED,
+        /// <summary>SweptPower.</summary>
+        SweptPower,
+        /// <summary>SweptPowerSweep.</summary>
+        SweptPowerSweep,
+        /// <summary>Time.</summary>
+        Time,
+        /// <summary>TimeSweep.</summary>
+        TimeSweep,
+        /// <summary>TR.</summary>
+        TR,
+        /// <summary>Vertical_Segmented.</summary>
+        Vertical_Segmented
+    }
+
+    /// <summary>The variable span type values.</summary>
+    public enum VariableSpanTypeEnum
+    {
+        /// <summary>CwPointWidth.</summary>
+        CwPointWidth,
+        /// <summary>KeepSpan.</summary>
+        KeepSpan,
+        /// <summary>KeepStepSize.</summary>
+        KeepStepSize,
+        /// <summary>PointFreqSpan.</summary>
+        PointFreqSpan,
+        /// <summary>StartStepSizeSpan.</summary>
+        StartStepSizeSpan,
+        /// <summary>StartStopSpan.</summary>
+        StartStopSpan
+    }
+
+    #endregion
+}

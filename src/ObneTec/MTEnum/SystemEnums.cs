@@ -1,0 +1,433 @@
+namespace ObneTec.MTEnum
+{
+    #region System state, options, applications and setups
+
+    /// <summary>The action needed bits values.</summary>
+    public enum ActionNeededBits
+    {
+        /// <summary>CalChanged.</summary>
+        CalChanged
+    }
+
+    /// <summary>The app config type values.</summary>
+    public enum AppConfigType
+    {
+        /// <summary>BB.</summary>
+        BB,
+        /// <summary>BBmm.</summary>
+        BBmm,
+        /// <summary>BmmWave.</summary>
+        BmmWave,
+        /// <summary>Broadband.</summary>
+        Broadband,
+        /// <summary>EXTERNAL_A_INPUT.</summary>
+        EXTERNAL_A_INPUT,
+        /// <summary>FixedFrequencyWizard.</summary>
+        FixedFrequencyWizard,
+        /// <summary>Frequency.</summary>
+        Frequency,
+        /// <summary>HarmonicPower.</summary>
+        HarmonicPower,
+        /// <summary>HighPower.</summary>
+        HighPower,
+        /// <summary>ImpedanceStandTrans.</summary>
+        ImpedanceStandTrans,
+        /// <summary>IQDODIS.</summary>
+        IQDODIS,
+        /// <summary>MMWAVE.</summary>
+        MMWAVE,
+        /// <summary>ModularBroadband.</summary>
+        ModularBroadband,
+        /// <summary>Multiple.</summary>
+        Multiple,
+        /// <summary>MULTIPLE_SOURCE.</summary>
+        MULTIPLE_SOURCE,
+        /// <summary>MultipleSource.</summary>
+        MultipleSource,
+        /// <summary>MultipleSrcConfig.</summary>
+        MultipleSrcConfig,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>NormalPower.</summary>
+        NormalPower,
+        /// <summary>NormalTestSetConfig.</summary>
+        NormalTestSetConfig,
+        /// <summary>Offset.</summary>
+        Offset,
+        /// <summary>OneTestPort.</summary>
+        OneTestPort,
+        /// <summary>PanoramaConfig.</summary>
+        PanoramaConfig,
+        /// <summary>PortConfig.</summary>
+        PortConfig,
+        /// <summary>Power.</summary>
+        Power,
+        /// <summary>RecevierDeltaToA.</summary>
+        RecevierDeltaToA,
+        /// <summary>S2PConfig.</summary>
+        S2PConfig,
+        /// <summary>S_IMD.</summary>
+        S_IMD,
+        /// <summary>S_MIXER.</summary>
+        S_MIXER,
+        /// <summary>S_PARAMS.</summary>
+        S_PARAMS,
+        /// <summary>Standard.</summary>
+        Standard,
+        /// <summary>STANDARD.</summary>
+        STANDARD,
+        /// <summary>SweepMode.</summary>
+        SweepMode,
+        /// <summary>TransAndRefl.</summary>
+        TransAndRefl,
+        /// <summary>TransmissionOnly.</summary>
+        TransmissionOnly,
+        /// <summary>Unknown.</summary>
+        Unknown,
+        /// <summary>VNA_Multiple_Src.</summary>
+        VNA_Multiple_Src
+    }
+
+    /// <summary>The application values.</summary>
+    public enum ApplicationEnum
+    {
+        /// <summary>Actual.</summary>
+        Actual,
+        /// <summary>Attenuator.</summary>
+        Attenuator,
+        /// <summary>BOTH_APPS.</summary>
+        BOTH_APPS,
+        /// <summary>ChannelParameter.</summary>
+        ChannelParameter,
+        /// <summary>ExternalSCR.</summary>
+        ExternalSCR,
+        /// <summary>GainCompression.</summary>
+        GainCompression,
+        /// <summary>GROUP_DELAY.</summary>
+        GROUP_DELAY,
+        /// <summary>Harmonic.</summary>
+        Harmonic,
+        /// <summary>HARMONIC.</summary>
+        HARMONIC,
+        /// <summary>HARMONICS.</summary>
+        HARMONICS,
+        /// <summary>IMD.</summary>
+        IMD,
+        /// <summary>IMDApplication.</summary>
+        IMDApplication,
+        /// <summary>InternalSCR.</summary>
+        InternalSCR,
+        /// <summary>InValid.</summary>
+        InValid,
+        /// <summary>kGainCompression.</summary>
+        kGainCompression,
+        /// <summary>kHarmonicMeasurement.</summary>
+        kHarmonicMeasurement,
+        /// <summary>kIntermodulationMeasurement.</summary>
+        kIntermodulationMeasurement,
+        /// <summary>kTransmissionReflection.</summary>
+        kTransmissionReflection,
+        /// <summary>Mixer.</summary>
+        Mixer,
+        /// <summary>MtDotNet.</summary>
+        MtDotNet,
+        /// <summary>Network.</summary>
+        Network,
+        /// <summary>NETWORK_ANALYZER.</summary>
+        NETWORK_ANALYZER,
+        /// <summary>NIVNA.</summary>
+        NIVNA,
+        /// <summary>NoiseFigure.</summary>
+        NoiseFigure,
+        /// <summary>Public.</summary>
+        Public,
+        /// <summary>ReflTransm.</summary>
+        ReflTransm,
+        /// <summary>SParameter.</summary>
+        SParameter,
+        /// <summary>SPARAMETER.</summary>
+        SPARAMETER,
+        /// <summary>Standard.</summary>
+        Standard,
+        /// <summary>System.</summary>
+        System,
+        /// <summary>THIRD_ORDER_MODULATION.</summary>
+        THIRD_ORDER_MODULATION,
+        /// <summary>Transmission.</summary>
+        Transmission,
+        /// <summary>transmission.</summary>
+        transmission,
+        /// <summary>TRANSMISSION.</summary>
+        TRANSMISSION,
+        /// <summary>TRANSMISSION_REFLECTION.</summary>
+        TRANSMISSION_REFLECTION,
+        /// <summary>TransmissionReflection.</summary>
+        TransmissionReflection,
+        /// <summary>TransmissonReflection.</summary>
+        TransmissonReflection,
+        /// <summary>Unknown.</summary>
+        Unknown,
+        /// <summary>VallaTix.</summary>
+        VallaTix,
+        /// <summary>VNA.</summary>
+        VNA,
+        /// <summary>VNA_SParam.</summary>
+        VNA_SParam
+    }
+
+    /// <summary>The preset setup values.</summary>
+    public enum PresetSetupEnum
+    {
+        /// <summary>All.</summary>
+        All,
+        /// <summary>Default.</summary>
+        Default,
+        /// <summary>DefaultSetup.</summary>
+        DefaultSetup,
+        /// <summary>LastUsedSetup.</summary>
+        LastUsedSetup,
+        /// <summary>S_PARAMETER.</summary>
+        S_PARAMETER,
+        /// <summary>Standard.</summary>
+        Standard,
+        /// <summary>USER.</summary>
+        USER,
+        /// <summary>UserSavedSetup.</summary>
+        UserSavedSetup
+    }
+
+    /// <summary>The preset state values.</summary>
+    public enum PresetStateEnum
+    {
+        /// <summary>Complete.</summary>
+        Complete,
+        /// <summary>Unknown.</summary>
+        Unknown
+    }
+
+    /// <summary>The query status values.</summary>
+    public enum QueryStatus
+    {
+        /// <summary>Error.</summary>
+        Error,
+        /// <summary>NotFoundStatus.</summary>
+        NotFoundStatus,
+        /// <summary>NotInstalled.</summary>
+        NotInstalled,
+        /// <summary>OkStatus.</summary>
+        OkStatus,
+        /// <summary>PotInvalidStatus.</summary>
+        PotInvalidStatus,
+        /// <summary>Success.</summary>
+        Success,
+        /// <summary>Unknown.</summary>
+        Unknown
+    }
+
+    /// <summary>The recall type values.</summary>
+    public enum RecallType
+    {
+        /// <summary>AllChannels.</summary>
+        AllChannels,
+        /// <summary>SingleChannel.</summary>
+        SingleChannel
+    }
+
+    /// <summary>The remote language sel values.</summary>
+    public enum RemoteLanguageSel
+    {
+        /// <summary>SCPI.</summary>
+        SCPI
+    }
+
+    /// <summary>The success fail status values.</summary>
+    public enum SuccessFailStatus
+    {
+        /// <summary>Fail.</summary>
+        Fail,
+        /// <summary>Pass.</summary>
+        Pass
+    }
+
+    /// <summary>The system option bit mask values.</summary>
+    public enum SystemOptionBitMask
+    {
+        /// <summary>FastDiskMeas.</summary>
+        FastDiskMeas,
+        /// <summary>None.</summary>
+        None
+    }
+
+    /// <summary>The system option values.</summary>
+    public enum SystemOptionEnum
+    {
+        /// <summary>FirstOptionEnum.</summary>
+        FirstOptionEnum,
+        /// <summary>RackMount_001.</summary>
+        RackMount_001,
+        /// <summary>TimeDomain_002.</summary>
+        TimeDomain_002,
+        /// <summary>AdditionalSata_004.</summary>
+        AdditionalSata_004,
+        /// <summary>ReceiverOffset_007.</summary>
+        ReceiverOffset_007,
+        /// <summary>DirectAccessLoops_051.</summary>
+        DirectAccessLoops_051,
+        /// <summary>ActiveMeasurementSuite_061.</summary>
+        ActiveMeasurementSuite_061,
+        /// <summary>ActiveMeasurementSuite_062.</summary>
+        ActiveMeasurementSuite_062,
+        /// <summary>LowEndFrequencyExtenstion_070.</summary>
+        LowEndFrequencyExtenstion_070,
+        /// <summary>ModularBB_080.</summary>
+        ModularBB_080,
+        /// <summary>MaxOptionEnum.</summary>
+        MaxOptionEnum
+    }
+
+    /// <summary>The system state values.</summary>
+    public enum SystemStateEnum
+    {
+        /// <summary>ABORTING_CAL.</summary>
+        ABORTING_CAL,
+        /// <summary>Active.</summary>
+        Active,
+        /// <summary>AdjustIF.</summary>
+        AdjustIF,
+        /// <summary>AutomaticIFCalInProgress.</summary>
+        AutomaticIFCalInProgress,
+        /// <summary>Autoscaling.</summary>
+        Autoscaling,
+        /// <summary>Cal100MHz.</summary>
+        Cal100MHz,
+        /// <summary>CalculateCoefficients.</summary>
+        CalculateCoefficients,
+        /// <summary>CalibratePowerSensors.</summary>
+        CalibratePowerSensors,
+        /// <summary>Calibrating.</summary>
+        Calibrating,
+        /// <summary>CalState.</summary>
+        CalState,
+        /// <summary>ChangingIF.</summary>
+        ChangingIF,
+        /// <summary>Error.</summary>
+        Error,
+        /// <summary>FactoryCalState.</summary>
+        FactoryCalState,
+        /// <summary>FactoryRcvrCal.</summary>
+        FactoryRcvrCal,
+        /// <summary>FactoryResponseRecip.</summary>
+        FactoryResponseRecip,
+        /// <summary>FrequencyBlanking.</summary>
+        FrequencyBlanking,
+        /// <summary>FrequencyListCalInProgress.</summary>
+        FrequencyListCalInProgress,
+        /// <summary>HardwareCalibration.</summary>
+        HardwareCalibration,
+        /// <summary>Idle.</summary>
+        Idle,
+        /// <summary>IDLE.</summary>
+        IDLE,
+        /// <summary>IdleState.</summary>
+        IdleState,
+        /// <summary>IF_ALIGNING.</summary>
+        IF_ALIGNING,
+        /// <summary>IFABORTING.</summary>
+        IFABORTING,
+        /// <summary>IFCalState.</summary>
+        IFCalState,
+        /// <summary>IFNormalization.</summary>
+        IFNormalization,
+        /// <summary>IN_AMBIENT_CAL.</summary>
+        IN_AMBIENT_CAL,
+        /// <summary>IN_CAL_ECAL_NOT_READY.</summary>
+        IN_CAL_ECAL_NOT_READY,
+        /// <summary>IN_CAL_HP.</summary>
+        IN_CAL_HP,
+        /// <summary>Incomplete.</summary>
+        Incomplete,
+        /// <summary>InteractiveCalculateCoefficients.</summary>
+        InteractiveCalculateCoefficients,
+        /// <summary>InternalIFCal.</summary>
+        InternalIFCal,
+        /// <summary>MainAppInProcess.</summary>
+        MainAppInProcess,
+        /// <summary>MANUAL_CAL.</summary>
+        MANUAL_CAL,
+        /// <summary>MANUAL_CALIBRATION.</summary>
+        MANUAL_CALIBRATION,
+        /// <summary>MEAS.</summary>
+        MEAS,
+        /// <summary>Measurement.</summary>
+        Measurement,
+        /// <summary>MechanicalCalibration.</summary>
+        MechanicalCalibration,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>NormalMeasurement.</summary>
+        NormalMeasurement,
+        /// <summary>OFFLINE.</summary>
+        OFFLINE,
+        /// <summary>ONLINE.</summary>
+        ONLINE,
+        /// <summary>PowerCalInProgress.</summary>
+        PowerCalInProgress,
+        /// <summary>PowerOnSelfTest.</summary>
+        PowerOnSelfTest,
+        /// <summary>PresetState.</summary>
+        PresetState,
+        /// <summary>PWR_UP_SELF_TEST.</summary>
+        PWR_UP_SELF_TEST,
+        /// <summary>RcvrPowerCalibration.</summary>
+        RcvrPowerCalibration,
+        /// <summary>ReadBackEdgeOccurred.</summary>
+        ReadBackEdgeOccurred,
+        /// <summary>ReceiverCalibration.</summary>
+        ReceiverCalibration,
+        /// <summary>Running.</summary>
+        Running,
+        /// <summary>SelfTest.</summary>
+        SelfTest,
+        /// <summary>Shutdown.</summary>
+        Shutdown,
+        /// <summary>SHUTTING_DOWN.</summary>
+        SHUTTING_DOWN,
+        /// <summary>Standby.</summary>
+        Standby,
+        /// <summary>Startup.</summary>
+        Startup,
+        /// <summary>SWEEPING.</summary>
+        SWEEPING,
+        /// <summary>SweepState.</summary>
+        SweepState,
+        /// <summary>SyncState.</summary>
+        SyncState,
+        /// <summary>SystemStatePreCal.</summary>
+        SystemStatePreCal,
+        /// <summary>TROUBLE_SHOOT.</summary>
+        TROUBLE_SHOOT,
+        /// <summary>TROUBLE_SHOOTING.</summary>
+        TROUBLE_SHOOTING,
+        /// <summary>Troubleshooting.</summary>
+        Troubleshooting,
+        /// <summary>TROUBLESHOOTING.</summary>
+        TROUBLESHOOTING,
+        /// <summary>TroubleShooting.</summary>
+        TroubleShooting,
+        /// <summary>TwoPortCalState.</summary>
+        TwoPortCalState,
+        /// <summary>USER_CAL.</summary>
+        USER_CAL,
+        /// <summary>USER_SELF_TEST.</summary>
+        USER_SELF_TEST,
+        /// <summary>UserSelfTest.</summary>
+        UserSelfTest
+    }
+
+    /// <summary>The user notification message values.</summary>
+    public enum UserNotificationMessage
+    {
+    }
+
+    #endregion
+}

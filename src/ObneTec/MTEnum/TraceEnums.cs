@@ -1,0 +1,1681 @@
+namespace ObneTec.MTEnum
+{
+    #region Traces, graphs, markers, limits and time domain
+
+    /// <summary>The channel sub channel layout values.</summary>
+    public enum ChannelSubChannelLayoutEnum
+    {
+        /// <summary>C1.</summary>
+        C1,
+        /// <summary>C2a.</summary>
+        C2a,
+        /// <summary>C2b.</summary>
+        C2b,
+        /// <summary>C3a.</summary>
+        C3a,
+        /// <summary>C3b.</summary>
+        C3b,
+        /// <summary>C3c.</summary>
+        C3c,
+        /// <summary>C3d.</summary>
+        C3d,
+        /// <summary>C3e.</summary>
+        C3e,
+        /// <summary>C3f.</summary>
+        C3f,
+        /// <summary>C4a.</summary>
+        C4a,
+        /// <summary>C4b.</summary>
+        C4b,
+        /// <summary>C4c.</summary>
+        C4c,
+        /// <summary>C6a.</summary>
+        C6a,
+        /// <summary>C6b.</summary>
+        C6b,
+        /// <summary>C8a.</summary>
+        C8a,
+        /// <summary>C8b.</summary>
+        C8b,
+        /// <summary>C9a.</summary>
+        C9a,
+        /// <summary>C10a.</summary>
+        C10a,
+        /// <summary>C10b.</summary>
+        C10b,
+        /// <summary>C12a.</summary>
+        C12a,
+        /// <summary>C12b.</summary>
+        C12b,
+        /// <summary>C16.</summary>
+        C16,
+        /// <summary>CH1.</summary>
+        CH1,
+        /// <summary>Channel1.</summary>
+        Channel1,
+        /// <summary>Composite.</summary>
+        Composite,
+        /// <summary>FourTraceLinear.</summary>
+        FourTraceLinear,
+        /// <summary>LayoutMax.</summary>
+        LayoutMax,
+        /// <summary>None.</summary>
+        None,
+        /// <summary>Overlay1.</summary>
+        Overlay1,
+        /// <summary>SingleChannelMode.</summary>
+        SingleChannelMode,
+        /// <summary>SingleTraceRectangular.</summary>
+        SingleTraceRectangular
+    }
+
+    /// <summary>The conv mode values.</summary>
+    public enum ConvMode
+    {
+        /// <summary>DB.</summary>
+        DB,
+        /// <summary>DecibelAngle.</summary>
+        DecibelAngle,
+        /// <summary>LogMagnitudeAngle.</summary>
+        LogMagnitudeAngle,
+        /// <summary>LogMagPhase.</summary>
+        LogMagPhase,
+        /// <summary>LogPhase.</summary>
+        LogPhase,
+        /// <summary>Low.</summary>
+        Low,
+        /// <summary>MA.</summary>
+        MA,
+        /// <summary>MagAngle.</summary>
+        MagAngle,
+        /// <summary>MagnitudeAngle.</summary>
+        MagnitudeAngle,
+        /// <summary>MagPhase.</summary>
+        MagPhase,
+        /// <summary>RealImag.</summary>
+        RealImag,
+        /// <summary>RealImaginary.</summary>
+        RealImaginary
+    }
+
+    /// <summary>The data usage values.</summary>
+    public enum DataUsage
+    {
+        /// <summary>Both.</summary>
+        Both,
+        /// <summary>Double_Graph.</summary>
+        Double_Graph,
+        /// <summary>GraphUsesBothData.</summary>
+        GraphUsesBothData,
+        /// <summary>GraphUsesImagData.</summary>
+        GraphUsesImagData,
+        /// <summary>GraphUsesRealData.</summary>
+        GraphUsesRealData,
+        /// <summary>LowDataOnly.</summary>
+        LowDataOnly,
+        /// <summary>Lower.</summary>
+        Lower,
+        /// <summary>Sigle_Graph.</summary>
+        Sigle_Graph,
+        /// <summary>Upper.</summary>
+        Upper,
+        /// <summary>UpperDataOnly.</summary>
+        UpperDataOnly,
+        /// <summary>Usage_Not_Set.</summary>
+        Usage_Not_Set
+    }
+
+    /// <summary>The final data values.</summary>
+    public enum FinalDataEnum
+    {
+        /// <summary>both.</summary>
+        both,
+        /// <summary>dataA.</summary>
+        dataA,
+        /// <summary>dataB.</summary>
+        dataB,
+        /// <summary>FinalDataEnumDataXVal.</summary>
+        FinalDataEnumDataXVal,
+        /// <summary>FinalDataEnumDataYVal.</summary>
+        FinalDataEnumDataYVal,
+        /// <summary>ImaginaryEnum.</summary>
+        ImaginaryEnum,
+        /// <summary>ImagLower.</summary>
+        ImagLower,
+        /// <summary>INPHASE.</summary>
+        INPHASE,
+        /// <summary>LogMag.</summary>
+        LogMag,
+        /// <summary>Lower.</summary>
+        Lower,
+        /// <summary>lower.</summary>
+        lower,
+        /// <summary>MagnitudeData.</summary>
+        MagnitudeData,
+        /// <summary>MagnitudeSquaredEnum.</summary>
+        MagnitudeSquaredEnum,
+        /// <summary>Numerator.</summary>
+        Numerator,
+        /// <summary>Phase.</summary>
+        Phase,
+        /// <summary>PhaseData.</summary>
+        PhaseData,
+        /// <summary>QUAD.</summary>
+        QUAD,
+        /// <summary>RealEnum.</summary>
+        RealEnum,
+        /// <summary>RealUpper.</summary>
+        RealUpper,
+        /// <summary>Upper.</summary>
+        Upper,
+        /// <summary>upper.</summary>
+        upper,
+        /// <summary>YData.</summary>
+        YData,
+        /// <summary>YData1.</summary>
+        YData1
+    }
+
+    /// <summary>The graph dither values.</summary>
+    public enum GraphDither
+    {
+        /// <summary>BOTH.</summary>
+        BOTH,
+        /// <summary>DUAL_TRACE.</summary>
+        DUAL_TRACE,
+        /// <summary>FIRST.</summary>
+        FIRST,
+        /// <summary>GD_DITHER_IQ.</summary>
+        GD_DITHER_IQ,
+        /// <summary>GD_DITHER_R.</summary>
+        GD_DITHER_R,
+        /// <summary>GD_REGULAR.</summary>
+        GD_REGULAR,
+        /// <summary>INPHASE.</summary>
+        INPHASE,
+        /// <summary>NONE.</summary>
+        NONE,
+        /// <summary>QUAD.</summary>
+        QUAD,
+        /// <summary>SECOND.</summary>
+        SECOND,
+        /// <summary>SINGLE_TRACE.</summary>
+        SINGLE_TRACE
+    }
+
+    /// <summary>The graph type values.</summary>
+    public enum GraphTypeEnum
+    {
+        /// <summary>LogMag.</summary>
+        LogMag,
+        /// <summary>AdmitanceSmith.</summary>
+        AdmitanceSmith,
+        /// <summary>Admittance.</summary>
+        Admittance,
+        /// <summary>ADMITTANCE_CHART.</summary>
+        ADMITTANCE_CHART,
+        /// <summary>ALPHA_Rp_RpMinus1.</summary>
+        ALPHA_Rp_RpMinus1,
+        /// <summary>ALPHAplus1_Rp_RpMinus1.</summary>
+        ALPHAplus1_Rp_RpMinus1,
+        /// <summary>AMAM.</summary>
+        AMAM,
+        /// <summary>Amplitude.</summary>
+        Amplitude,
+        /// <summary>AMPM.</summary>
+        AMPM,
+        /// <summary>BETA_Rp_RpPlus1.</summary>
+        BETA_Rp_RpPlus1,
+        /// <summary>complexFFT.</summary>
+        complexFFT,
+        /// <summary>complexIFFT.</summary>
+        complexIFFT,
+        /// <summary>complexPlot.</summary>
+        complexPlot,
+        /// <summary>Conductance.</summary>
+        Conductance,
+        /// <summary>Data_ComplexRLS.</summary>
+        Data_ComplexRLS,
+        /// <summary>Data_ComplexSwrTS.</summary>
+        Data_ComplexSwrTS,
+        /// <summary>Data_Impedance_in_DB.</summary>
+        Data_Impedance_in_DB,
+        /// <summary>Data_Impedance_Smith.</summary>
+        Data_Impedance_Smith,
+        /// <summary>Data_Mag.</summary>
+        Data_Mag,
+        /// <summary>Data_Magnitude_In_Degrees_Absolute.</summary>
+        Data_Magnitude_In_Degrees_Absolute,
+        /// <summary>Data_Magnitude_In_Degrees_Relative.</summary>
+        Data_Magnitude_In_Degrees_Relative,
+        /// <summary>Data_Permittivity.</summary>
+        Data_Permittivity,
+        /// <summary>Data_Phase.</summary>
+        Data_Phase,
+        /// <summary>Data_ProbePower.</summary>
+        Data_ProbePower,
+        /// <summary>Data_Profile_Impedance.</summary>
+        Data_Profile_Impedance,
+        /// <summary>Data_Profile_Mag.</summary>
+        Data_Profile_Mag,
+        /// <summary>Data_Profile_PhaseDeg.</summary>
+        Data_Profile_PhaseDeg,
+        /// <summary>Data_Profile_PhaseRad.</summary>
+        Data_Profile_PhaseRad,
+        /// <summary>Data_Profile_Triple.</summary>
+        Data_Profile_Triple,
+        /// <summary>Data_Profile_VSWR.</summary>
+        Data_Profile_VSWR,
+        /// <summary>Data_RealsImags_Complex.</summary>
+        Data_RealsImags_Complex,
+        /// <summary>Data_RealsImags_Complex_Calibrated.</summary>
+        Data_RealsImags_Complex_Calibrated,
+        /// <summary>Data_ResponseLinSplit.</summary>
+        Data_ResponseLinSplit,
+        /// <summary>Data_ResponseLinSplitLogScale.</summary>
+        Data_ResponseLinSplitLogScale,
+        /// <summary>Data_ResponseLogSplitLog.</summary>
+        Data_ResponseLogSplitLog,
+        /// <summary>Data_ResponseLogSplitLogScale.</summary>
+        Data_ResponseLogSplitLogScale,
+        /// <summary>Data_ResponseRajPP.</summary>
+        Data_ResponseRajPP,
+        /// <summary>Data_ResponseRajPP10.</summary>
+        Data_ResponseRajPP10,
+        /// <summary>Data_ResponseRajSplitLogScale.</summary>
+        Data_ResponseRajSplitLogScale,
+        /// <summary>Data_ResponseREImPP.</summary>
+        Data_ResponseREImPP,
+        /// <summary>Data_ResponseREImPP10.</summary>
+        Data_ResponseREImPP10,
+        /// <summary>Data_ResponseREImSplit.</summary>
+        Data_ResponseREImSplit,
+        /// <summary>DB.</summary>
+        DB,
+        /// <summary>DBm.</summary>
+        DBm,
+        /// <summary>DBPhase.</summary>
+        DBPhase,
+        /// <summary>DC.</summary>
+        DC,
+        /// <summary>deEmbedPolar.</summary>
+        deEmbedPolar,
+        /// <summary>deEmbedSmith.</summary>
+        deEmbedSmith,
+        /// <summary>Delay.</summary>
+        Delay,
+        /// <summary>deUnwrapPhase.</summary>
+        deUnwrapPhase,
+        /// <summary>Distance.</summary>
+        Distance,
+        /// <summary>DUAL_MIN_MAX.</summary>
+        DUAL_MIN_MAX,
+        /// <summary>ExpandedPhase.</summary>
+        ExpandedPhase,
+        /// <summary>FormattedPortZ0.</summary>
+        FormattedPortZ0,
+        /// <summary>FullSmith.</summary>
+        FullSmith,
+        /// <summary>GAdmittance.</summary>
+        GAdmittance,
+        /// <summary>GD.</summary>
+        GD,
+        /// <summary>GDelay.</summary>
+        GDelay,
+        /// <summary>GImpedance.</summary>
+        GImpedance,
+        /// <summary>GLinearMag.</summary>
+        GLinearMag,
+        /// <summary>GLogMag.</summary>
+        GLogMag,
+        /// <summary>GPdRipple.</summary>
+        GPdRipple,
+        /// <summary>GPhase.</summary>
+        GPhase,
+        /// <summary>GRAPH_IS_AM_AM.</summary>
+        GRAPH_IS_AM_AM,
+        /// <summary>GRAPH_IS_AM_PM.</summary>
+        GRAPH_IS_AM_PM,
+        /// <summary>GRAPH_IS_GROUPDELAY.</summary>
+        GRAPH_IS_GROUPDELAY,
+        /// <summary>GRAPH_IS_INVERSE_SMITH.</summary>
+        GRAPH_IS_INVERSE_SMITH,
+        /// <summary>GRAPH_IS_INVERSE_SMITH_ADMITTANCE.</summary>
+        GRAPH_IS_INVERSE_SMITH_ADMITTANCE,
+        /// <summary>GRAPH_IS_INVERSE_SMITH_ADMITTANCE_COMPACT.</summary>
+        GRAPH_IS_INVERSE_SMITH_ADMITTANCE_COMPACT,
+        /// <summary>GRAPH_IS_INVERSE_SMITH_ADMITTANCE_PHASE.</summary>
+        GRAPH_IS_INVERSE_SMITH_ADMITTANCE_PHASE,
+        /// <summary>GRAPH_IS_INVERSE_SMITH_IMPEDANCE.</summary>
+        GRAPH_IS_INVERSE_SMITH_IMPEDANCE,
+        /// <summary>GRAPH_IS_INVERSE_SMITH_IMPEDANCE_COMPACT.</summary>
+        GRAPH_IS_INVERSE_SMITH_IMPEDANCE_COMPACT,
+        /// <summary>GRAPH_IS_INVERSE_SMITH_POLAR.</summary>
+        GRAPH_IS_INVERSE_SMITH_POLAR,
+        /// <summary>GRAPH_IS_INVERSEGAMMA.</summary>
+        GRAPH_IS_INVERSEGAMMA,
+        /// <summary>GRAPH_IS_LINEAR_BOTH_IQ.</summary>
+        GRAPH_IS_LINEAR_BOTH_IQ,
+        /// <summary>GRAPH_IS_LINEAR_IQ.</summary>
+        GRAPH_IS_LINEAR_IQ,
+        /// <summary>GRAPH_IS_LINEAR_MAGNITUDE.</summary>
+        GRAPH_IS_LINEAR_MAGNITUDE,
+        /// <summary>GRAPH_IS_LINEAR_MAGNITUDE_AND_PHASE.</summary>
+        GRAPH_IS_LINEAR_MAGNITUDE_AND_PHASE,
+        /// <summary>GRAPH_IS_LOGRITHMIC_MAGNITUDE.</summary>
+        GRAPH_IS_LOGRITHMIC_MAGNITUDE,
+        /// <summary>GRAPH_IS_LOGRITHMIC_MAGNITUDE_AND_PHASE.</summary>
+        GRAPH_IS_LOGRITHMIC_MAGNITUDE_AND_PHASE,
+        /// <summary>GRAPH_IS_MEMORY_NOLOSS_INVERSE_SMITH_COMPACT.</summary>
+        GRAPH_IS_MEMORY_NOLOSS_INVERSE_SMITH_COMPACT,
+        /// <summary>GRAPH_IS_MEMORY_NOLOSS_SMITH_COMPACT.</summary>
+        GRAPH_IS_MEMORY_NOLOSS_SMITH_COMPACT,
+        /// <summary>GRAPH_IS_PHASE.</summary>
+        GRAPH_IS_PHASE,
+        /// <summary>GRAPH_IS_POLARCOORDINATE.</summary>
+        GRAPH_IS_POLARCOORDINATE,
+        /// <summary>GRAPH_IS_POWER_IN.</summary>
+        GRAPH_IS_POWER_IN,
+        /// <summary>GRAPH_IS_POWER_OUT.</summary>
+        GRAPH_IS_POWER_OUT,
+        /// <summary>GRAPH_IS_REAL.</summary>
+        GRAPH_IS_REAL,
+        /// <summary>GRAPH_IS_SMITH.</summary>
+        GRAPH_IS_SMITH,
+        /// <summary>GRAPH_IS_SMITH_ADMITTANCE.</summary>
+        GRAPH_IS_SMITH_ADMITTANCE,
+        /// <summary>GRAPH_IS_SMITH_ADMITTANCE_POLAR.</summary>
+        GRAPH_IS_SMITH_ADMITTANCE_POLAR,
+        /// <summary>GRAPH_IS_SMITH_IMPEDANCE.</summary>
+        GRAPH_IS_SMITH_IMPEDANCE,
+        /// <summary>GRAPH_IS_SMITH_POLAR.</summary>
+        GRAPH_IS_SMITH_POLAR,
+        /// <summary>GRAPH_IS_SWR.</summary>
+        GRAPH_IS_SWR,
+        /// <summary>GReIm.</summary>
+        GReIm,
+        /// <summary>Group_Delay.</summary>
+        Group_Delay,
+        /// <summary>group_delay.</summary>
+        group_delay,
+        /// <summary>Group_Delay_Phase.</summary>
+        Group_Delay_Phase,
+        /// <summary>GROUPDELAY.</summary>
+        GROUPDELAY,
+        /// <summary>GroupDelay.</summary>
+        GroupDelay,
+        /// <summary>GroupDelayContinuous.</summary>
+        GroupDelayContinuous,
+        /// <summary>GroupDelayMeas.</summary>
+        GroupDelayMeas,
+        /// <summary>GroupDly_A_Fwd.</summary>
+        GroupDly_A_Fwd,
+        /// <summary>GSwpTime.</summary>
+        GSwpTime,
+        /// <summary>Im_Time.</summary>
+        Im_Time,
+        /// <summary>Im_Time_Re_Time.</summary>
+        Im_Time_Re_Time,
+        /// <summary>IMAG.</summary>
+        IMAG,
+        /// <summary>Imag_Real_Imag_Time.</summary>
+        Imag_Real_Imag_Time,
+        /// <summary>Imag_Time_Real.</summary>
+        Imag_Time_Real,
+        /// <summary>Imag_Time_Real_Imag.</summary>
+        Imag_Time_Real_Imag,
+        /// <summary>Imag_Time_Real_Time.</summary>
+        Imag_Time_Real_Time,
+        /// <summary>Imaginary.</summary>
+        Imaginary,
+        /// <summary>imaginary.</summary>
+        imaginary,
+        /// <summary>IMAGINARY.</summary>
+        IMAGINARY,
+        /// <summary>ImaginaryImp.</summary>
+        ImaginaryImp,
+        /// <summary>ImagValue.</summary>
+        ImagValue,
+        /// <summary>Impedance.</summary>
+        Impedance,
+        /// <summary>IMPEDANCE_CHART.</summary>
+        IMPEDANCE_CHART,
+        /// <summary>IMPEDANCE_IMAG.</summary>
+        IMPEDANCE_IMAG,
+        /// <summary>IMPEDANCE_MAG.</summary>
+        IMPEDANCE_MAG,
+        /// <summary>IMPEDANCE_REAL.</summary>
+        IMPEDANCE_REAL,
+        /// <summary>IMPEDANCE_RIMAG.</summary>
+        IMPEDANCE_RIMAG,
+        /// <summary>INPHASE__VOLT.</summary>
+        INPHASE__VOLT,
+        /// <summary>InputPower.</summary>
+        InputPower,
+        /// <summary>inv_LinearMagnitude.</summary>
+        inv_LinearMagnitude,
+        /// <summary>Inverted_Polar.</summary>
+        Inverted_Polar,
+        /// <summary>Inverted_SmithChart_ADM.</summary>
+        Inverted_SmithChart_ADM,
+        /// <summary>Inverted_SmithChart_AMP.</summary>
+        Inverted_SmithChart_AMP,
+        /// <summary>Inverted_SmithChart_Y.</summary>
+        Inverted_SmithChart_Y,
+        /// <summary>Inverted_SmithChart_YX.</summary>
+        Inverted_SmithChart_YX,
+        /// <summary>Inverted_SmithChart_Z.</summary>
+        Inverted_SmithChart_Z,
+        /// <summary>Inverted_SmithChart_ZX.</summary>
+        Inverted_SmithChart_ZX,
+        /// <summary>IR_Mag.</summary>
+        IR_Mag,
+        /// <summary>Lin_LinearPhase.</summary>
+        Lin_LinearPhase,
+        /// <summary>LIN_MAG.</summary>
+        LIN_MAG,
+        /// <summary>lin_mag.</summary>
+        lin_mag,
+        /// <summary>Lin_Mag.</summary>
+        Lin_Mag,
+        /// <summary>Lin_Mag_Phase.</summary>
+        Lin_Mag_Phase,
+        /// <summary>lin_MagPhase.</summary>
+        lin_MagPhase,
+        /// <summary>lin_phase.</summary>
+        lin_phase,
+        /// <summary>lin_polar_dB.</summary>
+        lin_polar_dB,
+        /// <summary>lin_polar_lin.</summary>
+        lin_polar_lin,
+        /// <summary>Linear.</summary>
+        Linear,
+        /// <summary>Linear_Mag.</summary>
+        Linear_Mag,
+        /// <summary>Linear_Mag_and_Imag.</summary>
+        Linear_Mag_and_Imag,
+        /// <summary>Linear_Mag_and_Phase.</summary>
+        Linear_Mag_and_Phase,
+        /// <summary>Linear_Mag_and_Real.</summary>
+        Linear_Mag_and_Real,
+        /// <summary>LinearMag.</summary>
+        LinearMag,
+        /// <summary>LinearMagnitude.</summary>
+        LinearMagnitude,
+        /// <summary>LinearMagnitudePhase.</summary>
+        LinearMagnitudePhase,
+        /// <summary>LinearMagPhase.</summary>
+        LinearMagPhase,
+        /// <summary>LinearPhase.</summary>
+        LinearPhase,
+        /// <summary>LinearPolar.</summary>
+        LinearPolar,
+        /// <summary>LinearPolarMag.</summary>
+        LinearPolarMag,
+        /// <summary>LinearPolarPhase.</summary>
+        LinearPolarPhase,
+        /// <summary>LINMAG.</summary>
+        LINMAG,
+        /// <summary>LinMag.</summary>
+        LinMag,
+        /// <summary>LinMag_PaPhase.</summary>
+        LinMag_PaPhase,
+        /// <summary>LINMAG_PHASE.</summary>
+        LINMAG_PHASE,
+        /// <summary>LinMagPhase.</summary>
+        LinMagPhase,
+        /// <summary>linMagPhaseDeg.</summary>
+        linMagPhaseDeg,
+        /// <summary>linMagPhaseRad.</summary>
+        linMagPhaseRad,
+        /// <summary>LINPHASESA.</summary>
+        LINPHASESA,
+        /// <summary>LINPHASESI.</summary>
+        LINPHASESI,
+        /// <summary>LnMagnitude.</summary>
+        LnMagnitude,
+        /// <summary>Log_LinearPhase.</summary>
+        Log_LinearPhase,
+        /// <summary>Log_Mag.</summary>
+        Log_Mag,
+        /// <summary>log_mag.</summary>
+        log_mag,
+        /// <summary>Log_Mag_and_Imag.</summary>
+        Log_Mag_and_Imag,
+        /// <summary>Log_Mag_and_Phase.</summary>
+        Log_Mag_and_Phase,
+        /// <summary>Log_Mag_and_Real.</summary>
+        Log_Mag_and_Real,
+        /// <summary>Log_Mag_Phase.</summary>
+        Log_Mag_Phase,
+        /// <summary>log_polar_dB.</summary>
+        log_polar_dB,
+        /// <summary>log_polar_lin.</summary>
+        log_polar_lin,
+        /// <summary>log_polar_MagPhase.</summary>
+        log_polar_MagPhase,
+        /// <summary>LOGMAG.</summary>
+        LOGMAG,
+        /// <summary>LogMag_PaPhase.</summary>
+        LogMag_PaPhase,
+        /// <summary>LOGMAG_PHASE.</summary>
+        LOGMAG_PHASE,
+        /// <summary>logMagKel.</summary>
+        logMagKel,
+        /// <summary>logMagLog.</summary>
+        logMagLog,
+        /// <summary>LogMagnitude.</summary>
+        LogMagnitude,
+        /// <summary>LogMagnitudePhase.</summary>
+        LogMagnitudePhase,
+        /// <summary>LogMagPhase.</summary>
+        LogMagPhase,
+        /// <summary>LOGMAGSA.</summary>
+        LOGMAGSA,
+        /// <summary>LOGMAGSI.</summary>
+        LOGMAGSI,
+        /// <summary>LogPolar.</summary>
+        LogPolar,
+        /// <summary>MAG_DB.</summary>
+        MAG_DB,
+        /// <summary>MFGC.</summary>
+        MFGC,
+        /// <summary>MinusDeltaAngle.</summary>
+        MinusDeltaAngle,
+        /// <summary>mlogMaglogPhseDeg.</summary>
+        mlogMaglogPhseDeg,
+        /// <summary>mlogMaglogPhsePcont.</summary>
+        mlogMaglogPhsePcont,
+        /// <summary>N_.</summary>
+        N_,
+        /// <summary>NDB.</summary>
+        NDB,
+        /// <summary>NoGraph_None.</summary>
+        NoGraph_None,
+        /// <summary>Normalized_Mag.</summary>
+        Normalized_Mag,
+        /// <summary>Off.</summary>
+        Off,
+        /// <summary>PHASE.</summary>
+        PHASE,
+        /// <summary>Phase.</summary>
+        Phase,
+        /// <summary>PHASE_DEG.</summary>
+        PHASE_DEG,
+        /// <summary>PHASE_LIN.</summary>
+        PHASE_LIN,
+        /// <summary>PHASE_MILLIDEGREE.</summary>
+        PHASE_MILLIDEGREE,
+        /// <summary>PHASE_qp.</summary>
+        PHASE_qp,
+        /// <summary>PHASE_RAD.</summary>
+        PHASE_RAD,
+        /// <summary>phaseContDeg.</summary>
+        phaseContDeg,
+        /// <summary>PhaseContinuous.</summary>
+        PhaseContinuous,
+        /// <summary>phaseDeg.</summary>
+        phaseDeg,
+        /// <summary>phaseDeg_DelayComp.</summary>
+        phaseDeg_DelayComp,
+        /// <summary>phaseDegFFT.</summary>
+        phaseDegFFT,
+        /// <summary>phasePhase.</summary>
+        phasePhase,
+        /// <summary>phaseRad.</summary>
+        phaseRad,
+        /// <summary>phaseRad_centerPhase.</summary>
+        phaseRad_centerPhase,
+        /// <summary>PhaseStanding.</summary>
+        PhaseStanding,
+        /// <summary>POLAR.</summary>
+        POLAR,
+        /// <summary>POLAR_LIN_MLIN_PHASE.</summary>
+        POLAR_LIN_MLIN_PHASE,
+        /// <summary>POLAR_LIN_PHASE.</summary>
+        POLAR_LIN_PHASE,
+        /// <summary>POLAR_LINEAR.</summary>
+        POLAR_LINEAR,
+        /// <summary>POLAR_LOG_MLOG_PHASE.</summary>
+        POLAR_LOG_MLOG_PHASE,
+        /// <summary>POLAR_LOG_PHASE.</summary>
+        POLAR_LOG_PHASE,
+        /// <summary>polarPlot.</summary>
+        polarPlot,
+        /// <summary>poleResidueVsOmega.</summary>
+        poleResidueVsOmega,
+        /// <summary>Poly.</summary>
+        Poly,
+        /// <summary>position.</summary>
+        position,
+        /// <summary>positionNorm.</summary>
+        positionNorm,
+        /// <summary>POW_DBM.</summary>
+        POW_DBM,
+        /// <summary>POW_WATT_.</summary>
+        POW_WATT_,
+        /// <summary>POWERIN.</summary>
+        POWERIN,
+        /// <summary>POWEROUT.</summary>
+        POWEROUT,
+        /// <summary>PowerOut_Lin.</summary>
+        PowerOut_Lin,
+        /// <summary>PowerOut_Log.</summary>
+        PowerOut_Log,
+        /// <summary>POWMag.</summary>
+        POWMag,
+        /// <summary>pulse.</summary>
+        pulse,
+        /// <summary>PVA.</summary>
+        PVA,
+        /// <summary>pwrInDbm.</summary>
+        pwrInDbm,
+        /// <summary>pwrInWatts.</summary>
+        pwrInWatts,
+        /// <summary>Pwrout.</summary>
+        Pwrout,
+        /// <summary>QUAD.</summary>
+        QUAD,
+        /// <summary>QUAD__VOLT.</summary>
+        QUAD__VOLT,
+        /// <summary>Re_ImImped.</summary>
+        Re_ImImped,
+        /// <summary>Reactance.</summary>
+        Reactance,
+        /// <summary>Reactance_one_path.</summary>
+        Reactance_one_path,
+        /// <summary>Reactance_two_path.</summary>
+        Reactance_two_path,
+        /// <summary>REAL.</summary>
+        REAL,
+        /// <summary>Real.</summary>
+        Real,
+        /// <summary>real.</summary>
+        real,
+        /// <summary>REAL_IMAG.</summary>
+        REAL_IMAG,
+        /// <summary>Real_Imag_Imag_Time.</summary>
+        Real_Imag_Imag_Time,
+        /// <summary>Real_Imag_Real_Time.</summary>
+        Real_Imag_Real_Time,
+        /// <summary>Real_Imag_Time.</summary>
+        Real_Imag_Time,
+        /// <summary>Real_Imaginary.</summary>
+        Real_Imaginary,
+        /// <summary>Real_Time_Mag.</summary>
+        Real_Time_Mag,
+        /// <summary>RealAndImaginary.</summary>
+        RealAndImaginary,
+        /// <summary>RealImag.</summary>
+        RealImag,
+        /// <summary>RealImaginary.</summary>
+        RealImaginary,
+        /// <summary>REALIMAGSA.</summary>
+        REALIMAGSA,
+        /// <summary>REALIMAGSI.</summary>
+        REALIMAGSI,
+        /// <summary>RealImp.</summary>
+        RealImp,
+        /// <summary>RealValue.</summary>
+        RealValue,
+        /// <summary>RectLogMagnitude.</summary>
+        RectLogMagnitude,
+        /// <summary>RectLogMagnitudeWPhase.</summary>
+        RectLogMagnitudeWPhase,
+        /// <summary>ReImag.</summary>
+        ReImag,
+        /// <summary>ReImped__ImImped.</summary>
+        ReImped__ImImped,
+        /// <summary>Relative_CompressionPoint.</summary>
+        Relative_CompressionPoint,
+        /// <summary>Relative_Power.</summary>
+        Relative_Power,
+        /// <summary>Resistance.</summary>
+        Resistance,
+        /// <summary>Resistance_one_path.</summary>
+        Resistance_one_path,
+        /// <summary>Resistance_two_path.</summary>
+        Resistance_two_path,
+        /// <summary>ResponseMag.</summary>
+        ResponseMag,
+        /// <summary>ResponsePhase.</summary>
+        ResponsePhase,
+        /// <summary>Return.</summary>
+        Return,
+        /// <summary>Return_Loss.</summary>
+        Return_Loss,
+        /// <summary>Rp_RpMinus1.</summary>
+        Rp_RpMinus1,
+        /// <summary>Rp_RpPlus1.</summary>
+        Rp_RpPlus1,
+        /// <summary>S11S21S12S22.</summary>
+        S11S21S12S22,
+        /// <summary>SimplifiedSmith.</summary>
+        SimplifiedSmith,
+        /// <summary>Smith.</summary>
+        Smith,
+        /// <summary>SMITH.</summary>
+        SMITH,
+        /// <summary>SMITH2.</summary>
+        SMITH2,
+        /// <summary>SMITH_CHART_LINEAR.</summary>
+        SMITH_CHART_LINEAR,
+        /// <summary>Smith_Imag.</summary>
+        Smith_Imag,
+        /// <summary>Smith_LogMag.</summary>
+        Smith_LogMag,
+        /// <summary>Smith_Parameter.</summary>
+        Smith_Parameter,
+        /// <summary>Smith_Phase.</summary>
+        Smith_Phase,
+        /// <summary>Smith_R_Loop.</summary>
+        Smith_R_Loop,
+        /// <summary>Smith_Real.</summary>
+        Smith_Real,
+        /// <summary>Smith_X_Loop.</summary>
+        Smith_X_Loop,
+        /// <summary>SmithAdmittance.</summary>
+        SmithAdmittance,
+        /// <summary>SmithAdmittanceAngleMag.</summary>
+        SmithAdmittanceAngleMag,
+        /// <summary>SmithAdmittanceAnglePeriod.</summary>
+        SmithAdmittanceAnglePeriod,
+        /// <summary>SmithB.</summary>
+        SmithB,
+        /// <summary>SmithChart_ADM.</summary>
+        SmithChart_ADM,
+        /// <summary>SmithChart_AMP.</summary>
+        SmithChart_AMP,
+        /// <summary>SmithChart_Y.</summary>
+        SmithChart_Y,
+        /// <summary>SmithChart_YX.</summary>
+        SmithChart_YX,
+        /// <summary>SmithChart_Z.</summary>
+        SmithChart_Z,
+        /// <summary>SmithChart_ZX.</summary>
+        SmithChart_ZX,
+        /// <summary>SmithG.</summary>
+        SmithG,
+        /// <summary>SmithImpedance.</summary>
+        SmithImpedance,
+        /// <summary>SmithImpedanceAngleMag.</summary>
+        SmithImpedanceAngleMag,
+        /// <summary>SmithImpedanceAnglePerdiod.</summary>
+        SmithImpedanceAnglePerdiod,
+        /// <summary>smithPlot.</summary>
+        smithPlot,
+        /// <summary>SmithReflectionCoefficient.</summary>
+        SmithReflectionCoefficient,
+        /// <summary>SmithY.</summary>
+        SmithY,
+        /// <summary>SmithZ.</summary>
+        SmithZ,
+        /// <summary>SqrtPowerOut.</summary>
+        SqrtPowerOut,
+        /// <summary>StepBand.</summary>
+        StepBand,
+        /// <summary>StepLow.</summary>
+        StepLow,
+        /// <summary>Susceptance.</summary>
+        Susceptance,
+        /// <summary>SWR.</summary>
+        SWR,
+        /// <summary>swr.</summary>
+        swr,
+        /// <summary>Swr.</summary>
+        Swr,
+        /// <summary>transferFunc.</summary>
+        transferFunc,
+        /// <summary>Transmission.</summary>
+        Transmission,
+        /// <summary>Unwrapped_Phase.</summary>
+        Unwrapped_Phase,
+        /// <summary>unwrappedPhse.</summary>
+        unwrappedPhse,
+        /// <summary>unwrappedPhseDe.</summary>
+        unwrappedPhseDe,
+        /// <summary>VmVnABSMag.</summary>
+        VmVnABSMag,
+        /// <summary>VmVnDBMag.</summary>
+        VmVnDBMag,
+        /// <summary>VmVnDeltaAngle.</summary>
+        VmVnDeltaAngle,
+        /// <summary>VmVnMAG_DEGREE.</summary>
+        VmVnMAG_DEGREE,
+        /// <summary>VoltageStanding.</summary>
+        VoltageStanding,
+        /// <summary>VSWR.</summary>
+        VSWR,
+        /// <summary>VSWR_Phase.</summary>
+        VSWR_Phase,
+        /// <summary>VSWRSmith.</summary>
+        VSWRSmith,
+        /// <summary>Yimag_one_path.</summary>
+        Yimag_one_path,
+        /// <summary>Yimag_two_path.</summary>
+        Yimag_two_path,
+        /// <summary>Yreal_one_path.</summary>
+        Yreal_one_path,
+        /// <summary>Yreal_two_path.</summary>
+        Yreal_two_path,
+        /// <summary>Zimag_one_path.</summary>
+        Zimag_one_path,
+        /// <summary>Zimag_two_path.</summary>
+        Zimag_two_path,
+        /// <summary>Zreal_one_path.</summary>
+        Zreal_one_path,
+        /// <summary>Zreal_two_path.</summary>
+        Zreal_two_path,
+        /// <summary>PolarL.</summary>
+        PolarL,
+        /// <summary>Polar.</summary>
+        Polar,
+        /// <summary>Polar_Imag.</summary>
+        Polar_Imag,
+        /// <summary>Polar_Log_Mag_Phase.</summary>
+        Polar_Log_Mag_Phase,
+        /// <summary>Polar_Mag_Phase.</summary>
+        Polar_Mag_Phase,
+        /// <summary>Polar_Real.</summary>
+        Polar_Real,
+        /// <summary>PolarG.</summary>
+        PolarG,
+        /// <summary>PolarLOG.</summary>
+        PolarLOG,
+        /// <summary>PolarMA.</summary>
+        PolarMA,
+        /// <summary>PolarMag.</summary>
+        PolarMag,
+        /// <summary>PolarPhase.</summary>
+        PolarPhase,
+        /// <summary>PolarR.</summary>
+        PolarR,
+        /// <summary>PolarRI.</summary>
+        PolarRI,
+        /// <summary>PolarX.</summary>
+        PolarX,
+        /// <summary>PolarB.</summary>
+        PolarB,
+        /// <summary>ChannelTable.</summary>
+        ChannelTable,
+        /// <summary>NumGraphTypes.</summary>
+        NumGraphTypes
+    }
+
+    /// <summary>The graph type group values.</summary>
+    public enum GraphTypeGroup
+    {
+        /// <summary>Circular.</summary>
+        Circular,
+        /// <summary>CT_Linear.</summary>
+        CT_Linear,
+        /// <summary>CT_SmithChart.</summary>
+        CT_SmithChart,
+        /// <summary>DoubleRectangular.</summary>
+        DoubleRectangular,
+        /// <summary>DualLogMagScaling.</summary>
+        DualLogMagScaling,
+        /// <summary>LogMagToAll.</summary>
+        LogMagToAll,
+        /// <summary>None.</summary>
+        None,
+        /// <summary>NoneGroup.</summary>
+        NoneGroup,
+        /// <summary>Not_Set.</summary>
+        Not_Set,
+        /// <summary>Polar.</summary>
+        Polar,
+        /// <summary>PolarChart.</summary>
+        PolarChart,
+        /// <summary>Rectangular.</summary>
+        Rectangular,
+        /// <summary>RectLog.</summary>
+        RectLog,
+        /// <summary>Smith.</summary>
+        Smith,
+        /// <summary>SmithChart.</summary>
+        SmithChart,
+        /// <summary>SmithChartGroup.</summary>
+        SmithChartGroup,
+        /// <summary>SplitRectGroup.</summary>
+        SplitRectGroup,
+        /// <summary>XY.</summary>
+        XY
+    }
+
+    /// <summary>The group delay order type values.</summary>
+    public enum GroupDelayOrderTypeEnum
+    {
+        /// <summary>beforeSmoothing.</summary>
+        beforeSmoothing,
+        /// <summary>BeforeSmoothing.</summary>
+        BeforeSmoothing,
+        /// <summary>FilterOrder.</summary>
+        FilterOrder,
+        /// <summary>First.</summary>
+        First,
+        /// <summary>FIRST.</summary>
+        FIRST,
+        /// <summary>FirstOder.</summary>
+        FirstOder,
+        /// <summary>GroupDelayFirst.</summary>
+        GroupDelayFirst,
+        /// <summary>OrderOne.</summary>
+        OrderOne,
+        /// <summary>PP_BEFORE_CALCULATION.</summary>
+        PP_BEFORE_CALCULATION,
+        /// <summary>S21.</summary>
+        S21,
+        /// <summary>S21toS12ToS21.</summary>
+        S21toS12ToS21
+    }
+
+    /// <summary>The intra trace data usage type values.</summary>
+    public enum IntraTraceDataUsageTypeEnum
+    {
+        /// <summary>MEM.</summary>
+        MEM,
+        /// <summary>RAW.</summary>
+        RAW
+    }
+
+    /// <summary>The limit test type values.</summary>
+    public enum LimitTestType
+    {
+        /// <summary>Lower.</summary>
+        Lower,
+        /// <summary>Upper.</summary>
+        Upper
+    }
+
+    /// <summary>The marker values.</summary>
+    public enum MarkerEnum
+    {
+        /// <summary>FIRST.</summary>
+        FIRST = 0,
+        /// <summary>M1.</summary>
+        M1 = 0,
+        /// <summary>Marker1.</summary>
+        Marker1 = 0,
+        /// <summary>MARKER1.</summary>
+        MARKER1 = 0,
+        /// <summary>Marker2.</summary>
+        Marker2 = 1,
+        /// <summary>MARKER2.</summary>
+        MARKER2 = 1,
+        /// <summary>Marker3.</summary>
+        Marker3 = 2,
+        /// <summary>MARKER3.</summary>
+        MARKER3 = 2,
+        /// <summary>Marker4.</summary>
+        Marker4 = 3,
+        /// <summary>MARKER4.</summary>
+        MARKER4 = 3,
+        /// <summary>Marker5.</summary>
+        Marker5 = 4,
+        /// <summary>MARKER5.</summary>
+        MARKER5 = 4,
+        /// <summary>M6.</summary>
+        M6 = 5,
+        /// <summary>MARKER6.</summary>
+        MARKER6 = 5,
+        /// <summary>Marker7.</summary>
+        Marker7 = 6,
+        /// <summary>MARKER7.</summary>
+        MARKER7 = 6,
+        /// <summary>MARKER8.</summary>
+        MARKER8 = 7,
+        /// <summary>MARKER9.</summary>
+        MARKER9 = 8,
+        /// <summary>MARKER10.</summary>
+        MARKER10 = 9,
+        /// <summary>MARKER11.</summary>
+        MARKER11 = 10,
+        /// <summary>MARKER12.</summary>
+        MARKER12 = 11,
+        /// <summary>DeltaRefMarker.</summary>
+        DeltaRefMarker = 12,
+        /// <summary>DeltaRefMkr.</summary>
+        DeltaRefMkr = 12,
+        /// <summary>REF.</summary>
+        REF = 12,
+        /// <summary>RefMarker.</summary>
+        RefMarker = 12,
+        /// <summary>InValid.</summary>
+        InValid = 13,
+        /// <summary>Max.</summary>
+        Max = 14
+    }
+
+    /// <summary>The marker peak search type values.</summary>
+    public enum MarkerPeakSearchType
+    {
+        /// <summary>BestSearch.</summary>
+        BestSearch,
+        /// <summary>Both.</summary>
+        Both,
+        /// <summary>FIND_ALL_PEAKS.</summary>
+        FIND_ALL_PEAKS,
+        /// <summary>FIRST_NEXT_PEAK_AFTER.</summary>
+        FIRST_NEXT_PEAK_AFTER,
+        /// <summary>FIRST_PREV_PEAK_BEFORE.</summary>
+        FIRST_PREV_PEAK_BEFORE,
+        /// <summary>Maximum.</summary>
+        Maximum,
+        /// <summary>Minimum.</summary>
+        Minimum,
+        /// <summary>MultipleSearch.</summary>
+        MultipleSearch,
+        /// <summary>Peak.</summary>
+        Peak,
+        /// <summary>RightSearch.</summary>
+        RightSearch
+    }
+
+    /// <summary>The marker search direction values.</summary>
+    public enum MarkerSearchDirection
+    {
+        /// <summary>Both.</summary>
+        Both,
+        /// <summary>Ceated.</summary>
+        Ceated,
+        /// <summary>Left.</summary>
+        Left,
+        /// <summary>LeftToRight.</summary>
+        LeftToRight,
+        /// <summary>Right.</summary>
+        Right,
+        /// <summary>RightToLeft.</summary>
+        RightToLeft
+    }
+
+    /// <summary>The marker search range values.</summary>
+    public enum MarkerSearchRangeEnum
+    {
+        /// <summary>startDataValue.</summary>
+        startDataValue,
+        /// <summary>stopDataValue.</summary>
+        stopDataValue
+    }
+
+    /// <summary>The marker search type values.</summary>
+    public enum MarkerSearchType
+    {
+        /// <summary>lsearch.</summary>
+        lsearch,
+        /// <summary>Max.</summary>
+        Max,
+        /// <summary>Maximum.</summary>
+        Maximum,
+        /// <summary>Min.</summary>
+        Min,
+        /// <summary>Minimum.</summary>
+        Minimum,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>Peak.</summary>
+        Peak,
+        /// <summary>target.</summary>
+        target,
+        /// <summary>Target.</summary>
+        Target
+    }
+
+    /// <summary>The marker target search type values.</summary>
+    public enum MarkerTargetSearchType
+    {
+        /// <summary>All.</summary>
+        All,
+        /// <summary>Both.</summary>
+        Both,
+        /// <summary>BOTH.</summary>
+        BOTH,
+        /// <summary>First.</summary>
+        First,
+        /// <summary>FIRST_NEXT.</summary>
+        FIRST_NEXT,
+        /// <summary>FIRST_PREV.</summary>
+        FIRST_PREV,
+        /// <summary>Last.</summary>
+        Last,
+        /// <summary>MultiTarget.</summary>
+        MultiTarget,
+        /// <summary>Negative.</summary>
+        Negative,
+        /// <summary>peak.</summary>
+        peak,
+        /// <summary>Positive.</summary>
+        Positive
+    }
+
+    /// <summary>The marker type values.</summary>
+    public enum MarkerTypeEnum
+    {
+        /// <summary>Attenuator.</summary>
+        Attenuator,
+        /// <summary>Auto.</summary>
+        Auto,
+        /// <summary>CW.</summary>
+        CW,
+        /// <summary>Dac.</summary>
+        Dac,
+        /// <summary>DacNormalized.</summary>
+        DacNormalized,
+        /// <summary>DacSweep.</summary>
+        DacSweep,
+        /// <summary>DataPoint.</summary>
+        DataPoint,
+        /// <summary>DataPointInterpolated.</summary>
+        DataPointInterpolated,
+        /// <summary>DataPointInterpolatedNormalized.</summary>
+        DataPointInterpolatedNormalized,
+        /// <summary>DataPointNormalized.</summary>
+        DataPointNormalized,
+        /// <summary>Distance.</summary>
+        Distance,
+        /// <summary>DistanceInFEET.</summary>
+        DistanceInFEET,
+        /// <summary>DistanceInMETERS.</summary>
+        DistanceInMETERS,
+        /// <summary>Index.</summary>
+        Index,
+        /// <summary>IndexNormalized.</summary>
+        IndexNormalized,
+        /// <summary>LSS.</summary>
+        LSS,
+        /// <summary>MarkerTypeCenter.</summary>
+        MarkerTypeCenter,
+        /// <summary>MarkerTypeFrequency.</summary>
+        MarkerTypeFrequency,
+        /// <summary>MarkerTypeOff.</summary>
+        MarkerTypeOff,
+        /// <summary>MarkerTypePeak.</summary>
+        MarkerTypePeak,
+        /// <summary>MarkerTypeSourcePower.</summary>
+        MarkerTypeSourcePower,
+        /// <summary>MarkerTypeTarget.</summary>
+        MarkerTypeTarget,
+        /// <summary>MarkerTypeTime.</summary>
+        MarkerTypeTime,
+        /// <summary>MarkerTypeTrough.</summary>
+        MarkerTypeTrough,
+        /// <summary>MT_DAC.</summary>
+        MT_DAC,
+        /// <summary>MT_POWER.</summary>
+        MT_POWER,
+        /// <summary>MT_TIME.</summary>
+        MT_TIME,
+        /// <summary>MT_TIMECW.</summary>
+        MT_TIMECW,
+        /// <summary>Power.</summary>
+        Power,
+        /// <summary>PowerCW.</summary>
+        PowerCW,
+        /// <summary>RawMixValue.</summary>
+        RawMixValue,
+        /// <summary>Segment.</summary>
+        Segment,
+        /// <summary>Stimulus.</summary>
+        Stimulus,
+        /// <summary>Time.</summary>
+        Time
+    }
+
+    /// <summary>The math operation values.</summary>
+    public enum MathOperationEnum
+    {
+        /// <summary>ADD.</summary>
+        ADD,
+        /// <summary>DIV.</summary>
+        DIV,
+        /// <summary>MUL.</summary>
+        MUL,
+        /// <summary>SUB.</summary>
+        SUB
+    }
+
+    /// <summary>The polar chart mode values.</summary>
+    public enum PolarChartMode
+    {
+        /// <summary>DataPoints.</summary>
+        DataPoints,
+        /// <summary>Polar_Deg.</summary>
+        Polar_Deg,
+        /// <summary>SMITH_CHART.</summary>
+        SMITH_CHART
+    }
+
+    /// <summary>The post processing type values.</summary>
+    public enum PostProcessingTypeEnum
+    {
+        /// <summary>None.</summary>
+        None,
+        /// <summary>POSTPROCESSING_SWEEP.</summary>
+        POSTPROCESSING_SWEEP
+    }
+
+    /// <summary>The statistic range values.</summary>
+    public enum StatisticRangeEnum
+    {
+        /// <summary>ActiveMktoRef.</summary>
+        ActiveMktoRef,
+        /// <summary>AllPtsOnScreen.</summary>
+        AllPtsOnScreen,
+        /// <summary>FullSweep.</summary>
+        FullSweep,
+        /// <summary>InMarkerRange.</summary>
+        InMarkerRange,
+        /// <summary>RangeDeltaRefToActiveMkr.</summary>
+        RangeDeltaRefToActiveMkr
+    }
+
+    /// <summary>The tddcterm values.</summary>
+    public enum TDDCTerm
+    {
+        /// <summary>ForceToZero.</summary>
+        ForceToZero
+    }
+
+    /// <summary>The tddisplay unit values.</summary>
+    public enum TDDisplayUnitEnum
+    {
+        /// <summary>Distance.</summary>
+        Distance,
+        /// <summary>DistanceMeters.</summary>
+        DistanceMeters,
+        /// <summary>ForDisplay.</summary>
+        ForDisplay,
+        /// <summary>Mark.</summary>
+        Mark,
+        /// <summary>TDDUnitDistance.</summary>
+        TDDUnitDistance
+    }
+
+    /// <summary>The tdextrapolation method type values.</summary>
+    public enum TDExtrapolationMethodType
+    {
+        /// <summary>Arithmetic_progression_of_order_one_.</summary>
+        Arithmetic_progression_of_order_one_,
+        /// <summary>Arithmetic_progression_of_order_two_.</summary>
+        Arithmetic_progression_of_order_two_
+    }
+
+    /// <summary>The tdgate function values.</summary>
+    public enum TDGateFunctionEnum
+    {
+        /// <summary>Band.</summary>
+        Band,
+        /// <summary>BandStop.</summary>
+        BandStop,
+        /// <summary>Off.</summary>
+        Off,
+        /// <summary>PassOrBandPass.</summary>
+        PassOrBandPass,
+        /// <summary>Reflection.</summary>
+        Reflection
+    }
+
+    /// <summary>The tdgate shape values.</summary>
+    public enum TDGateShapeEnum
+    {
+        /// <summary>DChebyshev.</summary>
+        DChebyshev,
+        /// <summary>Kaiser.</summary>
+        Kaiser,
+        /// <summary>Minimum.</summary>
+        Minimum,
+        /// <summary>Narrow.</summary>
+        Narrow,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>Wide.</summary>
+        Wide
+    }
+
+    /// <summary>The tdmode values.</summary>
+    public enum TDModeEnum
+    {
+        /// <summary>BAND_PASS.</summary>
+        BAND_PASS,
+        /// <summary>BandPass.</summary>
+        BandPass,
+        /// <summary>Bandpass.</summary>
+        Bandpass,
+        /// <summary>FREQ.</summary>
+        FREQ,
+        /// <summary>Frequency.</summary>
+        Frequency,
+        /// <summary>FrequencySweep.</summary>
+        FrequencySweep,
+        /// <summary>LOW_PASS_IMP.</summary>
+        LOW_PASS_IMP,
+        /// <summary>Lowpass.</summary>
+        Lowpass,
+        /// <summary>LOWPASS.</summary>
+        LOWPASS,
+        /// <summary>Off.</summary>
+        Off,
+        /// <summary>OFF.</summary>
+        OFF,
+        /// <summary>Reflection.</summary>
+        Reflection,
+        /// <summary>TDModeBandPass.</summary>
+        TDModeBandPass,
+        /// <summary>TDModeReflection.</summary>
+        TDModeReflection,
+        /// <summary>Transmission.</summary>
+        Transmission
+    }
+
+    /// <summary>The tdresponse values.</summary>
+    public enum TDResponseEnum
+    {
+        /// <summary>Impedance.</summary>
+        Impedance,
+        /// <summary>Reflection.</summary>
+        Reflection,
+        /// <summary>Transmission.</summary>
+        Transmission
+    }
+
+    /// <summary>The tdtrip definition values.</summary>
+    public enum TDTripDefinitionEnum
+    {
+        /// <summary>Finite.</summary>
+        Finite,
+        /// <summary>Infinite.</summary>
+        Infinite
+    }
+
+    /// <summary>The tdwindow shape values.</summary>
+    public enum TDWindowShapeEnum
+    {
+        /// <summary>Blackman.</summary>
+        Blackman,
+        /// <summary>ChebyShev.</summary>
+        ChebyShev,
+        /// <summary>Dolph_Chebyshev.</summary>
+        Dolph_Chebyshev,
+        /// <summary>DolphChebyshev.</summary>
+        DolphChebyshev,
+        /// <summary>Flat_top_.</summary>
+        Flat_top_,
+        /// <summary>Kaiser.</summary>
+        Kaiser,
+        /// <summary>Kaiser_Bessel.</summary>
+        Kaiser_Bessel,
+        /// <summary>KaiserBessel.</summary>
+        KaiserBessel,
+        /// <summary>Maximum.</summary>
+        Maximum,
+        /// <summary>Minimum.</summary>
+        Minimum,
+        /// <summary>Normal.</summary>
+        Normal,
+        /// <summary>Rectangular.</summary>
+        Rectangular,
+        /// <summary>Wide.</summary>
+        Wide
+    }
+
+    /// <summary>The txtformat values.</summary>
+    public enum TXTformat
+    {
+        /// <summary>BW.</summary>
+        BW,
+        /// <summary>CSV.</summary>
+        CSV,
+        /// <summary>Spaced.</summary>
+        Spaced,
+        /// <summary>TAB.</summary>
+        TAB,
+        /// <summary>Tabbed.</summary>
+        Tabbed,
+        /// <summary>TSV.</summary>
+        TSV,
+        /// <summary>TXT_IS_csv_FORMAT.</summary>
+        TXT_IS_csv_FORMAT,
+        /// <summary>TXT_IS_DEFAULT_FORMAT.</summary>
+        TXT_IS_DEFAULT_FORMAT,
+        /// <summary>TXT_IS_SPACE_DELIMITED_FORMAT.</summary>
+        TXT_IS_SPACE_DELIMITED_FORMAT,
+        /// <summary>TXT_IS_tsv_FORMAT.</summary>
+        TXT_IS_tsv_FORMAT
+    }
+
+    /// <summary>The trace buff values.</summary>
+    public enum TraceBuffEnum
+    {
+        /// <summary>A.</summary>
+        A,
+        /// <summary>B.</summary>
+        B
+    }
+
+    /// <summary>The trace conversion values.</summary>
+    public enum TraceConversionEnum
+    {
+        /// <summary>inverse.</summary>
+        inverse,
+        /// <summary>yrefl.</summary>
+        yrefl,
+        /// <summary>ytrans.</summary>
+        ytrans,
+        /// <summary>zrefl.</summary>
+        zrefl,
+        /// <summary>ztrans.</summary>
+        ztrans
+    }
+
+    /// <summary>The trace data buff values.</summary>
+    public enum TraceDataBuffEnum
+    {
+        /// <summary>Raw.</summary>
+        Raw,
+        /// <summary>Acquired.</summary>
+        Acquired,
+        /// <summary>Correctd.</summary>
+        Correctd,
+        /// <summary>Corrected_Memory.</summary>
+        Corrected_Memory,
+        /// <summary>Data.</summary>
+        Data,
+        /// <summary>DataAfterComplexMath.</summary>
+        DataAfterComplexMath,
+        /// <summary>DataFmt.</summary>
+        DataFmt,
+        /// <summary>Displayed.</summary>
+        Displayed,
+        /// <summary>EXTDATA.</summary>
+        EXTDATA,
+        /// <summary>FIRSTDELAY.</summary>
+        FIRSTDELAY,
+        /// <summary>INOUT_DATA_BUFF.</summary>
+        INOUT_DATA_BUFF,
+        /// <summary>InOutData.</summary>
+        InOutData,
+        /// <summary>InOutDataAfterMFGC.</summary>
+        InOutDataAfterMFGC,
+        /// <summary>Memory.</summary>
+        Memory,
+        /// <summary>PostGainProcessing.</summary>
+        PostGainProcessing,
+        /// <summary>PPCloned.</summary>
+        PPCloned,
+        /// <summary>RAW_DATA_MEM.</summary>
+        RAW_DATA_MEM,
+        /// <summary>Raw_HardwareScanned.</summary>
+        Raw_HardwareScanned,
+        /// <summary>RAWDATA.</summary>
+        RAWDATA,
+        /// <summary>Self.</summary>
+        Self,
+        /// <summary>TraceDataBuffEnumCalibratedData.</summary>
+        TraceDataBuffEnumCalibratedData,
+        /// <summary>Actual.</summary>
+        Actual
+    }
+
+    /// <summary>The trace values.</summary>
+    public enum TraceEnum
+    {
+        /// <summary>AC_EMPTY.</summary>
+        AC_EMPTY = 0,
+        /// <summary>T1.</summary>
+        T1 = 0,
+        /// <summary>T_1.</summary>
+        T_1 = 0,
+        /// <summary>TR1.</summary>
+        TR1 = 0,
+        /// <summary>Tr1.</summary>
+        Tr1 = 0,
+        /// <summary>Trace1.</summary>
+        Trace1 = 0,
+        /// <summary>TRACE1.</summary>
+        TRACE1 = 0,
+        /// <summary>Trace_1.</summary>
+        Trace_1 = 0,
+        /// <summary>T_2.</summary>
+        T_2 = 1,
+        /// <summary>Tr2.</summary>
+        Tr2 = 1,
+        /// <summary>Trace2.</summary>
+        Trace2 = 1,
+        /// <summary>TRACE2.</summary>
+        TRACE2 = 1,
+        /// <summary>T_3.</summary>
+        T_3 = 2,
+        /// <summary>Tr3.</summary>
+        Tr3 = 2,
+        /// <summary>Trace3.</summary>
+        Trace3 = 2,
+        /// <summary>TRACE3.</summary>
+        TRACE3 = 2,
+        /// <summary>T_4.</summary>
+        T_4 = 3,
+        /// <summary>Tr4.</summary>
+        Tr4 = 3,
+        /// <summary>Trace4.</summary>
+        Trace4 = 3,
+        /// <summary>TRACE4.</summary>
+        TRACE4 = 3,
+        /// <summary>Trace_4.</summary>
+        Trace_4 = 3,
+        /// <summary>T_5.</summary>
+        T_5 = 4,
+        /// <summary>Tr5.</summary>
+        Tr5 = 4,
+        /// <summary>Trace5.</summary>
+        Trace5 = 4,
+        /// <summary>T_6.</summary>
+        T_6 = 5,
+        /// <summary>Tr6.</summary>
+        Tr6 = 5,
+        /// <summary>Trace6.</summary>
+        Trace6 = 5,
+        /// <summary>T_7.</summary>
+        T_7 = 6,
+        /// <summary>Trace7.</summary>
+        Trace7 = 6,
+        /// <summary>T_8.</summary>
+        T_8 = 7,
+        /// <summary>Trace8.</summary>
+        Trace8 = 7,
+        /// <summary>T_9.</summary>
+        T_9 = 8,
+        /// <summary>Trace9.</summary>
+        Trace9 = 8,
+        /// <summary>T_10.</summary>
+        T_10 = 9,
+        /// <summary>Trace10.</summary>
+        Trace10 = 9,
+        /// <summary>T_11.</summary>
+        T_11 = 10,
+        /// <summary>Trace11.</summary>
+        Trace11 = 10,
+        /// <summary>T_12.</summary>
+        T_12 = 11,
+        /// <summary>Tr12.</summary>
+        Tr12 = 11,
+        /// <summary>Trace12.</summary>
+        Trace12 = 11,
+        /// <summary>Trace_12.</summary>
+        Trace_12 = 11,
+        /// <summary>T_13.</summary>
+        T_13 = 12,
+        /// <summary>Trace13.</summary>
+        Trace13 = 12,
+        /// <summary>T_14.</summary>
+        T_14 = 13,
+        /// <summary>Trace14.</summary>
+        Trace14 = 13,
+        /// <summary>T_15.</summary>
+        T_15 = 14,
+        /// <summary>Trace15.</summary>
+        Trace15 = 14,
+        /// <summary>T_16.</summary>
+        T_16 = 15,
+        /// <summary>Trace16.</summary>
+        Trace16 = 15
+    }
+
+    /// <summary>The trace memory buff values.</summary>
+    public enum TraceMemoryBuffEnum
+    {
+        /// <summary>memoryBuffMin.</summary>
+        memoryBuffMin,
+        /// <summary>Corrected.</summary>
+        Corrected,
+        /// <summary>MemoryInOut.</summary>
+        MemoryInOut,
+        /// <summary>MemoryRaw.</summary>
+        MemoryRaw,
+        /// <summary>Raw.</summary>
+        Raw,
+        /// <summary>TraceMemoryBuffEnumMemoryInOutTL50CalData_ZO.</summary>
+        TraceMemoryBuffEnumMemoryInOutTL50CalData_ZO,
+        /// <summary>memoryBuffMax.</summary>
+        memoryBuffMax
+    }
+
+    /// <summary>The view trace values.</summary>
+    public enum ViewTraceEnum
+    {
+        /// <summary>Active.</summary>
+        Active,
+        /// <summary>ActiveMemory.</summary>
+        ActiveMemory,
+        /// <summary>Both.</summary>
+        Both,
+        /// <summary>Data_over_Memory.</summary>
+        Data_over_Memory,
+        /// <summary>DataAndMemory.</summary>
+        DataAndMemory,
+        /// <summary>DataMathMemory.</summary>
+        DataMathMemory,
+        /// <summary>DataOnly.</summary>
+        DataOnly,
+        /// <summary>DIFF.</summary>
+        DIFF,
+        /// <summary>Difference.</summary>
+        Difference,
+        /// <summary>FromMemory.</summary>
+        FromMemory,
+        /// <summary>MEM_R_DATA.</summary>
+        MEM_R_DATA,
+        /// <summary>Memory.</summary>
+        Memory,
+        /// <summary>MEMORY_TRACE.</summary>
+        MEMORY_TRACE,
+        /// <summary>MemoryData.</summary>
+        MemoryData,
+        /// <summary>MemoryOnly.</summary>
+        MemoryOnly,
+        /// <summary>MemoryTrace.</summary>
+        MemoryTrace,
+        /// <summary>RAWDATA.</summary>
+        RAWDATA
+    }
+
+    #endregion
+}

@@ -1,0 +1,108 @@
+// Interfaces of ObneTec.Sweep: frequency sweep.
+using ObneTec.MTEnum;
+using ObneTec.PostProcessing;
+using ObneTec.PostProcessing.Calibration;
+using System;
+using System.Collections.Generic;
+
+namespace ObneTec.Sweep
+{
+    /// <summary>Public contract of the cw mode.</summary>
+    public interface ICwMode
+    {
+        /// <summary>Gets or sets the num points.</summary>
+        int NumPoints { get; set; }
+
+        /// <summary>Gets or sets the is cw on.</summary>
+        bool IsCwOn { get; set; }
+
+        /// <summary>Gets or sets the cw frequency.</summary>
+        double CwFrequency { get; set; }
+    }
+
+    /// <summary>Public contract of the frequency sweep.</summary>
+    public interface IFrequencySweep
+    {
+        /// <summary>Gets the start freq decr.</summary>
+        double StartFreqDecr { get; }
+
+        /// <summary>Gets the stop freq incr.</summary>
+        double StopFreqIncr { get; }
+
+        /// <summary>Gets the stop freq decr.</summary>
+        double StopFreqDecr { get; }
+
+        /// <summary>Gets the center freq incr.</summary>
+        double CenterFreqIncr { get; }
+
+        /// <summary>Gets the center freq decr.</summary>
+        double CenterFreqDecr { get; }
+
+        /// <summary>Gets the span freq incr.</summary>
+        double SpanFreqIncr { get; }
+
+        /// <summary>Gets the span freq decr.</summary>
+        double SpanFreqDecr { get; }
+
+        /// <summary>Gets the CW freq incr.</summary>
+        double CWFreqIncr { get; }
+
+        /// <summary>Gets the CW freq decr.</summary>
+        double CWFreqDecr { get; }
+
+        /// <summary>Gets the num points incr.</summary>
+        int NumPointsIncr { get; }
+
+        /// <summary>Gets the num points decr.</summary>
+        int NumPointsDecr { get; }
+
+        /// <summary>Gets or sets the start freq.</summary>
+        double StartFreq { get; set; }
+
+        /// <summary>Gets or sets the stop freq.</summary>
+        double StopFreq { get; set; }
+
+        /// <summary>Gets or sets the center freq.</summary>
+        double CenterFreq { get; set; }
+
+        /// <summary>Gets or sets the span freq.</summary>
+        double SpanFreq { get; set; }
+
+        /// <summary>Gets or sets the num points.</summary>
+        int NumPoints { get; set; }
+
+        /// <summary>Configure center span freq.</summary>
+        void ConfigureCenterSpanFreq(double Center, double Span);
+
+        /// <summary>Configure start stop freq.</summary>
+        void ConfigureStartStopFreq(double Start, double Stop);
+
+        /// <summary>Gets the start freq incr.</summary>
+        double StartFreqIncr { get; }
+    }
+
+    /// <summary>Public contract of the linear frequency sweep.</summary>
+    public interface ILinearFrequencySweep
+    {
+    }
+
+    /// <summary>Public contract of the linear power sweep.</summary>
+    public interface ILinearPowerSweep
+    {
+        /// <summary>Gets the num power points incr.</summary>
+        Int32 NumPowerPointsIncr { get; }
+
+        /// <summary>Gets the num power points decr.</summary>
+        Int32 NumPowerPointsDecr { get; }
+    }
+
+    /// <summary>Public contract of the log frequency sweep.</summary>
+    public interface ILogFrequencySweep
+    {
+    }
+
+    /// <summary>Public contract of the sweep.</summary>
+    public interface ISweep
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObneTec.Utilities
+{
+    /// <summary>
+    /// Characterization data of an automatic calibration module.
+    /// </summary>
+    public interface ICharacterization
+    {
+    }
+}

@@ -1,0 +1,222 @@
+// Stand-in for the outside calibration engine (Rendalor.Calibration): method-specific inputs and the calibrations this stand-in does not model.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Rendalor.Calibration
+{
+    /// <summary>Method-specific members of the calibration engine.</summary>
+    public partial class BaseCal
+    {
+        #region LRX and ALRM settings
+
+        /// <summary>Whether the first short is used on a port.</summary>
+        public void UseShort_Port(Enum port, bool use)
+        {
+            settings["UseShort@" + port] = use;
+        }
+
+        /// <summary>Whether the second short is used on a port.</summary>
+        public void UseShort2_Port(Enum port, bool use)
+        {
+            settings["UseShort2@" + port] = use;
+        }
+
+        /// <summary>Band break-point frequency of a port.</summary>
+        public void BreakPoint_Port(Enum port, double frequency)
+        {
+            settings["BreakPoint@" + port] = frequency;
+        }
+
+        /// <summary>Reference-plane location of a port.</summary>
+        public void RefPlane_Port(Enum port, Enum location)
+        {
+            settings["RefPlane@" + port] = location;
+        }
+
+        /// <summary>Cal method of a port in band 1.</summary>
+        public void addPortMethod(Enum port, Enum method)
+        {
+            settings["Method1@" + port] = method;
+        }
+
+        /// <summary>Cal method of a port in band 2.</summary>
+        public void addPortMethod2(Enum port, Enum method)
+        {
+            settings["Method2@" + port] = method;
+        }
+
+        /// <summary>Not computed by this stand-in (ALRM match modelling): the kit's match length of the port, else 0.</summary>
+        public double getLengthZALRM(Enum port, Enum band)
+        {
+            return MatchValue(port, "Length");
+        }
+
+        /// <summary>Not computed by this stand-in (ALRM match modelling): the kit's match line impedance, else the reference impedance.</summary>
+        public double getLINEIMPALRM(Enum port, Enum band)
+        {
+            double z = MatchValue(port, "Impedance");
+            return z == 0 ? RefImpedance : z;
+        }
+
+        /// <summary>Not computed by this stand-in (ALRM match modelling): the kit's match inductance, else 0.</summary>
+        public double getIndZALRM(Enum port, Enum band)
+        {
+            return MatchValue(port, "L0");
+        }
+
+        private double MatchValue(Enum port, string parameter)
+        {
+            foreach (KeyValuePair<string, Dictionary<string, double>> pair in kit)
+            {
+                List<int> p = CalObjects.Ports(port);
+                if (pair.Key.StartsWith("LoadDevice") && p.Count > 0 && pair.Key.EndsWith("@" + p[0]) && pair.Value.ContainsKey(parameter))
+                {
+                    return pair.Value[parameter];
+                }
+            }
+            return 0;
+        }
+
+        #endregion
+
+        #region AutoCal
+
+        /// <summary>Stores the AutoCal module's characterization data of a standard.</summary>
+        public void SetCharData(Enum measurement, Enum port, object data)
+        {
+            settings["Char@" + measurement + "@" + port] = data;
+        }
+
+        /// <summary>Stores the AutoCal module's characterization data of a thru path.</summary>
+        public void SetCharData(Enum measurement, Enum port, Enum response, object data)
+        {
+            settings["Char@" + measurement + "@" + port + "@" + response] = data;
+        }
+
+        /// <summary>Stores the model data of a named standard.</summary>
+        public void SetCalStandardModelInterpData(string name, object data)
+        {
+            settings["Model@" + name] = data;
+        }
+
+        /// <summary>Not computed by this stand-in (characterization frequency interpolation): keeps the data as given.</summary>
+        public void interpTSFreq()
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (AutoCal orientation test): returns 0, the caller's first orientation value.</summary>
+        public int TestOrientation()
+        {
+            return 0;
+        }
+
+        /// <summary>Not computed by this stand-in (AutoCal assurance): returns 0, the caller's first status value.</summary>
+        public int PerformAssurance()
+        {
+            return 0;
+        }
+
+        #endregion
+
+        #region Cal merging, adapter removal, hybrid cal
+
+        /// <summary>Not computed by this stand-in (cal merge): copies the first collection into the result.</summary>
+        public void MergeCal(object first, object second, object result)
+        {
+            CopyCoefficients(first, result);
+        }
+
+        /// <summary>Not computed by this stand-in (adapter removal): copies the first port's terms into the result.</summary>
+        public void AdapterRemoval_Manual(object first, object second, object result, double electricalLength)
+        {
+            CopyCoefficients(first, result);
+        }
+
+        /// <summary>Not computed by this stand-in (adapter removal): copies the first port's terms into the result.</summary>
+        public void AdapterRemoval_Manual(object first, object second, object result, double electricalLength, Enum port)
+        {
+            CopyCoefficients(first, result);
+        }
+
+        /// <summary>Not computed by this stand-in (AutoCal adapter removal): copies the first cal's terms into the result.</summary>
+        public void AdapterRemoval_AC(object first, object second, object result, double adapterLength, Enum port)
+        {
+            CopyCoefficients(first, result);
+        }
+
+        /// <summary>Loads a saved cal's terms for a hybrid cal.</summary>
+        public void LoadHybridCal(object collection, Enum calType, Enum port)
+        {
+            IList list = CalObjects.Get(collection, "Coefficients") as IList;
+            List<int> ports = CalObjects.Ports(port);
+            int b = ports.Count > 0 && ports[0] == 2 ? 6 : 0;
+            for (int k = 0; list != null && k < list.Count && k < 3; k++)
+            {
+                terms["OC" + (b + k + 1)] = CalObjects.ToArray(CalObjects.Buffer(list[k]));
+            }
+        }
+
+        /// <summary>Not computed by this stand-in (hybrid cal): solves what the loaded terms and thru data allow.</summary>
+        public void PerformHybridCal()
+        {
+            PerformCal();
+        }
+
+        private static void CopyCoefficients(object from, object to)
+        {
+            IList a = CalObjects.Get(from, "Coefficients") as IList;
+            IList b = CalObjects.Get(to, "Coefficients") as IList;
+            for (int k = 0; a != null && b != null && k < Math.Min(a.Count, b.Count); k++)
+            {
+                CalObjects.Write(CalObjects.Buffer(b[k]), CalObjects.ToArray(CalObjects.Buffer(a[k])));
+            }
+        }
+
+        #endregion
+
+        #region Network extraction
+
+        /// <summary>Not computed by this stand-in (network extraction): leaves the output files as they are.</summary>
+        public void NetworkExtraction(object calA, object calB, object xFile, object yFile)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type A).</summary>
+        public void NetworkExtraction_TypeA(object calA, object calB, object xFile, double length, Enum portA, Enum portB)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type B).</summary>
+        public void NetworkExtraction_TypeB(object calA, object calB, object xFile, double length, Enum port)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type C).</summary>
+        public void NetworkExtraction_TypeC(object calA, object calB, object xFile, object yFile, Enum portA, Enum portB)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type D).</summary>
+        public void NetworkExtraction_TypeD(object xFile, object yFile, object zFile, double length)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type E).</summary>
+        public void NetworkExtraction_TypeE(object calA, object calB, object pxFile, object pyFile, object pzFile, object pwFile, double length1, double length2, double length3, double length4)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type F).</summary>
+        public void NetworkExtraction_TypeF(object xFile, object pxFile, object pyFile, object pzFile, object pwFile, double length1, double length2)
+        {
+        }
+
+        /// <summary>Not computed by this stand-in (network extraction type G).</summary>
+        public void NetworkExtraction_TypeG(object xFile, object pxFile, object pyFile)
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,492 @@
+// Stand-in for the instrument itself: a simulated two-port device with a 6 dB attenuator on a 10 cm line between the ports.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using AC_IntCommonInterfaces;
+using AC_ManagedDspTypes;
+
+namespace AC_Ham
+{
+    /// <summary>Simulated device: answers the DSP channels and raises trace data while sweeping.</summary>
+    internal partial class SimulatedDevice : IDif, IDspChannelCollection, IDspSystemChannel, IDspChannel, IDspQuery, ITbsQuery, ITbsConfig
+    {
+        private readonly object sync = new object();
+        private readonly MobiusDevice mobius;
+        private readonly IDspExecute execute;
+        private readonly IDspConfig config;
+        private double[] frequencies = { 1e6, 6e9 };
+        private int numPoints = 201;
+        private bool sweeping;
+        private bool armed;
+        private Timer timer;
+        private uint sweepCount;
+        private bool driveForward = true;
+        private bool driveReverse = true;
+
+        internal SimulatedDevice(bool krakatoa)
+        {
+            mobius = new MobiusDevice(this);
+            execute = krakatoa ? (IDspExecute)new Mobius_USB_Interface_Krakatoa.DspExec(this) : new ChannelExecute(this);
+            config = krakatoa ? (IDspConfig)new Mobius_USB_Interface_Krakatoa.DspConfig(this) : new Mobius_USB_Interface_Vesuvius.DspConfig(this);
+        }
+
+        public event EventHandler OnRawTraceData;
+        public event EventHandler OnRawInfoDisplayData;
+
+        internal void Open()
+        {
+        }
+
+        public bool SetDeviceIdx(uint deviceIdx, bool useFakeMeasData)
+        {
+            return true;
+        }
+
+        public void Start()
+        {
+            lock (sync)
+            {
+                armed = true;
+                Run();
+            }
+        }
+
+        public void Stop()
+        {
+            lock (sync)
+            {
+                armed = false;
+                Pause();
+            }
+        }
+
+        /// <summary>Resumes the sweep if one was started and not stopped.</summary>
+        internal void Resume()
+        {
+            lock (sync)
+            {
+                if (armed)
+                {
+                    Run();
+                }
+            }
+        }
+
+        private void Run()
+        {
+            lock (sync)
+            {
+                sweeping = true;
+                if (timer == null)
+                {
+                    timer = new Timer(Sweep, null, 0, 50);
+                }
+            }
+        }
+
+        /// <summary>Halts the sweep timer; a started sweep resumes on Resume.</summary>
+        internal void Pause()
+        {
+            lock (sync)
+            {
+                sweeping = false;
+                if (timer != null)
+                {
+                    timer.Dispose();
+                    timer = null;
+                }
+            }
+        }
+
+        public void InputFowardData(float[] a1, float[] b1, float[] b2, int numPoints)
+        {
+        }
+
+        public void InputReverseData(float[] a2, float[] b1, float[] b2, int numPoints)
+        {
+        }
+
+        public Mobius_USB_Interface.IMobius GetDataFilter()
+        {
+            return mobius;
+        }
+
+        internal MobiusDevice Mobius
+        {
+            get { return mobius; }
+        }
+
+        internal void SetFrequencies(double[] list)
+        {
+            if (list == null)
+            {
+                return;
+            }
+            int count = Array.FindIndex(list, f => f < 0);
+            count = count < 0 ? list.Length : count;
+            if (count > 0)
+            {
+                frequencies = new double[count];
+                Array.Copy(list, frequencies, count);
+                numPoints = count;
+            }
+        }
+
+        /// <summary>Sets which ports the sweep drives.</summary>
+        internal void SetDirection(bool forward, bool reverse)
+        {
+            driveForward = forward;
+            driveReverse = reverse;
+        }
+
+        internal bool IsSweeping
+        {
+            get { return sweeping; }
+        }
+
+        internal void SweepOnce()
+        {
+            Sweep(null);
+        }
+
+        private double FrequencyAt(int index)
+        {
+            double[] f = frequencies;
+            if (f.Length == 0)
+            {
+                return 1e9;
+            }
+            if (index < f.Length && f.Length >= numPoints)
+            {
+                return f[index];
+            }
+            double start = f[0], stop = f[f.Length - 1];
+            return numPoints > 1 ? start + (stop - start) * index / (numPoints - 1) : start;
+        }
+
+        private void Sweep(object state)
+        {
+            if (!sweeping)
+            {
+                return;
+            }
+            if (driveForward)
+            {
+                RaiseTrace(DspConst.PORT_NUM_TYPE.PORT1);
+            }
+            if (driveReverse)
+            {
+                RaiseTrace(DspConst.PORT_NUM_TYPE.PORT2);
+            }
+            sweepCount++;
+        }
+
+        private void RaiseTrace(DspConst.PORT_NUM_TYPE port)
+        {
+            int points = Math.Max(1, numPoints);
+            MemoryStream m = new MemoryStream();
+            DspConst.PCMSG_HEADER header = new DspConst.PCMSG_HEADER();
+            DspConst.TRACE_HEAD head = new DspConst.TRACE_HEAD();
+            head.Refchannel = port;
+            head.TraceStartIndex = 0;
+            head.TraceStopIndex = (uint)(points - 1);
+            head.Synchronize_Display = 1;
+            head.spare1 = (uint)points;
+            head.SweepCount = sweepCount;
+            Write(m, header);
+            Write(m, head);
+            const double attenuation = 0.5;      // 6 dB
+            const double delay = 0.1 / 3e8 / 0.7;
+            for (int i = 0; i < points; i++)
+            {
+                double phase = -2 * Math.PI * FrequencyAt(i) * delay;
+                double reflect = 0.05 * Math.Sqrt(FrequencyAt(i) / 1e10);
+                DspConst.TRACE_PER_POINT p = new DspConst.TRACE_PER_POINT();
+                DspConst.CMPLX incident = new DspConst.CMPLX { real = 1f, imag = 0f };
+                DspConst.CMPLX through = new DspConst.CMPLX { real = (float)(attenuation * Math.Cos(phase)), imag = (float)(attenuation * Math.Sin(phase)) };
+                DspConst.CMPLX refl = new DspConst.CMPLX { real = (float)(reflect * Math.Cos(2 * phase)), imag = (float)(reflect * Math.Sin(2 * phase)) };
+                if (port == DspConst.PORT_NUM_TYPE.PORT1)
+                {
+                    p.a1 = incident; p.b1 = refl; p.b2 = through;
+                }
+                else
+                {
+                    p.a2 = incident; p.b2 = refl; p.b1 = through;
+                }
+                p.measurementDirection = (ushort)(port == DspConst.PORT_NUM_TYPE.PORT1 ? 0 : 1);
+                Write(m, p);
+            }
+            EventHandler handler = OnRawTraceData;
+            if (handler != null)
+            {
+                handler(this, new TraceDataEventArgs { channelIndex = default(DspConst.CHANNEL_TYPE), byteData = m.ToArray() });
+            }
+        }
+
+        private static void Write<T>(Stream s, T value) where T : struct
+        {
+            int size = Marshal.SizeOf(typeof(T));
+            byte[] bytes = new byte[size];
+            IntPtr buffer = Marshal.AllocHGlobal(size);
+            try
+            {
+                Marshal.StructureToPtr(value, buffer, false);
+                Marshal.Copy(buffer, bytes, 0, size);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+            s.Write(bytes, 0, size);
+        }
+
+        #region IDspChannelCollection / IDspChannel
+        public IDspChannel GetChannel(int index)
+        {
+            return this;
+        }
+
+        public IDspExecute Execute
+        {
+            get { return execute; }
+        }
+
+        public IDspQuery Query
+        {
+            get { return this; }
+        }
+
+        public IDspConfig Config
+        {
+            get { return config; }
+        }
+
+        public int NumPoints
+        {
+            get { return numPoints; }
+            set { numPoints = value; }
+        }
+
+        public void StopSweep()
+        {
+            Pause();
+        }
+
+        public void StartSweep()
+        {
+            Resume();
+        }
+
+        public ITbsQuery TbsQuery
+        {
+            get { return this; }
+        }
+
+        public ITbsConfig TbsConfig
+        {
+            get { return this; }
+        }
+        #endregion
+
+        #region Query
+        public uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id)
+        {
+            DateTime now = calTime;
+            timeStamp.Year = (uint)now.Year; timeStamp.Month = (uint)now.Month; timeStamp.Date = (uint)now.Day;
+            timeStamp.Hour = (uint)now.Hour; timeStamp.Minute = (uint)now.Minute; timeStamp.Second = (uint)now.Second;
+            return (uint)DspConst.DSP_ERROR_CODE.NO_ERROR;
+        }
+
+        public uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, DspConst.FREQ_TYPE freqType)
+        {
+            return GetCalStatus(ref timeStamp, id);
+        }
+
+        public uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, DspConst.FREQ_TYPE freqType, uint module)
+        {
+            return GetCalStatus(ref timeStamp, id);
+        }
+
+        public uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, Enum port, DspConst.FREQ_TYPE freqType)
+        {
+            return GetCalStatus(ref timeStamp, id);
+        }
+
+        public uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, Enum port, DspConst.FREQ_TYPE freqType, uint module)
+        {
+            return GetCalStatus(ref timeStamp, id);
+        }
+
+        public float GetTemperatureSensor()
+        {
+            float temperature = 35.0f + (float)(sweepCount % 10) * 0.01f;
+            mobius.ReadTemperature(temperature);
+            return temperature;
+        }
+        #endregion
+
+        #region Troubleshooting
+        public uint GetRfBandSwitchValue(double frequency, DspConst.RF_BANDSWITCH_TYPE type)
+        {
+            return frequency > 3e9 ? 1u : 0u;
+        }
+
+        public uint ReadLatchValue(DspConst.TBS_READ_LATCH_ADDR_TYPE address)
+        {
+            return (uint)address;
+        }
+
+        public DspConst.STATUS_TYPE FrequencyTable(DspConst.TBS_FREQ_TABLE table, int index)
+        {
+            return DspConst.STATUS_TYPE.OK;
+        }
+
+        public DspConst.STATUS_TYPE WriteLatch(DspConst.TBS_WRITE_LATCH_ADDR_TYPE address, uint value)
+        {
+            return DspConst.STATUS_TYPE.OK;
+        }
+        #endregion
+    }
+}
+
+namespace AC_IntCommonInterfaces
+{
+    /// <summary>The DSP channels of a board.</summary>
+    public interface IDspChannelCollection
+    {
+        /// <summary>The channel with the given index.</summary>
+        IDspChannel GetChannel(int index);
+    }
+
+    /// <summary>One DSP channel.</summary>
+    public interface IDspChannel
+    {
+        /// <summary>Commands.</summary>
+        IDspExecute Execute { get; }
+        /// <summary>Queries.</summary>
+        IDspQuery Query { get; }
+        /// <summary>Configuration.</summary>
+        IDspConfig Config { get; }
+        /// <summary>Points per sweep.</summary>
+        int NumPoints { get; set; }
+        /// <summary>Stops the sweep.</summary>
+        void StopSweep();
+        /// <summary>Resumes the sweep that was running before StopSweep.</summary>
+        void StartSweep();
+    }
+
+    /// <summary>Commands of a DSP channel.</summary>
+    public interface IDspExecute
+    {
+        /// <summary>Starts a function.</summary>
+        DspConst.STATUS_TYPE Start(DspConst.START_FUNCTION function);
+        /// <summary>Stops a function.</summary>
+        DspConst.STATUS_TYPE Stop(DspConst.STOP_FUNCTION function);
+        /// <summary>Starts repeated sweeping.</summary>
+        DspConst.STATUS_TYPE StartRepeatSweep(DspConst.START_FUNCTION function);
+        /// <summary>Holds the sweep.</summary>
+        DspConst.STATUS_TYPE Hold(DspConst.HOLD_FUNCTION function);
+        /// <summary>Releases the hold.</summary>
+        DspConst.STATUS_TYPE UnHold(DspConst.UNHOLD_FUNCTION function);
+        /// <summary>Triggers one sweep.</summary>
+        DspConst.STATUS_TYPE Trigger();
+        /// <summary>Starts a hardware cal stamped with the given time.</summary>
+        DspConst.STATUS_TYPE StartHardwareCal(DspConst.START_FUNCTION function, DspConst.TIME_STAMP_STRUCT timeStamp);
+        /// <summary>Starts a function with a sub-function.</summary>
+        DspConst.STATUS_TYPE StartGeneric<T, S>(T function, S subFunction);
+        /// <summary>Starts a function with a sub-function and a value.</summary>
+        DspConst.STATUS_TYPE StartGeneric<T, S>(T function, S subFunction, int value);
+        /// <summary>Starts a function with a sub-function, stamped with the given time.</summary>
+        DspConst.STATUS_TYPE StartGeneric<T, S>(T function, S subFunction, DspConst.TIME_STAMP_STRUCT timeStamp);
+        /// <summary>Starts a 10 MHz reference cal at the given DAC number.</summary>
+        DspConst.STATUS_TYPE StartTenMHz(DspConst.START_FUNCTION function, int dacNumber, DspConst.TIME_STAMP_STRUCT timeStamp);
+        /// <summary>Starts a 100 MHz reference cal at the given DAC number.</summary>
+        DspConst.STATUS_TYPE StartHundredMHz(DspConst.START_FUNCTION function, int dacNumber, DspConst.TIME_STAMP_STRUCT timeStamp);
+        /// <summary>Keeps the 10 MHz reference DAC number.</summary>
+        void Save10MHzDacNum(int dacNumber);
+        /// <summary>Keeps the 100 MHz reference DAC number.</summary>
+        void Save100MHzDacNum(int dacNumber);
+        /// <summary>Loads a stored 10 MHz reference cal.</summary>
+        void LoadedTenMHzCal(DspConst.HWC_10MHZ_CAL_COEFF cal);
+        /// <summary>Loads a stored 100 MHz reference cal.</summary>
+        void LoadedHundredMHzCal(DspConst.HWC_100MHZ_CAL_COEFF cal);
+    }
+
+    /// <summary>Queries of a DSP channel.</summary>
+    public interface IDspQuery
+    {
+        /// <summary>Time stamp of a hardware cal; returns a DSP_ERROR_CODE.</summary>
+        uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id);
+        /// <summary>Time stamp of a hardware cal of a band.</summary>
+        uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, DspConst.FREQ_TYPE freqType);
+        /// <summary>Time stamp of a hardware cal of a band and module.</summary>
+        uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, DspConst.FREQ_TYPE freqType, uint module);
+        /// <summary>Time stamp of a hardware cal of a port and band.</summary>
+        uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, Enum port, DspConst.FREQ_TYPE freqType);
+        /// <summary>Time stamp of a hardware cal of a port, band and module.</summary>
+        uint GetCalStatus(ref DspConst.TIME_STAMP_STRUCT timeStamp, DspConst.DIF_QUERY_ID id, Enum port, DspConst.FREQ_TYPE freqType, uint module);
+        /// <summary>Instrument temperature in degrees C.</summary>
+        float GetTemperatureSensor();
+        /// <summary>Reads the stored ALC offset cal.</summary>
+        void GetAlcOffsetCal(ref DspConst.ALC_OFFSET_CAL_COEFF cal);
+        /// <summary>Reads the stored ALC cal of a port, band and module.</summary>
+        void GetAlcCal(ref DspConst.ALC_CAL_COEFFICIENTS cal, DspConst.PORT_NUM_TYPE port, DspConst.FREQ_TYPE freqType, Enum module);
+        /// <summary>Reads the stored analog input cal.</summary>
+        void GetAnalogInCal(ref DspConst.ANALOG_IN_CAL_CONFIG cal);
+        /// <summary>Reads the stored LO power cal of a band and module.</summary>
+        void GetLOPowerCal(ref DspConst.LO_CAL_STRUCT cal, DspConst.FREQ_TYPE freqType, DspConst.LO_CAL_MODULE_TYPE module);
+        /// <summary>Reads the stored source pretune cal.</summary>
+        void GetPretuneCal(ref DspConst.PRETUNE_CAL_COEFFICIENTS cal);
+        /// <summary>Reads the stored SQM power cal.</summary>
+        void GetSQMPowerCal(ref DspConst.SQM_CAL_CONFIG cal);
+        /// <summary>Reads the identity of an external source.</summary>
+        DspConst.STATUS_TYPE GetExtSrcInfo(DspConst.EXTERNAL_SRCS source, ref DspConst.EXT_SOURCE_ID id);
+        /// <summary>Reads the identity of an external multiport test set.</summary>
+        DspConst.STATUS_TYPE GetMultiPortId(DspConst.MP_QUERY_TYPE type, ref DspConst.MP_ID id, ref int address);
+        /// <summary>Reads from or writes to the GPIB pass-through bus.</summary>
+        DspConst.STATUS_TYPE GetPassThroughMode(DspConst.PASS_THROUGH_ENUM request, ref DspConst.PASS_THROUGH_CONFIG config, uint size);
+        /// <summary>Reads the type of the power meter attached to the DSP.</summary>
+        DspConst.STATUS_TYPE GetPowerMeterType(ref DspConst.POWER_METER_TYPE type);
+    }
+
+    /// <summary>Configuration of a DSP channel.</summary>
+    public interface IDspConfig
+    {
+        /// <summary>Sets the frequency list of the sweep.</summary>
+        DspConst.STATUS_TYPE FrequencyList(DspConst.FREQ_LIST list);
+        /// <summary>Sets the general channel configuration.</summary>
+        DspConst.STATUS_TYPE GenChannelConfig(DspConst.GEN_CHANNEL_CONFIG config);
+        /// <summary>Sets the active channels.</summary>
+        DspConst.STATUS_TYPE ActiveChannel(DspConst.ACTIVE_CHANNEL_CONFIG config);
+        /// <summary>Sets the system hardware configuration.</summary>
+        DspConst.STATUS_TYPE SystemHardware(DspConst.HW_CONFIG config);
+        /// <summary>Sets the system measurement configuration.</summary>
+        DspConst.STATUS_TYPE SystemMeasurement(DspConst.SYSTEM_MEAS_CONFIG config);
+        /// <summary>Sets the channel measurement.</summary>
+        DspConst.STATUS_TYPE ChannelMeasurement(DspConst.MEAS_CONFIG config);
+        /// <summary>Sets the measurement translation table.</summary>
+        DspConst.STATUS_TYPE ChannelMeasureTranslation(DspConst.MEAS_TRANSLATION_TABLE table);
+        /// <summary>Sets the segmented sweep.</summary>
+        DspConst.STATUS_TYPE ChannelSegSweepConfig(DspConst.SEGMENT_SWEEP_CONFIG config);
+        /// <summary>Starts collecting receiver cal data.</summary>
+        DspConst.STATUS_TYPE Collect_QData(DspConst.QDATA_CAL_CONFIG config);
+        /// <summary>Sets the external analog output.</summary>
+        DspConst.STATUS_TYPE ExtAnalogOutInputConfig(DspConst.EXT_ANALOG_OUT_INPUT_CONFIG config);
+        /// <summary>Sets the frequency index of the sweep.</summary>
+        DspConst.STATUS_TYPE FrequencyIndex(DspConst.FREQ_INDEX index);
+        /// <summary>Sets the IF gain ranging.</summary>
+        DspConst.STATUS_TYPE GainRanging(DspConst.IF_GR_CONFIG config);
+        /// <summary>Sets the IF normalization.</summary>
+        DspConst.STATUS_TYPE SetIfNormalize(DspConst.IF_GR_CONFIG config);
+        /// <summary>Sets the power index of a port.</summary>
+        DspConst.STATUS_TYPE PowerIndex(DspConst.POWER_INDEX index, DspConst.PORT_NUM_TYPE port);
+        /// <summary>Sends the instrument serial number.</summary>
+        DspConst.STATUS_TYPE SendSerialNumber(uint serialNumber);
+        /// <summary>Writes a firmware file.</summary>
+        DspConst.STATUS_TYPE UpdateFirmware(string path, uint firmwareType);
+        /// <summary>Writes firmware files.</summary>
+        DspConst.STATUS_TYPE UpdateFirmware(List<string> paths, uint firmwareType);
+    }
+}

@@ -1,0 +1,164 @@
+// Stand-in for the instrument itself: the hardware cals, self-test and cal-table queries of the simulated device.
+using System;
+using System.IO;
+using System.Threading;
+using AC_ManagedDspTypes;
+using ObneTec.MTEnum;
+
+namespace AC_Ham
+{
+    internal partial class SimulatedDevice
+    {
+        private const float MaxTemperature = 70.0f;
+        private const float MinTemperature = 0.0f;
+        private DateTime calTime = DateTime.Now;
+
+        #region Hardware cals
+        /// <summary>Runs a hardware cal in the background: progress, cal data transfer, completion.</summary>
+        internal void RunHardwareCal(DspConst.START_FUNCTION function, DspConst.TIME_STAMP_STRUCT timeStamp)
+        {
+            Pause();
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                for (int percent = 0; percent <= 100; percent += 25)
+                {
+                    SendInfo(DspConst.STATUS_TYPE.HW_CAL_IN_PROGRESS, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_FLOAT, percent, null);
+                    Thread.Sleep(20);
+                }
+                calTime = ToDateTime(timeStamp);
+                SendInfo(DspConst.STATUS_TYPE.PC_RECEIVED_TRANSFER_CAL_DATA_MESSAGE, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, null);
+                mobius.RaiseHardwareCal(function, CalStatus.Passed);
+                ChannelExecute exec = execute as ChannelExecute;
+                if (exec != null)
+                {
+                    exec.OnCalFinished(function, CalStatus.Passed);
+                }
+                Resume();
+            });
+        }
+
+        /// <summary>Runs the self-test of one module or all, reports each result and the final result.</summary>
+        internal void RunSelfTest(Enum module)
+        {
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                bool passed = true;
+                foreach (DspConst.HARDWARE_MODULE_TYPE m in Enum.GetValues(typeof(DspConst.HARDWARE_MODULE_TYPE)))
+                {
+                    bool all = module == null || Convert.ToInt32(module) == (int)DspConst.HARDWARE_MODULE_TYPE.ALL_MODULES;
+                    if (m == DspConst.HARDWARE_MODULE_TYPE.ALL_MODULES || (!all && Convert.ToInt32(module) != (int)m))
+                    {
+                        continue;
+                    }
+                    DspConst.SELFTEST_INFO info = new DspConst.SELFTEST_INFO();
+                    info.hw_type = m;
+                    info.test_name = m.ToString() + " temperature";
+                    info.selftest_val = GetTemperatureSensor();
+                    info.max_high = MaxTemperature;
+                    info.max_low = MinTemperature;
+                    passed &= info.selftest_val <= info.max_high && info.selftest_val >= info.max_low;
+                    SendInfo(DspConst.STATUS_TYPE.STATUS_CALSELFTEST, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, info);
+                }
+                mobius.RaiseHardwareCal(DspConst.START_FUNCTION.IF_CAL_STEP1, passed ? CalStatus.Pass : CalStatus.Fail);
+            });
+        }
+
+        private void SendInfo(DspConst.STATUS_TYPE status, DspConst.DIF_INFO_DISPLAY_ID id, DspConst.DSP_DATA_TYPE type, float value, object payload)
+        {
+            MemoryStream m = new MemoryStream();
+            DspConst.PCMSG_HEADER header = new DspConst.PCMSG_HEADER();
+            header.m_Status = (uint)status;
+            header.m_Id = (uint)id;
+            header.m_Value_Type = type;
+            header.m_Value = value;
+            Write(m, header);
+            if (payload is DspConst.SELFTEST_INFO)
+            {
+                Write(m, (DspConst.SELFTEST_INFO)payload);
+            }
+            EventHandler handler = OnRawInfoDisplayData;
+            if (handler != null)
+            {
+                handler(this, new DspInfoEventArgs { byteData = m.ToArray() });
+            }
+        }
+
+        private static DateTime ToDateTime(DspConst.TIME_STAMP_STRUCT t)
+        {
+            try
+            {
+                return new DateTime((int)t.Year, (int)t.Month, (int)t.Date, (int)t.Hour, (int)t.Minute, (int)t.Second);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return DateTime.Now;
+            }
+        }
+
+        /// <summary>Time stamp of the last hardware cal.</summary>
+        internal DspConst.TIME_STAMP_STRUCT CalTimeStamp()
+        {
+            DspConst.TIME_STAMP_STRUCT t = new DspConst.TIME_STAMP_STRUCT();
+            GetCalStatus(ref t, default(DspConst.DIF_QUERY_ID));
+            return t;
+        }
+        #endregion
+
+        #region Cal table queries
+        public void GetAlcOffsetCal(ref DspConst.ALC_OFFSET_CAL_COEFF cal)
+        {
+            cal.time_stamp = CalTimeStamp();
+        }
+
+        public void GetAlcCal(ref DspConst.ALC_CAL_COEFFICIENTS cal, DspConst.PORT_NUM_TYPE port, DspConst.FREQ_TYPE freqType, Enum module)
+        {
+            cal.time_stamp = CalTimeStamp();
+        }
+
+        public void GetAnalogInCal(ref DspConst.ANALOG_IN_CAL_CONFIG cal)
+        {
+            cal.time_stamp = CalTimeStamp();
+            cal.slope = 1.0f;
+            cal.anlg_in_0v = 0.0f;
+        }
+
+        public void GetLOPowerCal(ref DspConst.LO_CAL_STRUCT cal, DspConst.FREQ_TYPE freqType, DspConst.LO_CAL_MODULE_TYPE module)
+        {
+            cal.time_stamp = CalTimeStamp();
+        }
+
+        public void GetPretuneCal(ref DspConst.PRETUNE_CAL_COEFFICIENTS cal)
+        {
+            cal.time_stamp = CalTimeStamp();
+        }
+
+        public void GetSQMPowerCal(ref DspConst.SQM_CAL_CONFIG cal)
+        {
+            cal.time_stamp = CalTimeStamp();
+        }
+        #endregion
+
+        #region Peripherals
+        public DspConst.STATUS_TYPE GetExtSrcInfo(DspConst.EXTERNAL_SRCS source, ref DspConst.EXT_SOURCE_ID id)
+        {
+            return DspConst.STATUS_TYPE.NotInstalled;
+        }
+
+        public DspConst.STATUS_TYPE GetMultiPortId(DspConst.MP_QUERY_TYPE type, ref DspConst.MP_ID id, ref int address)
+        {
+            return DspConst.STATUS_TYPE.STATUS_NO_MULTI_PORT_RESPONSE;
+        }
+
+        public DspConst.STATUS_TYPE GetPassThroughMode(DspConst.PASS_THROUGH_ENUM request, ref DspConst.PASS_THROUGH_CONFIG config, uint size)
+        {
+            return DspConst.STATUS_TYPE.STAT_PASS_THROUGH_FAILED;
+        }
+
+        public DspConst.STATUS_TYPE GetPowerMeterType(ref DspConst.POWER_METER_TYPE type)
+        {
+            type = DspConst.POWER_METER_TYPE.UNKNOWN;
+            return DspConst.STATUS_TYPE.NotInstalled;
+        }
+        #endregion
+    }
+}
