@@ -419,7 +419,7 @@ namespace VallaLio.Impl
         private void CalComplete(OneParamEventArg<MTEnum.CalStatus> arg)
         {
             HardwareController.CalInProgress = false;
-            SetActionFlag(ActionClass.ActionBitField.Flag.SendStartSweep);
+            SetActionFlag(VallaLio.Impl.ActionClass.ActionBitField.Flag.SendStartSweep);
             this.SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.Commit();
             LogStatus(arg.Arg1);
         }
@@ -697,7 +697,7 @@ namespace VallaLio.Impl
                         AlcSequenceNeeded.Add(alcCalExtended);
                         break;
                     default:
-                        alcCalExtended = new AlcSequence(type, band, port, channel, powerMeterAddress);
+                        alcCalExtended = new AlcSequence((MTEnum.ALCSequenceType)type, band, port, channel, powerMeterAddress);
                         AlcSequenceNeeded.Add(alcCalExtended);
                         break;
                 }
@@ -737,7 +737,7 @@ namespace VallaLio.Impl
                         AlcSequenceNeeded.Add(alcCalExtended);
                         break;
                     default:
-                        alcCalExtended = new AlcSequence(type, band, port);
+                        alcCalExtended = new AlcSequence((MTEnum.ALCSequenceType)type, band, port);
                         AlcSequenceNeeded.Add(alcCalExtended);
                         break;
                 }
@@ -2574,7 +2574,7 @@ namespace VallaLio.Impl
                                 return retVal;
                             }
 
-                            this.ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.SendStartSweep);
+                            this.ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.SendStartSweep);
                             SysCtrl.ForceCommit(MTEnum.ChannelEnum.Channel1);
                             this.SysCtrl.DisableFrontPanel(false);
                         }
@@ -2680,7 +2680,7 @@ namespace VallaLio.Impl
                                 LogLoadedCal(MTEnum.HardwareCalBand.HighBand, readStatus, (AlcPort)a);
                             }
                         }
-                        this.ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.SendStartSweep);
+                        this.ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.SendStartSweep);
                         SysCtrl.ForceCommit(MTEnum.ChannelEnum.Channel1);
                         this.SysCtrl.DisableFrontPanel(false);
                     }
@@ -2810,7 +2810,7 @@ namespace VallaLio.Impl
                             }
                             // The sweep restart, commit and front panel enable happen only when
                             // every load was attempted without an early offset failure.
-                            this.ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.SendStartSweep);
+                            this.ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.SendStartSweep);
                             SysCtrl.ForceCommit(MTEnum.ChannelEnum.Channel1);
                             this.SysCtrl.DisableFrontPanel(false);
                         }

@@ -55,6 +55,14 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
+        /// gets enumerator
+        /// </summary>
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        /// <summary>
         /// Gets indexer for PortNumberEnum
         /// </summary>
         public IAlcPort this[PortNumberEnum key]

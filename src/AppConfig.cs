@@ -157,7 +157,7 @@ namespace VallaLio.Impl
                 IFBWEnum validatedValue = (IFBWEnum) 0;
                     try
                     {
-                        iFBWValidator.Validate(value, out validatedValue);
+                        iFBWValidator.Validate(value, ref validatedValue);
                     }
                     catch (VNAArgumentException exception)
                     {
@@ -189,7 +189,7 @@ namespace VallaLio.Impl
                 {
                     try
                     {
-                        this.iFBWValValidator.Validate(value,out ifbwValidatedVal,out ifbwValidatedEnum);
+                        this.iFBWValValidator.Validate(value, ref ifbwValidatedVal, ref ifbwValidatedEnum);
                     }
                     catch (VNAArgumentException exception)
                     {

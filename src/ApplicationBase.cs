@@ -79,7 +79,7 @@ namespace VallaLio.Impl
             channelNumber = chanNum;
             ChannelComponents = actionClass.ChannelComponents;
             systemControl = actionClass.ChannelComponents.SysControl;
-            this.GainRanging = new GainRanging(this, actionClass, chanNum, SysCtrl.RENROTIXModel);
+            this.GainRanging = new GainRanging(this, actionClass, chanNum, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
             // The channel components and this object share the same GainRanging instance.
             ChannelComponents.GainRanging = this.GainRanging;
             this.MXPSetups = new MXPSetups(ChannelComponents.SysControl);
@@ -940,8 +940,8 @@ namespace VallaLio.Impl
                         else
                         {
                             processingParams.MeasTranslationParam =
-                                channelData.DspParams[refChan].MeasTranslationParam;
-                            processingParams.DCParam = channelData.DspParams[refChan].DCParam;
+                                (MTMeasParam)channelData.DspParams[refChan].MeasTranslationParam;
+                            processingParams.DCParam = (MTDC_Type)channelData.DspParams[refChan].DCParam;
                         }
                     }
                     #endregion

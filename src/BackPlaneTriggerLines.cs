@@ -1,9 +1,6 @@
 using System;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
-using niERROR = VallaLio.lorbeRo_IntErrorCodes;
-using niWARN = VallaLio.lorbeRo_IntWarningCodes;
-using niIEStatus = ObneTec.niindependentestatus;
 
 namespace VallaLio.Impl
 {

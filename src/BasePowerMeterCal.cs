@@ -16,7 +16,8 @@ namespace VallaLio.Impl
     using Mobius_USB_Interface;
     using Mobius_USB_Interface_Krakatoa;
     using static Mobius_USB_Interface.HardwareConfiguration;
-    using VallaLio.Impl.ActionClass.ActionBitField;
+    using static VallaLio.Impl.ActionClass.ActionBitField;
+    using VallaLio.Impl.Sweep;
     
     /// <summary>
     /// BasePowerMeterCalibration class to perform SMART cal

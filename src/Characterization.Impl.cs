@@ -1634,7 +1634,7 @@ namespace VallaLio.Impl
             BinaryReader br = null;
             XmlTextReader tReader = null;
             string temp;
-            SystemPath Path = SysCtrl.SystemPath;
+            SystemPath Path = (SystemPath)SysCtrl.SystemPath;
             string serialNum = string.Empty;
 
             temp = Path.AutocalPath + "headerTemp.acd";

@@ -150,7 +150,7 @@ namespace VallaLio.Impl
 				{
 					// This runs even when the port is rejected. The configuration change is still
 					// flagged, and listeners are notified with the unchanged port.
-					ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
+					ActionClass.ActionFlag.SetOn(Impl.ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
 					ActionClass.SettingChanges();
 
 					if (null != responseDrivingPortHandler)

@@ -79,7 +79,7 @@ namespace VallaLio.Impl
             set
             {
                 // Starts as the raw value so the finally block has something to store if Validate
-                // throws before writing its out parameter.
+                // throws before writing its ref parameter.
                 ushort tempValue = value; // store version that might be validated... (i.e. logarithmic vs linear is two sets of data)
                 // Assigning the current value is a no-op, so no event fires and the DSP is not
                 // re-sent.
@@ -89,7 +89,7 @@ namespace VallaLio.Impl
                     {
                         // Validate may hand back an adjusted value through tempValue; that
                         // adjusted value is what gets stored.
-                        IFAttenValidator.Validate(value, out tempValue);
+                        IFAttenValidator.Validate(value, ref tempValue);
                     }
                     catch (Exception e)
                     {
@@ -119,7 +119,7 @@ namespace VallaLio.Impl
                 ushort tempValue = value; // store version that might be validated... (i.e. logarithmic vs linear is two sets of data)
                 try
                 {
-                    IFGainRangingValidator.Validate(value, out tempValue);
+                    IFGainRangingValidator.Validate(value, ref tempValue);
                 }
                 catch (Exception e)
                 {
@@ -319,7 +319,7 @@ namespace VallaLio.Impl
                     // The model comes from the factory on every call, not from m_NIVNAModel, so
                     // deserialized instances still get model-specific rules.
                     IObjectFactory factory = RootFactory.Instance.GetFactory("");
-                    MTEnum.NIVNAModel enumNIVNAModel = factory.GetNIVNAModel();
+                    MTEnum.NIVNAModel enumNIVNAModel = (MTEnum.NIVNAModel)factory.GetRENROTIXModel();
                     // Full accepts any value. Compact can always turn auto off, but can turn it on
                     // only when high sensitivity is on, either live from the calibrator or as
                     // restored. A refused request still resends the config and fires the event

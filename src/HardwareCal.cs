@@ -3,6 +3,7 @@ using System;
 using ObneTec;
 using ObneTec.VNAException;
 using VallaLio.Impl.ActionClass;
+using VallaLio.Impl.Sweep;
 using AC_ManagedDspTypes;
 using System.Xml;
 using AC_IntCommonInterfaces;
@@ -90,7 +91,7 @@ namespace VallaLio.Impl
             if (response == (uint)DspConst.QUERY_DATA_RESPONSE.DATA_VALID)
             {
                 status.CalExist = true;
-                status.TimeStamp = new DateTime(TS.Year, TS.Month, TS.Date, TS.Hour, TS.Minute, TS.Second);
+                status.TimeStamp = new DateTime((int)TS.Year, (int)TS.Month, (int)TS.Date, (int)TS.Hour, (int)TS.Minute, (int)TS.Second);
             }
             else
             {
@@ -110,7 +111,7 @@ namespace VallaLio.Impl
             if (response == (uint)DspConst.QUERY_DATA_RESPONSE.DATA_VALID)
             {
                 status.CalExist = true;
-                status.TimeStamp = new DateTime(TS.Year, TS.Month, TS.Date, TS.Hour, TS.Minute, TS.Second);
+                status.TimeStamp = new DateTime((int)TS.Year, (int)TS.Month, (int)TS.Date, (int)TS.Hour, (int)TS.Minute, (int)TS.Second);
             }
             else
             {
@@ -130,7 +131,7 @@ namespace VallaLio.Impl
             if (response == (uint)DspConst.QUERY_DATA_RESPONSE.DATA_VALID)
             {
                 status.CalExist = true;
-                status.TimeStamp = new DateTime(TS.Year, TS.Month, TS.Date, TS.Hour, TS.Minute, TS.Second);
+                status.TimeStamp = new DateTime((int)TS.Year, (int)TS.Month, (int)TS.Date, (int)TS.Hour, (int)TS.Minute, (int)TS.Second);
             }
             else
             {
@@ -150,7 +151,7 @@ namespace VallaLio.Impl
             if (response == (uint)DspConst.QUERY_DATA_RESPONSE.DATA_VALID)
             {
                 status.CalExist = true;
-                status.TimeStamp = new DateTime(TS.Year, TS.Month, TS.Date, TS.Hour, TS.Minute, TS.Second);
+                status.TimeStamp = new DateTime((int)TS.Year, (int)TS.Month, (int)TS.Date, (int)TS.Hour, (int)TS.Minute, (int)TS.Second);
             }
             else
             {
@@ -170,7 +171,7 @@ namespace VallaLio.Impl
             if (response == (uint)DspConst.QUERY_DATA_RESPONSE.DATA_VALID)
             {
                 status.CalExist = true;
-                status.TimeStamp = new DateTime(TS.Year, TS.Month, TS.Date, TS.Hour, TS.Minute, TS.Second);
+                status.TimeStamp = new DateTime((int)TS.Year, (int)TS.Month, (int)TS.Date, (int)TS.Hour, (int)TS.Minute, (int)TS.Second);
             }
             else
             {

@@ -57,9 +57,9 @@ namespace VallaLio.Impl
                     // reference plane, then traces.
                     PostProcessingController.ProcessingList.Clear();
                     PostProcessingController.ProcessingList.Add(this.sparameterProcessing);
-                    PostProcessingController.ProcessingList.Add(this.appConfig.Averaging);
-                    PostProcessingController.ProcessingList.Add(this.RcvrCalModule);
-                    PostProcessingController.ProcessingList.Add(this.referencePlane);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.appConfig.Averaging);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RcvrCalModule);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.referencePlane);
                     PostProcessingController.ProcessingList.Add(this.tracesPostProcessing);
                 }
             }

@@ -957,12 +957,12 @@ namespace VallaLio.Impl
                 {
                     newCopy = new VallaLio.Impl.Sweep.IndexBasedSweepSegment((VallaLio.Impl.Sweep.SegmentedSweepBase)parent,
                                                                                    (VallaLio.Impl.Sweep.FrequencySweepSegment)from[i],
-                                                                                   2, renroTixModel, appAp);
+                                                                                   2, (MTEnum.NIVNAModel)renroTixModel, appAp);
                     totalPoints = totalPoints + from[i].NumPoints;
                 }
                 else
                 {
-                    newCopy = new VallaLio.Impl.Sweep.FrequencyBaseSweepSegment((VallaLio.Impl.Sweep.SegmentedSweepBase)parent, (VallaLio.Impl.Sweep.FrequencySweepSegment)from[i], 2, renroTixModel, appAp);
+                    newCopy = new VallaLio.Impl.Sweep.FrequencyBaseSweepSegment((VallaLio.Impl.Sweep.SegmentedSweepBase)parent, (VallaLio.Impl.Sweep.FrequencySweepSegment)from[i], 2, (MTEnum.NIVNAModel)renroTixModel, appAp);
                     totalPoints = totalPoints + from[i].FreqNumPoints;
                 }
 

@@ -38,9 +38,9 @@ namespace VallaLio.Impl
                     // cal, reference plane, traces.
                     PostProcessingController.ProcessingList.Clear();
                     PostProcessingController.ProcessingList.Add(this.sparameterProcessing);
-                    PostProcessingController.ProcessingList.Add(this.appConfig.Averaging);
-                    PostProcessingController.ProcessingList.Add(this.RcvrCalModule);
-                    PostProcessingController.ProcessingList.Add(this.referencePlane);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.appConfig.Averaging);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RcvrCalModule);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.referencePlane);
                     PostProcessingController.ProcessingList.Add(this.tracesPostProcessing);
                 }
             }

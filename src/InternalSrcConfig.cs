@@ -327,7 +327,7 @@ namespace VallaLio.Impl
                     Parent.ActionClass.ChannelComponents.MultipleSourceControl.IsMultipleSourceOn)
                 {
                     string message = "";
-                    modified = ((MultipleSourceControl)Parent.ActionClass.ChannelComponents.MultipleSourceControl).ValidateCurrentIntSrcForAllBand(srcNum, out message);
+                    modified = ((MultipleSourceControl)Parent.ActionClass.ChannelComponents.MultipleSourceControl).ValidateCurrentIntSrcForAllBand(srcNum, ref message);
 
                     if (!modified)
                     {
@@ -650,7 +650,7 @@ namespace VallaLio.Impl
                 {
                     bool modified = true;
                     string message = " ";
-                    modified =((MultipleSourceControl)this.ActionClass.ChannelComponents.MultipleSourceControl).ValidateCurrentIntSrcForAllBand(srcNum, out message);
+                    modified =((MultipleSourceControl)this.ActionClass.ChannelComponents.MultipleSourceControl).ValidateCurrentIntSrcForAllBand(srcNum, ref message);
 
                     if (!modified)
                     {
@@ -689,7 +689,7 @@ namespace VallaLio.Impl
                 {
                     bool modified = true;
                     string message = " ";
-                    modified = ((MultipleSourceControl)this.ActionClass.ChannelComponents.MultipleSourceControl).ValidateCurrentIntSrcForAllBand(srcNum, out message);
+                    modified = ((MultipleSourceControl)this.ActionClass.ChannelComponents.MultipleSourceControl).ValidateCurrentIntSrcForAllBand(srcNum, ref message);
 
                     if (!modified)
                     {
@@ -889,7 +889,7 @@ namespace VallaLio.Impl
 
             if (UpdateInternalSrcEvent != null)
             {
-                UpdateInternalSrcEvent(this, new OneParamEventArg<IBlankIntSrc>(Sources[(int)srcNum]));
+                UpdateInternalSrcEvent(this, new OneParamEventArg<IBlankIntSrc>((IBlankIntSrc)Sources[(int)srcNum]));
             }
         }
 

@@ -11,7 +11,7 @@ using ObneTec.VNAException;
 
 using AC_ManagedDspTypes;
 using DspConfig = Mobius_USB_Interface_Krakatoa.DspConfig;
-using PowerCalPowerSweep = Mobius_USB_Interface.PowerCalPowerSweep;
+using PowerCalPowerSweep = VallaLio.Impl.Sweep.PowerCalPowerSweep;
 
 namespace VallaLio.Impl
 {
@@ -194,7 +194,7 @@ namespace VallaLio.Impl
             {
                 //if the cal is off, set its linear cal exist to true then turn it on. 
                 //after then, committ the state. 
-                PowerSweepPortPower.SetLinearCalExistFlag(true);
+                ((PowerSweepPortPower)PowerSweepPortPower).SetLinearCalExistFlag(true);
                 PowerSweepPortPower.IsLinearCalOn = true;
                 SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.Commit();
             }

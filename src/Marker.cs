@@ -130,7 +130,7 @@ namespace VallaLio.Impl
                 }
                 else
                 {
-                    dontCare = RootFactory.Instance.GetFactory("").GetNIVNAModel();
+                    dontCare = (MTEnum.NIVNAModel)RootFactory.Instance.GetFactory("").GetRENROTIXModel();
                 }
 
                 // The helper objects all receive this marker, so they must be created after Parent

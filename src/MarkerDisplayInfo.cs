@@ -414,11 +414,11 @@ namespace VallaLio.Impl
                 {
                     case MTEnum.GraphTypeGroup.Rectangular:
                     {
-                        // The helper sets usePrimaryChannel through an out argument; the initial
+                        // The helper sets usePrimaryChannel through a ref argument; the initial
                         // true is only a placeholder for the compiler.
                         bool usePrimaryChannel = true;
                         upperTmType =
-                            HelperFunctions.GetYAxisUnitPerRectGraphType(graphType, out usePrimaryChannel);
+                            HelperFunctions.GetYAxisUnitPerRectGraphType(graphType, ref usePrimaryChannel);
                         // The volts check runs after the graph type unit is chosen, so it can
                         // override the dB unit for port-one return loss before calibration.
                         upperTmType = CheckIfVoltsTerminatorNeeded(upperTmType, graphType);
@@ -442,7 +442,7 @@ namespace VallaLio.Impl
                     case MTEnum.GraphTypeGroup.DoubleRectangular:
                     {
                         HelperFunctions.GetYAxisUnitPerDoubleRectGraphType(graphType,
-                            out upperTmType, out lowerTmType);
+                            ref upperTmType, ref lowerTmType);
                         // For double rectangular graphs only the upper unit can switch to volts;
                         // the lower unit stays as the helper set it.
                         upperTmType = CheckIfVoltsTerminatorNeeded(upperTmType, graphType);
@@ -458,8 +458,8 @@ namespace VallaLio.Impl
                     // graph type.
                     case MTEnum.GraphTypeGroup.Circular:
                     {
-                        HelperFunctions.GetYAxisUnitPerCircularGraphType(graphType, out upperTmType,
-                            out lowerTmType);
+                        HelperFunctions.GetYAxisUnitPerCircularGraphType(graphType, ref upperTmType,
+                            ref lowerTmType);
                         UpperReadoutString =
                             UnitConversion.GetAppropDisplayValueAndUnitsTrimZero(upperVal, upperTmType);
                         LowerReadoutString = 

@@ -245,7 +245,7 @@ namespace VallaLio.Impl
                     }
                     // Sets the DSP translation flag before SettingChanges so that the flag is seen
                     // when the changes are processed.
-                    this.ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
+                    this.ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
                     this.ActionClass.SettingChanges();
                 }
             }

@@ -669,7 +669,7 @@ namespace VallaLio.Impl
                     
 					// The DSP measurement translation config is flagged on every set, whether or
 					// not the type changed.
-					ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
+					ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
                     ActionClass.SettingChanges();
                 }
             }   // set

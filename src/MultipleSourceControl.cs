@@ -1564,10 +1564,10 @@ namespace VallaLio.Impl {
 
                 case MTEnum.MSEqnSrc.External: {
 
-                        if (this.ChanExtSrc[args.SrcNum].IsActive) {
+                        if (this.ChanExtSrc[(MTEnum.ExtSrcEnum)args.SrcNum].IsActive) {
 
-                            highFreq = SysCtrl.ExternalSrcs[args.SrcNum].HighFreq;
-                            lowFreq = SysCtrl.ExternalSrcs[args.SrcNum].LowFreq;
+                            highFreq = SysCtrl.ExternalSrcs[(MTEnum.ExtSrcEnum)args.SrcNum].HighFreq;
+                            lowFreq = SysCtrl.ExternalSrcs[(MTEnum.ExtSrcEnum)args.SrcNum].LowFreq;
 
                         } else {
 
@@ -1623,7 +1623,7 @@ namespace VallaLio.Impl {
 
                 validatePass = false;
 
-                if ((this.SystemExtSrc[eqnInfo.SrcNum].IsOn) && (this.ChanExtSrc[eqnInfo.SrcNum].IsActive)) {
+                if ((this.SystemExtSrc[(MTEnum.ExtSrcEnum)eqnInfo.SrcNum].IsOn) && (this.ChanExtSrc[(MTEnum.ExtSrcEnum)eqnInfo.SrcNum].IsActive)) {
                     validatePass = true;
                 }
 
@@ -1703,7 +1703,7 @@ namespace VallaLio.Impl {
             double low = this.SysCtrl.ExternalSrcs[srcNum].LowFreq;
 
             //Specified Src Eqn
-            IMSEqnInfo info = bandInfo.MSEquations[MTEnum.MSEqnSrc.External][srcNum];
+            IMSEqnInfo info = bandInfo.MSEquations[MTEnum.MSEqnSrc.External][(MTEnum.SrcEnum)srcNum];
             MultipleSrcEventArgs args = new MultipleSrcEventArgs(info, bandInfo.StartFreq, bandInfo.StopFreq);
 
             isValidate = ValidateSrc(args, low, high, ref errorString);
@@ -1721,7 +1721,7 @@ namespace VallaLio.Impl {
             double low = this.SysCtrl.InternalSrcs[srcNum].LowFreq;
 
             //Specified Src Eqn
-            IMSEqnInfo info = bandInfo.MSEquations[MTEnum.MSEqnSrc.Source][srcNum];
+            IMSEqnInfo info = bandInfo.MSEquations[MTEnum.MSEqnSrc.Source][(MTEnum.SrcEnum)srcNum];
             MultipleSrcEventArgs args = new MultipleSrcEventArgs(info, bandInfo.StartFreq, bandInfo.StopFreq);
 
             isValidate = ValidateSrc(args, low, high, ref errorString);

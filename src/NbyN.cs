@@ -7,6 +7,7 @@ using VallaLio.Impl.ActionClass;
 using ObneTec.MTEnum;
 using VallaLio.Impl.PostProcessing.Calibration;
 using Rendalor.Calibration;
+using ObneTec.PostProcessing.Calibration;
 namespace VallaLio.Impl
 {
     /// <summary>

@@ -146,7 +146,7 @@ namespace VallaLio.Impl
                     // gives the abstraction its back-reference. Code that needs sysCtrl from the
                     // hardware layer must not run before that call.
                     hardwareAbstraction.InitDspBoard();
-                    sysCtrl = new SystemControl(hardwareAbstraction, m_RENROTIXModel, m_UseFakeMeasData, m_BypassPhaseLckCheck);
+                    sysCtrl = new SystemControl(hardwareAbstraction, (MTEnum.NIVNAModel)m_RENROTIXModel, m_UseFakeMeasData, m_BypassPhaseLckCheck);
                     hardwareAbstraction.SetSysControl(sysCtrl);
 
                     ((SystemConfiguration)sysCtrl.Configuration).GetDSPVersionNumber();
@@ -565,7 +565,7 @@ namespace VallaLio.Impl
         /// </summary>
         private static ChannelLimitController CreateChannelLimit(Channel channel, ChannelAccessPoint channelAccessPoint)
         {
-            ChannelLimitController limitController = new BasicChannelLimitController(((TransmisionReflection)channel.TransmisionReflection).TraceCollection);
+            ChannelLimitController limitController = new BasicChannelLimitController((TraceCollection)((TransmisionReflection)channel.TransmisionReflection).TraceCollection);
             channelAccessPoint.SysControl.SystemLimitController.ChannelLimitControllers.Add(limitController);
             limitController.SystemLimitController = channelAccessPoint.SysControl.SystemLimitController as SystemLimitController;
             return limitController;
@@ -577,7 +577,7 @@ namespace VallaLio.Impl
         /// </summary>
         private static ChannelLimitController CreateChannelLimit(Channel channel, ChannelAccessPoint channelAccessPoint, string fileStreamPath)
         {
-            ChannelLimitController limitController = new BasicChannelLimitController(((TransmisionReflection)channel.TransmisionReflection).TraceCollection);
+            ChannelLimitController limitController = new BasicChannelLimitController((TraceCollection)((TransmisionReflection)channel.TransmisionReflection).TraceCollection);
             channelAccessPoint.SysControl.SystemLimitController.ChannelLimitControllers.Add(limitController);
             limitController.SystemLimitController = channelAccessPoint.SysControl.SystemLimitController as SystemLimitController;
             return limitController;
@@ -716,7 +716,7 @@ namespace VallaLio.Impl
                     rcvrCalMod.ChannelComponents = appObj;
                     // Receiver cal ports are sized from the configured count, including an
                     // external test set.
-                    RcvrCalPortCollection rcvrCalPortCollection = new RcvrCalPortCollection(sysCtrl.Configuration.MaxPortsAvailableWithExtTestSetIntVal, rcvrCalMod, m_RENROTIXModel);
+                    RcvrCalPortCollection rcvrCalPortCollection = new RcvrCalPortCollection(sysCtrl.Configuration.MaxPortsAvailableWithExtTestSetIntVal, rcvrCalMod, (MTEnum.NIVNAModel)m_RENROTIXModel);
                     trApp.RcvrCalModule = rcvrCalMod;
                     rcvrCalMod.RcvrCalCoeffPorts = rcvrCalPortCollection;
                     appObj.RcvrCalModule = trApp.RcvrCalModule;
@@ -895,7 +895,7 @@ namespace VallaLio.Impl
                     appConfig.IFBWValValidator = new IFBWNumValidator(new ValidationSpec<double>(10, 30000, ActionBitField.Flag.SendStopSweep | ActionBitField.Flag.SendStartSweep
                         | ActionBitField.Flag.SendMeasConfig | ActionBitField.Flag.ClearDataBuffer | ActionBitField.Flag.ResetAvgCount | ActionBitField.Flag.SendGenChannelConfig | ActionBitField.Flag.SendMeasurementConfig));
 
-                    appConfig.IFBWValValidator.RENROTIXModel = MTEnum.RENROTIXModel.Vesuvius;
+                    appConfig.IFBWValValidator.NIVNAModel = MTEnum.NIVNAModel.Vesuvius;
                 }
                 else if (m_RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
@@ -905,7 +905,7 @@ namespace VallaLio.Impl
                     appConfig.IFBWValValidator = new IFBWNumValidator(new ValidationSpec<double>(10, 500000, ActionBitField.Flag.SendStopSweep | ActionBitField.Flag.SendStartSweep
                         | ActionBitField.Flag.ClearDataBuffer | ActionBitField.Flag.ResetAvgCount | ActionBitField.Flag.SendGenChannelConfig | ActionBitField.Flag.SendMeasurementConfig));
 
-                    appConfig.IFBWValValidator.RENROTIXModel = MTEnum.RENROTIXModel.Krakatoa;
+                    appConfig.IFBWValValidator.NIVNAModel = MTEnum.NIVNAModel.Krakatoa;
                 }
 
                 // For a model other than Vesuvius or Krakatoa both IFBW validators stay null, and
@@ -924,7 +924,7 @@ namespace VallaLio.Impl
                 SweepTime sweepTimeObj = new SweepTime();
                 sweepTimeObj.ActionClass = transRefObj.AppActionClass;
 
-                sweepTimeObj.RENROTIXModel = m_RENROTIXModel;
+                sweepTimeObj.NIVNAModel = (MTEnum.NIVNAModel)m_RENROTIXModel;
 
                 appConfig.SweepTime = sweepTimeObj;
 
@@ -1226,11 +1226,11 @@ namespace VallaLio.Impl
                 {
                     // Krakatoa gets 12 traces and Vesuvius 4. For another model the collection
                     // stays null and the next assignment throws.
-                    tracesCollection = new TraceCollection(12, sysCtrl.RENROTIXModel);
+                    tracesCollection = new TraceCollection(12, (MTEnum.NIVNAModel)sysCtrl.RENROTIXModel);
                 }
                 else if (m_RENROTIXModel == MTEnum.RENROTIXModel.Vesuvius)
                 {
-                    tracesCollection = new TraceCollection(4, sysCtrl.RENROTIXModel);
+                    tracesCollection = new TraceCollection(4, (MTEnum.NIVNAModel)sysCtrl.RENROTIXModel);
                 }
 
                 tracesCollection.ChanNum = chanNum;
@@ -1289,7 +1289,7 @@ namespace VallaLio.Impl
                     // Uses the SysCtrl property, the factory's own field, rather than the local
                     // sysCtrl read from appObj. The trace builders below use these two
                     // differently.
-                    Scaling scaling = new Scaling(trace, SysCtrl.RENROTIXModel);
+                    Scaling scaling = new Scaling(trace, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     Dictionary<MTEnum.GraphTypeEnum, IScaleFactor> scaleFactors = new Dictionary<MTEnum.GraphTypeEnum, IScaleFactor>();
 
@@ -1383,15 +1383,15 @@ namespace VallaLio.Impl
                     UserDefined userDefinedData = new UserDefined(chanNum, appObj);
                     userDefinedData.ActionClass = actionClass;
                     // Each response buffer is sized at 201 points, matching the default sweep.
-                    userDefinedData.DataInterface = new RatioData(201, SysCtrl.RENROTIXModel);
+                    userDefinedData.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     ExternalAnalogIn dcInput1 = new ExternalAnalogIn(chanNum, MTEnum.ParamDefEnum.Mark1, MTEnum.ResponseEnum.DC1, "DC1", appObj);
                     dcInput1.ActionClass = actionClass;
-                    dcInput1.DataInterface = new RatioData(201, SysCtrl.RENROTIXModel);
+                    dcInput1.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     ExternalAnalogIn dcInput2 = new ExternalAnalogIn(chanNum, MTEnum.ParamDefEnum.Mark2, MTEnum.ResponseEnum.DC2, "DC2", appObj);
                     dcInput2.ActionClass = actionClass;
-                    dcInput2.DataInterface = new RatioData(201, SysCtrl.RENROTIXModel);
+                    dcInput2.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     responseCollection.Responses.Add(MTEnum.ResponseEnum.Data, userDefinedData);
                     responseCollection.Responses.Add(MTEnum.ResponseEnum.DC1, dcInput1);
@@ -1450,11 +1450,11 @@ namespace VallaLio.Impl
 
                 if (m_RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
-                    tracesCollection = new TraceCollection(12, sysCtrl.RENROTIXModel);
+                    tracesCollection = new TraceCollection(12, (MTEnum.NIVNAModel)sysCtrl.RENROTIXModel);
                 }
                 else if (m_RENROTIXModel == MTEnum.RENROTIXModel.Vesuvius)
                 {
-                    tracesCollection = new TraceCollection(4, sysCtrl.RENROTIXModel);
+                    tracesCollection = new TraceCollection(4, (MTEnum.NIVNAModel)sysCtrl.RENROTIXModel);
                 }
 
 
@@ -1558,7 +1558,7 @@ namespace VallaLio.Impl
                     LimitController limitController = CreateLimitController(trace, appObj);
                     trace.LimitController = limitController;
 
-                    Scaling scaling = new Scaling(trace, SysCtrl.RENROTIXModel);
+                    Scaling scaling = new Scaling(trace, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     Dictionary<MTEnum.GraphTypeEnum, IScaleFactor> scaleFactors = new Dictionary<MTEnum.GraphTypeEnum, IScaleFactor>();
 
@@ -1670,15 +1670,15 @@ namespace VallaLio.Impl
 
                     UserDefined userDefinedData = new UserDefined(chanNum, appObj);
                     userDefinedData.ActionClass = actionClass;
-                    userDefinedData.DataInterface = new RatioData(201, SysCtrl.RENROTIXModel);
+                    userDefinedData.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     ExternalAnalogIn dcInput1 = new ExternalAnalogIn(chanNum, MTEnum.ParamDefEnum.Mark1, MTEnum.ResponseEnum.DC1, "DC1", appObj);
                     dcInput1.ActionClass = actionClass;
-                    dcInput1.DataInterface = new RatioData(201, SysCtrl.RENROTIXModel);
+                    dcInput1.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     ExternalAnalogIn dcInput2 = new ExternalAnalogIn(chanNum, MTEnum.ParamDefEnum.Mark2, MTEnum.ResponseEnum.DC2, "DC2", appObj);
                     dcInput2.ActionClass = actionClass;
-                    dcInput2.DataInterface = new RatioData(201, SysCtrl.RENROTIXModel);
+                    dcInput2.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel);
 
                     MixedModeResponse mixedModeData = new MixedModeResponse(chanNum, trace, appObj);
                     mixedModeData.ActionClass = actionClass;
@@ -1725,11 +1725,11 @@ namespace VallaLio.Impl
 
                 if (m_RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
-                    tracesCollection = new TraceCollection(12, sysCtrl.RENROTIXModel);
+                    tracesCollection = new TraceCollection(12, (MTEnum.NIVNAModel)sysCtrl.RENROTIXModel);
                 }
                 else if (m_RENROTIXModel == MTEnum.RENROTIXModel.Vesuvius)
                 {
-                    tracesCollection = new TraceCollection(4, sysCtrl.RENROTIXModel);
+                    tracesCollection = new TraceCollection(4, (MTEnum.NIVNAModel)sysCtrl.RENROTIXModel);
                 }
                 
                 tracesCollection.ChanNum = chanNum;
@@ -1841,7 +1841,7 @@ namespace VallaLio.Impl
 
                     // Uses the instance model field, unlike the other two trace builders, which
                     // read it from SysCtrl.
-                    Scaling scaling = new Scaling(trace, m_RENROTIXModel);
+                    Scaling scaling = new Scaling(trace, (MTEnum.NIVNAModel)m_RENROTIXModel);
 
                     Dictionary<MTEnum.GraphTypeEnum, IScaleFactor> scaleFactors = new Dictionary<MTEnum.GraphTypeEnum, IScaleFactor>();
 
@@ -1950,7 +1950,7 @@ namespace VallaLio.Impl
 
                     UserDefined userDefinedData = new UserDefined(chanNum, appObj);
                     userDefinedData.ActionClass = actionClass;
-                    userDefinedData.DataInterface = new RatioData(201, m_RENROTIXModel);
+                    userDefinedData.DataInterface = new RatioData(201, (MTEnum.NIVNAModel)m_RENROTIXModel);
                     // S11 is always present, so the default response chosen below exists on both
                     // models.
                     responseCollection.Responses.Add(MTEnum.ResponseEnum.S11, s11);

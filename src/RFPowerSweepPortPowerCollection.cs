@@ -84,7 +84,7 @@ namespace VallaLio.Impl
         /// <summary>
         /// Constructor from a power sweep
         /// </summary>
-        public RFPowerSweepPortPowerCollection(Sweep.ILinearPowerSweep powerSweep)
+        public RFPowerSweepPortPowerCollection(ObneTec.Sweep.ILinearPowerSweep powerSweep)
         {
             // portPowers is never set here and stays null until AssignValues or the PortPowers
             // setter runs.
@@ -130,7 +130,7 @@ namespace VallaLio.Impl
         /// <summary>
         /// Assign values 
         /// </summary>
-        internal void AssignValues(Sweep.ILinearPowerSweep powerSweep, List<int> freqIndex, PostProcessing.Calibration.IICommonRFCalParamAccess commonRFAccess, int nonSinglePwrNumPoints)
+        internal void AssignValues(ObneTec.Sweep.ILinearPowerSweep powerSweep, List<int> freqIndex, PostProcessing.Calibration.IICommonRFCalParamAccess commonRFAccess, int nonSinglePwrNumPoints)
         {
             this.NumPoints = powerSweep.NumPoints;
             this.TempNumPoints = this.NumPoints;

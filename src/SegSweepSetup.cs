@@ -91,7 +91,7 @@ namespace VallaLio.Impl
             stopIndex = stp;
             isDiscrete = false;
             this.appAccessPoint = appAP;
-            HelperFunctions.CloneSegmentList(segs, segments, type, ref totalPoints, null, NIVNAModel.NIVNA_KRAKATOA, appAP);
+            HelperFunctions.CloneSegmentList(segs, segments, type, ref totalPoints, null, (RENROTIXModel)NIVNAModel.NIVNA_KRAKATOA, appAP);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace VallaLio.Impl
             segments = new List<IFrequencySweepSegment>();
             startFreq = strt;
             stopFreq = stp;
-            HelperFunctions.CloneSegmentList(segs, segments, type, ref totalPoints, null, NIVNAModel.NIVNA_KRAKATOA, appAP);
+            HelperFunctions.CloneSegmentList(segs, segments, type, ref totalPoints, null, (RENROTIXModel)NIVNAModel.NIVNA_KRAKATOA, appAP);
         }
 
         /// <summary>

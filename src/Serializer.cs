@@ -56,7 +56,7 @@ namespace VallaLio.Impl
     }
     catch (ArgumentException ex)
     {
-     Trace.WriteLine(ex.Message);
+     System.Diagnostics.Trace.WriteLine(ex.Message);
      throw;
     }
    }
@@ -176,12 +176,12 @@ namespace VallaLio.Impl
     }
     catch (SerializationException ex)
     {
-     Trace.WriteLine(ex.Message);
+     System.Diagnostics.Trace.WriteLine(ex.Message);
      throw;
     }
     catch (Exception ex)
     {
-     Trace.WriteLine(ex.Message);
+     System.Diagnostics.Trace.WriteLine(ex.Message);
      throw;
     }
    }
@@ -210,12 +210,12 @@ namespace VallaLio.Impl
     }
     catch (SerializationException ex)
     {
-     Trace.WriteLine(ex.Message);
+     System.Diagnostics.Trace.WriteLine(ex.Message);
      throw;
     }
     catch (Exception ex)
     {
-     Trace.WriteLine(ex.Message);
+     System.Diagnostics.Trace.WriteLine(ex.Message);
      throw;
     }
    }
@@ -243,7 +243,7 @@ namespace VallaLio.Impl
    }
    catch (SerializationException ex)
    {
-    Trace.WriteLine(ex.Message);
+    System.Diagnostics.Trace.WriteLine(ex.Message);
     throw;
    }
   }
@@ -270,7 +270,7 @@ namespace VallaLio.Impl
    }
    catch (SerializationException ex)
    {
-    Trace.WriteLine(ex.Message);
+    System.Diagnostics.Trace.WriteLine(ex.Message);
     throw;
    }
   }

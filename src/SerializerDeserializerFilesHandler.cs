@@ -602,7 +602,7 @@ namespace VallaLio.Impl
                     ObneTec.Sweep.IFreqBasedSegmentedSweep targetSegFreq = newSegSweep.FreqBased;
                     int actualTotalNumPoints = 0;
 
-                    HelperFunctions.CloneSegmentList(newSegFreq.Segments, targetSegFreq.Segments, MTEnum.SegSweepType.FreqBased, ref actualTotalNumPoints, (VallaLio.Impl.Sweep.SegmentedSweepBase)targetSegFreq, sysControl.NIVNAModel, (IIApplicationAccessPoint)((IApplication)targetChannel.TransmisionReflection).AppAccessPoint);
+                    HelperFunctions.CloneSegmentList(newSegFreq.Segments, targetSegFreq.Segments, MTEnum.SegSweepType.FreqBased, ref actualTotalNumPoints, (VallaLio.Impl.Sweep.SegmentedSweepBase)targetSegFreq, (MTEnum.RENROTIXModel)sysControl.NIVNAModel, (IIApplicationAccessPoint)((IApplication)targetChannel.TransmisionReflection).AppAccessPoint);
 
 
                     ((VallaLio.Impl.Sweep.FrequencyBaseSegmentedSweep)targetSegFreq).TotalNumPoints = actualTotalNumPoints;
@@ -627,7 +627,7 @@ namespace VallaLio.Impl
                     actualTotalNumPoints = 0;
                     
 
-                    HelperFunctions.CloneSegmentList(newSegInd.Segments, targetSegInd.Segments, MTEnum.SegSweepType.IndexBased, ref actualTotalNumPoints, (VallaLio.Impl.Sweep.SegmentedSweepBase)targetSegInd, sysControl.NIVNAModel, (IIApplicationAccessPoint)((IApplication)targetChannel.TransmisionReflection).AppAccessPoint);
+                    HelperFunctions.CloneSegmentList(newSegInd.Segments, targetSegInd.Segments, MTEnum.SegSweepType.IndexBased, ref actualTotalNumPoints, (VallaLio.Impl.Sweep.SegmentedSweepBase)targetSegInd, (MTEnum.RENROTIXModel)sysControl.NIVNAModel, (IIApplicationAccessPoint)((IApplication)targetChannel.TransmisionReflection).AppAccessPoint);
 
                     ((VallaLio.Impl.Sweep.IndexBaseSegmentedSweep)targetSegInd).TotalNumPoints = actualTotalNumPoints;
                     ((VallaLio.Impl.Sweep.IndexBaseSegmentedSweep)targetSegInd).TotalDisplayPoints = newSegInd.TotalDisplayPoints;
@@ -856,8 +856,8 @@ namespace VallaLio.Impl
             {
                 if (sysConfig.OptionsAvailable.ReceiverOffset_007)
                 {
-                    ObneTec.IMultipleSource refMulSrc = refChannel.CurrentApplication.MultipleSource;
-                    ObneTec.IMultipleSource targetMulSrc = targetChannel.CurrentApplication.MultipleSource;
+                    ObneTec.IMultipleSourceControl refMulSrc = refChannel.CurrentApplication.MultipleSource;
+                    ObneTec.IMultipleSourceControl targetMulSrc = targetChannel.CurrentApplication.MultipleSource;
                     MultipleSourceControl mulSrcCtrl = (MultipleSourceControl) refMulSrc;
                     MultipleSourceControl tarmulSrcCtrl = (MultipleSourceControl) targetMulSrc;
                     if (mulSrcCtrl != null && tarmulSrcCtrl != null)

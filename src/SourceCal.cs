@@ -451,7 +451,7 @@ namespace VallaLio.Impl
             if (status == MTEnum.CalStatus.COMPLETE || status == MTEnum.CalStatus.UNINITIALIZED)
             {
                 DspConst.TIME_STAMP_STRUCT s = loadedCal.time_stamp;        
-                InternalCalInfo.TimeStamp = new DateTime(s.Year, s.Month, s.Date, s.Hour, s.Minute, s.Second);
+                InternalCalInfo.TimeStamp = new DateTime((int)s.Year, (int)s.Month, (int)s.Date, (int)s.Hour, (int)s.Minute, (int)s.Second);
                 InternalCalInfo.CalExist = true;
                 MtELWrapper.WriteInfoToServiceLog("Pretune Cal Recalled.  Pretune cal done on " + CalInfo.TimeStamp.ToString());
             }

@@ -229,6 +229,14 @@ namespace VallaLio.Impl
         {
             get { return m_NIVNAModel; }
         }
+
+        /// <summary>
+        /// The model the factory was asked to build; it shares its values with NIVNAModel.
+        /// </summary>
+        public MTEnum.RENROTIXModel RENROTIXModel
+        {
+            get { return (MTEnum.RENROTIXModel)m_NIVNAModel; }
+        }
         bool m_UseFakeMeasData;
         internal ObneTec.MTEnum.RecallType GetRecallType()
         {
@@ -2837,7 +2845,7 @@ namespace VallaLio.Impl
                 foreach (IChannel ch in ChannelCollection)
                 {
                     for (MTEnum.PortNumberEnum pn = MTEnum.PortNumberEnum.Src1;
-                        pn < Configuration.MaxPortsAvailableWithExtTestSetIntVal; pn++)
+                        (int)pn < Configuration.MaxPortsAvailableWithExtTestSetIntVal; pn++)
                     {
                         ch.TransmisionReflection.RFCalibrator.SolxParams.PortConnectors[pn].Connector.ConnectorType = conId;
                         ch.TransmisionReflection.RFCalibrator.SolxParams.PortConnectors[pn].Connector.ConnectorSex = sex;
@@ -3125,7 +3133,7 @@ namespace VallaLio.Impl
             }
         }
 
-        internal bool SuppressStatusMessage
+        public bool SuppressStatusMessage
         {
             get { return suppressStatusMsg; }
             set { suppressStatusMsg = value; }

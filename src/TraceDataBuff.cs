@@ -303,7 +303,7 @@ namespace VallaLio.Impl
                     List<FloatComplex> acopySource = ((dataBuffs[from]).GetRange(start, stop - start + 1));
                     List<FloatComplex> acopyTarget;
                     bool isWork = dataBuffs.TryGetValue(to, out acopyTarget);
-                    Trace.Assert(isWork);
+                    System.Diagnostics.Trace.Assert(isWork);
 
                     int j = start;
                     foreach (FloatComplex item in acopySource)

@@ -265,7 +265,7 @@ namespace VallaLio.Impl
                 {
                     // Capacity is DefaultDataPoints + 1 no matter what point count is requested;
                     // AddTracePoints grows the lists past it.
-                    tracePoints[rcv] = new List<TracePoint>(DspInterfaceClass.DefaultDataPoints + 1);
+                    tracePoints[rcv] = new List<TracePoint>((int)DspInterfaceClass.DefaultDataPoints + 1);
                 }
             }
         }

@@ -299,7 +299,7 @@ namespace VallaLio.Impl
                 }
 
                 bool corrOn = ChannelComponents.TrCalibrator.CalStatus;
-                bool sparamOn = ChannelComponents.SparamData;
+                bool sparamOn = ChannelComponents.SparamData != null;
 
                 IDictionary<MixedModeEnum, List<FloatComplex>> list = new Dictionary<MixedModeEnum, List<FloatComplex>>();
 

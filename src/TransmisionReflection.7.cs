@@ -5,7 +5,6 @@ using System.Runtime.Serialization;                             // for deseriali
 using System.Runtime.Serialization.Formatters.Soap;             // for SOAP serialization and deserialization
 using System.Windows.Forms;
 using CenterSpace.NMath.Core;
-using AC_CommonExceptions;                                                                          // For MtUtilities
 using ObneTec;
 #endregion
 namespace VallaLio.Impl

@@ -20,8 +20,8 @@ namespace VallaLio.Impl
             try
             {
                 IMTS2PData myS2P = new MTS2PData(fileName);
-                String chanNum = ChannelComponents.ChanNum;
-                String appName = ChannelComponents.ApplicationConfiguration.AppName;
+                MTEnum.ChannelEnum chanNum = ChannelComponents.ChanNum;
+                MTEnum.ApplicationEnum appName = ChannelComponents.ApplicationConfiguration.AppName;
                 List<int> FindexArray = ChannelComponents.FrequencyIndexes;
                 List<double> freqListTotal = ChannelComponents.FrequencySweep.FreqListDisplay;
                 int numOfFreq = (int)ChannelComponents.ChannelData.NumPoints;
@@ -150,8 +150,8 @@ namespace VallaLio.Impl
                 if (HelperFunctions.IsValidFile(fileName))
                 {
                     IS1PData myS1P = new MTS1PData(fileName);
-                    String chanNum = ChannelComponents.ChanNum;
-                    String appName = ChannelComponents.ApplicationConfiguration.AppName;
+                    MTEnum.ChannelEnum chanNum = ChannelComponents.ChanNum;
+                    MTEnum.ApplicationEnum appName = ChannelComponents.ApplicationConfiguration.AppName;
                     List<int> FindexArray = ChannelComponents.FrequencyIndexes;
                     List<double> freqListTotal = ChannelComponents.FrequencySweep.FreqListDisplay;
                     int numOfFreq = (int)ChannelComponents.ChannelData.NumPoints;
@@ -220,8 +220,8 @@ namespace VallaLio.Impl
                 if (HelperFunctions.IsValidFile(fileName))
                 {
                     IS3PData myS3P = new MTS3PData(fileName);
-                    String chanNum = ChannelComponents.ChanNum;
-                    String appName = ChannelComponents.ApplicationConfiguration.AppName;
+                    MTEnum.ChannelEnum chanNum = ChannelComponents.ChanNum;
+                    MTEnum.ApplicationEnum appName = ChannelComponents.ApplicationConfiguration.AppName;
                     List<int> FindexArray = ChannelComponents.FrequencyIndexes;
                     List<double> freqListTotal = ChannelComponents.FrequencySweep.FreqListDisplay;
                     int numOfFreq = (int)ChannelComponents.ChannelData.NumPoints;
@@ -323,8 +323,8 @@ namespace VallaLio.Impl
                 if (HelperFunctions.IsValidFile(fileName))
                 {
                     IS4PData myS4P = new MTS4PData(fileName);
-                    String chanNum = ChannelComponents.ChanNum;
-                    String appName = ChannelComponents.ApplicationConfiguration.AppName;
+                    MTEnum.ChannelEnum chanNum = ChannelComponents.ChanNum;
+                    MTEnum.ApplicationEnum appName = ChannelComponents.ApplicationConfiguration.AppName;
                     List<int> FindexArray = ChannelComponents.FrequencyIndexes;
                     List<double> freqListTotal = ChannelComponents.FrequencySweep.FreqListDisplay;
                     int numOfFreq = (int)ChannelComponents.ChannelData.NumPoints;

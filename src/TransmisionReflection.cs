@@ -371,9 +371,9 @@ namespace VallaLio.Impl
                     // RF calibration, reference plane, then traces.
                     this.PostProcessingController.ProcessingList.Clear();
                     PostProcessingController.ProcessingList.Add(this.sparameterProcessing);
-                    PostProcessingController.ProcessingList.Add(this.RcvrCalModule);
-                    PostProcessingController.ProcessingList.Add(this.RFCalibrator);
-                    PostProcessingController.ProcessingList.Add(this.referencePlane);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RcvrCalModule);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RFCalibrator);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.referencePlane);
                     PostProcessingController.ProcessingList.Add(this.tracesPostProcessing);
                 }
             }

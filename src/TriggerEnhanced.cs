@@ -32,7 +32,7 @@ namespace VallaLio.Impl
 		// End local variables and their settings.
 
 		//Begin Methods for new Trigger Parameters
-		BackPlaneTriggerLines backplaneTriggerLineSelect = BackPlaneTriggerLines.Selectable;
+		MTEnum.BackPlaneTriggerLines backplaneTriggerLineSelect = MTEnum.BackPlaneTriggerLines.Selectable;
         /// <summary>
         /// Keyed by trigger, so each trigger has exactly one assignment.
         /// </summary>
@@ -90,37 +90,37 @@ namespace VallaLio.Impl
 			{
 				// Backplane Trigger 0
 				assignment.Trigger = Triggers.BackPlaneTrigger0;
-				assignment.TriggerLine = BackPlaneTriggerLines.NA;
+				assignment.TriggerLine = MTEnum.BackPlaneTriggerLines.NA;
 				assignment.TriggerLineType = TriggerPXILineType.NA;
 				assignment.IsTriggerAssignmentValid = ValidTriggerAssignment.Yes;
 				triggerAssignments.Add(assignment.Trigger, assignment);
 				// Backplane Trigger 1
 				assignment.Trigger = Triggers.BackPlaneTrigger1;
-				assignment.TriggerLine = BackPlaneTriggerLines.NA;
+				assignment.TriggerLine = MTEnum.BackPlaneTriggerLines.NA;
 				assignment.TriggerLineType = TriggerPXILineType.NA;
 				assignment.IsTriggerAssignmentValid = ValidTriggerAssignment.Yes;
 				triggerAssignments.Add(assignment.Trigger, assignment);
 				// Output 0
 				assignment.Trigger = Triggers.Output0;
-				assignment.TriggerLine = BackPlaneTriggerLines.NC;
+				assignment.TriggerLine = MTEnum.BackPlaneTriggerLines.NC;
 				assignment.TriggerLineType = TriggerPXILineType.NA;
 				assignment.IsTriggerAssignmentValid = ValidTriggerAssignment.Yes;
 				triggerAssignments.Add(assignment.Trigger, assignment);
 				// Output 1
 				assignment.Trigger = Triggers.Output1;
-				assignment.TriggerLine = BackPlaneTriggerLines.NC;
+				assignment.TriggerLine = MTEnum.BackPlaneTriggerLines.NC;
 				assignment.TriggerLineType = TriggerPXILineType.NA;
 				assignment.IsTriggerAssignmentValid = ValidTriggerAssignment.Yes;
 				triggerAssignments.Add(assignment.Trigger, assignment);
 				// Output 2
 				assignment.Trigger = Triggers.Output2;
-				assignment.TriggerLine = BackPlaneTriggerLines.NC;
+				assignment.TriggerLine = MTEnum.BackPlaneTriggerLines.NC;
 				assignment.TriggerLineType = TriggerPXILineType.NA;
 				assignment.IsTriggerAssignmentValid = ValidTriggerAssignment.Yes;
 				triggerAssignments.Add(assignment.Trigger, assignment);
 				// Output 3
 				assignment.Trigger = Triggers.Output3;
-				assignment.TriggerLine = BackPlaneTriggerLines.NC;
+				assignment.TriggerLine = MTEnum.BackPlaneTriggerLines.NC;
 				assignment.TriggerLineType = TriggerPXILineType.NA;
 				assignment.IsTriggerAssignmentValid = ValidTriggerAssignment.Yes;
 				triggerAssignments.Add(assignment.Trigger, assignment);
@@ -322,13 +322,13 @@ namespace VallaLio.Impl
 		public event EventHandler<OneParamEventArg<bool>> TriggerPostiveEdgeChangeEvent;
 		public event EventHandler<OneParamEventArg<DisplayInfoType>> GPIBTriggerTooFastEvent;
 
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> BackPlaneSelectionEvent;
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> StartSweepTriggerLocationChanged;
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> StartStepTriggerLocationChanged;
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> ReadyforStartTriggerLocationChanged;
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> ReadyforStepSweepTriggerLocationChanged;
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> EndofSweepTriggerLocationChanged;
-		public event EventHandler<OneParamEventArg<BackPlaneTriggerLines>> EndofStepTriggerLocationChanged;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> BackPlaneSelectionEvent;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> StartSweepTriggerLocationChanged;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> StartStepTriggerLocationChanged;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> ReadyforStartTriggerLocationChanged;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> ReadyforStepSweepTriggerLocationChanged;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> EndofSweepTriggerLocationChanged;
+		public event EventHandler<OneParamEventArg<MTEnum.BackPlaneTriggerLines>> EndofStepTriggerLocationChanged;
 		public event EventHandler<OneParamEventArg<TriggerPXILineType>> StartSweepTriggerLineTypeChanged;
 		public event EventHandler<OneParamEventArg<TriggerPXILineType>> StartStepTriggerLineTypeChanged;
 		public event EventHandler<OneParamEventArg<TriggerPXILineType>> ReadyforStartTriggerLineTypeChanged;
@@ -375,7 +375,7 @@ namespace VallaLio.Impl
 			}
 		}
         #region New Trigger Parameters
-        public IDictionary<BackPlaneTriggerLines, IBackPlaneTriggers> BackPlaneTriggers => null;
+        public IDictionary<MTEnum.BackPlaneTriggerLines, IBackPlaneTriggers> BackPlaneTriggers => null;
 
         /// <summary>
         /// Lazily builds the default assignments the first time it is read while empty, so callers
@@ -407,12 +407,12 @@ namespace VallaLio.Impl
 				if (triggerAssignment.Trigger == Triggers.BackPlaneTrigger0)
 				{
 					if (this.StartSweepTriggerLocationChanged != null)
-						this.StartSweepTriggerLocationChanged(this, new OneParamEventArg<BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
+						this.StartSweepTriggerLocationChanged(this, new OneParamEventArg<MTEnum.BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
 				}
 				else if (triggerAssignment.Trigger == Triggers.BackPlaneTrigger1)
 				{
 					if (this.StartStepTriggerLocationChanged != null)
-						this.StartStepTriggerLocationChanged(this, new OneParamEventArg<BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
+						this.StartStepTriggerLocationChanged(this, new OneParamEventArg<MTEnum.BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
 				}
 			}
 			else if (locationLineType == TriggerLocationLineType.LineType)
@@ -439,22 +439,22 @@ namespace VallaLio.Impl
 			if (triggerAssignment.Trigger == Triggers.Output0)
 			{
 				if (this.ReadyforStartTriggerLocationChanged != null)
-					this.ReadyforStartTriggerLocationChanged(this, new OneParamEventArg<BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
+					this.ReadyforStartTriggerLocationChanged(this, new OneParamEventArg<MTEnum.BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
 			}
 			else if (triggerAssignment.Trigger == Triggers.Output1)
 			{
 				if (this.ReadyforStepSweepTriggerLocationChanged != null)
-					this.ReadyforStepSweepTriggerLocationChanged(this, new OneParamEventArg<BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
+					this.ReadyforStepSweepTriggerLocationChanged(this, new OneParamEventArg<MTEnum.BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
 			}
 			else if (triggerAssignment.Trigger == Triggers.Output2)
 			{
 				if (this.EndofSweepTriggerLocationChanged != null)
-					this.EndofSweepTriggerLocationChanged(this, new OneParamEventArg<BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
+					this.EndofSweepTriggerLocationChanged(this, new OneParamEventArg<MTEnum.BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
 			}
 			else if (triggerAssignment.Trigger == Triggers.Output3)
 			{
 				if (this.EndofStepTriggerLocationChanged != null)
-					this.EndofStepTriggerLocationChanged(this, new OneParamEventArg<BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
+					this.EndofStepTriggerLocationChanged(this, new OneParamEventArg<MTEnum.BackPlaneTriggerLines>(triggerAssignment.TriggerLine));
 			}
 		}
 		void HandleSendingOutputLineTypeEvents(ref TriggerAssignment triggerAssignment)
@@ -490,7 +490,7 @@ namespace VallaLio.Impl
 			bool isValidConfig = true;
 			foreach (KeyValuePair<Triggers, TriggerAssignment> de in this.triggerAssignments)
 			{
-				if (de.Value.TriggerLine != BackPlaneTriggerLines.NA && de.Value.TriggerLine != BackPlaneTriggerLines.NC && de.Value.TriggerLine != BackPlaneTriggerLines.Selectable)
+				if (de.Value.TriggerLine != MTEnum.BackPlaneTriggerLines.NA && de.Value.TriggerLine != MTEnum.BackPlaneTriggerLines.NC && de.Value.TriggerLine != MTEnum.BackPlaneTriggerLines.Selectable)
 				{
 					if (de.Value.TriggerLineType == TriggerPXILineType.NA)
 					{
@@ -690,18 +690,18 @@ namespace VallaLio.Impl
 
 		public void SetInputImmediate(Triggers trigger)
 		{
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Input, trigger, BackPlaneTriggerLines.NA, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Input, trigger, MTEnum.BackPlaneTriggerLines.NA, TriggerPXILineType.NA);
 		}
 
 		public void SetOutputNotExported(Triggers trigger)
 		{
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, trigger, BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, trigger, MTEnum.BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
 		}
 
 		public void SetAllInputsImmediate()
 		{
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Input, Triggers.BackPlaneTrigger0, BackPlaneTriggerLines.NA, TriggerPXILineType.NA);
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Input, Triggers.BackPlaneTrigger1, BackPlaneTriggerLines.NA, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Input, Triggers.BackPlaneTrigger0, MTEnum.BackPlaneTriggerLines.NA, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Input, Triggers.BackPlaneTrigger1, MTEnum.BackPlaneTriggerLines.NA, TriggerPXILineType.NA);
 		}
 
 		/// <summary>
@@ -709,7 +709,7 @@ namespace VallaLio.Impl
 		/// must be in place first. Both the location event and the line-type event are sent, since
 		/// both values are overwritten.
 		/// </summary>
-		void SetLocationandLineTypeinCollection(TriggerEventType triggerEventType, Triggers trigger, BackPlaneTriggerLines triggerLine, TriggerPXILineType lineType)
+		void SetLocationandLineTypeinCollection(TriggerEventType triggerEventType, Triggers trigger, MTEnum.BackPlaneTriggerLines triggerLine, TriggerPXILineType lineType)
 		{
 			TriggerAssignment triggerAssignment = this.TriggerAssignmentCollection[trigger];
 			triggerAssignment.TriggerLine = triggerLine;
@@ -729,14 +729,14 @@ namespace VallaLio.Impl
 		}
 		public void SetAllOutputsNotExported()
 		{
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output0, BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output1, BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output2, BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
-			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output3, BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output0, MTEnum.BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output1, MTEnum.BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output2, MTEnum.BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
+			this.SetLocationandLineTypeinCollection(TriggerEventType.Output, Triggers.Output3, MTEnum.BackPlaneTriggerLines.NC, TriggerPXILineType.NA);
 		}
 
 		// Methods for New Hardware Config.
-		public BackPlaneTriggerLines BackplaneLineSelection
+		public MTEnum.BackPlaneTriggerLines BackplaneLineSelection
 		{
 			get
 			{

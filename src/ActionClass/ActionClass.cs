@@ -4,7 +4,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Threading;
 using static AC_ManagedDspTypes.DspConst;
-using VallaLio.Impl.Channel;
 using ObneTec;
 using ObneTec.MTEnum;
 using ObneTec.VNAException;

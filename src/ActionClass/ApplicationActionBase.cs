@@ -2691,7 +2691,7 @@ namespace VallaLio.Impl.ActionClass
                     lpc.datafreq[i] = tempLpcCalData.DataFreq[i];
                     for (int j = 0; j < tempLpcCalData.PowerPoints; j++)
                     {
-                        lpc.pwr_offset_tbl[j + tempLpcCalData.PowerPoints * i] = tempLpcCalData.Pwr_offset_tbl[j + tempLpcCalData.PowerPoints * i];
+                        lpc.pwr_offset_tbl[j + tempLpcCalData.PowerPoints * i] = tempLpcCalData.Pwr_offset_tbl[(int)(j + tempLpcCalData.PowerPoints * i)];
                     }
                 }
                 lpc.Checksum = tempLpcCalData.CheckSum;

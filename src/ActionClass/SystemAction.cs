@@ -1070,41 +1070,41 @@ namespace VallaLio.Impl.ActionClass
             return pxilineNum;
         }
 
-        private int GetTriggerLine(BackPlaneTriggerLines triggerLine)
+        private int GetTriggerLine(MTEnum.BackPlaneTriggerLines triggerLine)
         {
             // Unlisted lines return 9. PXIClock and PXITGate map explicitly to PXI_TRIG_LINE9.
             int triggerNumber = 9;
             switch (triggerLine)
             {
-                case BackPlaneTriggerLines.BackPlaneTrigger0:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger0:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE0;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger1:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger1:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE1;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger2:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger2:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE2;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger3:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger3:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE3;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger4:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger4:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE4;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger5:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger5:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE5;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger6:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger6:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE6;
                     break;
-                case BackPlaneTriggerLines.BackPlaneTrigger7:
+                case MTEnum.BackPlaneTriggerLines.BackPlaneTrigger7:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE7;
                     break;
-                case BackPlaneTriggerLines.PXIStar:
+                case MTEnum.BackPlaneTriggerLines.PXIStar:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_STAR;
                     break;
-                case BackPlaneTriggerLines.PXIClock:
-                case BackPlaneTriggerLines.PXITGate:
+                case MTEnum.BackPlaneTriggerLines.PXIClock:
+                case MTEnum.BackPlaneTriggerLines.PXITGate:
                     triggerNumber = (int)DspConst.EXTTRIG_PXI_LINE.PXI_TRIG_LINE9;
                     break;
             }
@@ -1225,7 +1225,7 @@ namespace VallaLio.Impl.ActionClass
                     for (int count = 0; count < linearPowerCalData.PowerPoints; count++)
                     {
                         // [Pwr][Freq] ordering is assumed
-                        tmp.pwr_offset_tbl[count + linearPowerCalData.PowerPoints * index] = linearPowerCalData.Pwr_offset_tbl[count + linearPowerCalData.PowerPoints * index];
+                        tmp.pwr_offset_tbl[count + linearPowerCalData.PowerPoints * index] = linearPowerCalData.Pwr_offset_tbl[(int)(count + linearPowerCalData.PowerPoints * index)];
                     }
                 }
                 
@@ -1712,15 +1712,15 @@ namespace VallaLio.Impl.ActionClass
             IMultipleSourceControl tmpMultipleSourceControl = (IMultipleSourceControl)SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.MultipleSource;
             if (tmpMultipleSourceControl != null)
             {
-                tmpMultipleSourceEquationData.fSrc1Multiplier = (float)tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS1)].Multiplier;
-                tmpMultipleSourceEquationData.fSrc2Multiplier = (float)tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS2)].Multiplier;
-                tmpMultipleSourceEquationData.fReceiverMultiplier = (float)tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.RCVR)][(MTEnum.SrcEnum.IS1)].Multiplier;
-                tmpMultipleSourceEquationData.fSrc1Divisor = tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS1)].Divisor;
-                tmpMultipleSourceEquationData.fSrc2Divisor = tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS2)].Divisor;
-                tmpMultipleSourceEquationData.fReceiverDivisor = tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.RCVR)][(MTEnum.SrcEnum.IS1)].Divisor;
-                tmpMultipleSourceEquationData.fSrc1Offset = tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS1)].Offset;
-                tmpMultipleSourceEquationData.fSrc2Offset = tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS2)].Offset;
-                tmpMultipleSourceEquationData.fReceiverOffset = tmpMultipleSourceControl[((MTEnum.PortNumberEnum)0)].MSEquations[(MSEqnSrc.RCVR)][(MTEnum.SrcEnum.IS1)].Offset;
+                tmpMultipleSourceEquationData.fSrc1Multiplier = (float)tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS1)].Multiplier;
+                tmpMultipleSourceEquationData.fSrc2Multiplier = (float)tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS2)].Multiplier;
+                tmpMultipleSourceEquationData.fReceiverMultiplier = (float)tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.RCVR)][(MTEnum.SrcEnum.IS1)].Multiplier;
+                tmpMultipleSourceEquationData.fSrc1Divisor = tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS1)].Divisor;
+                tmpMultipleSourceEquationData.fSrc2Divisor = tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS2)].Divisor;
+                tmpMultipleSourceEquationData.fReceiverDivisor = tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.RCVR)][(MTEnum.SrcEnum.IS1)].Divisor;
+                tmpMultipleSourceEquationData.fSrc1Offset = tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS1)].Offset;
+                tmpMultipleSourceEquationData.fSrc2Offset = tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.Src1)][(MTEnum.SrcEnum.IS2)].Offset;
+                tmpMultipleSourceEquationData.fReceiverOffset = tmpMultipleSourceControl[0].MSEquations[(MSEqnSrc.RCVR)][(MTEnum.SrcEnum.IS1)].Offset;
             }
             return tmpMultipleSourceEquationData;
         }
@@ -1843,7 +1843,7 @@ namespace VallaLio.Impl.ActionClass
                                                 {
                                                     SegmentConfig.m_dFrequency = tmp.FrequencyList[j + segStartIndex];
                                                     SegmentConfig.m_numAverages = (uint)segList[i].AveragingFactor;
-                                                    SegmentConfig.m_IFBW = (uint)ActionHelper.GetDSPIFBW((FrequencySweepSegment.IFBWEnum)((FrequencySweepSegment)segList[i]).IFBWEnum);
+                                                    SegmentConfig.m_IFBW = (uint)ActionHelper.GetDSPIFBW((MTEnum.IFBWEnum)((FrequencySweepSegment)segList[i]).IFBWEnum);
                                                     SegmentConfig.m_fPort1SrcPower = segList[i].PowerCollections[(MTEnum.PortNumberEnum)0].SrcPower;
                                                     SegmentConfig.m_fPort2SrcPower = segList[i].PowerCollections[(MTEnum.PortNumberEnum)1].SrcPower;
 

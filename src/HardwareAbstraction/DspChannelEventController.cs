@@ -121,7 +121,7 @@ namespace VallaLio.Impl.HardwareAbstraction
         public void RegisterDspInfoEvent(WaitOrTimerCallback callBack)
         {
             DspInfolockQueueServer.IsTraceDataQueue = false;
-            DspInfolockQueueServer.Run();
+            DspInfolockQueueServer.Run(1);
         }
 
         /// <summary>

@@ -394,9 +394,9 @@ namespace VallaLio.Impl.HardwareAbstraction
                         wChan.DspParams[refportNumber].SynchronizeDisplay = true;
                     else 
                         wChan.DspParams[refportNumber].SynchronizeDisplay = false;
-                    wChan.DspParams[refportNumber].TraceStartIndex = (int)traceHeader.TraceStartIndex;
-                    wChan.DspParams[refportNumber].TraceStopIndex = (int)traceHeader.TraceStopIndex;
-                    wChan.DspParams[refportNumber].PwrSwp_FreqIndex = (int)traceHeader.PwrSwp_FreqIdx;
+                    wChan.DspParams[refportNumber].TraceStartIndex = (uint)traceHeader.TraceStartIndex;
+                    wChan.DspParams[refportNumber].TraceStopIndex = (uint)traceHeader.TraceStopIndex;
+                    wChan.DspParams[refportNumber].PwrSwp_FreqIndex = (uint)traceHeader.PwrSwp_FreqIdx;
                     // The point count is carried in the header's spare1 field.
                     wChan.DspParams[refportNumber].PointCount = (int)traceHeader.spare1;
                     wChan.DspParams[refportNumber].MeasTranslationParam = traceHeader.MeasTranslationParam;
@@ -563,8 +563,8 @@ namespace VallaLio.Impl.HardwareAbstraction
         }
 
         /// <summary>
-        /// Reads one TRACE_PER_POINT from the stream. A TracePoint is built only for VMC204 and
-        /// VMC206; every other model gets null, which is still stored in the list.
+        /// Reads one TRACE_PER_POINT from the stream. A TracePoint is built only for Vesuvius and
+        /// Krakatoa; every other model gets null, which is still stored in the list.
         /// </summary>
         private TracePoint GetTracePoints(BinaryReader rdr)
         {
@@ -576,7 +576,7 @@ namespace VallaLio.Impl.HardwareAbstraction
 
             // create a TracePoint from these parts...
             TracePoint tp = null;
-            if (SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.VMC204 || SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.VMC206)
+            if (SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.Vesuvius || SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.Krakatoa)
             {
                 tp = new TracePoint(trpnt.a1, trpnt.a2, trpnt.b1, trpnt.b2, trpnt.dc1, trpnt.dc2);
                 tp.measurementDirection = trpnt.measurementDirection;
@@ -890,7 +890,7 @@ namespace VallaLio.Impl.HardwareAbstraction
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(ex.Message);
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             }
         }
 
@@ -904,7 +904,7 @@ namespace VallaLio.Impl.HardwareAbstraction
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(ex.Message);
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             }
         }
 
@@ -918,7 +918,7 @@ namespace VallaLio.Impl.HardwareAbstraction
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(ex.Message);
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             }
         }
 
@@ -933,7 +933,7 @@ namespace VallaLio.Impl.HardwareAbstraction
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(ex.Message);
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             }
         }
 

@@ -13,6 +13,8 @@ using Rendalor.Calibration;
 
 namespace VallaLio.Impl.PostProcessing
 {
+    using CalPort = ObneTec.MTEnum.CalPort;
+
     [Serializable]
     class EmbeddingDeembedding : PostProcessingControlBase, IEmbeddingDeembedding, System.Runtime.Serialization.ISerializable
     {
@@ -846,7 +848,7 @@ namespace VallaLio.Impl.PostProcessing
                     i++;
                     continue;
                 }
-                if (!isPortUsedInCal(cal.IsPortUsedInCal, ec.CalPort))
+                if (!isPortUsedInCal(cal.IsPortUsedInCal, (PortNumberEnum)ec.CalPort))
                 {
                     isValid = false;
                     break;
@@ -944,7 +946,7 @@ namespace VallaLio.Impl.PostProcessing
                     break;
                 }
 
-                if (!isPortUsedInCal(cal.IsPortUsedInCal, ec.CalPort))
+                if (!isPortUsedInCal(cal.IsPortUsedInCal, (PortNumberEnum)ec.CalPort))
                 {
                     
                     isValid = false;
@@ -1524,7 +1526,7 @@ namespace VallaLio.Impl.PostProcessing
                                 ckt.SetParameter(CircuitParam.REL_DIELEC, oneckt.RelDieletricEven);
                                 ckt.SetParameter(CircuitParam.LOSS_ODD, oneckt.LossOdd);
                                 ckt.SetParameter(CircuitParam.IMP_ODD, oneckt.ImpedanceOdd);
-                                ckt.SetParameter(CircuitParam.REL_DIELEC, oneckt.RelDieletricOdd);
+                                ckt.SetParameter(CircuitParam.REL_DIELEC_ODD, oneckt.RelDieletricOdd);
                                 break;
                             case CircuitType.THREE_PORT_SHORTCKT:
                                 ckt.SetParameter(CircuitParam.RES, oneckt.Resistance);

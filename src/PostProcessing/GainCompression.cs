@@ -213,9 +213,9 @@ namespace VallaLio.Impl.PostProcessing
             get { return tempPort; }
             set { tempPort = value; }
         }
-        private IPowerSweepPortPower PowerSweepPortPower
+        private PowerSweepPortPower PowerSweepPortPower
         {
-            get { return AccessPoint.LinearPowerSweep.PowerSweepPortPowerCollection[TempPort]; }
+            get { return (PowerSweepPortPower)AccessPoint.LinearPowerSweep.PowerSweepPortPowerCollection[TempPort]; }
         }
         private float RefY1dBm
         {
@@ -386,13 +386,13 @@ namespace VallaLio.Impl.PostProcessing
             switch (type)
             {
                 case GraphTypeGroup.Polar:
-                    this.UpperIndicators[indicatorType].IndicatorXPosition = X;
-                    this.UpperIndicators[indicatorType].IndicatorYValue = Y1;
-                    this.UpperIndicators[indicatorType].IndicatorLabel = getIndicatorLabel(indicatorType);
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorXPosition = X;
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorYValue = Y1;
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorLabel = getIndicatorLabel(indicatorType);
 
-                    this.LowerIndicators[indicatorType].IndicatorXPosition = X;
-                    this.LowerIndicators[indicatorType].IndicatorYValue = Y2;
-                    this.LowerIndicators[indicatorType].IndicatorLabel = getIndicatorLabel(indicatorType);
+                    ((GCIndicator)this.LowerIndicators[indicatorType]).IndicatorXPosition = X;
+                    ((GCIndicator)this.LowerIndicators[indicatorType]).IndicatorYValue = Y2;
+                    ((GCIndicator)this.LowerIndicators[indicatorType]).IndicatorLabel = getIndicatorLabel(indicatorType);
                     break;
                 case GraphTypeGroup.XY:
                     switch (this.Parent.GraphType)
@@ -400,23 +400,23 @@ namespace VallaLio.Impl.PostProcessing
                         // VSWR graph types plot the second converted value on the Y axis.
                         case GraphTypeEnum.VSWR:
                         case GraphTypeEnum.VSWRSmith:
-                            this.UpperIndicators[indicatorType].IndicatorYValue = Y2;
+                            ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorYValue = Y2;
                             break;
                         default:
-                            this.UpperIndicators[indicatorType].IndicatorYValue = Y1;
+                            ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorYValue = Y1;
                             break;
                     }
-                    this.UpperIndicators[indicatorType].IndicatorXPosition = X;
-                    this.UpperIndicators[indicatorType].IndicatorLabel = getIndicatorLabel(indicatorType);
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorXPosition = X;
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorLabel = getIndicatorLabel(indicatorType);
                     break;
                 case GraphTypeGroup.Smith:
-                    this.UpperIndicators[indicatorType].IndicatorXPosition = Y1; // Real
-                    this.UpperIndicators[indicatorType].IndicatorYValue = Y2; // Imaginary
-                    this.UpperIndicators[indicatorType].IndicatorLabel = getIndicatorLabel(indicatorType);
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorXPosition = Y1; // Real
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorYValue = Y2; // Imaginary
+                    ((GCIndicator)this.UpperIndicators[indicatorType]).IndicatorLabel = getIndicatorLabel(indicatorType);
                     break;
             }
-            this.UpperIndicators[indicatorType].IsOn = true;
-            this.LowerIndicators[indicatorType].IsOn = true;
+            ((GCIndicator)this.UpperIndicators[indicatorType]).IsOn = true;
+            ((GCIndicator)this.LowerIndicators[indicatorType]).IsOn = true;
         }
         string getIndicatorLabel(MTEnum.GCIndicator indicatorType)
         {
@@ -443,10 +443,10 @@ namespace VallaLio.Impl.PostProcessing
             {
                 strResult = UnitConversion.GetAppropDisplayValueAndUnitsTrimZero((double)GainCompressionPt, Terminator.TerminatorType.dB);
                 strResult = this.getIndicatorLabel(MTEnum.GCIndicator.Compression) + ": " + strMrkrValue + " (" + strResult + " pt)";
-                this.UpperIndicators[MTEnum.GCIndicator.Compression].ReadoutString = strResult;
-                this.UpperIndicators[MTEnum.GCIndicator.Compression].IsOn = true;
-                this.LowerIndicators[MTEnum.GCIndicator.Compression].ReadoutString = strResult;
-                this.LowerIndicators[MTEnum.GCIndicator.Compression].IsOn = true;
+                ((GCIndicator)this.UpperIndicators[MTEnum.GCIndicator.Compression]).ReadoutString = strResult;
+                ((GCIndicator)this.UpperIndicators[MTEnum.GCIndicator.Compression]).IsOn = true;
+                ((GCIndicator)this.LowerIndicators[MTEnum.GCIndicator.Compression]).ReadoutString = strResult;
+                ((GCIndicator)this.LowerIndicators[MTEnum.GCIndicator.Compression]).IsOn = true;
             }
             catch (Exception ex)
             {
@@ -455,23 +455,23 @@ namespace VallaLio.Impl.PostProcessing
         }
         private void setIndicatorOffWithReadoutString(MTEnum.GCIndicator indicatorType)
         {
-            this.UpperIndicators[indicatorType].IsOn = false;
-            this.LowerIndicators[indicatorType].IsOn = false;
-            this.UpperIndicators[indicatorType].ReadoutString = this.getIndicatorLabel(indicatorType) + ": Not Found";
-            this.LowerIndicators[indicatorType].ReadoutString = this.getIndicatorLabel(indicatorType) + ": Not Found";
+            ((GCIndicator)this.UpperIndicators[indicatorType]).IsOn = false;
+            ((GCIndicator)this.LowerIndicators[indicatorType]).IsOn = false;
+            ((GCIndicator)this.UpperIndicators[indicatorType]).ReadoutString = this.getIndicatorLabel(indicatorType) + ": Not Found";
+            ((GCIndicator)this.LowerIndicators[indicatorType]).ReadoutString = this.getIndicatorLabel(indicatorType) + ": Not Found";
         }
         private void setIndicatorOn(bool IsOn)
         {
             // Reference readouts are always hidden. Only the compression readout follows IsOn.
-            this.UpperIndicators[MTEnum.GCIndicator.Reference].IsReadoutStringOn = false;
-            this.LowerIndicators[MTEnum.GCIndicator.Reference].IsReadoutStringOn = false;
-            this.UpperIndicators[MTEnum.GCIndicator.Compression].IsReadoutStringOn = IsOn;
-            this.LowerIndicators[MTEnum.GCIndicator.Compression].IsReadoutStringOn = IsOn;
+            ((GCIndicator)this.UpperIndicators[MTEnum.GCIndicator.Reference]).IsReadoutStringOn = false;
+            ((GCIndicator)this.LowerIndicators[MTEnum.GCIndicator.Reference]).IsReadoutStringOn = false;
+            ((GCIndicator)this.UpperIndicators[MTEnum.GCIndicator.Compression]).IsReadoutStringOn = IsOn;
+            ((GCIndicator)this.LowerIndicators[MTEnum.GCIndicator.Compression]).IsReadoutStringOn = IsOn;
 
-            this.UpperIndicators[MTEnum.GCIndicator.Reference].IsOn = IsOn;
-            this.LowerIndicators[MTEnum.GCIndicator.Reference].IsOn = IsOn;
-            this.UpperIndicators[MTEnum.GCIndicator.Compression].IsOn = IsOn;
-            this.LowerIndicators[MTEnum.GCIndicator.Compression].IsOn = IsOn;
+            ((GCIndicator)this.UpperIndicators[MTEnum.GCIndicator.Reference]).IsOn = IsOn;
+            ((GCIndicator)this.LowerIndicators[MTEnum.GCIndicator.Reference]).IsOn = IsOn;
+            ((GCIndicator)this.UpperIndicators[MTEnum.GCIndicator.Compression]).IsOn = IsOn;
+            ((GCIndicator)this.LowerIndicators[MTEnum.GCIndicator.Compression]).IsOn = IsOn;
         }
         #endregion
 

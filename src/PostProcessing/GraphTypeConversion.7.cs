@@ -255,7 +255,7 @@ namespace VallaLio.Impl.PostProcessing
             {
                 display = false;
             }
-            else if(this.ActionClass.LocalAction.AnyOn(ActionClass.ActionBitField.Flag.RegeneratePCFromZero))
+            else if(this.ActionClass.LocalAction.AnyOn(Impl.ActionClass.ActionBitField.Flag.RegeneratePCFromZero))
             {
                 display = false;
 

@@ -140,7 +140,7 @@ namespace VallaLio.Impl.PostProcessing
                         if (measurementParamChangeEvent != null)
                             measurementParamChangeEvent(this, new ThreeParamEventArgs<ResponseEnum>(measParam, ChanNum, ActionClass.AppName));
 
-                        ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
+                        ActionClass.ActionFlag.SetOn(Impl.ActionClass.ActionBitField.Flag.DSPChannelMeasTranslationConfig);
                         ActionClass.SettingChanges();
                     }
                     else

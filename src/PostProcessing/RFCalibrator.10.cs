@@ -1,5 +1,4 @@
 using System;
-using Rendalor.Hardware.VNA.Hybrids; // API requires that you include this namespace to use the Hybrids.
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 

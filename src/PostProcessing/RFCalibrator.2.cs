@@ -120,7 +120,7 @@ namespace VallaLio.Impl.PostProcessing
 					// Switch to the stored sweep type only when the current type cannot reuse the
 					// cal; segmented types are skipped here and set after their segment lists are
 					// rebuilt below.
-					if (!RFCalibrator.IsCalInterchangable(ChannelSweepType, ExistingCal.CalSweepType) &&
+					if (!IsCalInterchangable(ChannelSweepType, ExistingCal.CalSweepType) &&
 						ExistingCal.CalSweepType != SweepTypeEnum.Time &&
 						ExistingCal.CalSweepType != SweepTypeEnum.DwellSeg)
 					{
@@ -216,7 +216,7 @@ namespace VallaLio.Impl.PostProcessing
 						segmentedSweepSetup = ((IICommonRFCalParamAccess)ExistingCal).SegSetup;
 						HelperFunctions.CloneSegmentList(segmentedSweepSetup.Segments,
 							ChannelComponents.LinearSegmentedSweep.FreqBased.Segments,
-							SegSweepType.Time, ref totalNumPoints, (SegmentedSweepBase)freqSegmentedSweep, SysCtrl.NIVNAModel, ChannelComponents);
+							SegSweepType.Time, ref totalNumPoints, (SegmentedSweepBase)freqSegmentedSweep, SysCtrl.RENROTIXModel, ChannelComponents);
 						((FrequencyBaseSegmentedSweep)ChannelComponents.LinearSegmentedSweep.FreqBased).TotalNumPoints = totalNumPoints;
 						// Only the first segment decides between a discrete list taken from the
 						// stored coefficients and a list generated from the segment ranges; an
@@ -238,7 +238,7 @@ namespace VallaLio.Impl.PostProcessing
 						HelperFunctions.CloneSegmentList(segmentedSweepSetup.Segments,
 							ChannelComponents.LinearSegmentedSweep.IndexBased.Segments,
 							SegSweepType.Index, ref totalNumPoints, (SegmentedSweepBase)indexSegmentedSweep,
-							SysCtrl.NIVNAModel, ChannelComponents);
+							SysCtrl.RENROTIXModel, ChannelComponents);
 						((IndexBaseSegmentedSweep)ChannelComponents.LinearSegmentedSweep.IndexBased).TotalNumPoints = totalNumPoints;
 						((IndexBaseSegmentedSweep)ChannelComponents.LinearSegmentedSweep.IndexBased).NeedToGenerateFreqList = true;
 						((LinearSegSweep)(ChannelComponents.LinearSegmentedSweep)).GenerateSegFreqList();
@@ -442,7 +442,7 @@ namespace VallaLio.Impl.PostProcessing
 		{
 			CalType rplyType = type;
 			if (type != CalType.CalType_RESPONSE &&
-				RFCalibrator.isLRXCal(method))
+				isLRXCal(method))
 			{
 				rplyType = CalType.CalType_RESPONSE;
 			}
@@ -456,7 +456,7 @@ namespace VallaLio.Impl.PostProcessing
 			CalMethod rplyMethod = method;
 
 			if (type != CalType.CalType_RESPONSE &&
-				RFCalibrator.isLRXCal(method))
+				isLRXCal(method))
 			{
 				rplyMethod = CalMethod.LRM;
 			}
@@ -515,9 +515,9 @@ namespace VallaLio.Impl.PostProcessing
 					{
 						// The notification is sent even when the change fails, carrying the method
 						// actually in effect.
-						if (dr != null)
+						if (CalMethodEvent != null)
 						{
-							this.dr(this, new ThreeParamEventArgs<CalMethod>(this.CalMethod, ActionClass.ChannelNumber, ActionClass.AppName));
+							this.CalMethodEvent(this, new ThreeParamEventArgs<CalMethod>(this.CalMethod, ActionClass.ChannelNumber, ActionClass.AppName));
 						}
 					}
 				}
@@ -565,9 +565,9 @@ namespace VallaLio.Impl.PostProcessing
 				finally
 				{
 					// The event carries the requested value even if setting it failed.
-					if (this.dt != null)
+					if (this.LineTypeEvent != null)
 					{
-						this.dt(this,
+						this.LineTypeEvent(this,
 							new ThreeParamEventArgs<LineType>(value, ActionClass.ChannelNumber, ActionClass.AppName));
 					}
 				}
@@ -665,9 +665,9 @@ namespace VallaLio.Impl.PostProcessing
 				}
 				finally
 				{
-					if (this.ds != null)
+					if (this.CalTypeEvent != null)
 					{
-						this.ds(this,
+						this.CalTypeEvent(this,
 							new ThreeParamEventArgs<CalType>(CalType, ActionClass.ChannelNumber, ActionClass.AppName));
 					}
 				}
@@ -731,9 +731,9 @@ namespace VallaLio.Impl.PostProcessing
 				}
 				finally
 				{
-					if (this.dw != null)
+					if (this.LoadTypeEvent != null)
 					{
-						this.dw(this,
+						this.LoadTypeEvent(this,
 							new ThreeParamEventArgs<LoadType>(this.LoadType, ActionClass.ChannelNumber, ActionClass.AppName));
 					}
 				}
@@ -760,9 +760,9 @@ namespace VallaLio.Impl.PostProcessing
 				}
 				finally
 				{
-					if (this.dz != null)
+					if (this.RefImpedanceEvent != null)
 					{
-						this.dz(this,
+						this.RefImpedanceEvent(this,
 							new ThreeParamEventArgs<double>(value, ActionClass.ChannelNumber, ActionClass.AppName));
 					}
 				}
@@ -844,8 +844,8 @@ namespace VallaLio.Impl.PostProcessing
 				}
 				finally
 				{
-					if (this.dv != null)
-						this.dv(this,
+					if (this.IncludeIsolationEvent != null)
+						this.IncludeIsolationEvent(this,
 							new ThreeParamEventArgs<bool>(value,
 							ActionClass.ChannelNumber, ActionClass.AppName));
 				}
@@ -982,9 +982,9 @@ namespace VallaLio.Impl.PostProcessing
 				// Commits the channel before the cal-exist action and completion event are raised.
 				SysCtrl.ChannelCollection[ChannelComponents.ChanNum].CurrentApplication.Commit();
 				this.CalActionNeeded.SetOn(CalActionBitField.ActionFlag.Cal_CalExist);
-				if (this.dx != null)
+				if (this.CalCompleteEvent != null)
 				{
-					this.dx(this,
+					this.CalCompleteEvent(this,
 						new ThreeParamEventArgs<bool>(this.calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
 				}
 			}
@@ -1016,8 +1016,8 @@ namespace VallaLio.Impl.PostProcessing
 				}
 
 				this.CalActionNeeded.SetOn(CalActionBitField.ActionFlag.Cal_CalExist);
-				if (this.dx != null)
-					this.dx(this,
+				if (this.CalCompleteEvent != null)
+					this.CalCompleteEvent(this,
 						new ThreeParamEventArgs<bool>(this.calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
 			}
 			catch (Exception ex)
@@ -1070,8 +1070,8 @@ namespace VallaLio.Impl.PostProcessing
 			{
 				// The completion event is raised even on failure and reports calComplete as it
 				// stands.
-				if (this.dx != null)
-					this.dx(this,
+				if (this.CalCompleteEvent != null)
+					this.CalCompleteEvent(this,
 						new ThreeParamEventArgs<bool>(this.calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
 			}
 		}

@@ -99,8 +99,8 @@ namespace VallaLio.Impl.PostProcessing
                 {
                     inGpibCtrl = false;
 
-                    if (calCompleteEvent != null)
-                        calCompleteEvent(this, new ThreeParamEventArgs<Boolean>(calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
+                    if (CalCompleteEvent != null)
+                        CalCompleteEvent(this, new ThreeParamEventArgs<Boolean>(calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
                 }
             }
         }
@@ -255,8 +255,8 @@ namespace VallaLio.Impl.PostProcessing
             }
             finally
             {
-                if (calCompleteEvent != null)
-                    calCompleteEvent(this, new ThreeParamEventArgs<Boolean>(calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
+                if (CalCompleteEvent != null)
+                    CalCompleteEvent(this, new ThreeParamEventArgs<Boolean>(calComplete, ActionClass.ChannelNumber, ActionClass.AppName));
             }
         }
 
@@ -414,8 +414,8 @@ namespace VallaLio.Impl.PostProcessing
                 finally
                 {
                     // The change is announced even when it is set to the same value.
-                    if (neededMeasureCompleteEvent != null)
-                        neededMeasureCompleteEvent(this, new ThreeParamEventArgs<bool>(completeNeededMeasurement, ActionClass.ChannelNumber, ActionClass.AppName));
+                    if (CompleteNeededMeasurementEvent != null)
+                        CompleteNeededMeasurementEvent(this, new ThreeParamEventArgs<bool>(completeNeededMeasurement, ActionClass.ChannelNumber, ActionClass.AppName));
                 }
             }
         }
@@ -551,8 +551,8 @@ namespace VallaLio.Impl.PostProcessing
                 }
                 finally
                 {
-                    if (interpolationEvent != null)
-                        interpolationEvent(this, new ThreeParamEventArgs<bool>(interpolation, ActionClass.ChannelNumber, ActionClass.AppName));
+                    if (CalInterpolationEvent != null)
+                        CalInterpolationEvent(this, new ThreeParamEventArgs<bool>(interpolation, ActionClass.ChannelNumber, ActionClass.AppName));
                 }
             }
         }
@@ -762,8 +762,8 @@ namespace VallaLio.Impl.PostProcessing
             internal set
             {
                 calCorrectedStatus = value;
-                if (calCorrectedStatusEvent != null)
-                    calCorrectedStatusEvent(this, new ThreeParamEventArgs<MTEnum.RFCalApplyStatusEnum>(calCorrectedStatus, ChanNum, AppName));
+                if (RFCalCorrectedEvent != null)
+                    RFCalCorrectedEvent(this, new ThreeParamEventArgs<MTEnum.RFCalApplyStatusEnum>(calCorrectedStatus, ChanNum, AppName));
             }
         }
         #endregion
@@ -937,7 +937,7 @@ namespace VallaLio.Impl.PostProcessing
                     //when panorama, we want to use the lowest freq.
                     if (channelComponents.TestSetControl.IsPanorama)
                     {
-                        lowFreq = SysConfig.GetLowSrcFreq();
+                        lowFreq = ((SystemConfiguration)SysConfig).GetLowSrcFreq();
                     }
 
                     if (ExistingCal.StopFrequency < lowFreq)

@@ -422,9 +422,9 @@ namespace VallaLio.Impl.PostProcessing
                     // The finally block runs on success and on failure, so listeners always get
                     // the final applyCal, including false after a refused turn-on.
                     SetCalCorrectedStatus();
-                    if (RFCalStatusChanged != null)
+                    if (CalStatusEvent != null)
                     {
-                        RFCalStatusChanged(this,
+                        CalStatusEvent(this,
                                            new ThreeParamEventArgs<bool>(applyCal,
                                                                          this.ActionClass.ChannelNumber,
                                                                          this.ActionClass.AppName
@@ -507,9 +507,9 @@ namespace VallaLio.Impl.PostProcessing
                 finally
                 {
                     // The event fires on every set, even when the value is unchanged.
-                    if (DisplayCalStatusChanged != null)
+                    if (DisplayCalStatusEvent != null)
                     {
-                        DisplayCalStatusChanged(this,
+                        DisplayCalStatusEvent(this,
                                             new ThreeParamEventArgs<bool>(displayCalStatus,
                                                                           this.ActionClass.ChannelNumber,
                                                                           this.ActionClass.AppName
@@ -602,9 +602,9 @@ namespace VallaLio.Impl.PostProcessing
                 }
                 finally
                 {
-                    if (PortSelectionChanged != null)
+                    if (CalPortSelectionEvent != null)
                     {
-                        PortSelectionChanged(this, new ThreeParamEventArgs<MTEnum.CalPort>(PortSelection,
+                        CalPortSelectionEvent(this, new ThreeParamEventArgs<MTEnum.CalPort>(PortSelection,
                                                                                           this.ActionClass.ChannelNumber,
                                                                                           this.ActionClass.AppName));
                     }
@@ -1067,9 +1067,9 @@ namespace VallaLio.Impl.PostProcessing
                     
 	                    CheckNeededAction();
 
-						if (CalMethodChanged != null)
+						if (CalMethodEvent != null)
 						{
-							CalMethodChanged(this,
+							CalMethodEvent(this,
                                         new ThreeParamEventArgs<MTEnum.CalMethod>(CalMethod, 
                                                                                   this.ActionClass.ChannelNumber,
                                                                                   this.ActionClass.AppName

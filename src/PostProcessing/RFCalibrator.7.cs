@@ -457,9 +457,9 @@ namespace VallaLio.Impl.PostProcessing
             }
             finally
             {
-                if (null != dy)
+                if (null != CalMeasureTableEvent)
                 {
-                    dy(this,
+                    CalMeasureTableEvent(this,
                        new ObneTec.ThreeParamEventArgs<
                            ObneTec.CalMeasurementEventArgs>(
                            new ObneTec.CalMeasurementEventArgs(
@@ -771,9 +771,9 @@ namespace VallaLio.Impl.PostProcessing
             }
             finally
             {
-                if (null != dy)
+                if (null != CalMeasureTableEvent)
                 {
-                    dy(this,
+                    CalMeasureTableEvent(this,
                        new ObneTec.ThreeParamEventArgs<
                            ObneTec.CalMeasurementEventArgs>(
                            new ObneTec.CalMeasurementEventArgs(false),

@@ -769,9 +769,9 @@ namespace VallaLio.Impl.PostProcessing
                 }
                 applyCal = false;
                 // Subscribers are told that the apply-cal setting is now false.
-                if (this.dm != null)
+                if (this.CalStatusEvent != null)
                 {
-                    dm(this, new ThreeParamEventArgs<bool>(applyCal, ChanNum, AppName));
+                    CalStatusEvent(this, new ThreeParamEventArgs<bool>(applyCal, ChanNum, AppName));
                 }
 
                 this.InRFCalMeasurementState = false;

@@ -79,8 +79,8 @@ namespace VallaLio.Impl.PostProcessing {
             finally {
                 inRecallCalSetup = false;
                 // The finished event is always raised with true, including when the recall threw.
-                if (RecallCalLocalFinishedEvent != null) {
-                    RecallCalLocalFinishedEvent(this, new ThreeParamEventArgs<bool>(true, ChanNum, AppName));
+                if (CheckAllowThruUpdateEvent != null) {
+                    CheckAllowThruUpdateEvent(this, new ThreeParamEventArgs<bool>(true, ChanNum, AppName));
                 }
             }
         }
@@ -260,11 +260,11 @@ namespace VallaLio.Impl.PostProcessing {
                     // Only the overload with the selected port passes selectedPort through; the
                     // other overload sends Unused and calls the overload without a port.
                     if (withSelectedPort) {
-                        retResult = manualAdapterRemoval.PerformAdapterRemoval(adapterPortXPathName, adaptorPortYPathName,
+                        retResult = ((ManualAdapterRemoval)manualAdapterRemoval).PerformAdapterRemoval(adapterPortXPathName, adaptorPortYPathName,
                             XmlRFCalFileFilePathX, XmlRFCalFileFilePathY, electricalLength, selectedPort);
                     }
                     else {
-                        retResult = manualAdapterRemoval.PerformAdapterRemoval(adapterPortXPathName, adaptorPortYPathName,
+                        retResult = ((ManualAdapterRemoval)manualAdapterRemoval).PerformAdapterRemoval(adapterPortXPathName, adaptorPortYPathName,
                             XmlRFCalFileFilePathX, XmlRFCalFileFilePathY, electricalLength);
                     }
 
@@ -286,7 +286,7 @@ namespace VallaLio.Impl.PostProcessing {
                     CalExist = true;
                     CalStatus = true;
                     AssignExistingCal(rfCal, true);
-                    commonRFCalAcces.GenerateCalLists(CalType.eTwelveTerm, manualAdapterRemoval.SelectedPort);
+                    commonRFCalAcces.GenerateCalLists(CalType.eTwelveTerm, HelperFunctions.ConvertTransmissionPortToCalPort(manualAdapterRemoval.SelectedPort));
                     RecallBaseCal();
 
                     // Save all.
@@ -485,7 +485,7 @@ namespace VallaLio.Impl.PostProcessing {
                             SerializerDeserializerFilesHandler.UnzipToPredefineFolder(firstFilePathName, filedirPortX);
                             SerializerDeserializerFilesHandler.UnzipToPredefineFolder(secondFilePathName, filedirPortY);
                             retResult = (calMerge as Calibration.CalMerge).Perform(firstFilePathName, secondFilePathName,
-                                XmlRFCalFileFilePathX, XmlRFCalFileFilePathY, ref calCollection, out mergedCalType);
+                                XmlRFCalFileFilePathX, XmlRFCalFileFilePathY, ref calCollection, ref mergedCalType);
                         } catch (VNAArgumentException vaex) {
                             // An unzip or merge failure is reported as a non-NoError result, and
                             // its message is also rethrown later from finally.
@@ -588,8 +588,8 @@ namespace VallaLio.Impl.PostProcessing {
                 commonRFCalAcces.IsolationMeasured = value;
                 // Setting the flag raises the progress event with the new value, even if the value
                 // has not changed.
-                if (RFCalibratorCalProgressEvent != null) {
-                    RFCalibratorCalProgressEvent(this, new ThreeParamEventArgs<bool>(value, ChanNum, AppName));
+                if (IsolationMeasuredChangeEvent != null) {
+                    IsolationMeasuredChangeEvent(this, new ThreeParamEventArgs<bool>(value, ChanNum, AppName));
                 }
             }
         }

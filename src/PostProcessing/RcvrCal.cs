@@ -565,9 +565,9 @@ namespace VallaLio.Impl.PostProcessing
 
                     List<double> rcvrFreqList = controller.ChannelComponents.RcvrFrequencyList;
 
-                    short freqIndex = controller.ChannelComponents.LinearFrequencySweep.Frequency.FreqIndex;
+                    List<int> freqIndex = controller.ChannelComponents.LinearFrequencySweep.Frequency.FreqIndex;
 
-                    List<uint> powerSweepFreqIndex =
+                    List<int> powerSweepFreqIndex =
                         controller.ChannelComponents.ApplicationConfiguration.ActiveSweepType ==
                         SweepTypeEnum.PowerSweep
                             ? controller.ChannelComponents.LinearPowerSweep.FreqIndexList
@@ -647,13 +647,13 @@ namespace VallaLio.Impl.PostProcessing
             // Get the Receiver frequency
             List<double> rcvrFreqList = controller.ChannelComponents.RcvrFrequencyList;
 
-            short freqIndex = controller.ChannelComponents.LinearFrequencySweep.Frequency.FreqIndex;
+            List<int> freqIndex = controller.ChannelComponents.LinearFrequencySweep.Frequency.FreqIndex;
 
             // In this case of the factory cal we don't need
             // to take into account the index lists, because
             // they just have the freqIndex cleverly squeezed 
             // out.
-            List<uint> powerSweepFreqIndex =
+            List<int> powerSweepFreqIndex =
                 controller.ChannelComponents.ApplicationConfiguration.ActiveSweepType ==
                 SweepTypeEnum.PowerSweep
                     ? controller.ChannelComponents.LinearPowerSweep.FreqIndexList
@@ -795,9 +795,9 @@ namespace VallaLio.Impl.PostProcessing
             // Get the Receiver frequency
             List<double> rcvrFreqList = controller.ChannelComponents.RcvrFrequencyList;
 
-            short freqIndex = controller.ChannelComponents.LinearFrequencySweep.Frequency.FreqIndex;
+            List<int> freqIndex = controller.ChannelComponents.LinearFrequencySweep.Frequency.FreqIndex;
 
-            List<uint> powerSweepFreqIndex =
+            List<int> powerSweepFreqIndex =
                 controller.ChannelComponents.ApplicationConfiguration.ActiveSweepType ==
                 SweepTypeEnum.PowerSweep
                     ? controller.ChannelComponents.LinearPowerSweep.FreqIndexList
@@ -880,7 +880,7 @@ namespace VallaLio.Impl.PostProcessing
             List<float> pwrSweepPwrList = controller.ChannelComponents.LinearPowerSweep.PowerSweepPortPowerCollection[
                 rcvrPort].PowerList;
 
-            List<uint> pwrSweepPwrIndexList =
+            List<int> pwrSweepPwrIndexList =
                 controller.ChannelComponents.LinearPowerSweep.PowerSweepPortPowerCollection[
                     rcvrPort].PowerIndexList;
 

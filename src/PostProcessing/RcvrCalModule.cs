@@ -1555,7 +1555,7 @@ namespace VallaLio.Impl.PostProcessing
                 if(this.ActiveRcvrCal.IsCalExist == true)
                 {  
                     this.tempRcvrCalSaved = new RcvrCal(this.ActiveRcvrCal.ReceiverType, this.ActiveRcvrCal.CalReceiverPort,
-                        this, SysCtrl.NIVNAModel);
+                        this, SysCtrl.RENROTIXModel);
                     ((RcvrCal)this.tempRcvrCalSaved).CopyRcvrCal(this.ActiveRcvrCal);
                 }
 

@@ -13,7 +13,6 @@ using ObneTec.MTEnum;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec.VNAException;
-using CalFuzz = VallaLioInternalPublic.CalFuzz;
 using CenterSpace.NMath.Core;
 
 #endregion
@@ -634,7 +633,7 @@ namespace VallaLio.Impl.PostProcessing
 								errorinformed = true;
 							}
 						}
-                        ((TimeDomain.TimeDomain)trace.TimeDomain).LineTypeChanged();
+                        ((TimeDomain)trace.TimeDomain).LineTypeChanged();
 					}
 				}
 			}
@@ -649,7 +648,7 @@ namespace VallaLio.Impl.PostProcessing
 				{
 					if (trace.TimeDomainIsApply)
 					{
-						((TimeDomain.TimeDomain)trace.TimeDomain).SetPerformTDInitTrue();
+						((TimeDomain)trace.TimeDomain).SetPerformTDInitTrue();
 					}
 				}
 			}

@@ -1,9 +1,6 @@
 using System;
 using VallaLio.Impl.ActionClass;
-using VallaLio.Impl.Response;
-using VallaLio.Impl.ExternalAnalogIn;
 using CenterSpace.NMath.Core;
-using VallaLio.Impl.Trace;
 using ObneTec;
 using ObneTec.MTEnum;
 using VallaLio.Impl.Sweep;
@@ -800,7 +797,7 @@ namespace VallaLio.Impl.PostProcessing
                     {
                         // If Validate throws, the finally block still stores newAveragingFactor,
                         // which is then 1, and notifies listeners before the exception propagates.
-                        averagingFactorValidator.Validate(value, out newAveragingFactor);
+                        averagingFactorValidator.Validate(value, ref newAveragingFactor);
                     }
                     finally
                     {

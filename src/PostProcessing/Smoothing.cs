@@ -475,12 +475,12 @@ namespace VallaLio.Impl.PostProcessing
                             int stop = (memoryBuf.Count - 1);
                             int startNotUsed = 0;
                             int stopNotUsed = 0;
-                            BaseCalModule.PerformSmoothing((int)Parent.TraceNum,
+                            ChannelComponents.BaseCalModule.PerformSmoothing((int)Parent.TraceNum,
                                                            ref startNotUsed, ref stopNotUsed,
                                                            zero, stop, memoryBuf, memoryBuf);
                             // The live trace is smoothed afterwards over the process range, and
                             // this call alone sets displayStart and displayStop.
-                            BaseCalModule.PerformSmoothing((int)Parent.TraceNum,
+                            ChannelComponents.BaseCalModule.PerformSmoothing((int)Parent.TraceNum,
                                                                ref displayStart, ref displayStop,
                                                                StartProcessIndex, StopProcessIndex,
                                                                IsGroupDelayBeforeSmoothing);
@@ -488,7 +488,7 @@ namespace VallaLio.Impl.PostProcessing
                         }
                         else
                         {
-                            BaseCalModule.PerformSmoothing((int)Parent.TraceNum,
+                            ChannelComponents.BaseCalModule.PerformSmoothing((int)Parent.TraceNum,
                                                        ref displayStart, ref displayStop,
                                                        StartProcessIndex, StopProcessIndex,
                                                                IsGroupDelayBeforeSmoothing);

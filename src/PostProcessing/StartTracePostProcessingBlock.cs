@@ -1,7 +1,5 @@
 using System;
-using VallaLio.Impl.Response;
 using CenterSpace.NMath.Core;
-using VallaLio.Impl.Trace;
 using System.Linq;
 using System.Collections.Generic;
 using VallaLio.Impl.ActionClass;

@@ -977,7 +977,7 @@ namespace VallaLio.Impl.PostProcessing
             {
                 PerformTDInit = true;
                 this.CreateGateFunction();
-                ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.UpdateTimeList);
+                ActionClass.ActionFlag.SetOn(Impl.ActionClass.ActionBitField.Flag.UpdateTimeList);
                 ActionClass.SettingChanges();
             }
         }

@@ -64,8 +64,8 @@ namespace VallaLio.Impl.PostProcessing
                         if (traces[ii].Response is MixedModeResponse)
                         {
                             IResponseSetting mixMode = (IResponseSetting)traces[ii].Response;
-                            string paramName = mixMode.ParamName;
-                            MixedMode mm = traces[ii].MixedMode;
+                            MTEnum.ResponseEnum paramName = mixMode.ParamName;
+                            IMixedModeResponse mm = traces[ii].MixedMode;
                             this.BaseCal.PerformMixedModeTransform(ii);
                         }
                     }

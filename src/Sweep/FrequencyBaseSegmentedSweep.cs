@@ -292,7 +292,7 @@ namespace VallaLio.Impl.Sweep
 			FrequencySweepSegment lastSegment = (FrequencySweepSegment)Segments[segNum - 1];
 			// The new segment starts 10 Hz above the previous stop and spans 10 Hz. For example, a
 			// last stop of 1e9 gives a new segment from 1e9+10 to 1e9+20.
-			segment = new FrequencyBaseSweepSegment((SegmentedSweepBase)this, (uint)(segNum + 1), lastSegment.StopFreq + 10.0, lastSegment.StopFreq + 20.0, assignNumPoints, 2,  lastSegment, this.SysCtrl.RENROTIXModel,ChannelComponents);
+			segment = new FrequencyBaseSweepSegment((SegmentedSweepBase)this, (uint)(segNum + 1), lastSegment.StopFreq + 10.0, lastSegment.StopFreq + 20.0, assignNumPoints, 2,  lastSegment, (MTEnum.NIVNAModel)this.SysCtrl.RENROTIXModel,ChannelComponents);
 			segment.PrevSegment = lastSegment;
 			lastSegment.NextSegment = segment;
 			segment.NextSegment = null;
@@ -318,7 +318,7 @@ namespace VallaLio.Impl.Sweep
 		{
 			bool isSuccessful = false;
 			//create new blank seg
-			segment = new FrequencyBaseSweepSegment((SegmentedSweepBase)this, (uint)(segNum + 1), SysCtrl.RENROTIXModel, ChannelComponents);
+			segment = new FrequencyBaseSweepSegment((SegmentedSweepBase)this, (uint)(segNum + 1), (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel, ChannelComponents);
 
 			//check to see if you can add between segment
 			FrequencySweepSegment leftSeg = (FrequencySweepSegment)Segments[segNum - 1];
@@ -337,7 +337,7 @@ namespace VallaLio.Impl.Sweep
 														assignNumPoints,
 														2,
 														leftSeg,
-														this.SysCtrl.RENROTIXModel,
+														(MTEnum.NIVNAModel)this.SysCtrl.RENROTIXModel,
 														ChannelComponents);
 				// The segment is linked into the chain in both directions so that neighbour walks
 				// find it.
@@ -511,11 +511,11 @@ namespace VallaLio.Impl.Sweep
             // 1e10 Hz. Both start with 15 points.
             if (SysCtrl.RENROTIXModel == ObneTec.MTEnum.RENROTIXModel.PNA || SysCtrl.RENROTIXModel == ObneTec.MTEnum.RENROTIXModel.LPTRX)
             {
-                seg = new FrequencyBaseSweepSegment(this, 1, min, max, 15, 2, SysCtrl.RENROTIXModel, accessPt);
+                seg = new FrequencyBaseSweepSegment(this, 1, min, max, 15, 2, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel, accessPt);
             }
             else
             {
-                seg = new FrequencyBaseSweepSegment(this, 1, min, 10000000000.0, 15, 2, SysCtrl.RENROTIXModel, accessPt);
+                seg = new FrequencyBaseSweepSegment(this, 1, min, 10000000000.0, 15, 2, (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel, accessPt);
             }
             //add in the seg to the segment list
             Segments.Add(seg);
@@ -938,7 +938,7 @@ namespace VallaLio.Impl.Sweep
 												newStop,
 												newNumPt,
 												2,
-                                                SysCtrl.RENROTIXModel,
+                                                (MTEnum.NIVNAModel)SysCtrl.RENROTIXModel,
 												ChannelComponents);
 
 			Segments.Add(seg);

@@ -219,7 +219,7 @@ namespace VallaLio.Impl.Sweep
 			this.averagingFactor = seg.averagingFactor;
 			// The copied IF bandwidth is snapped to the nearest supported value, and
 			// GetClosestIFBW also sets the matching enum.
-			this.iFBWVal = HelperFunctions.GetClosestIFBW(seg.iFBWVal, out iFBW);
+			this.iFBWVal = HelperFunctions.GetClosestIFBW(seg.iFBWVal, ref iFBW);
 			this.stepSize = CalculateStepSize(startFrequency, stopFrequency, ref freqNumPoints);
 			this.powerCollections = new SegPortPowerCollection(maxPorts, this,appAp);
 			// Ports are copied from PORT1 up to maxPorts, so the source segment must hold at least
@@ -271,7 +271,7 @@ namespace VallaLio.Impl.Sweep
 			
 			this.isOn = seg.isOn;
 			this.averagingFactor = seg.averagingFactor;
-			this.iFBWVal = HelperFunctions.GetClosestIFBW(seg.iFBWVal, out iFBW);
+			this.iFBWVal = HelperFunctions.GetClosestIFBW(seg.iFBWVal, ref iFBW);
 			this.stepSize = CalculateStepSize(startFrequency, stopFrequency, ref freqNumPoints);
 			this.powerCollections = new SegPortPowerCollection(maxPorts, this,appAp);
 			for (PortNumberEnum port = PortNumberEnum.PORT1; (int)port < maxPorts; port++)
@@ -324,7 +324,7 @@ namespace VallaLio.Impl.Sweep
 			
 			this.isOn = seg.IsOn;
 			this.averagingFactor = seg.AveragingFactor;
-			this.iFBWVal = HelperFunctions.GetClosestIFBW(seg.SegmentIFBW, out iFBW);
+			this.iFBWVal = HelperFunctions.GetClosestIFBW(seg.SegmentIFBW, ref iFBW);
 			this.stepSize = CalculateStepSize(startFrequency, stopFrequency, ref freqNumPoints);
 
 			this.powerCollections = new SegPortPowerCollection(maxPorts, this,minSrcPwr,maxSrcPwr);
@@ -508,7 +508,7 @@ namespace VallaLio.Impl.Sweep
 			this.stepSize = cloneThis.StepSize;
 			this.cwFreq = cloneThis.CwFreq;
 			this.cwMode = cloneThis.CwMode;
-			this.iFBWVal = HelperFunctions.GetClosestIFBW(((FrequencySweepSegment)cloneThis).iFBWVal, out this.iFBW);
+			this.iFBWVal = HelperFunctions.GetClosestIFBW(((FrequencySweepSegment)cloneThis).iFBWVal, ref this.iFBW);
 			this.freqNumPoints = ((FrequencySweepSegment)cloneThis).freqNumPoints;
 			this.cwPoints = ((FrequencySweepSegment)cloneThis).cwPoints;
 			this.centerFrequency = ((FrequencySweepSegment)cloneThis).centerFrequency;
@@ -620,7 +620,7 @@ namespace VallaLio.Impl.Sweep
 			// FindStepSize works on intervals, so it is given numPoints - 1 and writes the
 			// adjusted point count back through the ref argument. Example: 1 GHz to 2 GHz with 11
 			// points passes 10 intervals and gives a 100 MHz step.
-			ActionHelper.FindStepSize(start, stop, numPoints - 1, out numPoints, out result);
+			ActionHelper.FindStepSize(start, stop, numPoints - 1, ref numPoints, ref result);
 			return result;
 		}
 
@@ -1028,7 +1028,7 @@ namespace VallaLio.Impl.Sweep
 				int result = 0;
 				try
 				{
-					this.AveragingFactorValidator.Validate(value, out result);
+					this.AveragingFactorValidator.Validate(value, ref result);
 				}
 				catch (VNAArgumentException vaEx)
 				{
@@ -1068,7 +1068,7 @@ namespace VallaLio.Impl.Sweep
 				IFBWEnum result = (IFBWEnum)0;
 				try
 				{
-					this.iFBWValidator.Validate(value, out result);	
+					this.iFBWValidator.Validate(value, ref result);	
 				}
 				catch (VNAArgumentException vaEx)
 				{
@@ -1096,7 +1096,7 @@ namespace VallaLio.Impl.Sweep
 				IFBWEnum iFBWEnum = IFBWEnum.IFBW_3;
 				try
 				{
-					this.iFBWValValidator.Validate(value, out iFBWValue, out iFBWEnum);
+					this.iFBWValValidator.Validate(value, ref iFBWValue, ref iFBWEnum);
 				}
 				catch (VNAArgumentException vaEx)
 				{

@@ -561,7 +561,7 @@ namespace VallaLio.Impl.Sweep
         }
 
 
-        internal override bool ReadXMLFile(XmlTextReader r, ObneTec.Sweep.IISegSweepSetup setup, ref ObneTec.MTEnum.SegSweepType displayType)
+        internal override bool ReadXMLFile(XmlTextReader r, IISegSweepSetup setup, ref ObneTec.MTEnum.SegSweepType displayType)
         {
             bool success = true;
             try
@@ -598,13 +598,13 @@ namespace VallaLio.Impl.Sweep
         }
 
 
-        protected override void FinalizeRecallTable(ObneTec.Sweep.IISegSweepSetup segSetup)
+        protected override void FinalizeRecallTable(IISegSweepSetup segSetup)
         {
             Segments.Clear();
             int numpoints = 0;
             // The segments are cloned with the VNA1020 model regardless of the current model.
             HelperFunctions.CloneSegmentList(segSetup.Segments, this.Segments, this.SegmentedSweepType, ref numpoints, this,
-                ObneTec.MTEnum.NIVNAModel.VNA1020, this.ChannelComponents); // SegmentedSweepBase is a little more functional than interface
+                (ObneTec.MTEnum.RENROTIXModel)ObneTec.MTEnum.NIVNAModel.VNA1020, this.ChannelComponents); // SegmentedSweepBase is a little more functional than interface
             this.TotalNumPoints = numpoints;
             NeedToGenerateFreqList = true;
             GenerateSegFreqList();

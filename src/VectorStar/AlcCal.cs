@@ -797,7 +797,7 @@ namespace VallaLio.Impl.VectorStar
                         AlcSequenceNeeded.Add(seq);
                         break;
                     default:
-                        seq = new AlcSequence(type, band, port);
+                        seq = new AlcSequence((MTEnum.ALCSequenceType)type, band, port);
                         AlcSequenceNeeded.Add(seq);
                         break;
                 }

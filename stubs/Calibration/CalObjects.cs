@@ -217,64 +217,9 @@ namespace Rendalor.Calibration
         }
     }
 
-    /// <summary>Natural cubic spline through (x, y) points.</summary>
-    internal sealed class CubicSpline
+    /// <summary>Spline interpolation of complex data.</summary>
+    internal static class CubicSpline
     {
-        private readonly double[] x;
-        private readonly double[] y;
-        private readonly double[] m;
-
-        /// <summary>Fits the spline (second derivative zero at both ends).</summary>
-        internal CubicSpline(IList<double> xs, IList<double> ys)
-        {
-            int n = xs.Count;
-            x = new double[n];
-            y = new double[n];
-            m = new double[n];
-            for (int i = 0; i < n; i++)
-            {
-                x[i] = xs[i];
-                y[i] = ys[i];
-            }
-            if (n < 3)
-            {
-                return;
-            }
-            double[] c = new double[n];
-            double[] d = new double[n];
-            for (int i = 1; i < n - 1; i++)
-            {
-                double h0 = x[i] - x[i - 1], h1 = x[i + 1] - x[i];
-                double a = h0, b = 2 * (h0 + h1), r = 6 * ((y[i + 1] - y[i]) / h1 - (y[i] - y[i - 1]) / h0);
-                double den = b - a * c[i - 1];
-                c[i] = h1 / den;
-                d[i] = (r - a * d[i - 1]) / den;
-            }
-            for (int i = n - 2; i > 0; i--)
-            {
-                m[i] = d[i] - c[i] * m[i + 1];
-            }
-        }
-
-        /// <summary>Value at xi (end segments extend linearly outside the range).</summary>
-        internal double At(double xi)
-        {
-            int n = x.Length;
-            if (n == 0)
-            {
-                return 0;
-            }
-            if (n == 1)
-            {
-                return y[0];
-            }
-            int k = Array.BinarySearch(x, xi);
-            k = k >= 0 ? Math.Min(k, n - 2) : Math.Max(0, Math.Min(~k - 1, n - 2));
-            double h = x[k + 1] - x[k];
-            double a = (x[k + 1] - xi) / h, b = (xi - x[k]) / h;
-            return a * y[k] + b * y[k + 1] + ((a * a * a - a) * m[k] + (b * b * b - b) * m[k + 1]) * h * h / 6;
-        }
-
         /// <summary>Interpolates complex data (real and imaginary parts separately).</summary>
         internal static Complex[] Interpolate(IList<double> xs, Complex[] ys, IList<double> at)
         {
@@ -284,11 +229,11 @@ namespace Rendalor.Calibration
                 re[i] = ys[i].Real;
                 im[i] = ys[i].Imaginary;
             }
-            CubicSpline sr = new CubicSpline(xs, re), si = new CubicSpline(xs, im);
+            NaturalCubicSpline sr = new NaturalCubicSpline(xs, re), si = new NaturalCubicSpline(xs, im);
             Complex[] r = new Complex[at.Count];
             for (int i = 0; i < r.Length; i++)
             {
-                r[i] = new Complex(sr.At(at[i]), si.At(at[i]));
+                r[i] = new Complex(sr.Evaluate(at[i]), si.Evaluate(at[i]));
             }
             return r;
         }

@@ -30,6 +30,12 @@ namespace AC_Ham
             return DspConst.STATUS_TYPE.OK;
         }
 
+        /// <summary>Stops a function, waiting at most the given time for it.</summary>
+        public DspConst.STATUS_TYPE Stop(DspConst.STOP_FUNCTION function, int waitTime)
+        {
+            return Stop(function);
+        }
+
         /// <summary>Starts repeated sweeping.</summary>
         public DspConst.STATUS_TYPE StartRepeatSweep(DspConst.START_FUNCTION function)
         {

@@ -328,9 +328,9 @@ namespace AC_Ham
         #endregion
 
         #region Troubleshooting
-        public uint GetRfBandSwitchValue(double frequency, DspConst.RF_BANDSWITCH_TYPE type)
+        public int GetRfBandSwitchValue(double frequency, DspConst.RF_BANDSWITCH_TYPE type)
         {
-            return frequency > 3e9 ? 1u : 0u;
+            return frequency > 3e9 ? 1 : 0;
         }
 
         public uint ReadLatchValue(DspConst.TBS_READ_LATCH_ADDR_TYPE address)
@@ -384,6 +384,8 @@ namespace AC_IntCommonInterfaces
         DspConst.STATUS_TYPE Start(DspConst.START_FUNCTION function);
         /// <summary>Stops a function.</summary>
         DspConst.STATUS_TYPE Stop(DspConst.STOP_FUNCTION function);
+        /// <summary>Stops a function, waiting at most the given time for it.</summary>
+        DspConst.STATUS_TYPE Stop(DspConst.STOP_FUNCTION function, int waitTime);
         /// <summary>Starts repeated sweeping.</summary>
         DspConst.STATUS_TYPE StartRepeatSweep(DspConst.START_FUNCTION function);
         /// <summary>Holds the sweep.</summary>

@@ -1166,6 +1166,18 @@ namespace AC_ManagedDspTypes
             public double offset;
         }
 
+        /// <summary>DSP structure BB_MMWAVE_EQNINFO.</summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct BB_MMWAVE_EQNINFO
+        {
+            /// <summary>rcvr_freq.</summary>
+            public double rcvr_freq;
+            /// <summary>RF.</summary>
+            public DSP_EQNINFO RF;
+            /// <summary>LO.</summary>
+            public DSP_EQNINFO LO;
+        }
+
         /// <summary>DSP structure DSP_MSBAND.</summary>
         [StructLayout(LayoutKind.Sequential, Pack = 4)]
         public struct DSP_MSBAND
@@ -1205,7 +1217,7 @@ namespace AC_ManagedDspTypes
             /// <summary>StopV.</summary>
             public float StopV;
             /// <summary>ttl_pulse_width.</summary>
-            public uint ttl_pulse_width;
+            public float ttl_pulse_width;
             /// <summary>mode.</summary>
             public EXT_ANALOG_OUT_MODE mode;
         }
@@ -1263,9 +1275,19 @@ namespace AC_ManagedDspTypes
         public struct FREQ_INDEX
         {
             /// <summary>Attr.</summary>
-            public uint Attr;
+            public FREQ_INDEX_ATTR Attr;
             /// <summary>Index.</summary>
             public int[] Index;
+        }
+
+        /// <summary>DSP structure FREQ_INDEX_ATTR.</summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct FREQ_INDEX_ATTR
+        {
+            /// <summary>CwMode.</summary>
+            public uint CwMode;
+            /// <summary>DataPoints.</summary>
+            public uint DataPoints;
         }
 
         /// <summary>DSP structure FREQ_LIST.</summary>
@@ -1281,11 +1303,11 @@ namespace AC_ManagedDspTypes
         public struct GEN_CHANNEL_CONFIG
         {
             /// <summary>AutoIfNormalization.</summary>
-            public uint AutoIfNormalization;
+            public bool AutoIfNormalization;
             /// <summary>SweepDelay.</summary>
             public float SweepDelay;
             /// <summary>EnableDelayPerPoint.</summary>
-            public float EnableDelayPerPoint;
+            public bool EnableDelayPerPoint;
             /// <summary>SweepDelayType.</summary>
             public SWEEP_DELAY_TYPE SweepDelayType;
             /// <summary>SweepTimeEnable.</summary>
@@ -1435,7 +1457,7 @@ namespace AC_ManagedDspTypes
             /// <summary>Measure_Mode.</summary>
             public MEASUREMENT_MODE Measure_Mode;
             /// <summary>InRFCalibration.</summary>
-            public uint InRFCalibration;
+            public bool InRFCalibration;
             /// <summary>InternalMeasChannels.</summary>
             public uint InternalMeasChannels;
             /// <summary>PlainSParam.</summary>
@@ -1457,7 +1479,7 @@ namespace AC_ManagedDspTypes
             /// <summary>BB_mmWave_extended_break_freq.</summary>
             public uint BB_mmWave_extended_break_freq;
             /// <summary>BB_mmWaveEqn.</summary>
-            public uint BB_mmWaveEqn;
+            public BB_MMWAVE_EQNINFO BB_mmWaveEqn;
         }
 
         /// <summary>DSP structure MEAS_CONFIGURATION.</summary>
@@ -1471,7 +1493,7 @@ namespace AC_ManagedDspTypes
             /// <summary>SweepType.</summary>
             public uint SweepType;
             /// <summary>CurrentPowerCalPowerSweepPortNumber.</summary>
-            public float CurrentPowerCalPowerSweepPortNumber;
+            public int CurrentPowerCalPowerSweepPortNumber;
             /// <summary>SinglePwr_Mode.</summary>
             public uint[] SinglePwr_Mode;
             /// <summary>En_Linear_Cal.</summary>
@@ -1517,7 +1539,7 @@ namespace AC_ManagedDspTypes
             /// <summary>Delay_Per_Point_En.</summary>
             public short Delay_Per_Point_En;
             /// <summary>CurrentPowerCalFrequencySweepPortNumber.</summary>
-            public double CurrentPowerCalFrequencySweepPortNumber;
+            public int CurrentPowerCalFrequencySweepPortNumber;
             /// <summary>TargetStartPower.</summary>
             public float TargetStartPower;
             /// <summary>TargetStopPower.</summary>

@@ -58,7 +58,7 @@ namespace AC_Ham
     public interface ITbsQuery
     {
         /// <summary>Reads a band switch value.</summary>
-        uint GetRfBandSwitchValue(double frequency, DspConst.RF_BANDSWITCH_TYPE type);
+        int GetRfBandSwitchValue(double frequency, DspConst.RF_BANDSWITCH_TYPE type);
         /// <summary>Reads a latch.</summary>
         uint ReadLatchValue(DspConst.TBS_READ_LATCH_ADDR_TYPE address);
     }

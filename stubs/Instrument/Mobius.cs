@@ -17,6 +17,24 @@ namespace Mobius_USB_Interface
         eUnhold
     }
 
+    /// <summary>Hold function the device applies to the sweep.</summary>
+    public enum DspHoldFunction
+    {
+        /// <summary>Hold the sweep.</summary>
+        HOLD_HOLD_SWEEP,
+        /// <summary>Run one sweep, then hold.</summary>
+        HOLD_SINGLE_SWEEP
+    }
+
+    /// <summary>Unhold function the device applies to the sweep.</summary>
+    public enum DspUnHoldFunction
+    {
+        /// <summary>Resume continuous sweeping.</summary>
+        UNHOLD_CONT_SWEEP,
+        /// <summary>Release for a single sweep.</summary>
+        UNHOLD_SINGLE_SWEEP
+    }
+
     /// <summary>Sweep type sent in the measurement configuration.</summary>
     public enum SweepType
     {
@@ -167,11 +185,11 @@ namespace Mobius_USB_Interface
         /// <summary>fReceiverDivisor.</summary>
         public float fReceiverDivisor;
         /// <summary>fSrc1Offset.</summary>
-        public float fSrc1Offset;
+        public double fSrc1Offset;
         /// <summary>fSrc2Offset.</summary>
-        public float fSrc2Offset;
+        public double fSrc2Offset;
         /// <summary>fReceiverOffset.</summary>
-        public float fReceiverOffset;
+        public double fReceiverOffset;
     }
 
     /// <summary>One segment of a power-cal sweep.</summary>
@@ -205,23 +223,23 @@ namespace Mobius_USB_Interface
         /// <summary>LOProgrammingData.</summary>
         public uint[] LOProgrammingData;
         /// <summary>Attenuator.</summary>
-        public uint Attenuator;
+        public ushort Attenuator;
         /// <summary>RFPresteerDAC.</summary>
-        public uint RFPresteerDAC;
+        public ushort RFPresteerDAC;
         /// <summary>LOPresteerDAC.</summary>
-        public uint LOPresteerDAC;
+        public ushort LOPresteerDAC;
         /// <summary>RefVCXOPresteerDac.</summary>
-        public uint RefVCXOPresteerDac;
+        public ushort RefVCXOPresteerDac;
         /// <summary>A1A2BIFLevelDAC.</summary>
-        public uint A1A2BIFLevelDAC;
+        public ushort A1A2BIFLevelDAC;
         /// <summary>B1A1BIFLevelDAC.</summary>
-        public uint B1A1BIFLevelDAC;
+        public ushort B1A1BIFLevelDAC;
         /// <summary>B2A2BIFLevelDAC.</summary>
-        public uint B2A2BIFLevelDAC;
+        public ushort B2A2BIFLevelDAC;
         /// <summary>RFDividerBits.</summary>
-        public uint RFDividerBits;
+        public ushort RFDividerBits;
         /// <summary>LODividerBits.</summary>
-        public uint LODividerBits;
+        public ushort LODividerBits;
     }
 
     /// <summary>VCO cal data.</summary>
@@ -533,9 +551,9 @@ namespace Mobius_USB_Interface
         public struct DAC_LIMIT
         {
             /// <summary>Highest DAC value.</summary>
-            public uint Max;
+            public int Max;
             /// <summary>Lowest DAC value.</summary>
-            public uint Min;
+            public int Min;
         }
 
         /// <summary>Time and temperature of a stored cal.</summary>
@@ -557,7 +575,7 @@ namespace Mobius_USB_Interface
             /// <summary>Power in dBm.</summary>
             public float power;
             /// <summary>DAC value.</summary>
-            public uint dac;
+            public int dac;
         }
 
         /// <summary>Frequency and DAC value of an LO cal point.</summary>
@@ -566,7 +584,7 @@ namespace Mobius_USB_Interface
             /// <summary>Frequency in Hz.</summary>
             public double Frequency;
             /// <summary>DAC value.</summary>
-            public uint Dac;
+            public int Dac;
             /// <summary>Power in dBm.</summary>
             public float Power;
         }

@@ -128,6 +128,8 @@ namespace ObneTec
     /// <summary>A power meter used for power calibrations.</summary>
     public interface IPowerMeterControl
     {
+        /// <summary>Reads the power in dBm, corrected for frequency in Hz (0 keeps the meter's setting).</summary>
+        float ReadPower(double frequency);
     }
 }
 

@@ -24,6 +24,7 @@ namespace ObneTec
         public PortNumberEnum PortNumber
         {
             get { return portNumber; }
+            set { portNumber = value; }
         }
     }
 }

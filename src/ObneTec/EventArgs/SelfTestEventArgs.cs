@@ -9,7 +9,7 @@ namespace ObneTec
     public class SelfTestEventArgs : EventArgs
     {
         private HardwareModuleTypeEnum moduleType;
-        private int testNumber;
+        private string testName;
         private CalStatus testResult;
         private double tstValue;
         private double tstValue2;
@@ -19,14 +19,14 @@ namespace ObneTec
         private double minimumValueTestedAgainst;
 
         /// <summary>
-        /// Creates the event data; the test number is read as either model's test name.
+        /// Creates the event data; the test name is read as either model's test name.
         /// </summary>
-        public SelfTestEventArgs(HardwareModuleTypeEnum moduleType, object testName, CalStatus testResult,
+        public SelfTestEventArgs(HardwareModuleTypeEnum moduleType, string testName, CalStatus testResult,
             double tstValue, double tstValue2, double tstValue3, double tstValue4,
             double maximumValueTestedAgainst, double minimumValueTestedAgainst)
         {
             this.moduleType = moduleType;
-            this.testNumber = Convert.ToInt32(testName);
+            this.testName = testName;
             this.testResult = testResult;
             this.tstValue = tstValue;
             this.tstValue2 = tstValue2;
@@ -45,19 +45,29 @@ namespace ObneTec
         }
 
         /// <summary>
-        /// The test, as a Vesuvius test name.
+        /// The test, as a Vesuvius test name; text that is neither a member name nor a number gives 0.
         /// </summary>
         public SelfTestNameEnum TestName
         {
-            get { return (SelfTestNameEnum)testNumber; }
+            get
+            {
+                SelfTestNameEnum name;
+                Enum.TryParse(testName, true, out name);
+                return name;
+            }
         }
 
         /// <summary>
-        /// The test, as a Krakatoa test name.
+        /// The test, as a Krakatoa test name; text that is neither a member name nor a number gives 0.
         /// </summary>
         public SelfTestNameEnumKrakatoa TestNameKrakatoa
         {
-            get { return (SelfTestNameEnumKrakatoa)testNumber; }
+            get
+            {
+                SelfTestNameEnumKrakatoa name;
+                Enum.TryParse(testName, true, out name);
+                return name;
+            }
         }
 
         /// <summary>

@@ -178,7 +178,26 @@ namespace ObneTec.MTEnum
         /// <summary>TOPSHELF_70.</summary>
         TOPSHELF_70,
         /// <summary>UNKNOWN.</summary>
-        UNKNOWN
+        UNKNOWN,
+        /// <summary>TopShelf.</summary>
+        TopShelf,
+        /// <summary>TopShelfRevB.</summary>
+        TopShelfRevB,
+        /// <summary>RFxml.</summary>
+        RFxml,
+        /// <summary>TopShelfMF.</summary>
+        TopShelfMF,
+        /// <summary>TopShelfMFRevB.</summary>
+        TopShelfMFRevB
+    }
+
+    /// <summary>The port the AutoCal adapter sits at, for adapter removal.</summary>
+    public enum AdaptorPortSelEnum
+    {
+        /// <summary>adapteratPort1.</summary>
+        adapteratPort1,
+        /// <summary>adapteratPort2.</summary>
+        adapteratPort2
     }
 
     /// <summary>The auto cal type values.</summary>
@@ -719,6 +738,52 @@ namespace ObneTec.MTEnum
     /// <summary>The cal port values.</summary>
     public enum CalPort
     {
+        /// <summary>P1; single ports share their values with PortNumberEnum.</summary>
+        P1 = 0,
+        /// <summary>P2; single ports share their values with PortNumberEnum.</summary>
+        P2 = 1,
+        /// <summary>P3; single ports share their values with PortNumberEnum.</summary>
+        P3 = 2,
+        /// <summary>P4; single ports share their values with PortNumberEnum.</summary>
+        P4 = 3,
+        /// <summary>port1; single ports share their values with PortNumberEnum.</summary>
+        port1 = 0,
+        /// <summary>port2; single ports share their values with PortNumberEnum.</summary>
+        port2 = 1,
+        /// <summary>port3; single ports share their values with PortNumberEnum.</summary>
+        port3 = 2,
+        /// <summary>port4; single ports share their values with PortNumberEnum.</summary>
+        port4 = 3,
+        /// <summary>Port1; single ports share their values with PortNumberEnum.</summary>
+        Port1 = 0,
+        /// <summary>Port2; single ports share their values with PortNumberEnum.</summary>
+        Port2 = 1,
+        /// <summary>Port3; single ports share their values with PortNumberEnum.</summary>
+        Port3 = 2,
+        /// <summary>Port4; single ports share their values with PortNumberEnum.</summary>
+        Port4 = 3,
+        /// <summary>port12.</summary>
+        port12,
+        /// <summary>port13.</summary>
+        port13,
+        /// <summary>port14.</summary>
+        port14,
+        /// <summary>port23.</summary>
+        port23,
+        /// <summary>port24.</summary>
+        port24,
+        /// <summary>port34.</summary>
+        port34,
+        /// <summary>port123.</summary>
+        port123,
+        /// <summary>port124.</summary>
+        port124,
+        /// <summary>port134.</summary>
+        port134,
+        /// <summary>port234.</summary>
+        port234,
+        /// <summary>port1234.</summary>
+        port1234,
         /// <summary>A.</summary>
         A,
         /// <summary>AB.</summary>
@@ -753,36 +818,6 @@ namespace ObneTec.MTEnum
         C,
         /// <summary>CD.</summary>
         CD,
-        /// <summary>COMP_CAL_PORT_1.</summary>
-        COMP_CAL_PORT_1,
-        /// <summary>COMP_CAL_PORT_2.</summary>
-        COMP_CAL_PORT_2,
-        /// <summary>COMP_CAL_PORT_3.</summary>
-        COMP_CAL_PORT_3,
-        /// <summary>COMP_CAL_PORT_4.</summary>
-        COMP_CAL_PORT_4,
-        /// <summary>COMP_CAL_PORT_12.</summary>
-        COMP_CAL_PORT_12,
-        /// <summary>COMP_CAL_PORT_13.</summary>
-        COMP_CAL_PORT_13,
-        /// <summary>COMP_CAL_PORT_14.</summary>
-        COMP_CAL_PORT_14,
-        /// <summary>COMP_CAL_PORT_23.</summary>
-        COMP_CAL_PORT_23,
-        /// <summary>COMP_CAL_PORT_24.</summary>
-        COMP_CAL_PORT_24,
-        /// <summary>COMP_CAL_PORT_34.</summary>
-        COMP_CAL_PORT_34,
-        /// <summary>COMP_CAL_PORT_123.</summary>
-        COMP_CAL_PORT_123,
-        /// <summary>COMP_CAL_PORT_124.</summary>
-        COMP_CAL_PORT_124,
-        /// <summary>COMP_CAL_PORT_134.</summary>
-        COMP_CAL_PORT_134,
-        /// <summary>COMP_CAL_PORT_234.</summary>
-        COMP_CAL_PORT_234,
-        /// <summary>COMP_CAL_PORT_1234.</summary>
-        COMP_CAL_PORT_1234,
         /// <summary>D.</summary>
         D,
         /// <summary>Four.</summary>
@@ -809,214 +844,40 @@ namespace ObneTec.MTEnum
         OneTwoFour,
         /// <summary>OneTwoThree.</summary>
         OneTwoThree,
-        /// <summary>P1.</summary>
-        P1,
-        /// <summary>P2.</summary>
-        P2,
-        /// <summary>P3.</summary>
-        P3,
-        /// <summary>P4.</summary>
-        P4,
-        /// <summary>port1.</summary>
-        port1,
-        /// <summary>Port1.</summary>
-        Port1,
-        /// <summary>port2.</summary>
-        port2,
-        /// <summary>Port2.</summary>
-        Port2,
-        /// <summary>port3.</summary>
-        port3,
-        /// <summary>Port3.</summary>
-        Port3,
-        /// <summary>port4.</summary>
-        port4,
-        /// <summary>Port4.</summary>
-        Port4,
-        /// <summary>port12.</summary>
-        port12,
-        /// <summary>Port12.</summary>
-        Port12,
-        /// <summary>port13.</summary>
-        port13,
-        /// <summary>Port13.</summary>
-        Port13,
-        /// <summary>port14.</summary>
-        port14,
-        /// <summary>Port14.</summary>
-        Port14,
-        /// <summary>port23.</summary>
-        port23,
-        /// <summary>Port23.</summary>
-        Port23,
-        /// <summary>port24.</summary>
-        port24,
-        /// <summary>Port24.</summary>
-        Port24,
-        /// <summary>port34.</summary>
-        port34,
-        /// <summary>Port34.</summary>
-        Port34,
-        /// <summary>port123.</summary>
-        port123,
-        /// <summary>Port123.</summary>
-        Port123,
-        /// <summary>port124.</summary>
-        port124,
-        /// <summary>Port124.</summary>
-        Port124,
-        /// <summary>port134.</summary>
-        port134,
-        /// <summary>Port134.</summary>
-        Port134,
-        /// <summary>port234.</summary>
-        port234,
-        /// <summary>Port234.</summary>
-        Port234,
-        /// <summary>port1234.</summary>
-        port1234,
-        /// <summary>Port1234.</summary>
-        Port1234,
         /// <summary>PORT_1.</summary>
         PORT_1,
         /// <summary>PORT_2.</summary>
         PORT_2,
         /// <summary>PORT_3.</summary>
         PORT_3,
-        /// <summary>PORT_12.</summary>
-        PORT_12,
-        /// <summary>PORT_13.</summary>
-        PORT_13,
-        /// <summary>PORT_14.</summary>
-        PORT_14,
-        /// <summary>PORT_23.</summary>
-        PORT_23,
-        /// <summary>PORT_24.</summary>
-        PORT_24,
-        /// <summary>PORT_34.</summary>
-        PORT_34,
         /// <summary>PortFour.</summary>
         PortFour,
         /// <summary>PortOne.</summary>
         PortOne,
-        /// <summary>Ports12.</summary>
-        Ports12,
-        /// <summary>Ports13.</summary>
-        Ports13,
-        /// <summary>Ports14.</summary>
-        Ports14,
-        /// <summary>Ports23.</summary>
-        Ports23,
-        /// <summary>Ports24.</summary>
-        Ports24,
-        /// <summary>Ports34.</summary>
-        Ports34,
-        /// <summary>Ports123.</summary>
-        Ports123,
-        /// <summary>Ports124.</summary>
-        Ports124,
-        /// <summary>Ports134.</summary>
-        Ports134,
-        /// <summary>Ports234.</summary>
-        Ports234,
-        /// <summary>Ports1234.</summary>
-        Ports1234,
-        /// <summary>PORTS_1_2.</summary>
-        PORTS_1_2,
-        /// <summary>PORTS_1_2_3.</summary>
-        PORTS_1_2_3,
-        /// <summary>PORTS_1_2_3_4.</summary>
-        PORTS_1_2_3_4,
-        /// <summary>PORTS_1_2_4.</summary>
-        PORTS_1_2_4,
         /// <summary>PORTS_1_2_AND_3.</summary>
         PORTS_1_2_AND_3,
         /// <summary>PORTS_1_2_AND_4.</summary>
         PORTS_1_2_AND_4,
-        /// <summary>PORTS_1_3.</summary>
-        PORTS_1_3,
-        /// <summary>PORTS_1_3_4.</summary>
-        PORTS_1_3_4,
         /// <summary>PORTS_1_3_AND_4.</summary>
         PORTS_1_3_AND_4,
-        /// <summary>PORTS_1_4.</summary>
-        PORTS_1_4,
         /// <summary>PORTS_1_AND_2.</summary>
         PORTS_1_AND_2,
         /// <summary>PORTS_1_AND_3.</summary>
         PORTS_1_AND_3,
         /// <summary>PORTS_1_AND_4.</summary>
         PORTS_1_AND_4,
-        /// <summary>PORTS_2_3.</summary>
-        PORTS_2_3,
-        /// <summary>PORTS_2_3_4.</summary>
-        PORTS_2_3_4,
         /// <summary>PORTS_2_3_AND_4.</summary>
         PORTS_2_3_AND_4,
-        /// <summary>PORTS_2_4.</summary>
-        PORTS_2_4,
         /// <summary>PORTS_2_AND_3.</summary>
         PORTS_2_AND_3,
         /// <summary>PORTS_2_AND_4.</summary>
         PORTS_2_AND_4,
-        /// <summary>PORTS_3_4.</summary>
-        PORTS_3_4,
         /// <summary>PORTS_3_AND_4.</summary>
         PORTS_3_AND_4,
-        /// <summary>PORTS_12.</summary>
-        PORTS_12,
-        /// <summary>PORTS_13.</summary>
-        PORTS_13,
-        /// <summary>PORTS_14.</summary>
-        PORTS_14,
-        /// <summary>PORTS_23.</summary>
-        PORTS_23,
-        /// <summary>PORTS_24.</summary>
-        PORTS_24,
-        /// <summary>PORTS_34.</summary>
-        PORTS_34,
-        /// <summary>PORTS_123.</summary>
-        PORTS_123,
-        /// <summary>PORTS_124.</summary>
-        PORTS_124,
-        /// <summary>PORTS_134.</summary>
-        PORTS_134,
-        /// <summary>PORTS_234.</summary>
-        PORTS_234,
         /// <summary>PortThree.</summary>
         PortThree,
         /// <summary>PortTwo.</summary>
         PortTwo,
-        /// <summary>ptPort1.</summary>
-        ptPort1,
-        /// <summary>ptPort2.</summary>
-        ptPort2,
-        /// <summary>ptPort3.</summary>
-        ptPort3,
-        /// <summary>ptPort4.</summary>
-        ptPort4,
-        /// <summary>ptPort12.</summary>
-        ptPort12,
-        /// <summary>ptPort13.</summary>
-        ptPort13,
-        /// <summary>ptPort14.</summary>
-        ptPort14,
-        /// <summary>ptPort23.</summary>
-        ptPort23,
-        /// <summary>ptPort24.</summary>
-        ptPort24,
-        /// <summary>ptPort34.</summary>
-        ptPort34,
-        /// <summary>ptPort123.</summary>
-        ptPort123,
-        /// <summary>ptPort124.</summary>
-        ptPort124,
-        /// <summary>ptPort134.</summary>
-        ptPort134,
-        /// <summary>ptPort234.</summary>
-        ptPort234,
-        /// <summary>ptPort1234.</summary>
-        ptPort1234,
         /// <summary>S11.</summary>
         S11,
         /// <summary>S12.</summary>
@@ -1037,26 +898,6 @@ namespace ObneTec.MTEnum
         S34,
         /// <summary>S44.</summary>
         S44,
-        /// <summary>SOLTPortFour.</summary>
-        SOLTPortFour,
-        /// <summary>SOLTPortOne.</summary>
-        SOLTPortOne,
-        /// <summary>SOLTPortOneToPortFour.</summary>
-        SOLTPortOneToPortFour,
-        /// <summary>SOLTPortOneToPortThree.</summary>
-        SOLTPortOneToPortThree,
-        /// <summary>SOLTPortOneToPortTwo.</summary>
-        SOLTPortOneToPortTwo,
-        /// <summary>SOLTPortThree.</summary>
-        SOLTPortThree,
-        /// <summary>SOLTPortThreeToPortFour.</summary>
-        SOLTPortThreeToPortFour,
-        /// <summary>SOLTPortTwo.</summary>
-        SOLTPortTwo,
-        /// <summary>SOLTPortTwoToPortFour.</summary>
-        SOLTPortTwoToPortFour,
-        /// <summary>SOLTPortTwoToPortThree.</summary>
-        SOLTPortTwoToPortThree,
         /// <summary>THREADA_DOWNTHREADB.</summary>
         THREADA_DOWNTHREADB,
         /// <summary>Three.</summary>
@@ -1097,18 +938,198 @@ namespace ObneTec.MTEnum
         Undefined,
         /// <summary>UNDEFINED0.</summary>
         UNDEFINED0,
+        /// <summary>eRcvPort1.</summary>
+        eRcvPort1,
+        /// <summary>COMP_CAL_PORT_12.</summary>
+        COMP_CAL_PORT_12 = port12,
+        /// <summary>COMP_CAL_PORT_13.</summary>
+        COMP_CAL_PORT_13 = port13,
+        /// <summary>COMP_CAL_PORT_14.</summary>
+        COMP_CAL_PORT_14 = port14,
+        /// <summary>COMP_CAL_PORT_23.</summary>
+        COMP_CAL_PORT_23 = port23,
+        /// <summary>COMP_CAL_PORT_24.</summary>
+        COMP_CAL_PORT_24 = port24,
+        /// <summary>COMP_CAL_PORT_34.</summary>
+        COMP_CAL_PORT_34 = port34,
+        /// <summary>COMP_CAL_PORT_123.</summary>
+        COMP_CAL_PORT_123 = port123,
+        /// <summary>COMP_CAL_PORT_124.</summary>
+        COMP_CAL_PORT_124 = port124,
+        /// <summary>COMP_CAL_PORT_134.</summary>
+        COMP_CAL_PORT_134 = port134,
+        /// <summary>COMP_CAL_PORT_234.</summary>
+        COMP_CAL_PORT_234 = port234,
+        /// <summary>COMP_CAL_PORT_1234.</summary>
+        COMP_CAL_PORT_1234 = port1234,
+        /// <summary>Port12.</summary>
+        Port12 = port12,
+        /// <summary>Port13.</summary>
+        Port13 = port13,
+        /// <summary>Port14.</summary>
+        Port14 = port14,
+        /// <summary>Port23.</summary>
+        Port23 = port23,
+        /// <summary>Port24.</summary>
+        Port24 = port24,
+        /// <summary>Port34.</summary>
+        Port34 = port34,
+        /// <summary>Port123.</summary>
+        Port123 = port123,
+        /// <summary>Port124.</summary>
+        Port124 = port124,
+        /// <summary>Port134.</summary>
+        Port134 = port134,
+        /// <summary>Port234.</summary>
+        Port234 = port234,
+        /// <summary>Port1234.</summary>
+        Port1234 = port1234,
+        /// <summary>PORT_12.</summary>
+        PORT_12 = port12,
+        /// <summary>PORT_13.</summary>
+        PORT_13 = port13,
+        /// <summary>PORT_14.</summary>
+        PORT_14 = port14,
+        /// <summary>PORT_23.</summary>
+        PORT_23 = port23,
+        /// <summary>PORT_24.</summary>
+        PORT_24 = port24,
+        /// <summary>PORT_34.</summary>
+        PORT_34 = port34,
+        /// <summary>Ports12.</summary>
+        Ports12 = port12,
+        /// <summary>Ports13.</summary>
+        Ports13 = port13,
+        /// <summary>Ports14.</summary>
+        Ports14 = port14,
+        /// <summary>Ports23.</summary>
+        Ports23 = port23,
+        /// <summary>Ports24.</summary>
+        Ports24 = port24,
+        /// <summary>Ports34.</summary>
+        Ports34 = port34,
+        /// <summary>Ports123.</summary>
+        Ports123 = port123,
+        /// <summary>Ports124.</summary>
+        Ports124 = port124,
+        /// <summary>Ports134.</summary>
+        Ports134 = port134,
+        /// <summary>Ports234.</summary>
+        Ports234 = port234,
+        /// <summary>Ports1234.</summary>
+        Ports1234 = port1234,
+        /// <summary>PORTS_1_2.</summary>
+        PORTS_1_2 = port12,
+        /// <summary>PORTS_1_2_3.</summary>
+        PORTS_1_2_3 = port123,
+        /// <summary>PORTS_1_2_3_4.</summary>
+        PORTS_1_2_3_4 = port1234,
+        /// <summary>PORTS_1_2_4.</summary>
+        PORTS_1_2_4 = port124,
+        /// <summary>PORTS_1_3.</summary>
+        PORTS_1_3 = port13,
+        /// <summary>PORTS_1_3_4.</summary>
+        PORTS_1_3_4 = port134,
+        /// <summary>PORTS_1_4.</summary>
+        PORTS_1_4 = port14,
+        /// <summary>PORTS_2_3.</summary>
+        PORTS_2_3 = port23,
+        /// <summary>PORTS_2_3_4.</summary>
+        PORTS_2_3_4 = port234,
+        /// <summary>PORTS_2_4.</summary>
+        PORTS_2_4 = port24,
+        /// <summary>PORTS_3_4.</summary>
+        PORTS_3_4 = port34,
+        /// <summary>PORTS_12.</summary>
+        PORTS_12 = port12,
+        /// <summary>PORTS_13.</summary>
+        PORTS_13 = port13,
+        /// <summary>PORTS_14.</summary>
+        PORTS_14 = port14,
+        /// <summary>PORTS_23.</summary>
+        PORTS_23 = port23,
+        /// <summary>PORTS_24.</summary>
+        PORTS_24 = port24,
+        /// <summary>PORTS_34.</summary>
+        PORTS_34 = port34,
+        /// <summary>PORTS_123.</summary>
+        PORTS_123 = port123,
+        /// <summary>PORTS_124.</summary>
+        PORTS_124 = port124,
+        /// <summary>PORTS_134.</summary>
+        PORTS_134 = port134,
+        /// <summary>PORTS_234.</summary>
+        PORTS_234 = port234,
+        /// <summary>ptPort12.</summary>
+        ptPort12 = port12,
+        /// <summary>ptPort13.</summary>
+        ptPort13 = port13,
+        /// <summary>ptPort14.</summary>
+        ptPort14 = port14,
+        /// <summary>ptPort23.</summary>
+        ptPort23 = port23,
+        /// <summary>ptPort24.</summary>
+        ptPort24 = port24,
+        /// <summary>ptPort34.</summary>
+        ptPort34 = port34,
+        /// <summary>ptPort123.</summary>
+        ptPort123 = port123,
+        /// <summary>ptPort124.</summary>
+        ptPort124 = port124,
+        /// <summary>ptPort134.</summary>
+        ptPort134 = port134,
+        /// <summary>ptPort234.</summary>
+        ptPort234 = port234,
+        /// <summary>ptPort1234.</summary>
+        ptPort1234 = port1234,
         /// <summary>VBR12.</summary>
-        VBR12,
+        VBR12 = port12,
         /// <summary>VBR13.</summary>
-        VBR13,
+        VBR13 = port13,
         /// <summary>VBR14.</summary>
-        VBR14,
+        VBR14 = port14,
         /// <summary>VBR23.</summary>
-        VBR23,
+        VBR23 = port23,
         /// <summary>VBR24.</summary>
-        VBR24,
+        VBR24 = port24,
         /// <summary>VBR34.</summary>
-        VBR34
+        VBR34 = port34,
+        /// <summary>COMP_CAL_PORT_1.</summary>
+        COMP_CAL_PORT_1 = P1,
+        /// <summary>COMP_CAL_PORT_2.</summary>
+        COMP_CAL_PORT_2 = P2,
+        /// <summary>COMP_CAL_PORT_3.</summary>
+        COMP_CAL_PORT_3 = P3,
+        /// <summary>COMP_CAL_PORT_4.</summary>
+        COMP_CAL_PORT_4 = P4,
+        /// <summary>ptPort1.</summary>
+        ptPort1 = P1,
+        /// <summary>ptPort2.</summary>
+        ptPort2 = P2,
+        /// <summary>ptPort3.</summary>
+        ptPort3 = P3,
+        /// <summary>ptPort4.</summary>
+        ptPort4 = P4,
+        /// <summary>SOLTPortFour.</summary>
+        SOLTPortFour = P4,
+        /// <summary>SOLTPortOne.</summary>
+        SOLTPortOne = P1,
+        /// <summary>SOLTPortOneToPortFour.</summary>
+        SOLTPortOneToPortFour = port14,
+        /// <summary>SOLTPortOneToPortThree.</summary>
+        SOLTPortOneToPortThree = port13,
+        /// <summary>SOLTPortOneToPortTwo.</summary>
+        SOLTPortOneToPortTwo = port12,
+        /// <summary>SOLTPortThree.</summary>
+        SOLTPortThree = P3,
+        /// <summary>SOLTPortThreeToPortFour.</summary>
+        SOLTPortThreeToPortFour = port34,
+        /// <summary>SOLTPortTwo.</summary>
+        SOLTPortTwo = P2,
+        /// <summary>SOLTPortTwoToPortFour.</summary>
+        SOLTPortTwoToPortFour = port24,
+        /// <summary>SOLTPortTwoToPortThree.</summary>
+        SOLTPortTwoToPortThree = port23
     }
 
     /// <summary>The cal standard model values.</summary>
@@ -1710,7 +1731,9 @@ namespace ObneTec.MTEnum
         /// <summary>USLR.</summary>
         USLR,
         /// <summary>USOLT.</summary>
-        USOLT
+        USOLT,
+        /// <summary>CalType_RESPONSE.</summary>
+        CalType_RESPONSE = RESPONSE
     }
 
     /// <summary>The cal type sub set values.</summary>
@@ -1807,7 +1830,51 @@ namespace ObneTec.MTEnum
         /// <summary>TRANSMISSION_LINE.</summary>
         TRANSMISSION_LINE,
         /// <summary>TRANSMISSION_LINE_2.</summary>
-        TRANSMISSION_LINE_2
+        TRANSMISSION_LINE_2,
+        /// <summary>eResistor.</summary>
+        eResistor,
+        /// <summary>eBiasTeeHighVoltage.</summary>
+        eBiasTeeHighVoltage,
+        /// <summary>eBiasTeeLowVoltage.</summary>
+        eBiasTeeLowVoltage,
+        /// <summary>eModCrossover.</summary>
+        eModCrossover,
+        /// <summary>eFrequencyRatioTerm.</summary>
+        eFrequencyRatioTerm,
+        /// <summary>eFrequencyOffsetTerm.</summary>
+        eFrequencyOffsetTerm,
+        /// <summary>eConversionGainTerm.</summary>
+        eConversionGainTerm,
+        /// <summary>eCapacitorShunt.</summary>
+        eCapacitorShunt,
+        /// <summary>eCapacitorSeries.</summary>
+        eCapacitorSeries,
+        /// <summary>eCapacitorSeriesLc.</summary>
+        eCapacitorSeriesLc,
+        /// <summary>eIsoDual.</summary>
+        eIsoDual,
+        /// <summary>eSOLThru.</summary>
+        eSOLThru,
+        /// <summary>eLineSeries.</summary>
+        eLineSeries,
+        /// <summary>eInductorShunt.</summary>
+        eInductorShunt,
+        /// <summary>eInductorSeries.</summary>
+        eInductorSeries,
+        /// <summary>eModTestModulus.</summary>
+        eModTestModulus,
+        /// <summary>eS2PFile.</summary>
+        eS2PFile,
+        /// <summary>eS4PFile.</summary>
+        eS4PFile,
+        /// <summary>eMicrostrip.</summary>
+        eMicrostrip,
+        /// <summary>eILCoupler.</summary>
+        eILCoupler,
+        /// <summary>eStripline.</summary>
+        eStripline,
+        /// <summary>eGenCoupler.</summary>
+        eGenCoupler
     }
 
     /// <summary>The connector sex values.</summary>
@@ -1861,7 +1928,9 @@ namespace ObneTec.MTEnum
     public enum EmbedType
     {
         /// <summary>none.</summary>
-        none
+        none,
+        /// <summary>eSeries.</summary>
+        eSeries
     }
 
     /// <summary>The error terms values.</summary>
@@ -2381,7 +2450,11 @@ namespace ObneTec.MTEnum
         /// <summary>Fixed.</summary>
         Fixed,
         /// <summary>SlidingLoad.</summary>
-        SlidingLoad
+        SlidingLoad,
+        /// <summary>SlidingLoad50OhmOnly.</summary>
+        SlidingLoad50OhmOnly,
+        /// <summary>FixedLoad.</summary>
+        FixedLoad = Fixed
     }
 
     /// <summary>The low high cal band values.</summary>

@@ -819,9 +819,9 @@ namespace ObneTec.MTEnum
         /// <summary>PN_3.</summary>
         PN_3 = 21,
         /// <summary>Port1_1stParam.</summary>
-        Port1_1stParam = 22,
+        Port1_1stParam = 0,
         /// <summary>Port2_2ndParam.</summary>
-        Port2_2ndParam = 23,
+        Port2_2ndParam = 1,
         /// <summary>Port5_1st3Port.</summary>
         Port5_1st3Port = 24,
         /// <summary>Port5_2nd3Port.</summary>
@@ -907,7 +907,9 @@ namespace ObneTec.MTEnum
         /// <summary>POINT_SWEEP.</summary>
         POINT_SWEEP,
         /// <summary>SegmentedIPSweep.</summary>
-        SegmentedIPSweep
+        SegmentedIPSweep,
+        /// <summary>Time.</summary>
+        Time
     }
 
     /// <summary>The sweep delay type values.</summary>
@@ -1186,7 +1188,11 @@ namespace ObneTec.MTEnum
         /// <summary>TR.</summary>
         TR,
         /// <summary>Vertical_Segmented.</summary>
-        Vertical_Segmented
+        Vertical_Segmented,
+        /// <summary>SSegment.</summary>
+        SSegment,
+        /// <summary>DwellSeg.</summary>
+        DwellSeg
     }
 
     /// <summary>The variable span type values.</summary>

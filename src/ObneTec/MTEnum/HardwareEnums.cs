@@ -36,33 +36,33 @@ namespace ObneTec.MTEnum
         VERIFY_ALC_RESULTS
     }
 
-    /// <summary>The alcsequence type values.</summary>
+    /// <summary>The alcsequence type values; a step shares the value of its ALCPartialType.</summary>
     public enum ALCSequenceType
     {
         /// <summary>ALCOff.</summary>
-        ALCOff,
+        ALCOff = 12,
         /// <summary>AlcOffset.</summary>
-        AlcOffset,
+        AlcOffset = ALCPartialType.AlcOffset,
         /// <summary>Both.</summary>
-        Both,
+        Both = ALCPartialType.AlcBoth,
         /// <summary>CalALCOffset.</summary>
-        CalALCOffset,
+        CalALCOffset = ALCPartialType.AlcOffSetDetectorCalOnly,
         /// <summary>CalibratePower.</summary>
-        CalibratePower,
+        CalibratePower = ALCPartialType.CalibratePower,
         /// <summary>ChangePortPowMeterConnect.</summary>
-        ChangePortPowMeterConnect,
+        ChangePortPowMeterConnect = 13,
         /// <summary>GenerateCalTable.</summary>
-        GenerateCalTable,
+        GenerateCalTable = ALCPartialType.AlcFullCal,
         /// <summary>PerformSeparator.</summary>
-        PerformSeparator,
+        PerformSeparator = 14,
         /// <summary>Read.</summary>
-        Read,
+        Read = ALCPartialType.Read,
         /// <summary>Restore.</summary>
-        Restore,
+        Restore = ALCPartialType.Restore,
         /// <summary>SaveTable.</summary>
-        SaveTable,
+        SaveTable = ALCPartialType.SaveTable,
         /// <summary>SequenceFrozenForCalP1.</summary>
-        SequenceFrozenForCalP1
+        SequenceFrozenForCalP1 = 15
     }
 
     /// <summary>The alcwarning info values.</summary>
@@ -514,8 +514,6 @@ namespace ObneTec.MTEnum
         FivePortModel,
         /// <summary>FourPortModel.</summary>
         FourPortModel,
-        /// <summary>FPI.</summary>
-        FPI,
         /// <summary>FSH4.</summary>
         FSH4,
         /// <summary>FSH6.</summary>
@@ -530,8 +528,6 @@ namespace ObneTec.MTEnum
         HP8753E,
         /// <summary>IOC1Model3.</summary>
         IOC1Model3,
-        /// <summary>Krakatoa.</summary>
-        Krakatoa,
         /// <summary>M2108.</summary>
         M2108,
         /// <summary>M2180.</summary>
@@ -544,8 +540,6 @@ namespace ObneTec.MTEnum
         M5090A,
         /// <summary>ME7838B.</summary>
         ME7838B,
-        /// <summary>Mobius.</summary>
-        Mobius,
         /// <summary>Model2B.</summary>
         Model2B,
         /// <summary>MODEL_ID_3041A.</summary>
@@ -684,8 +678,6 @@ namespace ObneTec.MTEnum
         VectorStar40,
         /// <summary>Vespucci.</summary>
         Vespucci,
-        /// <summary>Vesuvius.</summary>
-        Vesuvius,
         /// <summary>VESUVIUS.</summary>
         VESUVIUS,
         /// <summary>VesuviusMini.</summary>
@@ -721,7 +713,19 @@ namespace ObneTec.MTEnum
         /// <summary>Zero.</summary>
         Zero,
         /// <summary>ZVAB.</summary>
-        ZVAB
+        ZVAB,
+        /// <summary>VNA37XXX.</summary>
+        VNA37XXX,
+        /// <summary>VNA54XXX.</summary>
+        VNA54XXX,
+        /// <summary>Vesuvius; the value is shared with RENROTIXModel.Vesuvius.</summary>
+        Vesuvius = 1000,
+        /// <summary>Krakatoa; the value is shared with RENROTIXModel.Krakatoa.</summary>
+        Krakatoa = 1001,
+        /// <summary>The Vesuvius hardware (Mobius USB interface).</summary>
+        Mobius = Vesuvius,
+        /// <summary>The Krakatoa hardware.</summary>
+        FPI = Krakatoa
     }
 
     /// <summary>The power cal type values.</summary>
@@ -800,8 +804,6 @@ namespace ObneTec.MTEnum
         eRENROTIX_U2000,
         /// <summary>eRENROTIX_ZX.</summary>
         eRENROTIX_ZX,
-        /// <summary>Krakatoa.</summary>
-        Krakatoa,
         /// <summary>LPTRX.</summary>
         LPTRX,
         /// <summary>Madagascar.</summary>
@@ -824,12 +826,14 @@ namespace ObneTec.MTEnum
         RENROTIX_17GHZ,
         /// <summary>RENROTIX_110.</summary>
         RENROTIX_110,
-        /// <summary>Vesuvius.</summary>
-        Vesuvius,
         /// <summary>VNA_20G.</summary>
         VNA_20G,
         /// <summary>VNA_40G.</summary>
-        VNA_40G
+        VNA_40G,
+        /// <summary>Vesuvius; the value is shared with NIVNAModel.Vesuvius.</summary>
+        Vesuvius = 1000,
+        /// <summary>Krakatoa; the value is shared with NIVNAModel.Krakatoa.</summary>
+        Krakatoa = 1001
     }
 
     /// <summary>The rfband switch type values.</summary>

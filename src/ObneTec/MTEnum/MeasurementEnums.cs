@@ -1628,6 +1628,14 @@ namespace ObneTec.MTEnum
         S88,
         /// <summary>S11cal.</summary>
         S11cal,
+        /// <summary>AC1.</summary>
+        AC1,
+        /// <summary>AC2.</summary>
+        AC2,
+        /// <summary>AC3.</summary>
+        AC3,
+        /// <summary>AC4.</summary>
+        AC4,
         /// <summary>AmA11.</summary>
         AmA11,
         /// <summary>AmA12.</summary>
@@ -1946,128 +1954,26 @@ namespace ObneTec.MTEnum
     /// <summary>The transmission port values.</summary>
     public enum TransmissionPort
     {
+        /// <summary>twelve.</summary>
+        twelve,
+        /// <summary>thirteen.</summary>
+        thirteen,
         /// <summary>fourteen.</summary>
         fourteen,
+        /// <summary>twentythree.</summary>
+        twentythree,
+        /// <summary>twentyfour.</summary>
+        twentyfour,
+        /// <summary>thirtyfour.</summary>
+        thirtyfour,
         /// <summary>Matrix.</summary>
         Matrix,
         /// <summary>None.</summary>
         None,
         /// <summary>NONE.</summary>
         NONE,
-        /// <summary>P12.</summary>
-        P12,
-        /// <summary>P13.</summary>
-        P13,
-        /// <summary>P14.</summary>
-        P14,
-        /// <summary>P23.</summary>
-        P23,
-        /// <summary>P24.</summary>
-        P24,
-        /// <summary>P34.</summary>
-        P34,
-        /// <summary>Port1to2.</summary>
-        Port1to2,
-        /// <summary>Port12.</summary>
-        Port12,
-        /// <summary>PORT12.</summary>
-        PORT12,
-        /// <summary>Port13.</summary>
-        Port13,
-        /// <summary>PORT13.</summary>
-        PORT13,
-        /// <summary>Port14.</summary>
-        Port14,
-        /// <summary>PORT14.</summary>
-        PORT14,
-        /// <summary>Port23.</summary>
-        Port23,
-        /// <summary>PORT23.</summary>
-        PORT23,
-        /// <summary>Port24.</summary>
-        Port24,
-        /// <summary>PORT24.</summary>
-        PORT24,
-        /// <summary>Port34.</summary>
-        Port34,
-        /// <summary>PORT34.</summary>
-        PORT34,
         /// <summary>PORT35.</summary>
         PORT35,
-        /// <summary>PORT_12.</summary>
-        PORT_12,
-        /// <summary>PORT_13.</summary>
-        PORT_13,
-        /// <summary>PORT_14.</summary>
-        PORT_14,
-        /// <summary>PORT_23.</summary>
-        PORT_23,
-        /// <summary>PORT_24.</summary>
-        PORT_24,
-        /// <summary>PORT_34.</summary>
-        PORT_34,
-        /// <summary>PortAB.</summary>
-        PortAB,
-        /// <summary>PortAC.</summary>
-        PortAC,
-        /// <summary>PortAD.</summary>
-        PortAD,
-        /// <summary>PortBC.</summary>
-        PortBC,
-        /// <summary>PortBD.</summary>
-        PortBD,
-        /// <summary>PortCD.</summary>
-        PortCD,
-        /// <summary>PortOneToPortTwo.</summary>
-        PortOneToPortTwo,
-        /// <summary>PORTS_1_2.</summary>
-        PORTS_1_2,
-        /// <summary>PORTS_1_3.</summary>
-        PORTS_1_3,
-        /// <summary>PORTS_1_4.</summary>
-        PORTS_1_4,
-        /// <summary>PORTS_2_3.</summary>
-        PORTS_2_3,
-        /// <summary>PORTS_2_4.</summary>
-        PORTS_2_4,
-        /// <summary>PORTS_3_4.</summary>
-        PORTS_3_4,
-        /// <summary>S12.</summary>
-        S12,
-        /// <summary>S12S21.</summary>
-        S12S21,
-        /// <summary>S13.</summary>
-        S13,
-        /// <summary>S13S31.</summary>
-        S13S31,
-        /// <summary>S14.</summary>
-        S14,
-        /// <summary>S21.</summary>
-        S21,
-        /// <summary>S23.</summary>
-        S23,
-        /// <summary>S24.</summary>
-        S24,
-        /// <summary>S34.</summary>
-        S34,
-        /// <summary>S43.</summary>
-        S43,
-        /// <summary>thirteen.</summary>
-        thirteen,
-        /// <summary>thirtyfour.</summary>
-        thirtyfour,
-        /// <summary>TP12.</summary>
-        TP12,
-        /// <summary>TP13.</summary>
-        TP13,
-        /// <summary>TP14.</summary>
-        TP14,
-        /// <summary>TP23.</summary>
-        TP23,
-        /// <summary>TP24.</summary>
-        TP24,
-        /// <summary>TP34.</summary>
-        TP34,
         /// <summary>TP35.</summary>
         TP35,
         /// <summary>TPINVALID.</summary>
@@ -2076,66 +1982,168 @@ namespace ObneTec.MTEnum
         TRANS_MULTI_PORT,
         /// <summary>TRANS_UNKOWN.</summary>
         TRANS_UNKOWN,
-        /// <summary>TransmissionThrusBnd1.</summary>
-        TransmissionThrusBnd1,
-        /// <summary>TransmissionThrusBnd2.</summary>
-        TransmissionThrusBnd2,
-        /// <summary>TransmissionThrusBnd3.</summary>
-        TransmissionThrusBnd3,
-        /// <summary>TransmissionThrusBnd4.</summary>
-        TransmissionThrusBnd4,
-        /// <summary>TransmissionThrusBnd5.</summary>
-        TransmissionThrusBnd5,
-        /// <summary>TransmissionThrusBnd6.</summary>
-        TransmissionThrusBnd6,
-        /// <summary>TransPort_12.</summary>
-        TransPort_12,
-        /// <summary>TransPort_13.</summary>
-        TransPort_13,
-        /// <summary>TransPort_14.</summary>
-        TransPort_14,
-        /// <summary>TransPort_23.</summary>
-        TransPort_23,
-        /// <summary>TransPort_24.</summary>
-        TransPort_24,
-        /// <summary>TransPort_34.</summary>
-        TransPort_34,
         /// <summary>TrPat.</summary>
         TrPat,
-        /// <summary>twelve.</summary>
-        twelve,
-        /// <summary>twentyfour.</summary>
-        twentyfour,
-        /// <summary>twentythree.</summary>
-        twentythree,
         /// <summary>UNDEFINED.</summary>
         UNDEFINED,
         /// <summary>Unused.</summary>
         Unused,
+        /// <summary>P12.</summary>
+        P12 = twelve,
+        /// <summary>P13.</summary>
+        P13 = thirteen,
+        /// <summary>P14.</summary>
+        P14 = fourteen,
+        /// <summary>P23.</summary>
+        P23 = twentythree,
+        /// <summary>P24.</summary>
+        P24 = twentyfour,
+        /// <summary>P34.</summary>
+        P34 = thirtyfour,
+        /// <summary>Port1to2.</summary>
+        Port1to2 = twelve,
+        /// <summary>Port12.</summary>
+        Port12 = twelve,
+        /// <summary>PORT12.</summary>
+        PORT12 = twelve,
+        /// <summary>Port13.</summary>
+        Port13 = thirteen,
+        /// <summary>PORT13.</summary>
+        PORT13 = thirteen,
+        /// <summary>Port14.</summary>
+        Port14 = fourteen,
+        /// <summary>PORT14.</summary>
+        PORT14 = fourteen,
+        /// <summary>Port23.</summary>
+        Port23 = twentythree,
+        /// <summary>PORT23.</summary>
+        PORT23 = twentythree,
+        /// <summary>Port24.</summary>
+        Port24 = twentyfour,
+        /// <summary>PORT24.</summary>
+        PORT24 = twentyfour,
+        /// <summary>Port34.</summary>
+        Port34 = thirtyfour,
+        /// <summary>PORT34.</summary>
+        PORT34 = thirtyfour,
+        /// <summary>PORT_12.</summary>
+        PORT_12 = twelve,
+        /// <summary>PORT_13.</summary>
+        PORT_13 = thirteen,
+        /// <summary>PORT_14.</summary>
+        PORT_14 = fourteen,
+        /// <summary>PORT_23.</summary>
+        PORT_23 = twentythree,
+        /// <summary>PORT_24.</summary>
+        PORT_24 = twentyfour,
+        /// <summary>PORT_34.</summary>
+        PORT_34 = thirtyfour,
+        /// <summary>PortAB.</summary>
+        PortAB = twelve,
+        /// <summary>PortAC.</summary>
+        PortAC = thirteen,
+        /// <summary>PortAD.</summary>
+        PortAD = fourteen,
+        /// <summary>PortBC.</summary>
+        PortBC = twentythree,
+        /// <summary>PortBD.</summary>
+        PortBD = twentyfour,
+        /// <summary>PortCD.</summary>
+        PortCD = thirtyfour,
+        /// <summary>PortOneToPortTwo.</summary>
+        PortOneToPortTwo = twelve,
+        /// <summary>PORTS_1_2.</summary>
+        PORTS_1_2 = twelve,
+        /// <summary>PORTS_1_3.</summary>
+        PORTS_1_3 = thirteen,
+        /// <summary>PORTS_1_4.</summary>
+        PORTS_1_4 = fourteen,
+        /// <summary>PORTS_2_3.</summary>
+        PORTS_2_3 = twentythree,
+        /// <summary>PORTS_2_4.</summary>
+        PORTS_2_4 = twentyfour,
+        /// <summary>PORTS_3_4.</summary>
+        PORTS_3_4 = thirtyfour,
+        /// <summary>S12.</summary>
+        S12 = twelve,
+        /// <summary>S12S21.</summary>
+        S12S21 = twelve,
+        /// <summary>S13.</summary>
+        S13 = thirteen,
+        /// <summary>S13S31.</summary>
+        S13S31 = thirteen,
+        /// <summary>S14.</summary>
+        S14 = fourteen,
+        /// <summary>S21.</summary>
+        S21 = twelve,
+        /// <summary>S23.</summary>
+        S23 = twentythree,
+        /// <summary>S24.</summary>
+        S24 = twentyfour,
+        /// <summary>S34.</summary>
+        S34 = thirtyfour,
+        /// <summary>S43.</summary>
+        S43 = thirtyfour,
+        /// <summary>TP12.</summary>
+        TP12 = twelve,
+        /// <summary>TP13.</summary>
+        TP13 = thirteen,
+        /// <summary>TP14.</summary>
+        TP14 = fourteen,
+        /// <summary>TP23.</summary>
+        TP23 = twentythree,
+        /// <summary>TP24.</summary>
+        TP24 = twentyfour,
+        /// <summary>TP34.</summary>
+        TP34 = thirtyfour,
+        /// <summary>TransmissionThrusBnd1.</summary>
+        TransmissionThrusBnd1 = twelve,
+        /// <summary>TransmissionThrusBnd2.</summary>
+        TransmissionThrusBnd2 = thirteen,
+        /// <summary>TransmissionThrusBnd3.</summary>
+        TransmissionThrusBnd3 = fourteen,
+        /// <summary>TransmissionThrusBnd4.</summary>
+        TransmissionThrusBnd4 = twentythree,
+        /// <summary>TransmissionThrusBnd5.</summary>
+        TransmissionThrusBnd5 = twentyfour,
+        /// <summary>TransmissionThrusBnd6.</summary>
+        TransmissionThrusBnd6 = thirtyfour,
+        /// <summary>TransPort_12.</summary>
+        TransPort_12 = twelve,
+        /// <summary>TransPort_13.</summary>
+        TransPort_13 = thirteen,
+        /// <summary>TransPort_14.</summary>
+        TransPort_14 = fourteen,
+        /// <summary>TransPort_23.</summary>
+        TransPort_23 = twentythree,
+        /// <summary>TransPort_24.</summary>
+        TransPort_24 = twentyfour,
+        /// <summary>TransPort_34.</summary>
+        TransPort_34 = thirtyfour,
         /// <summary>X12.</summary>
-        X12,
+        X12 = twelve,
         /// <summary>X13.</summary>
-        X13,
+        X13 = thirteen,
         /// <summary>X14.</summary>
-        X14,
+        X14 = fourteen,
         /// <summary>X23.</summary>
-        X23,
+        X23 = twentythree,
         /// <summary>X24.</summary>
-        X24,
+        X24 = twentyfour,
         /// <summary>X34.</summary>
-        X34,
+        X34 = thirtyfour,
         /// <summary>XMTN12.</summary>
-        XMTN12,
+        XMTN12 = twelve,
         /// <summary>XMTN13.</summary>
-        XMTN13,
+        XMTN13 = thirteen,
         /// <summary>XMTN14.</summary>
-        XMTN14,
+        XMTN14 = fourteen,
         /// <summary>XMTN23.</summary>
-        XMTN23,
+        XMTN23 = twentythree,
         /// <summary>XMTN24.</summary>
-        XMTN24,
+        XMTN24 = twentyfour,
         /// <summary>XMTN34.</summary>
-        XMTN34
+        XMTN34 = thirtyfour
     }
 
     #endregion

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using CenterSpace.NMath.Core;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing;
 using ObneTec.Sweep;
@@ -29,8 +27,20 @@ namespace ObneTec
         /// <summary>Gets or sets the marker display index value.</summary>
         float MarkerDisplayIndexValue { get; set; }
 
+        /// <summary>Gets or sets the marker num.</summary>
+        MarkerEnum MarkerNum { get; set; }
+
+        /// <summary>Gets the marker peak.</summary>
+        IMarkerPeak MarkerPeak { get; }
+
         /// <summary>Gets or sets the marker position.</summary>
         double MarkerPosition { get; set; }
+
+        /// <summary>Gets the marker search.</summary>
+        IMarkerSearch MarkerSearch { get; }
+
+        /// <summary>Gets the marker target.</summary>
+        IMarkerTarget MarkerTarget { get; }
 
         /// <summary>Gets the notch parameters.</summary>
         IBandwidthNotchParameters NotchParameters { get; }
@@ -48,14 +58,23 @@ namespace ObneTec
         /// <summary>Gets the delta ref marker.</summary>
         IMarker DeltaRefMarker { get; }
 
+        /// <summary>Get enumerator.</summary>
+        System.Collections.Generic.IEnumerator<IMarker> GetEnumerator();
+
         /// <summary>Gets or sets the is any marker on.</summary>
         bool IsAnyMarkerOn { get; set; }
 
         /// <summary>Gets or sets the is discrete mode.</summary>
         bool IsDiscreteMode { get; set; }
 
+        /// <summary>Gets or sets the search range.</summary>
+        IMarkerSearchRange SearchRange { get; set; }
+
         /// <summary>Gets or sets the statistic info.</summary>
         IStatistic StatisticInfo { get; set; }
+
+        /// <summary>Gets or sets the item.</summary>
+        IMarker this[MarkerEnum key] { get; set; }
     }
 
     /// <summary>The marker search interface.</summary>
@@ -93,7 +112,7 @@ namespace ObneTec
     }
 
     /// <summary>The marker peak interface.</summary>
-    public interface IMarkerPeak
+    public interface IMarkerPeak : IMarkerPeakVariable
     {
         /// <summary>Gets the last search type.</summary>
         MarkerPeakSearchType LastSearchType { get; }
@@ -119,7 +138,7 @@ namespace ObneTec
     }
 
     /// <summary>The marker target interface.</summary>
-    public interface IMarkerTarget
+    public interface IMarkerTarget : IMarkerTargetVariable
     {
         /// <summary>Gets the last search type.</summary>
         MarkerTargetSearchType LastSearchType { get; }
@@ -142,12 +161,12 @@ namespace ObneTec
     }
 
     /// <summary>The marker multi peak interface.</summary>
-    public interface IMarkerMultiPeak
+    public interface IMarkerMultiPeak : IMarkerPeakVariable
     {
     }
 
     /// <summary>The marker multi target interface.</summary>
-    public interface IMarkerMultiTarget
+    public interface IMarkerMultiTarget : IMarkerTargetVariable
     {
     }
 
@@ -166,6 +185,8 @@ namespace ObneTec
     /// <summary>The marker table interface.</summary>
     public interface IMarkerTable
     {
+        /// <summary>Gets the item.</summary>
+        IChanMarker this[ChannelEnum key] { get; }
     }
 
     /// <summary>The chan marker interface.</summary>
@@ -184,11 +205,32 @@ namespace ObneTec
     /// <summary>The bandwidth notch parameters interface.</summary>
     public interface IBandwidthNotchParameters
     {
+        /// <summary>Gets the bandwidth.</summary>
+        double Bandwidth { get; }
+
+        /// <summary>Gets the bandwidth in data points.</summary>
+        float BandwidthDataPointValue { get; }
+
         /// <summary>Gets the bandwidth readout.</summary>
         IBandwidthNotchParameterDisplayInfo BandwidthReadout { get; }
 
+        /// <summary>Gets the center position in data points.</summary>
+        float CenterDataPointValue { get; }
+
+        /// <summary>Gets the center position.</summary>
+        double CenterPosition { get; }
+
         /// <summary>Gets or sets the defined value.</summary>
         float DefinedValue { get; set; }
+
+        /// <summary>Gets whether the last search found a value.</summary>
+        bool FoundVal { get; }
+
+        /// <summary>Gets the higher cut-off position.</summary>
+        double HigherCutOffPosition { get; }
+
+        /// <summary>Gets the higher cut-off position in data points.</summary>
+        float HigherCutOffPositionPointValue { get; }
 
         /// <summary>Gets or sets the high shape factor.</summary>
         float HighShapeFactor { get; set; }
@@ -196,8 +238,26 @@ namespace ObneTec
         /// <summary>Gets or sets the include shape factor in search.</summary>
         bool IncludeShapeFactorInSearch { get; set; }
 
+        /// <summary>Gets the loss.</summary>
+        float Loss { get; }
+
+        /// <summary>Gets the lower cut-off position.</summary>
+        double LowerCutOffPosition { get; }
+
+        /// <summary>Gets the lower cut-off position in data points.</summary>
+        float LowerCutOffPositionPointValue { get; }
+
         /// <summary>Gets or sets the low shape factor.</summary>
         float LowShapeFactor { get; set; }
+
+        /// <summary>Gets the Q factor from the data point values.</summary>
+        float PointQFactor { get; }
+
+        /// <summary>Gets the Q factor.</summary>
+        float QFactor { get; }
+
+        /// <summary>Gets the shape factor result.</summary>
+        double ShapeFactorResult { get; }
     }
 
     /// <summary>The bandwidth notch parameter display info interface.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using CenterSpace.NMath.Core;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing;
@@ -36,12 +35,6 @@ namespace ObneTec
     /// <summary>The response setting interface.</summary>
     public interface IResponseSetting
     {
-        /// <summary>Gets or sets the data buffer.</summary>
-        List<FloatComplex> DataBuffer { get; set; }
-
-        /// <summary>Gets or sets the data interface.</summary>
-        IRatioData DataInterface { get; set; }
-
         /// <summary>Gets or sets the denominator.</summary>
         ParamDefEnum Denominator { get; set; }
 
@@ -51,8 +44,8 @@ namespace ObneTec
         /// <summary>Gets or sets the numerator.</summary>
         ParamDefEnum Numerator { get; set; }
 
-        /// <summary>Gets or sets the param name.</summary>
-        ResponseEnum ParamName { get; set; }
+        /// <summary>Gets the param name.</summary>
+        ResponseEnum ParamName { get; }
     }
 
     /// <summary>The ratio data interface.</summary>
@@ -82,6 +75,9 @@ namespace ObneTec
 
         /// <summary>Gets or sets the num points.</summary>
         int NumPoints { get; set; }
+
+        /// <summary>Gets or sets the item.</summary>
+        IRatioData this[SparamTableEnum key] { get; set; }
     }
 
     /// <summary>The recip ortho collection interface.</summary>
@@ -98,24 +94,27 @@ namespace ObneTec
         /// <summary>Gets the port label.</summary>
         string PortLabel { get; }
 
+        /// <summary>Gets the response type.</summary>
+        MixedModeEnum ResponseType { get; }
+
         /// <summary>Gets the type.</summary>
         MixedModeType Type { get; }
     }
 
     /// <summary>The mixed mode one diff port setup interface.</summary>
-    public interface IMixedModeOneDiffPortSetup
+    public interface IMixedModeOneDiffPortSetup : IMixedModePortSetup
     {
     }
 
     /// <summary>The mixed mode two diff pair port setup interface.</summary>
-    public interface IMixedModeTwoDiffPairPortSetup
+    public interface IMixedModeTwoDiffPairPortSetup : IMixedModePortSetup
     {
         /// <summary>Gets or sets the pair2.</summary>
         MixedModePortPairEnum Pair2 { get; set; }
     }
 
     /// <summary>The mixed mode one diff two singletons port setup interface.</summary>
-    public interface IMixedModeOneDiffTwoSingletonsPortSetup
+    public interface IMixedModeOneDiffTwoSingletonsPortSetup : IMixedModePortSetup
     {
         /// <summary>Gets or sets the single ended port1.</summary>
         MixedModeSingleEndedPortEnum SingleEndedPort1 { get; set; }
@@ -125,7 +124,7 @@ namespace ObneTec
     }
 
     /// <summary>The mixed mode one diff one singletons port setup interface.</summary>
-    public interface IMixedModeOneDiffOneSingletonsPortSetup
+    public interface IMixedModeOneDiffOneSingletonsPortSetup : IMixedModePortSetup
     {
         /// <summary>Gets or sets the single ended port1.</summary>
         MixedModeSingleEndedPortEnum SingleEndedPort1 { get; set; }
@@ -169,22 +168,27 @@ namespace ObneTec
         MixedModeType Type { get; }
     }
 
-    /// <summary>The m2 p setup interface.</summary>
-    public interface IM2PSetup
+    /// <summary>The view shared by the mixed-mode port setups.</summary>
+    public interface IMXPSetup
     {
         /// <summary>Gets or sets the pair1.</summary>
         MixedModePortPairEnum Pair1 { get; set; }
     }
 
+    /// <summary>The m2 p setup interface.</summary>
+    public interface IM2PSetup : IMXPSetup
+    {
+    }
+
     /// <summary>The m3 p setup interface.</summary>
-    public interface IM3PSetup
+    public interface IM3PSetup : IMXPSetup
     {
         /// <summary>Gets or sets the single ended port1.</summary>
         MixedModeSingleEndedPortEnum SingleEndedPort1 { get; set; }
     }
 
     /// <summary>The m4 p one diff setup interface.</summary>
-    public interface IM4POneDiffSetup
+    public interface IM4POneDiffSetup : IMXPSetup
     {
         /// <summary>Gets or sets the single ended port1.</summary>
         MixedModeSingleEndedPortEnum SingleEndedPort1 { get; set; }
@@ -194,7 +198,7 @@ namespace ObneTec
     }
 
     /// <summary>The m4 p two diff setup interface.</summary>
-    public interface IM4PTwoDiffSetup
+    public interface IM4PTwoDiffSetup : IMXPSetup
     {
         /// <summary>Gets or sets the pair2.</summary>
         MixedModePortPairEnum Pair2 { get; set; }
@@ -230,10 +234,22 @@ namespace ObneTec
     }
 
     /// <summary>The transmission reflection interface.</summary>
-    public interface ITransmissionReflection
+    public interface ITransmissionReflection : IApplication
     {
+        /// <summary>Gets or sets the app config type.</summary>
+        AppConfigType AppConfigType { get; set; }
+
+        /// <summary>Gets or sets the averaging.</summary>
+        IAveraging Averaging { get; set; }
+
         /// <summary>Gets the embedding deembedding.</summary>
         IEmbeddingDeembedding EmbeddingDeembedding { get; }
+
+        /// <summary>Gets or sets the group delay priority.</summary>
+        GroupDelayOrderTypeEnum GroupDelayPriority { get; set; }
+
+        /// <summary>Gets or sets the ifbw val.</summary>
+        double IFBWVal { get; set; }
 
         /// <summary>Gets or sets the linear frequency sweep.</summary>
         ILinearFrequencySweep LinearFrequencySweep { get; set; }
@@ -244,11 +260,26 @@ namespace ObneTec
         /// <summary>Gets the linear segmented sweep.</summary>
         ILinearSegmentedSweep LinearSegmentedSweep { get; }
 
+        /// <summary>Gets or sets the post processing priority.</summary>
+        PostProcessingTypeEnum PostProcessingPriority { get; set; }
+
         /// <summary>Gets the rf calibrator.</summary>
         IRFCalibrator RFCalibrator { get; }
 
+        /// <summary>Gets the rcvr cal module.</summary>
+        IRcvrCalModule RcvrCalModule { get; }
+
+        /// <summary>Gets or sets the sub channel layout.</summary>
+        ChannelSubChannelLayoutEnum SubChannelLayout { get; set; }
+
         /// <summary>Gets or sets the sweep type.</summary>
         SweepTypeEnum SweepType { get; set; }
+
+        /// <summary>Gets or sets the test set.</summary>
+        ITestSetControl TestSet { get; set; }
+
+        /// <summary>Gets or sets the trace collection.</summary>
+        ITraceCollection TraceCollection { get; set; }
     }
 
     /// <summary>The true balanced differential interface.</summary>

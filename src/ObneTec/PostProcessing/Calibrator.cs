@@ -1,4 +1,5 @@
 // Interfaces of ObneTec.PostProcessing: calibrator.
+using CenterSpace.NMath.Core;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
 using ObneTec.Sweep;
@@ -15,21 +16,59 @@ namespace ObneTec.PostProcessing
     /// <summary>Public contract of the flex cal.</summary>
     public interface IFlexCal
     {
+        /// <summary>Any terms applied.</summary>
+        bool AnyTermsApplied();
+
+        /// <summary>Gets or sets the flex cal is on.</summary>
+        bool FlexCalIsOn { get; set; }
+
+        /// <summary>Gets the terms applied.</summary>
+        IDictionary<ResponseEnum, bool> TermsApplied { get; }
     }
 
     /// <summary>Public contract of the hybrid cal.</summary>
     public interface IHybridCal
     {
+        /// <summary>Gets the cal a port for2 to4 port.</summary>
+        TransmissionPort CalAPortFor2To4Port { get; }
+
+        /// <summary>Gets the cal type.</summary>
+        HybridCalTypes CalType { get; }
+
+        /// <summary>Gets the can measure thru.</summary>
+        bool CanMeasureThru { get; }
+
+        /// <summary>Gets the file1 path name.</summary>
+        string File1PathName { get; }
+
+        /// <summary>Gets the file2 path name.</summary>
+        string File2PathName { get; }
+
+        /// <summary>Gets the file3 path name.</summary>
+        string File3PathName { get; }
+
+        /// <summary>Gets the file4 path name.</summary>
+        string File4PathName { get; }
+
+        /// <summary>Gets the hybrid cal transmission ports.</summary>
+        IDictionary<TransmissionPort, IThruRecipModel> HybridCalTransmissionPorts { get; }
+
+        /// <summary>Gets the resultant cal port.</summary>
+        HybridCalResultantCalPorts ResultantCalPort { get; }
     }
 
     /// <summary>Public contract of the manual adapter removal.</summary>
     public interface IManualAdapterRemoval
     {
+        /// <summary>Gets or sets the selected port.</summary>
+        TransmissionPort SelectedPort { get; set; }
     }
 
     /// <summary>Public contract of the manual adapter removal msg.</summary>
     public interface IManualAdapterRemovalMsg
     {
+        /// <summary>Gets the error code.</summary>
+        CalFilesErrorEnum ErrorCode { get; }
     }
 
     /// <summary>Public contract of the network extraction.</summary>
@@ -40,15 +79,115 @@ namespace ObneTec.PostProcessing
     /// <summary>Public contract of the post processing.</summary>
     public interface IPostProcessing
     {
+        /// <summary>Gets or sets the is on.</summary>
+        bool IsOn { get; set; }
     }
 
     /// <summary>Public contract of the RF calibrator.</summary>
     public interface IRFCalibrator
     {
+        /// <summary>Gets or sets the high sensitivity mode.</summary>
+        bool HighSensitivityMode { get; set; }
+
+        /// <summary>AC cal check setup saved.</summary>
+        void ACCalCheckSetupSaved();
+
+        /// <summary>Aborts the cal in progress.</summary>
+        void AbortCal();
+
+        /// <summary>Releases the cal resources.</summary>
+        void Cleanup();
+
+        /// <summary>Gets whether a hybrid cal is in progress.</summary>
+        bool InHybridCal { get; }
+
+        /// <summary>Sets the calibrator to its defaults.</summary>
+        void SetToDefault();
+
+        /// <summary>Gets or sets the AC params.</summary>
+        IACCal ACParams { get; set; }
+
+        /// <summary>Gets or sets the auto cal config coll.</summary>
+        IAutoCalConfigColl AutoCalConfigColl { get; set; }
+
+        /// <summary>Gets or sets the cal exist.</summary>
+        bool CalExist { get; set; }
+
+        /// <summary>Raised on cal measure table event.</summary>
+        event EventHandler<ThreeParamEventArgs<CalMeasurementEventArgs>> CalMeasureTableEvent;
+
+        /// <summary>Gets or sets the cal method.</summary>
+        CalMethod CalMethod { get; set; }
+
+        /// <summary>Gets or sets the cal status.</summary>
+        bool CalStatus { get; set; }
+
+        /// <summary>Gets or sets the cal type.</summary>
+        CalType CalType { get; set; }
+
+        /// <summary>Gets the chan num.</summary>
+        ObneTec.MTEnum.ChannelEnum ChanNum { get; }
+
+        /// <summary>Gets or sets the coefficients collection.</summary>
+        IRFCalCoefficientCollection CoefficientsCollection { get; set; }
+
+        /// <summary>Raised on complete needed measurement event.</summary>
+        event EventHandler CompleteNeededMeasurementEvent;
+
+        /// <summary>Gets or sets the existing cal.</summary>
+        ICommonRFCalParams ExistingCal { get; set; }
+
+        /// <summary>Gets the flexible cal.</summary>
+        IFlexCal FlexibleCal { get; }
+
+        /// <summary>Gets the hybrid cal.</summary>
+        IHybridCal HybridCal { get; }
+
+        /// <summary>Gets or sets the in RF cal state.</summary>
+        bool InRFCalState { get; set; }
+
+        /// <summary>Gets or sets the interpolation.</summary>
+        bool Interpolation { get; set; }
+
+        /// <summary>Is cal interchangable.</summary>
+        bool IsCalInterchangable(MTEnum.SweepTypeEnum calA, MTEnum.SweepTypeEnum calB);
+
+        /// <summary>Gets or sets the LRX params.</summary>
+        ILRXCal LRXParams { get; set; }
+
+        /// <summary>Measure load.</summary>
+        void MeasureLoad(MTEnum.PortNumberEnum port);
+
+        /// <summary>Measure open.</summary>
+        void MeasureOpen(MTEnum.PortNumberEnum port);
+
+        /// <summary>Measure short.</summary>
+        void MeasureShort(PortNumberEnum port);
+
+        /// <summary>Measure transmission.</summary>
+        void MeasureTransmission(MTEnum.TransmissionPort port);
+
+        /// <summary>Gets or sets the port selection.</summary>
+        MTEnum.CalPort PortSelection { get; set; }
+
+        /// <summary>Recall cal.</summary>
+        void RecallCal(string pathName);
+
+        /// <summary>Gets or sets the ref impedance.</summary>
+        double RefImpedance { get; set; }
+
+        /// <summary>Save cal.</summary>
+        void SaveCal(string fileName);
+
+        /// <summary>Gets or sets the solx params.</summary>
+        ISolxCal SolxParams { get; set; }
     }
 
     /// <summary>Public contract of the trace math operations.</summary>
     public interface ITraceMathOperations
     {
+        /// <summary>Gets the view trace mode.</summary>
+        ObneTec.MTEnum.ViewTraceEnum ViewTraceMode { get; }
+
     }
 }

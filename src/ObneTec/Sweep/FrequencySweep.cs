@@ -10,6 +10,9 @@ namespace ObneTec.Sweep
     /// <summary>Public contract of the cw mode.</summary>
     public interface ICwMode
     {
+        /// <summary>Raised when cw mode changes.</summary>
+        event EventHandler<ThreeParamEventArgs<bool>> CwModeEvent;
+
         /// <summary>Gets or sets the num points.</summary>
         int NumPoints { get; set; }
 
@@ -23,6 +26,9 @@ namespace ObneTec.Sweep
     /// <summary>Public contract of the frequency sweep.</summary>
     public interface IFrequencySweep
     {
+        /// <summary>Gets whether the sweep is a harmonic sweep.</summary>
+        bool IsHarmonicSweep { get; }
+
         /// <summary>Gets the start freq decr.</summary>
         double StartFreqDecr { get; }
 
@@ -79,11 +85,49 @@ namespace ObneTec.Sweep
 
         /// <summary>Gets the start freq incr.</summary>
         double StartFreqIncr { get; }
+
+        /// <summary>Gets the freq index.</summary>
+        List<int> FreqIndex { get; }
+
+        /// <summary>Gets the freq list.</summary>
+        List<double> FreqList { get; }
+
+        /// <summary>Gets the freq list display.</summary>
+        List<double> FreqListDisplay { get; }
+
+        /// <summary>Gets the freq list ready.</summary>
+        bool FreqListReady { get; }
+
+        /// <summary>Gets the frequency list.</summary>
+        double[] FrequencyList { get; }
+
+        /// <summary>Input frequency list.</summary>
+        void InputFrequencyList(List<double> freqList);
+
+        /// <summary>Gets or sets the step size.</summary>
+        double StepSize { get; set; }
     }
 
     /// <summary>Public contract of the linear frequency sweep.</summary>
-    public interface ILinearFrequencySweep
+    public interface ILinearFrequencySweep : ISweep
     {
+        /// <summary>Gets the cw mode.</summary>
+        ICwMode CwMode { get; }
+
+        /// <summary>Gets the frequency.</summary>
+        IFrequencySweep Frequency { get; }
+
+        /// <summary>Gets the frequency list.</summary>
+        double[] FrequencyList { get; }
+
+        /// <summary>Gets the port power collection.</summary>
+        IPortPowerCollection PortPowerCollection { get; }
+
+        /// <summary>Gets the start.</summary>
+        double Start { get; }
+
+        /// <summary>Gets the stop.</summary>
+        double Stop { get; }
     }
 
     /// <summary>Public contract of the linear power sweep.</summary>
@@ -94,6 +138,24 @@ namespace ObneTec.Sweep
 
         /// <summary>Gets the num power points decr.</summary>
         Int32 NumPowerPointsDecr { get; }
+
+        /// <summary>Gets or sets the frequency used.</summary>
+        double FrequencyUsed { get; set; }
+
+        /// <summary>Gets or sets the num points.</summary>
+        Int32 NumPoints { get; set; }
+
+        /// <summary>Gets the power sweep port power collection.</summary>
+        IPowerSweepPortPowerCollection PowerSweepPortPowerCollection { get; }
+
+        /// <summary>Gets the all port in single power.</summary>
+        bool AllPortInSinglePower { get; }
+
+        /// <summary>Gets the freq index list.</summary>
+        List<int> FreqIndexList { get; }
+
+        /// <summary>Gets the freq list.</summary>
+        List<double> FreqList { get; }
     }
 
     /// <summary>Public contract of the log frequency sweep.</summary>
@@ -104,5 +166,10 @@ namespace ObneTec.Sweep
     /// <summary>Public contract of the sweep.</summary>
     public interface ISweep
     {
+        /// <summary>Gets the sweep start.</summary>
+        double Start { get; }
+
+        /// <summary>Gets the sweep stop.</summary>
+        double Stop { get; }
     }
 }

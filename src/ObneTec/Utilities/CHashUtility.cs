@@ -9,6 +9,11 @@ namespace ObneTec.Utilities
     public class Constants
     {
         /// <summary>
+        /// Name of the encrypted license file in the serialization path.
+        /// </summary>
+        public const string LICENSE_FILE = "License.dat";
+
+        /// <summary>
         /// Outcome of a hash comparison.
         /// </summary>
         public enum Result

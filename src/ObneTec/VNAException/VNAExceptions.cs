@@ -43,6 +43,13 @@ namespace ObneTec.VNAException
             Source = source;
         }
 
+        /// <summary>Creates the exception with its error code and message.</summary>
+        public VNASystemException(ExceptionEnum errorCode, string message)
+            : base(message)
+        {
+            ErrorCode = errorCode;
+        }
+
         /// <summary>The error code.</summary>
         public ExceptionEnum ErrorCode { get; private set; }
     }

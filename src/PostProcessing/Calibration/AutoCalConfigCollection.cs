@@ -22,7 +22,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 
         #region IAutoCalConfigColl Members
 
-        IAutoCalParams IAutoCalConfigColl.this[CalXConfig key]
+        public IAutoCalParams this[CalXConfig key]
         {
             get
             {

@@ -52,7 +52,34 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             /// <summary>
             /// Combines four clear steps; 0x0001 | 0x0002 | 0x0010 | 0x0020 gives 0x0033.
             /// </summary>
-            RestartAction                  = ClearBitCompletedFlags | ClearBitNeededFlags | ClearCalInitiated | ClearCalMeasurementTable
+            RestartAction                  = ClearBitCompletedFlags | ClearBitNeededFlags | ClearCalInitiated | ClearCalMeasurementTable,
+            /// <summary>
+            /// Action N is bit N-1, as DecimalToFlag numbers them.
+            /// </summary>
+            None                           = Clear,
+            Action1                        = 0x0001,
+            Action5                        = 0x0010,
+            Action6                        = 0x0020,
+            /// <summary>
+            /// Requests with no step in CheckNeededAction; the eight spare bits are shared by kind.
+            /// </summary>
+            IsRFCalParameter               = 0x0100,
+            Cal_CalExist                   = 0x0200,
+            Cal_NeedNewPerformCalWithNoGeneration = 0x0200,
+            Cal_CalType                    = 0x0400,
+            Cal_CalMethod                  = 0x0400,
+            Cal_LineType                   = 0x0400,
+            Cal_ErrCorrectionAttn          = 0x0800,
+            SendThruConfig                 = 0x1000,
+            SendIncl                       = 0x1000,
+            StopSweep                      = 0x2000,
+            StartSweep                     = 0x2000,
+            ClearData                      = 0x2000,
+            CalConfigChanged               = 0x4000,
+            CalOnManualParams              = 0x4000,
+            NeedCalActionSet               = 0x4000,
+            InterpolateMeasureMath         = 0x8000,
+            NeedInterpolateCal             = 0x8000
         }
 
         public CalActionBitField(ActionFlag flg) 

@@ -761,7 +761,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration {
                 throw fileEx;
             }
             finally {
-                if (SysCtrl.IsValroLixCtrl) {
+                if (SysCtrl.IsNiDeviceCtrl) {
                     SysCtrl.InformClientOfDisplayMessage("Complete loaded " + nFile + " files.", MTEnum.DisplayInfoType.MSG_TYPE_MSG);
                 }
                 else {

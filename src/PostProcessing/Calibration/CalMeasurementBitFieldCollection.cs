@@ -17,6 +17,18 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     private List<CalMeasurementBitField> bitList;
 
     /// <summary>
+    /// Positions in the collection: one bit field per port, the forward side first.
+    /// </summary>
+    public enum Index
+    {
+      FwdRef = 0,
+      RevRef = 1,
+      FwdIso = 2,
+      RevIso = 3,
+      Open = FwdRef
+    }
+
+    /// <summary>
     /// The list starts empty with capacity 2. Count is 0, and the indexer throws until items are
     /// added.
     /// </summary>

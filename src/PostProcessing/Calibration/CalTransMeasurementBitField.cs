@@ -68,6 +68,17 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         }
 
         /// <summary>
+        /// Clears every bit.
+        /// </summary>
+        public void ClearField()
+        {
+            lock (this)
+            {
+                mask = 0;
+            }
+        }
+
+        /// <summary>
         /// Clears the bits of flg.
         /// </summary>
         public void SetOff(Flag flg)
@@ -92,6 +103,14 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         public bool AnyOn(Flag flg)
         {
             return (mask & (ulong)flg) != 0;
+        }
+
+        /// <summary>
+        /// True if any bit of bits is set.
+        /// </summary>
+        public bool AnyOn(ulong bits)
+        {
+            return (mask & bits) != 0;
         }
 
         /// <summary>

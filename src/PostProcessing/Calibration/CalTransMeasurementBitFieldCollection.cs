@@ -16,6 +16,14 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// </summary>  
     private List<CalTransMeasurementBitField> bitList;
 
+    /// <summary>
+    /// Positions in the collection.
+    /// </summary>
+    public enum Index
+    {
+      Fwd = 0
+    }
+
     public CalTransMeasurementBitFieldCollection()
     {
       // The list starts empty with capacity 2, so the indexer throws until items are added.

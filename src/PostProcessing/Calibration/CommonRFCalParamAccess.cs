@@ -3650,7 +3650,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 else
                 {
                     IObjectFactory objectFactory = RootFactory.Instance.GetFactory(string.Empty);
-                    IntMTE.NIVNAModel nivnaModel = objectFactory.GetNIVNAModel();
+                    IntMTE.NIVNAModel nivnaModel = (IntMTE.NIVNAModel)objectFactory.GetRENROTIXModel();
                     if (nivnaModel == IntMTE.NIVNAModel.NiVNA2002)
                     {
                         return highSensitivity;
@@ -3676,7 +3676,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 else
                 {
                     IObjectFactory objectFactory = RootFactory.Instance.GetFactory(string.Empty);
-                    IntMTE.NIVNAModel nivnaModel = objectFactory.GetNIVNAModel();
+                    IntMTE.NIVNAModel nivnaModel = (IntMTE.NIVNAModel)objectFactory.GetRENROTIXModel();
                     if (nivnaModel == IntMTE.NIVNAModel.NiVNA2002)
                     {
                         highSensitivity = value;

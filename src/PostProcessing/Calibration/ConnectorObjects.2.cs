@@ -172,7 +172,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// Represents the base class for a port used in calibration.
     /// </summary>
     [Serializable]
-    abstract class CalPort : ICalPort, ISerializable
+    abstract class CalPortBase : ICalPort, ISerializable
     {
         #region ICalPort Members
 
@@ -192,11 +192,11 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         }
 
         /// <summary>
-        /// Creates an CalPort object that contains the information needed to
+        /// Creates a CalPortBase object that contains the information needed to
         /// calibrate the port.
         /// </summary>
         /// <param name="cStruct"></param>
-        public CalPort(IICommonRFCalParamAccess cStruct)
+        public CalPortBase(IICommonRFCalParamAccess cStruct)
         {
             commonStruct = cStruct;        
         }
@@ -205,7 +205,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         /// commonStruct is not part of the saved data and stays null after this constructor. The
         /// owning collection must call AssignCommonStruct.
         /// </summary>
-        protected CalPort(SerializationInfo info, StreamingContext context)
+        protected CalPortBase(SerializationInfo info, StreamingContext context)
         {
             try
             {
@@ -459,7 +459,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// Represents a port for use when calibrating with a SOLX calibration kit.
     /// </summary>
     [Serializable]
-    class SOLXCalPort : CalPort, ISOLXCalPort, ISerializable
+    class SOLXCalPort : CalPortBase, ISOLXCalPort, ISerializable
     {
         private ISOLXConnector connector;
 
@@ -910,7 +910,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// Represents a port to be used when calibrating with an Electronic Calibration kit.
     /// </summary>
     [Serializable]
-    class ACCalPort : CalPort, IACCalPort, ISerializable
+    class ACCalPort : CalPortBase, IACCalPort, ISerializable
     {
         private IACConnector connector;
         private LoadSelection loadSelection = LoadSelection.LoadTypeFixed;

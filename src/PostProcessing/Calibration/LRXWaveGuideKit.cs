@@ -77,7 +77,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {
             try
             {
-                base.InitializeFromClone(clone);
+                base.InitializeFromClone((WaveGuideKit)clone);
 
                 this.id = clone.KitId;
 

@@ -126,6 +126,20 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         }
         #endregion
 
+        #region Cleanup
+        /// <summary>Empties every S-parameter list and the frequency list.</summary>
+        public void CleanAndClear()
+        {
+            foreach (List<FloatComplex> values in list.Values)
+            {
+                values.Clear();
+            }
+            list.Clear();
+            freqlist.Clear();
+            numpoints = 0;
+        }
+        #endregion
+
         #region File reading
         /// <summary>Loads a file and gives the number of frequency points read.</summary>
         public abstract int LoadFile(string filename, ref int numstrings);

@@ -986,7 +986,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 }
                 IRFCalCoefficientCollection calCollA = calA.CoefficientsCollection;
                 List<double> freqList = calCollA.FrequencyList;
-                int numChan = CommonRFStructures.ChanNum;
+                int numChan = (int)CommonRFStructures.ChanNum;
                  
                 // The two-port input is assembled from the channel's current S-parameter buffers,
                 // not from a calibration archive. The active measurement must therefore cover the
@@ -1522,7 +1522,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 }
                 IRFCalCoefficientCollection calCollA = calA.CoefficientsCollection;
                 List<double> freqList = calCollA.FrequencyList;
-                int numChan = CommonRFStructures.ChanNum;
+                int numChan = (int)CommonRFStructures.ChanNum;
 
                 IS4PData XFile = ConstructS4PFile(freqList);
                 IMTS2PData pXFile = new MTS2PData(freqList);
@@ -1610,7 +1610,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 }
                 IRFCalCoefficientCollection calCollA = calA.CoefficientsCollection;
                 List<double> freqList = calCollA.FrequencyList;
-                int numChan = CommonRFStructures.ChanNum;
+                int numChan = (int)CommonRFStructures.ChanNum;
 
                 IS4PData XFile = ConstructS4PFile(freqList);
                 IS4PData pXFile = new MTS4PData(freqList);
@@ -1631,8 +1631,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     lastTypePerformed = NtwkExtractionType.TYPE_G;
                     // Type G writes four-port .s4p files. These are saved through SaveS4PFiles,
                     // not through any S2P save.
-                    pXFile.writesFile(1, SysCtrl.SystemPath.TempPath + @"ntwkExtractPX.s4p");
-                    pYFile.writesFile(1, SysCtrl.SystemPath.TempPath + @"ntwkExtractPY.s4p");
+                    pXFile.WriteFile(1, SysCtrl.SystemPath.TempPath + @"ntwkExtractPX.s4p");
+                    pYFile.WriteFile(1, SysCtrl.SystemPath.TempPath + @"ntwkExtractPY.s4p");
                     
                     fileExist = true;   //Set flag so it allows user to save.
                 }

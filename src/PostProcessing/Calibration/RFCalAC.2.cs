@@ -45,9 +45,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 
 				// Generate indexers for power, segment and other calibration kit cal log indices
 				if (m_eCalMode == CalMode.SINGLE_PORT_TEST_SET_EQUIP || m_eCalMode == CalMode.SINGLE_PORT_NO_TEST_SET_EQUIP)
-					CommonRFStructures.GenerateCalLists(CalType, m_eSinglePortCalPort);				
+					CommonRFStructures.GenerateCalLists(CalType, HelperFunctions.ConvertPortNumToCalPort(m_eSinglePortCalPort));				
 				else
-					CommonRFStructures.GenerateCalLists(ChannelComponents.TrCalibrator.AutoCalConfigColl[m_eActiveCalConfig].CalType, m_eActiveTransmissionPorts);
+					CommonRFStructures.GenerateCalLists(ConvertToCalType(ChannelComponents.TrCalibrator.AutoCalConfigColl[m_eActiveCalConfig].CalType), HelperFunctions.ConvertTransmissionPortToCalPort(m_eActiveTransmissionPorts));
 
                 // Perform BaseCal
                 SetupCalKit(this.BaseCal);
@@ -81,7 +81,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 		{
 			if (m_CalStepsData != null && m_ActiveCal!=null)
 			{
-				m_CalStepsData.CalType = ChannelComponents.TrCalibrator.AutoCalConfigColl[m_eActiveCalConfig].CalType;
+				m_CalStepsData.CalType = ConvertToCalType(ChannelComponents.TrCalibrator.AutoCalConfigColl[m_eActiveCalConfig].CalType);
 				m_CalStepsData.UseTrueThru = useTrueThru;
 				m_CalStepsData.AutoSense = useAutoSense;
 				
@@ -332,7 +332,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 		/// <param name="status"></param>
 		public void Calibrate(ref bool status)
 		{
-            ChannelComponents.TrCalibrator.SetRFCalState(true); // this is calibration is occurring
+            ChannelComponents.TrCalibrator.InRFCalState = true; // this is calibration is occurring
  
 			// Guards against running the cal twice; cleared again below when the start fails.
 			if (!calcommitted)

@@ -77,11 +77,11 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     {
                         if (m_eCalMode == CalMode.ONE_WAY_SINGLE_PORT || m_eCalMode == CalMode.ONE_WAY_A)
                         {
-                            CommonRFStructures.GenerateCalLists(CalType, m_eSinglePortCalPort);
+                            CommonRFStructures.GenerateCalLists(CalType, HelperFunctions.ConvertPortNumToCalPort(m_eSinglePortCalPort));
                         }
                         else
                         {
-                            CommonRFStructures.GenerateCalLists(((RFCalibrator)ChannelComponents.TrCalibrator).AutoCalConfigColl[m_eActiveCalConfig].CalType, m_eActiveTransmissionPorts);
+                            CommonRFStructures.GenerateCalLists(ConvertToCalType(((RFCalibrator)ChannelComponents.TrCalibrator).AutoCalConfigColl[m_eActiveCalConfig].CalType), HelperFunctions.ConvertTransmissionPortToCalPort(m_eActiveTransmissionPorts));
                         }
 
                         ((RFCalibrator)ChannelComponents.TrCalibrator).HandleAutocalCompleteBeforeAssureance();

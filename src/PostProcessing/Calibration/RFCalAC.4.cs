@@ -189,7 +189,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     // CloneSegmentList returns the new total point count through currentNumPoints,
                     // which is stored on the sweep next.
                     HelperFunctions.CloneSegmentList(segSetup.Segments, indexBased.Segments, SegSweepType.INDEX_BASED,
-                        ref currentNumPoints, (SegmentedSweepBase)indexBased, this.SysCtrl.NIVNAModel,
+                        ref currentNumPoints, (SegmentedSweepBase)indexBased, this.SysCtrl.RENROTIXModel,
                         this.ChannelComponents);
 
                     (indexBased as IndexBaseSegmentedSweep).TotalNumPoints = currentNumPoints;
@@ -219,7 +219,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     IFreqBasedSegmentedSweep freqBased = ChannelComponents.LinearSegmentedSweep.FreqBased;
 
                     HelperFunctions.CloneSegmentList(segSetup.Segments, freqBased.Segments, SegSweepType.FREQ_BASED,
-                        ref currentNumPoints, (SegmentedSweepBase)freqBased, this.SysCtrl.NIVNAModel,
+                        ref currentNumPoints, (SegmentedSweepBase)freqBased, this.SysCtrl.RENROTIXModel,
                         this.ChannelComponents);
 
                     (freqBased as FrequencyBaseSegmentedSweep).TotalNumPoints = currentNumPoints;
@@ -257,7 +257,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     }
                 }
                 // Marks the segmented-sweep DSP setup as changed so it is applied again.
-                ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.DSPSegSweepConfig);
+                ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.DSPSegSweepConfig);
             }
             catch (Exception e)
             {

@@ -765,7 +765,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         private void CalKitDataInForSingleton(Rendalor.Calibration.BaseCal cal)
         {
             //Load one
-            CalPort calPort = LRXSubSetCollections.ThreePortSingleEndedPort;
+            CalPort calPort = HelperFunctions.ConvertPortNumToCalPort(LRXSubSetCollections.ThreePortSingleEndedPort);
             IShortModel shortModel = LRXSubSetCollections.SingletonSetup.ShortModel;
             IOpenModel openModel = LRXSubSetCollections.SingletonSetup.OpenModel;
             if (LRXSubSetCollections.SingletonSetup.ReflectType == LRXSingletonReflectType.Short)

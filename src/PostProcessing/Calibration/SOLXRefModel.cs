@@ -1,7 +1,7 @@
 using System;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
-using ObneTec.PostProcessing.Calibration.CalKitConst;
+using static ObneTec.PostProcessing.Calibration.CalKitConst;
 using ObneTec.VNAException;
 using System.Runtime.Serialization;
 using System.Security.Permissions;

@@ -114,7 +114,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {
             try
             {
-                base.InitializeFromClone(clone);
+                base.InitializeFromClone((WaveGuideKit)clone);
                 kitId = clone.KitId;
                 ((OpenModel) open).InitializeFromClone(clone.OpenModel);
                 ((SimplifiedLoadModel) load).InitializeFromClone(clone.LoadModel);

@@ -13,7 +13,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// which are the only available doubptcalibrations available for SX SSLT calibration
     /// </summary>
     [Serializable]
-    internal class SSLTCalPort : CalPort, ISSLTCalPort
+    internal class SSLTCalPort : CalPortBase, ISSLTCalPort
     {
         ISSLTConnector connector;
         LoadType loadType;
@@ -114,7 +114,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             }
         }
 
-        internal IRFCalibrator Calibrator
+        internal ObneTec.PostProcessing.IRFCalibrator Calibrator
         {
             get { return this.commonStruct.Parent; }
         }

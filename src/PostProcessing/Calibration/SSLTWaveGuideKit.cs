@@ -102,7 +102,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {
             try
             {
-                base.InitializeFromClone(clone);
+                base.InitializeFromClone((WaveGuideKit)clone);
                 kitId = clone.KitId;
                 short2OffsetLength = clone.Short2OffsetLength;
                 ((SimplifiedLoadModel) load).InitializeFromClone(clone.LoadModel);

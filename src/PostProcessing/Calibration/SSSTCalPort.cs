@@ -564,7 +564,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// Stores data associated with SSST calibration
     /// </summary>
     [Serializable]
-    internal class SSSTCalPort : CalPort, ISSSTCalPort, ICalPort
+    internal class SSSTCalPort : CalPortBase, ISSSTCalPort, ICalPort
     {
         #region Constructors
         /// <summary>
@@ -646,7 +646,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         /// <summary>
         /// Calerator this port belongs to
         /// </summary>
-        internal IRFCalibrator Calibrator { get { return CommonStruct.Parent; } }
+        internal ObneTec.PostProcessing.IRFCalibrator Calibrator { get { return CommonStruct.Parent; } }
 
         public MTEnum.ResponseCalType ResponseType
         {
@@ -657,7 +657,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 // the value is unchanged. It casts Parent to RFCalibrator, so any other parent
                 // type throws.
                 responseType = value;
-                ((RFCalibrator)CommonStruct.Parent).SetActionNeeded(Validation.MainValidator.AccessNeeded.CalKitSelection);
+                ((RFCalibrator)CommonStruct.Parent).SetActionNeeded(PortCalState.PortCalStateMustVerify);
             }
         } private MTEnum.ResponseCalType responseType = MTEnum.ResponseCalType.Both;
         #endregion

@@ -76,7 +76,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     {
       try
       {
-        for (int i = (int)CalKitConst.SSSTConnectorId.W1; i <= (int)Enum.GetValues(typeof(CalKitConst.SSSTCoaxialConnectorId)).GetValue(Enum.GetValues(typeof(CalKitConst.SSSTCoaxialConnectorId)).Length - 1); ++i)
+        for (int i = (int)CalKitConst.SSSTConnectorId.W1; i <= (int)CalKitConst.SSSTConnectorId.D800; ++i)
         {
           ((SSSTCoaxRefModelKit)kits[(CalKitConst.SSSTConnectorId)i]).InitializeFromClone(clone[(CalKitConst.SSSTConnectorId)i]);
         }

@@ -74,7 +74,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     {
       try
       {
-        for (int i = (int)CalKitConst.SSSTConnectorId.T1; i <= (int)Enum.GetValues(typeof(CalKitConst.SSSTMicrostripConnectorId)).GetValue(Enum.GetValues(typeof(CalKitConst.SSSTMicrostripConnectorId)).Length - 1); ++i)
+        for (int i = (int)CalKitConst.SSSTConnectorId.T1; i <= (int)CalKitConst.SSSTConnectorId.T3; ++i)
         {
           ((SSSTMicrostripRefModelKit)kits[(CalKitConst.SSSTConnectorId)i]).InitializeFromClone(clone[(CalKitConst.SSSTConnectorId)i]);
         }

@@ -96,7 +96,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             try
             {
             
-                base.InitializeFromClone(clone);
+                base.InitializeFromClone((WaveGuideKit)clone);
                 this.id = clone.KitId;
                 short2OffsetLength = clone.Short2OffsetLength;
                 short3OffsetLength = clone.Short3OffsetLength;

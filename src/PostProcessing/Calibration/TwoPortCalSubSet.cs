@@ -145,7 +145,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                         //Internal 4 port calb does not exist - rather like 
                         //old scpi command maintaining two cal types - one for cala and one for calb
                         if (!SysConfig.IsExternalPortsTestSetOn)
-                            commonStruct.SetMainCalType(calType, false);
+                            commonStruct.SetMainCalType(HelperFunctions.ConvertTwoPortCalTypeToCalType(calType), false);
                     }
                     // Every type change with a parent marks the calibration as changed, even if
                     // the value is the same.

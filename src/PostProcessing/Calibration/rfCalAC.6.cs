@@ -6,7 +6,6 @@ using ObneTec.PostProcessing.Calibration;
 using ObneTec.Utilities;
 using CenterSpace.NMath.Core;
 using static VallaLio.Impl.MtELWrapper;
-using static ObneTec.MTEnum.ACType;
 using static ObneTec.MTEnum.SparamTableEnum;
 using static ObneTec.MTEnum.TraceEnum;
 
@@ -40,13 +39,13 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {
             switch (ACBoxType)
             {
-                case TopShelf:
-                case TopShelfRevB:
-                case RFxml:
+                case ACType.TopShelf:
+                case ACType.TopShelfRevB:
+                case ACType.RFxml:
                     doTopShelfcharacterizationstep(stepnumber);
                     break;
-                case TopShelfMF:
-                case TopShelfMFRevB:
+                case ACType.TopShelfMF:
+                case ACType.TopShelfMFRevB:
                     doTradcharacterizationstep(stepnumber);
                     break;
                 default:
@@ -380,13 +379,13 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {
             switch (ACBoxType)
             {
-                case TopShelf:
-                case TopShelfRevB:
-                case RFxml:
+                case ACType.TopShelf:
+                case ACType.TopShelfRevB:
+                case ACType.RFxml:
                     doTopShelfpostcharacterizationstep();
                     break;
-                case TopShelfMF:
-                case TopShelfMFRevB:
+                case ACType.TopShelfMF:
+                case ACType.TopShelfMFRevB:
                     doTradpostcharacterizationstep();
                     break;
             }
@@ -683,7 +682,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             // Only TopShelfMF is flagged as having an assurance block. TopShelfMFRevB is also
             // routed through the Trad path and writes Assurance data in the AcT4xx step, but its
             // flag is set to false here.
-            if (ACBoxType == TopShelfMF)
+            if (ACBoxType == ACType.TopShelfMF)
             {
                 characterization.hasassurance = true;
             }

@@ -1,4 +1,5 @@
 // Interfaces of ObneTec.PostProcessing.Calibration: cal base.
+using CenterSpace.NMath.Core;
 using ObneTec.MTEnum;
 using ObneTec.Sweep;
 using System;
@@ -9,11 +10,15 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the cal measurement.</summary>
     public interface ICalMeasurement
     {
+        /// <summary>Gets or sets the is done.</summary>
+        bool IsDone { get; set; }
     }
 
     /// <summary>Public contract of the cal measurement collection.</summary>
     public interface ICalMeasurementCollection
     {
+        /// <summary>Gets the measurement.</summary>
+        IDictionary<MTEnum.CalPort, ICalMeasurement> Measurement { get; }
     }
 
     /// <summary>Public contract of the cal port.</summary>
@@ -24,11 +29,75 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the cal port used.</summary>
     public interface ICalPortUsed
     {
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Gets or sets the item at the given key.</summary>
+        bool this[MTEnum.PortNumberEnum key] { get; set; }
     }
 
     /// <summary>Public contract of the common RF cal params.</summary>
     public interface ICommonRFCalParams
     {
+        /// <summary>Gets or sets the BB wave setup.</summary>
+        ObneTec.IBBWaveCalSetup BBWaveSetup { get; set; }
+
+        /// <summary>Gets or sets the cal method.</summary>
+        ObneTec.MTEnum.CalMethod CalMethod { get; set; }
+
+        /// <summary>Gets or sets the cal points.</summary>
+        int CalPoints { get; set; }
+
+        /// <summary>Gets or sets the cal sweep type.</summary>
+        ObneTec.MTEnum.SweepTypeEnum CalSweepType { get; set; }
+
+        /// <summary>Gets or sets the cal type.</summary>
+        ObneTec.MTEnum.CalType CalType { get; set; }
+
+        /// <summary>Gets or sets the cw frequency.</summary>
+        double CwFrequency { get; set; }
+
+        /// <summary>Gets or sets the cw mode.</summary>
+        bool CwMode { get; set; }
+
+        /// <summary>Gets or sets the is port used in cal.</summary>
+        ObneTec.PostProcessing.Calibration.ICalPortUsed IsPortUsedInCal { get; set; }
+
+        /// <summary>Gets or sets the line type.</summary>
+        ObneTec.MTEnum.LineType LineType { get; set; }
+
+        /// <summary>Gets or sets the multiple src setup.</summary>
+        ObneTec.IMsCalSetup MultipleSrcSetup { get; set; }
+
+        /// <summary>Gets or sets the port selection.</summary>
+        ObneTec.MTEnum.CalPort PortSelection { get; set; }
+
+        /// <summary>Gets or sets the power sweep setup.</summary>
+        ObneTec.IRFPowerSweepPortPowerCollection PowerSweepSetup { get; set; }
+
+        /// <summary>Gets or sets the rcvr config.</summary>
+        ObneTec.MTEnum.AppConfigType RcvrConfig { get; set; }
+
+        /// <summary>Gets or sets the ref impedance.</summary>
+        double RefImpedance { get; set; }
+
+        /// <summary>Gets or sets the start frequency.</summary>
+        double StartFrequency { get; set; }
+
+        /// <summary>Gets or sets the stop frequency.</summary>
+        double StopFrequency { get; set; }
+
+        /// <summary>Gets or sets the TFR cal sub sets.</summary>
+        ObneTec.PostProcessing.Calibration.ITFRCalSubSetCollection TFRCalSubSets { get; set; }
+
+        /// <summary>Gets or sets the temp cal points.</summary>
+        int TempCalPoints { get; set; }
+
+        /// <summary>Gets or sets the two port sub sets.</summary>
+        ObneTec.PostProcessing.Calibration.ITwoPortCalSubSetCollection TwoPortSubSets { get; set; }
+
+        /// <summary>Gets the wave guide params.</summary>
+        ObneTec.PostProcessing.Calibration.IWaveguideModel WaveGuideParams { get; }
     }
 
     /// <summary>Public contract of the connector.</summary>
