@@ -28,6 +28,10 @@ namespace Example
                 ManualResetEvent swept = new ManualResetEvent(false);
                 channel.FinalDataEndOfSweepEvent += (sender, e) => swept.Set();
                 system.StartSystem();
+                // The caller ends the initialization phase and commits channel 1's setup: then the
+                // state machine sends it to the instrument and the channel sweeps.
+                system.InitializationPhase = false;
+                channel.CurrentApplication.Commit();
 
                 ITransmissionReflection tr = channel.TransmisionReflection;
                 ILinearFrequencySweep sweep = tr.LinearFrequencySweep;

@@ -311,7 +311,7 @@ namespace VallaLio.Impl
         {
             segment.FailedSegmentIndexes.Clear();
             segment.IsTestPass = true;
-            float step = (segment.Y2 - segment.Y1) / segment.SegmentIndexes.Count;
+            float step = segment.SegmentIndexes.Count > 1 ? (segment.Y2 - segment.Y1) / (segment.SegmentIndexes.Count - 1) : 0;
             float limit = segment.Y1;
             foreach (LimitPoint point in segment.SegmentIndexes)
             {

@@ -456,9 +456,9 @@ namespace VallaLio.Impl
         this.IsTestPass = true;
       }
 
-      // The limit rises linearly from Y1 by (Y2 - Y1) / Count per point. For example, Y1 = 0, Y2 =
-      // 10 and 5 points give limits 0, 2, 4, 6, 8, so the last point is tested one step below Y2.
-      float limitstep = (Y2 - Y1)/SegmentIndexes.Count; //our step between points
+      // The limit rises linearly from Y1 at the first point to Y2 at the last. For example, Y1 = 0,
+      // Y2 = 10 and 5 points give limits 0, 2.5, 5, 7.5, 10.
+      float limitstep = SegmentIndexes.Count > 1 ? (Y2 - Y1)/(SegmentIndexes.Count - 1) : 0; //our step between points
       float limit = Y1; //start with limit 1
       // SegmentIndexes must be set beforehand, and each point index must be valid in
       // finalData.RealValues.

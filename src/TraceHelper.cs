@@ -19,6 +19,12 @@ namespace VallaLio.Impl
     /// </summary>
     class TraceHelper
     {                
+        /// <summary>
+        /// One name per graph type, indexed by its value (the enum also holds aliases).
+        /// </summary>
+        private static readonly string[] GraphTypeString = Enumerable.Range(0, Enum.GetValues(typeof(GraphTypeEnum)).Cast<int>().Max() + 1)
+            .Select(v => Enum.GetName(typeof(GraphTypeEnum), v) ?? string.Empty).ToArray();
+
         private Trace parent;
         internal Trace Parent
         {
@@ -1301,7 +1307,7 @@ namespace VallaLio.Impl
                 w.WriteStartAttribute("Graphtype");
                 // The graph type is saved by its name in GraphTypeString. ParseFormattedDataFile
                 // finds it again by its position in that array.
-                w.WriteValue(Enum.GetNames(typeof(GraphTypeEnum))[(Int32)Parent.GraphType]);
+                w.WriteValue(GraphTypeString[(Int32)Parent.GraphType]);
                 w.WriteEndAttribute();
                 w.WriteStartAttribute("NumPoints");
                 w.WriteValue(ZInt52);
@@ -1648,9 +1654,9 @@ namespace VallaLio.Impl
                     reader.ReadToFollowing("DataFile");
                     string gt =reader.GetAttribute("Graphtype");
                     int i;
-                    for (i = 0; i < Enum.GetNames(typeof(GraphTypeEnum)).Length; i++)
+                    for (i = 0; i < GraphTypeString.Length; i++)
                     {
-                        if (Enum.GetNames(typeof(GraphTypeEnum))[i].CompareTo(gt) == 0)
+                        if (GraphTypeString[i].CompareTo(gt) == 0)
                         {
                             break;
                         }

@@ -367,11 +367,14 @@ namespace VallaLio.Impl
                 // same lock never sees it empty or half built.
                 lock (this.PostProcessingController.ProcessingList)
                 {
-                    // Order is the processing order: s-parameter processing, receiver calibration,
-                    // RF calibration, reference plane, then traces.
+                    // Order is the processing order: s-parameter processing, receiver calibration
+                    // (Krakatoa only), RF calibration, reference plane, then traces.
                     this.PostProcessingController.ProcessingList.Clear();
                     PostProcessingController.ProcessingList.Add(this.sparameterProcessing);
-                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RcvrCalModule);
+                    if (this.RcvrCalModule != null)
+                    {
+                        PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RcvrCalModule);
+                    }
                     PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RFCalibrator);
                     PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.referencePlane);
                     PostProcessingController.ProcessingList.Add(this.tracesPostProcessing);

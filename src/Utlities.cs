@@ -69,9 +69,9 @@ namespace VallaLio.Impl
             try
             {
                 basePath = System.Windows.Forms.Application.StartupPath;
-                int index = basePath.LastIndexOf(@"\");
+                int index = basePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 
-                // A start path with no backslash returns null for every constant, including those
+                // A start path with no separator returns null for every constant, including those
                 // that do not use the start path.
                 if (index != -1)
                 {

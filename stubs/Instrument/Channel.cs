@@ -19,6 +19,11 @@ namespace AC_Ham
         /// <summary>Starts a function.</summary>
         public DspConst.STATUS_TYPE Start(DspConst.START_FUNCTION function)
         {
+            if (function == DspConst.START_FUNCTION.USER_SELF_TEST || function == DspConst.START_FUNCTION.POWER_ON_SELF_TEST)
+            {
+                Device.RunSelfTest(null);
+                return DspConst.STATUS_TYPE.OK;
+            }
             Device.Start();
             return DspConst.STATUS_TYPE.OK;
         }

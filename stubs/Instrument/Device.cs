@@ -1,7 +1,8 @@
-// Stand-in for the instrument itself: a simulated two-port device with a 6 dB attenuator on a 10 cm line between the ports.
+// Stand-in for the instrument itself: a simulated two-port device with a 6 dB attenuator on a 10 cm line between the ports, seen through the port couplers' errors.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Numerics;
 using System.Runtime.InteropServices;
 using System.Threading;
 using AC_IntCommonInterfaces;
@@ -197,16 +198,18 @@ namespace AC_Ham
             head.SweepCount = sweepCount;
             Write(m, header);
             Write(m, head);
-            const double attenuation = 0.5;      // 6 dB
+            PortTermination port1 = SimulatedBench.Port1;
+            double attenuation = port1 == PortTermination.Device ? 0.5 : 0;      // 6 dB; nothing passes with a standard on port 1
             const double delay = 0.1 / 3e8 / 0.7;
             for (int i = 0; i < points; i++)
             {
                 double phase = -2 * Math.PI * FrequencyAt(i) * delay;
-                double reflect = 0.05 * Math.Sqrt(FrequencyAt(i) / 1e10);
+                Complex dut = Complex.FromPolarCoordinates(0.05 * Math.Sqrt(FrequencyAt(i) / 1e10), 2 * phase);
+                Complex g1 = port1 == PortTermination.Open ? Complex.One : port1 == PortTermination.Short ? -Complex.One : port1 == PortTermination.Load ? Complex.Zero : dut;
                 DspConst.TRACE_PER_POINT p = new DspConst.TRACE_PER_POINT();
                 DspConst.CMPLX incident = new DspConst.CMPLX { real = 1f, imag = 0f };
                 DspConst.CMPLX through = new DspConst.CMPLX { real = (float)(attenuation * Math.Cos(phase)), imag = (float)(attenuation * Math.Sin(phase)) };
-                DspConst.CMPLX refl = new DspConst.CMPLX { real = (float)(reflect * Math.Cos(2 * phase)), imag = (float)(reflect * Math.Sin(2 * phase)) };
+                DspConst.CMPLX refl = Cmplx(PortErrors(port == DspConst.PORT_NUM_TYPE.PORT1 ? g1 : dut));
                 if (port == DspConst.PORT_NUM_TYPE.PORT1)
                 {
                     p.a1 = incident; p.b1 = refl; p.b2 = through;
@@ -223,6 +226,18 @@ namespace AC_Ham
             {
                 handler(this, new TraceDataEventArgs { channelIndex = default(DspConst.CHANNEL_TYPE), byteData = m.ToArray() });
             }
+        }
+
+        /// <summary>Raw reflection a port reports for a true reflection g: directivity, source match and tracking of its coupler.</summary>
+        private static Complex PortErrors(Complex g)
+        {
+            Complex ed = new Complex(0.03, -0.02), es = new Complex(0.08, 0.05), er = new Complex(0.92, -0.15);
+            return ed + er * g / (1 - es * g);
+        }
+
+        private static DspConst.CMPLX Cmplx(Complex c)
+        {
+            return new DspConst.CMPLX { real = (float)c.Real, imag = (float)c.Imaginary };
         }
 
         private static void Write<T>(Stream s, T value) where T : struct

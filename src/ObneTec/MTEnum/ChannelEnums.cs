@@ -55,7 +55,7 @@ namespace ObneTec.MTEnum
         /// <summary>CHANNEL_1.</summary>
         CHANNEL_1 = 0,
         /// <summary>Form1.</summary>
-        Form1 = 0,
+        Form1 = 1,
         /// <summary>One.</summary>
         One = 0,
         /// <summary>Port1.</summary>
@@ -147,11 +147,11 @@ namespace ObneTec.MTEnum
         /// <summary>tsenmChannelSixteen.</summary>
         tsenmChannelSixteen = 15,
         /// <summary>Count.</summary>
-        Count = 16,
+        Count = 1,
         /// <summary>MaxNumOfChannel.</summary>
-        MaxNumOfChannel = 16,
+        MaxNumOfChannel = 1,
         /// <summary>NumberChannelMax.</summary>
-        NumberChannelMax = 16,
+        NumberChannelMax = 1,
         /// <summary>All.</summary>
         All = 17,
         /// <summary>Both.</summary>
@@ -173,7 +173,7 @@ namespace ObneTec.MTEnum
         /// <summary>ServiceChannel.</summary>
         ServiceChannel = 26,
         /// <summary>System.</summary>
-        System = 27,
+        System = 1,
         /// <summary>UNAVAILABLE_CHANNEL.</summary>
         UNAVAILABLE_CHANNEL = 28
     }
@@ -705,7 +705,7 @@ namespace ObneTec.MTEnum
         /// <summary>port2.</summary>
         port2 = 1,
         /// <summary>PORT_1.</summary>
-        PORT_1 = 1,
+        PORT_1 = 0,
         /// <summary>Port_2.</summary>
         Port_2 = 1,
         /// <summary>PORT_B.</summary>
@@ -741,7 +741,7 @@ namespace ObneTec.MTEnum
         /// <summary>port3.</summary>
         port3 = 2,
         /// <summary>PORT_2.</summary>
-        PORT_2 = 2,
+        PORT_2 = 1,
         /// <summary>Port_3.</summary>
         Port_3 = 2,
         /// <summary>PortC.</summary>
@@ -767,7 +767,7 @@ namespace ObneTec.MTEnum
         /// <summary>port4.</summary>
         port4 = 3,
         /// <summary>PORT_3.</summary>
-        PORT_3 = 3,
+        PORT_3 = 2,
         /// <summary>PORT_FOUR.</summary>
         PORT_FOUR = 3,
         /// <summary>PortD.</summary>
@@ -777,7 +777,7 @@ namespace ObneTec.MTEnum
         /// <summary>testPortFour.</summary>
         testPortFour = 3,
         /// <summary>PORT_4.</summary>
-        PORT_4 = 4,
+        PORT_4 = 3,
         /// <summary>PORT_E.</summary>
         PORT_E = 4,
         /// <summary>PortE.</summary>
@@ -805,7 +805,7 @@ namespace ObneTec.MTEnum
         /// <summary>Empty.</summary>
         Empty = 14,
         /// <summary>Invalid.</summary>
-        Invalid = 15,
+        Invalid = 24,
         /// <summary>MULTI_PORT.</summary>
         MULTI_PORT = 16,
         /// <summary>NO_PORT.</summary>

@@ -1915,29 +1915,29 @@ namespace ObneTec.MTEnum
         /// <summary>sc_thr1.</summary>
         sc_thr1,
         /// <summary>Table_0.</summary>
-        Table_0,
+        Table_0 = 0,
         /// <summary>Table_1.</summary>
-        Table_1,
+        Table_1 = 1,
         /// <summary>Table_2.</summary>
-        Table_2,
+        Table_2 = 2,
         /// <summary>Table_3.</summary>
-        Table_3,
+        Table_3 = 3,
         /// <summary>Table_4.</summary>
-        Table_4,
+        Table_4 = 4,
         /// <summary>Table_5.</summary>
-        Table_5,
+        Table_5 = 5,
         /// <summary>Table_6.</summary>
-        Table_6,
+        Table_6 = 6,
         /// <summary>Table_7.</summary>
-        Table_7,
+        Table_7 = 7,
         /// <summary>Table_8.</summary>
-        Table_8,
+        Table_8 = 8,
         /// <summary>Table_9.</summary>
-        Table_9,
+        Table_9 = 9,
         /// <summary>Table_10.</summary>
-        Table_10,
+        Table_10 = 10,
         /// <summary>Table_11.</summary>
-        Table_11,
+        Table_11 = 11,
         /// <summary>SCBcorrected.</summary>
         SCBcorrected
     }

@@ -91,6 +91,12 @@ namespace ObneTec.MTEnum
     /// <summary>The application values.</summary>
     public enum ApplicationEnum
     {
+        /// <summary>TransmissionReflection.</summary>
+        TransmissionReflection,
+        /// <summary>TRANSMISSION_REFLECTION.</summary>
+        TRANSMISSION_REFLECTION = TransmissionReflection,
+        /// <summary>TransmissonReflection.</summary>
+        TransmissonReflection = TransmissionReflection,
         /// <summary>Actual.</summary>
         Actual,
         /// <summary>Attenuator.</summary>
@@ -159,12 +165,6 @@ namespace ObneTec.MTEnum
         transmission,
         /// <summary>TRANSMISSION.</summary>
         TRANSMISSION,
-        /// <summary>TRANSMISSION_REFLECTION.</summary>
-        TRANSMISSION_REFLECTION,
-        /// <summary>TransmissionReflection.</summary>
-        TransmissionReflection,
-        /// <summary>TransmissonReflection.</summary>
-        TransmissonReflection,
         /// <summary>Unknown.</summary>
         Unknown,
         /// <summary>VallaTix.</summary>

@@ -5,8 +5,12 @@ namespace ObneTec.MTEnum
     /// <summary>The channel sub channel layout values.</summary>
     public enum ChannelSubChannelLayoutEnum
     {
+        /// <summary>None.</summary>
+        None,
         /// <summary>C1.</summary>
         C1,
+        /// <summary>Overlay1.</summary>
+        Overlay1 = C1,
         /// <summary>C2a.</summary>
         C2a,
         /// <summary>C2b.</summary>
@@ -57,16 +61,12 @@ namespace ObneTec.MTEnum
         Composite,
         /// <summary>FourTraceLinear.</summary>
         FourTraceLinear,
-        /// <summary>LayoutMax.</summary>
-        LayoutMax,
-        /// <summary>None.</summary>
-        None,
-        /// <summary>Overlay1.</summary>
-        Overlay1,
         /// <summary>SingleChannelMode.</summary>
         SingleChannelMode,
         /// <summary>SingleTraceRectangular.</summary>
-        SingleTraceRectangular
+        SingleTraceRectangular,
+        /// <summary>LayoutMax.</summary>
+        LayoutMax
     }
 
     /// <summary>The conv mode values.</summary>
@@ -242,8 +242,6 @@ namespace ObneTec.MTEnum
         Data_Impedance_in_DB,
         /// <summary>Data_Impedance_Smith.</summary>
         Data_Impedance_Smith,
-        /// <summary>Data_Mag.</summary>
-        Data_Mag,
         /// <summary>Data_Magnitude_In_Degrees_Absolute.</summary>
         Data_Magnitude_In_Degrees_Absolute,
         /// <summary>Data_Magnitude_In_Degrees_Relative.</summary>
@@ -290,8 +288,6 @@ namespace ObneTec.MTEnum
         Data_ResponseREImPP10,
         /// <summary>Data_ResponseREImSplit.</summary>
         Data_ResponseREImSplit,
-        /// <summary>DB.</summary>
-        DB,
         /// <summary>DBm.</summary>
         DBm,
         /// <summary>DBPhase.</summary>
@@ -396,8 +392,6 @@ namespace ObneTec.MTEnum
         GReIm,
         /// <summary>Group_Delay.</summary>
         Group_Delay,
-        /// <summary>group_delay.</summary>
-        group_delay,
         /// <summary>Group_Delay_Phase.</summary>
         Group_Delay_Phase,
         /// <summary>GROUPDELAY.</summary>
@@ -408,8 +402,6 @@ namespace ObneTec.MTEnum
         GroupDelayContinuous,
         /// <summary>GroupDelayMeas.</summary>
         GroupDelayMeas,
-        /// <summary>GroupDly_A_Fwd.</summary>
-        GroupDly_A_Fwd,
         /// <summary>GSwpTime.</summary>
         GSwpTime,
         /// <summary>Im_Time.</summary>
@@ -482,8 +474,6 @@ namespace ObneTec.MTEnum
         Lin_Mag_Phase,
         /// <summary>lin_MagPhase.</summary>
         lin_MagPhase,
-        /// <summary>lin_phase.</summary>
-        lin_phase,
         /// <summary>lin_polar_dB.</summary>
         lin_polar_dB,
         /// <summary>lin_polar_lin.</summary>
@@ -538,8 +528,6 @@ namespace ObneTec.MTEnum
         Log_LinearPhase,
         /// <summary>Log_Mag.</summary>
         Log_Mag,
-        /// <summary>log_mag.</summary>
-        log_mag,
         /// <summary>Log_Mag_and_Imag.</summary>
         Log_Mag_and_Imag,
         /// <summary>Log_Mag_and_Phase.</summary>
@@ -562,8 +550,6 @@ namespace ObneTec.MTEnum
         LOGMAG_PHASE,
         /// <summary>logMagKel.</summary>
         logMagKel,
-        /// <summary>logMagLog.</summary>
-        logMagLog,
         /// <summary>LogMagnitude.</summary>
         LogMagnitude,
         /// <summary>LogMagnitudePhase.</summary>
@@ -899,7 +885,21 @@ namespace ObneTec.MTEnum
         /// <summary>ChannelTable.</summary>
         ChannelTable,
         /// <summary>NumGraphTypes.</summary>
-        NumGraphTypes
+        NumGraphTypes,
+        /// <summary>Log magnitude as the conversion names it.</summary>
+        log_mag = DB,
+        /// <summary>Phase as the conversion names it.</summary>
+        lin_phase = Phase,
+        /// <summary>Group delay as the conversion names it.</summary>
+        group_delay = GroupDelay,
+        /// <summary>Group delay as the group delay block names it.</summary>
+        GroupDly_A_Fwd = GroupDelay,
+        /// <summary>Log magnitude as the trace defaults name it.</summary>
+        DB = LogMag,
+        /// <summary>Log magnitude as statistics and marker search name it.</summary>
+        Data_Mag = LogMag,
+        /// <summary>Log magnitude as the min/max search names it.</summary>
+        logMagLog = LogMag
     }
 
     /// <summary>The graph type group values.</summary>
@@ -1105,20 +1105,20 @@ namespace ObneTec.MTEnum
         lsearch,
         /// <summary>Max.</summary>
         Max,
-        /// <summary>Maximum.</summary>
-        Maximum,
         /// <summary>Min.</summary>
         Min,
-        /// <summary>Minimum.</summary>
-        Minimum,
         /// <summary>Normal.</summary>
         Normal,
         /// <summary>Peak.</summary>
         Peak,
-        /// <summary>target.</summary>
-        target,
         /// <summary>Target.</summary>
-        Target
+        Target,
+        /// <summary>Max, as the marker collection names it.</summary>
+        Maximum = Max,
+        /// <summary>Min, as the marker collection names it.</summary>
+        Minimum = Min,
+        /// <summary>Target, as the marker commands name it.</summary>
+        target = Target
     }
 
     /// <summary>The marker target search type values.</summary>
@@ -1257,16 +1257,16 @@ namespace ObneTec.MTEnum
     /// <summary>The statistic range values.</summary>
     public enum StatisticRangeEnum
     {
-        /// <summary>ActiveMktoRef.</summary>
-        ActiveMktoRef,
         /// <summary>AllPtsOnScreen.</summary>
         AllPtsOnScreen,
-        /// <summary>FullSweep.</summary>
-        FullSweep,
-        /// <summary>InMarkerRange.</summary>
-        InMarkerRange,
         /// <summary>RangeDeltaRefToActiveMkr.</summary>
-        RangeDeltaRefToActiveMkr
+        RangeDeltaRefToActiveMkr,
+        /// <summary>All points, as the graph conversion names it.</summary>
+        FullSweep = AllPtsOnScreen,
+        /// <summary>Delta reference to active marker, as the marker collection names it.</summary>
+        InMarkerRange = RangeDeltaRefToActiveMkr,
+        /// <summary>Delta reference to active marker, as the readout names it.</summary>
+        ActiveMktoRef = RangeDeltaRefToActiveMkr
     }
 
     /// <summary>The tddcterm values.</summary>
@@ -1645,8 +1645,6 @@ namespace ObneTec.MTEnum
         Active,
         /// <summary>ActiveMemory.</summary>
         ActiveMemory,
-        /// <summary>Both.</summary>
-        Both,
         /// <summary>Data_over_Memory.</summary>
         Data_over_Memory,
         /// <summary>DataAndMemory.</summary>
@@ -1661,20 +1659,22 @@ namespace ObneTec.MTEnum
         Difference,
         /// <summary>FromMemory.</summary>
         FromMemory,
-        /// <summary>MEM_R_DATA.</summary>
-        MEM_R_DATA,
         /// <summary>Memory.</summary>
         Memory,
         /// <summary>MEMORY_TRACE.</summary>
         MEMORY_TRACE,
         /// <summary>MemoryData.</summary>
         MemoryData,
-        /// <summary>MemoryOnly.</summary>
-        MemoryOnly,
         /// <summary>MemoryTrace.</summary>
         MemoryTrace,
         /// <summary>RAWDATA.</summary>
-        RAWDATA
+        RAWDATA,
+        /// <summary>Data and memory as the conversion names it.</summary>
+        Both = DataAndMemory,
+        /// <summary>Data math memory as trace math names it.</summary>
+        MEM_R_DATA = DataMathMemory,
+        /// <summary>Memory only as the conversion names it.</summary>
+        MemoryOnly = Memory
     }
 
     #endregion

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using CenterSpace.NMath.Core;
+using VallaLio.Impl.PostProcessing.Calibration;
+using Xunit;
+
+namespace VallaLio.Tests.Calibration
+{
+    /// <summary>
+    /// Two-port Touchstone files as the calibration writes and reads them (network extraction, kit and adapter files).
+    /// </summary>
+    public sealed class TouchstoneTests : IDisposable
+    {
+        private readonly string path = Path.Combine(Path.GetTempPath(), "s2p-" + Guid.NewGuid().ToString("N") + ".s2p");
+
+        public void Dispose()
+        {
+            File.Delete(path);
+        }
+
+        [Theory]
+        [InlineData(ConvMode.RealImag)]
+        [InlineData(ConvMode.MagPhase)]
+        [InlineData(ConvMode.LogMagPhase)]
+        public void WrittenFileReadsBackTheSameFourParameters(ConvMode mode)
+        {
+            List<double> f = new List<double> { 1e6, 2.5e9, 6e9 };
+            List<FloatComplex> s11 = new List<FloatComplex> { new FloatComplex(0.1, -0.2), new FloatComplex(-0.3, 0.05), new FloatComplex(0, 0.002) };
+            List<FloatComplex> s12 = new List<FloatComplex> { new FloatComplex(0.5, 0), new FloatComplex(0, -0.45), new FloatComplex(-0.4, -0.1) };
+            List<FloatComplex> s21 = new List<FloatComplex> { new FloatComplex(0.25, 0.25), new FloatComplex(-0.2, 0.3), new FloatComplex(0.01, 0.6) };
+            List<FloatComplex> s22 = new List<FloatComplex> { new FloatComplex(-0.05, 0.02), new FloatComplex(0.7, -0.7), new FloatComplex(0.3, 0.3) };
+
+            new MTS2PData(f, s11, s12, s21, s22).writes2pfile((int)mode, path);
+            MTS2PData read = new MTS2PData(path);
+
+            Assert.Equal(3, read.NumPoints);
+            for (int i = 0; i < f.Count; i++)
+            {
+                Assert.Equal(f[i], read.FreqList[i], 0);
+                AssertClose(s11[i], read.S11[i]);
+                AssertClose(s12[i], read.S12[i]);
+                AssertClose(s21[i], read.S21[i]);
+                AssertClose(s22[i], read.S22[i]);
+            }
+        }
+
+        [Fact]
+        public void MegahertzDecibelFileIsReadInHertzAndLinearUnits()
+        {
+            File.WriteAllText(path, "! two lines\n#  MHZ  S  DB  R 50\n100 -6.0206 90 -20 0 -40 180 0 -90\n");
+
+            MTS2PData read = new MTS2PData(path);
+
+            Assert.Equal(1, read.NumPoints);
+            Assert.Equal(1e8, read.FreqList[0], 3);
+            AssertClose(new FloatComplex(0, 0.5), read.S11[0]);
+            AssertClose(new FloatComplex(0.1, 0), read.S21[0]);
+            AssertClose(new FloatComplex(-0.01, 0), read.S12[0]);
+            AssertClose(new FloatComplex(0, -1), read.S22[0]);
+        }
+
+        private static void AssertClose(FloatComplex expected, FloatComplex actual)
+        {
+            Assert.True(Math.Abs(expected.Real - actual.Real) < 1e-5 && Math.Abs(expected.Imag - actual.Imag) < 1e-5, "expected " + expected.Real + "," + expected.Imag + " got " + actual.Real + "," + actual.Imag);
+        }
+    }
+}
