@@ -32,6 +32,7 @@ namespace Example
                 // state machine sends it to the instrument and the channel sweeps.
                 system.InitializationPhase = false;
                 channel.CurrentApplication.Commit();
+                channel.WaitFullSweepAndInformListener();
 
                 ITransmissionReflection tr = channel.TransmisionReflection;
                 ILinearFrequencySweep sweep = tr.LinearFrequencySweep;
@@ -47,8 +48,8 @@ namespace Example
 
                 ITrace trace = tr.TraceCollection[(int)MTEnum.TraceEnum.Trace1];
                 IFinalData data = trace.FinalData;
-                Console.WriteLine("Trace 1 ({0}): {1} points", trace.GraphType, data.Count);
-                for (int i = 0; i < Math.Min(5, data.Count); i++)
+                Console.WriteLine("Trace 1 ({0}): {1} points", trace.GraphType, data.NumPoints);
+                for (int i = 0; i < Math.Min(5, data.NumPoints); i++)
                 {
                     Console.WriteLine("  point {0}: {1:F4} {2:F4}", i, data.RealValues[i], data.ImagValue[i]);
                 }

@@ -43,7 +43,9 @@ namespace VallaLio.Impl
 
         internal FactoryRFCal(PortNumberEnum maxPorts, ISystemControl sysCtrl)
             : base (sysCtrl)
-        { }
+        {
+            this.coefficientsCollection = new RFCalCoefficientCollection(this.channelNumToUse);
+        }
 
         protected FactoryRFCal(SerializationInfo info, StreamingContext context)
             : base(info, context)

@@ -948,6 +948,11 @@ namespace VallaLio.Impl
             : base(sysCtrl)
         {
         }
+
+        protected ExtTestSetInfo(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
         #endregion 
 
         #region Properties

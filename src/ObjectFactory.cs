@@ -550,6 +550,15 @@ namespace VallaLio.Impl
                     }
                     channel.InternalSrcControl = intSrcChanConfigs;
                 }
+                else
+                {
+                    ExternalSrcChanConfigCollection extSrcChanConfigs = new ExternalSrcChanConfigCollection(chanNum, (int)MTEnum.ExtSrcEnum.NumberOfExtSrc, trActions);
+                    for (MTEnum.ExtSrcEnum srcNum = MTEnum.ExtSrcEnum.Ext1A; srcNum < MTEnum.ExtSrcEnum.NumberOfExtSrc; ++srcNum)
+                    {
+                        extSrcChanConfigs.Sources.Add(new ExternalSrcChanConfig(srcNum, extSrcChanConfigs));
+                    }
+                    channel.ExternalSrcControl = extSrcChanConfigs;
+                }
             }
             catch (Exception e)
             {

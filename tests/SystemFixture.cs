@@ -39,7 +39,7 @@ namespace VallaLio.Tests
         /// <summary>Waits until channel 1 has finished the sweep that is under way and the next one.</summary>
         public void WaitForSweeps(int count = 2)
         {
-            using (CountdownEvent swept = new CountdownEvent(count))
+            using (CountdownEvent swept = new CountdownEvent(1))
             {
                 EventHandler<ThreeParamEventArgs<MTEnum.ChannelEnum>> handler = (sender, e) =>
                 {
@@ -51,6 +51,7 @@ namespace VallaLio.Tests
                 Channel1.FinalDataEndOfSweepEvent += handler;
                 try
                 {
+                    Channel1.WaitFullSweepAndInformListener((count + 1) / 2);
                     Assert.True(swept.Wait(TimeSpan.FromSeconds(30)), "channel 1 did not sweep");
                 }
                 finally

@@ -145,22 +145,22 @@ namespace VallaLio.Impl.PostProcessing
 			// EXIT_POINT - ON EVERY TRACE - ON SEGMENT OR COMPLETE SWEEP, AT END OF SWEEP
 			if (ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.Span && ChannelComponents.RcvrCalModule.InRcvrCalState)
 			{
-				if (processingParams.StopIndex == ActionClass.Datapoints - 1)
+				if (ProcessingParams.StopIndex == ActionClass.Datapoints - 1)
 				{
 					rc = true;
 				}
 			}
 			else if (ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.Span)
 			{
-				if (processingParams.PwrSwpFreqIndex == processingParams.DisplayNumPoints - 1 && 
-					processingParams.StopIndex == ActionClass.Datapoints - 1)
+				if (ProcessingParams.PwrSwpFreqIndex == ProcessingParams.DisplayNumPoints - 1 && 
+					ProcessingParams.StopIndex == ActionClass.Datapoints - 1)
 				{
 					rc = true;
 				}
 			}
 			else
 			{
-				if (processingParams.StopIndex == processingParams.DisplayNumPoints - 1)
+				if (ProcessingParams.StopIndex == ProcessingParams.DisplayNumPoints - 1)
 				{
 					rc = true;
 				}

@@ -307,8 +307,8 @@ namespace VallaLio.Impl.PostProcessing
                     // still checked against the current masks.
                     switch (method)
                     {
-                        case ObneTec.MTEnum.CalMethod.TRLorU:
-                        case ObneTec.MTEnum.CalMethod.ThruErrBox:
+                        case ObneTec.MTEnum.CalMethod.SOLT:
+                        case ObneTec.MTEnum.CalMethod.SOLR:
                             {
                                 SetNeededBitsSOLX(calType);
                                 break;

@@ -167,7 +167,9 @@ namespace VallaLio.Impl.Sweep
         private float srcPower;
         private PortNumberEnum portNum;
         private FrequencySweepSegment controller;
+        [NonSerialized]
         private VallaLio.Impl.Validation.Validator<float> powerValidator;
+        [NonSerialized]
         private IIApplicationAccessPoint appAccessPoint;
 
 

@@ -223,6 +223,7 @@ namespace AC_Ham
         /// <summary>Sets the measurement translation table.</summary>
         public DspConst.STATUS_TYPE ChannelMeasureTranslation(DspConst.MEAS_TRANSLATION_TABLE table)
         {
+            Device.SetTranslation(table);
             return DspConst.STATUS_TYPE.OK;
         }
 

@@ -25,6 +25,7 @@ namespace AC_Ham
         private uint sweepCount;
         private bool driveForward = true;
         private bool driveReverse = true;
+        private DspConst.MEAS_TRANSLATION_TABLE translation;
 
         internal SimulatedDevice(bool krakatoa)
         {
@@ -142,6 +143,12 @@ namespace AC_Ham
             driveReverse = reverse;
         }
 
+        /// <summary>Keeps the measurement translation table that each trace header then reports.</summary>
+        internal void SetTranslation(DspConst.MEAS_TRANSLATION_TABLE table)
+        {
+            translation = table;
+        }
+
         internal bool IsSweeping
         {
             get { return sweeping; }
@@ -196,6 +203,12 @@ namespace AC_Ham
             head.Synchronize_Display = 1;
             head.spare1 = (uint)points;
             head.SweepCount = sweepCount;
+            int row = (port == DspConst.PORT_NUM_TYPE.PORT1 ? 0 : 1) * 16;
+            if (translation.Meas_trans_tbl != null && translation.Ext_Analog_In != null)
+            {
+                head.MeasTranslationParam = translation.Meas_trans_tbl[row];
+                head.DC_Param = translation.Ext_Analog_In[row];
+            }
             Write(m, header);
             Write(m, head);
             PortTermination port1 = SimulatedBench.Port1;

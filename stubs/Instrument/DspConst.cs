@@ -368,13 +368,16 @@ namespace AC_ManagedDspTypes
         /// <summary>DSP enumeration MEAS_PARAM.</summary>
         public enum MEAS_PARAM
         {
+            Sparam0 = 0,
+            AD_A = 4,
+            BD_A = 7,
+            BADIV_A = 10,
             AB_A_D1,
             AB_A_D2,
             AB_A_D3,
             AB_A_D4,
             AB_A_D5,
             AB_A_D6,
-            AD_A,
             AD_A_D1,
             AD_A_D2,
             AD_A_D3,
@@ -383,7 +386,6 @@ namespace AC_ManagedDspTypes
             AD_A_D6,
             AD_A_FP1,
             AD_A_FP2,
-            BADIV_A,
             BADIV_A_AUX,
             BADIV_A_D1,
             BADIV_A_D2,
@@ -393,7 +395,6 @@ namespace AC_ManagedDspTypes
             BADIV_A_D6,
             BADIV_A_FP1,
             BADIV_A_FP2,
-            BD_A,
             BD_A_D1,
             BD_A_D2,
             BD_A_D3,
@@ -428,8 +429,7 @@ namespace AC_ManagedDspTypes
             S22_A_D3,
             S22_A_D4,
             S22_A_D5,
-            S22_A_D6,
-            Sparam0
+            S22_A_D6
         }
 
         /// <summary>DSP enumeration MODEL_TYPE.</summary>
@@ -711,23 +711,23 @@ namespace AC_ManagedDspTypes
         /// <summary>DSP enumeration SWEEP_TYPE.</summary>
         public enum SWEEP_TYPE
         {
-            CW_SWEEP,
-            CW_Sweep,
-            Freq_Sweep,
-            LINEARSEG_FREQ,
-            LINEAR_POWER,
-            LINEAR_SWEEP,
-            LIST_SWEEP,
-            LOG_SWEEP,
-            Log_Freq_Sweep,
-            POWER_SWEEP,
-            Power_Sweep,
-            SEGMENTED_SWEEP,
-            SEGMENTED_SWEEP_FREQ_BASED,
-            SEGMENTED_SWEEP_INDEX_BASED,
-            SEG_Freq_Sweep,
-            SEG_IDX_Sweep,
-            STANDARD_SWEEP
+            Freq_Sweep = 0,
+            LINEAR_SWEEP = Freq_Sweep,
+            STANDARD_SWEEP = Freq_Sweep,
+            Log_Freq_Sweep = 1,
+            LOG_SWEEP = Log_Freq_Sweep,
+            SEG_Freq_Sweep = 2,
+            SEGMENTED_SWEEP = SEG_Freq_Sweep,
+            SEGMENTED_SWEEP_FREQ_BASED = SEG_Freq_Sweep,
+            LINEARSEG_FREQ = SEG_Freq_Sweep,
+            SEG_IDX_Sweep = 3,
+            SEGMENTED_SWEEP_INDEX_BASED = SEG_IDX_Sweep,
+            Power_Sweep = 4,
+            POWER_SWEEP = Power_Sweep,
+            LINEAR_POWER = Power_Sweep,
+            CW_Sweep = 5,
+            CW_SWEEP = CW_Sweep,
+            LIST_SWEEP = 6
         }
 
         /// <summary>DSP enumeration TBS_MODE.</summary>

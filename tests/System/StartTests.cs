@@ -1,5 +1,9 @@
+using System;
+using System.Linq;
+using ObneTec;
 using VallaLio.Impl;
 using Xunit;
+using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.SystemJobs
 {
@@ -18,6 +22,35 @@ namespace VallaLio.Tests.SystemJobs
             HelperFunctions.ConvertVesuviusVersion(ref version, packed, true);
 
             Assert.Equal("3.2.7b300", version);
+        }
+    }
+
+    /// <summary>
+    /// The first sweeps of the started system, from the instrument to trace 1's formatted data.
+    /// </summary>
+    [Collection("System")]
+    public class FirstSweepTests
+    {
+        private readonly VesuviusSystem system;
+
+        public FirstSweepTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        [Fact]
+        public void Trace1HoldsOneFormattedPointPerSweepPointVaryingWithFrequency()
+        {
+            system.WaitForSweeps();
+
+            ITransmissionReflection tr = system.Channel1.TransmisionReflection;
+            int points = tr.LinearFrequencySweep.Frequency.NumPoints;
+            IFinalData data = tr.TraceCollection[(int)MTEnum.TraceEnum.Trace1].FinalData;
+            float[] values = data.RealValues.Take(data.NumPoints).ToArray();
+
+            Assert.Equal(points, data.NumPoints);
+            Assert.DoesNotContain(values, v => float.IsNaN(v) || float.IsInfinity(v));
+            Assert.True(values.Distinct().Count() > points / 2, "trace 1 does not vary with frequency");
         }
     }
 }

@@ -878,26 +878,18 @@ namespace ObneTec.MTEnum
         PortThree,
         /// <summary>PortTwo.</summary>
         PortTwo,
-        /// <summary>S11.</summary>
-        S11,
         /// <summary>S12.</summary>
         S12,
         /// <summary>S13.</summary>
         S13,
         /// <summary>S14.</summary>
         S14,
-        /// <summary>S22.</summary>
-        S22,
         /// <summary>S23.</summary>
         S23,
         /// <summary>S24.</summary>
         S24,
-        /// <summary>S33.</summary>
-        S33,
         /// <summary>S34.</summary>
         S34,
-        /// <summary>S44.</summary>
-        S44,
         /// <summary>THREADA_DOWNTHREADB.</summary>
         THREADA_DOWNTHREADB,
         /// <summary>Three.</summary>
@@ -1129,7 +1121,15 @@ namespace ObneTec.MTEnum
         /// <summary>SOLTPortTwoToPortFour.</summary>
         SOLTPortTwoToPortFour = port24,
         /// <summary>SOLTPortTwoToPortThree.</summary>
-        SOLTPortTwoToPortThree = port23
+        SOLTPortTwoToPortThree = port23,
+        /// <summary>S11, the reflection of port 1; used as the port's bit-field index.</summary>
+        S11 = Port1,
+        /// <summary>S22, the reflection of port 2.</summary>
+        S22 = Port2,
+        /// <summary>S33, the reflection of port 3.</summary>
+        S33 = Port3,
+        /// <summary>S44, the reflection of port 4.</summary>
+        S44 = Port4
     }
 
     /// <summary>The cal standard model values.</summary>
@@ -1522,8 +1522,6 @@ namespace ObneTec.MTEnum
         RRCResponse2PortRMatchedReflBToAPath,
         /// <summary>RRCResponse2PortRMatchedReflectA.</summary>
         RRCResponse2PortRMatchedReflectA,
-        /// <summary>RRRR.</summary>
-        RRRR,
         /// <summary>RRRT.</summary>
         RRRT,
         /// <summary>RRSR.</summary>
@@ -1722,8 +1720,6 @@ namespace ObneTec.MTEnum
         TwoPortThru,
         /// <summary>UNDEFINED.</summary>
         UNDEFINED,
-        /// <summary>UnknownThru.</summary>
-        UnknownThru,
         /// <summary>UOSM1.</summary>
         UOSM1,
         /// <summary>UserCalc.</summary>
@@ -1733,7 +1729,11 @@ namespace ObneTec.MTEnum
         /// <summary>USOLT.</summary>
         USOLT,
         /// <summary>CalType_RESPONSE.</summary>
-        CalType_RESPONSE = RESPONSE
+        CalType_RESPONSE = RESPONSE,
+        /// <summary>RRRR, the needed-bits name of the full one-port type.</summary>
+        RRRR = FullPort1,
+        /// <summary>UnknownThru, the completeness-check name of the full one-port type.</summary>
+        UnknownThru = FullPort1
     }
 
     /// <summary>The cal type sub set values.</summary>

@@ -939,8 +939,86 @@ namespace ObneTec.MTEnum
     /// <summary>The sweep type values.</summary>
     public enum SweepTypeEnum
     {
+        /// <summary>The linear frequency sweep.</summary>
+        LinearFrequency = 0,
+        /// <summary>FREQ_LINEAR (same as LinearFrequency).</summary>
+        FREQ_LINEAR = LinearFrequency,
+        /// <summary>Linear (same as LinearFrequency).</summary>
+        Linear = LinearFrequency,
+        /// <summary>Linear_f (same as LinearFrequency).</summary>
+        Linear_f = LinearFrequency,
+        /// <summary>LINEAR_FREQUENCY (same as LinearFrequency).</summary>
+        LINEAR_FREQUENCY = LinearFrequency,
+        /// <summary>LinearFrequencySweep (same as LinearFrequency).</summary>
+        LinearFrequencySweep = LinearFrequency,
+        /// <summary>stLINEARFREQUENCY (same as LinearFrequency).</summary>
+        stLINEARFREQUENCY = LinearFrequency,
+        /// <summary>ST_LINEAR (same as LinearFrequency).</summary>
+        ST_LINEAR = LinearFrequency,
+        /// <summary>The log frequency sweep.</summary>
+        LogFrequency = 1,
+        /// <summary>FREQ_LOG (same as LogFrequency).</summary>
+        FREQ_LOG = LogFrequency,
+        /// <summary>LogFreq (same as LogFrequency).</summary>
+        LogFreq = LogFrequency,
+        /// <summary>Log_f (same as LogFrequency).</summary>
+        Log_f = LogFrequency,
+        /// <summary>Log (same as LogFrequency).</summary>
+        Log = LogFrequency,
+        /// <summary>LogFrequencySweep (same as LogFrequency).</summary>
+        LogFrequencySweep = LogFrequency,
+        /// <summary>stLOGFREQUENCY (same as LogFrequency).</summary>
+        stLOGFREQUENCY = LogFrequency,
+        /// <summary>ST_LOGARITHMIC (same as LogFrequency).</summary>
+        ST_LOGARITHMIC = LogFrequency,
+        /// <summary>Logarithmic (same as LogFrequency).</summary>
+        Logarithmic = LogFrequency,
+        /// <summary>The frequency-based segmented sweep.</summary>
+        FREQ_SEGMENTED = 2,
+        /// <summary>LinearSeg (same as FREQ_SEGMENTED).</summary>
+        LinearSeg = FREQ_SEGMENTED,
+        /// <summary>SegLinear (same as FREQ_SEGMENTED).</summary>
+        SegLinear = FREQ_SEGMENTED,
+        /// <summary>Segmented_f (same as FREQ_SEGMENTED).</summary>
+        Segmented_f = FREQ_SEGMENTED,
+        /// <summary>FreqBasedSegmentSweep (same as FREQ_SEGMENTED).</summary>
+        FreqBasedSegmentSweep = FREQ_SEGMENTED,
+        /// <summary>SEGMENTSWEEP (same as FREQ_SEGMENTED).</summary>
+        SEGMENTSWEEP = FREQ_SEGMENTED,
+        /// <summary>SegmentedLinearSweep (same as FREQ_SEGMENTED).</summary>
+        SegmentedLinearSweep = FREQ_SEGMENTED,
+        /// <summary>stLINEARSEGMENTED (same as FREQ_SEGMENTED).</summary>
+        stLINEARSEGMENTED = FREQ_SEGMENTED,
+        /// <summary>SegFrequency (same as FREQ_SEGMENTED).</summary>
+        SegFrequency = FREQ_SEGMENTED,
+        /// <summary>The index-based segmented sweep.</summary>
+        INDEX_SEGMENTED = 3,
+        /// <summary>SegIndex (same as INDEX_SEGMENTED).</summary>
+        SegIndex = INDEX_SEGMENTED,
+        /// <summary>IndexBasedSegmentSweep (same as INDEX_SEGMENTED).</summary>
+        IndexBasedSegmentSweep = INDEX_SEGMENTED,
+        /// <summary>IndexBaseSegmented (same as INDEX_SEGMENTED).</summary>
+        IndexBaseSegmented = INDEX_SEGMENTED,
+        /// <summary>The linear power sweep.</summary>
+        POWER_LINEAR = 4,
+        /// <summary>LinPower (same as POWER_LINEAR).</summary>
+        LinPower = POWER_LINEAR,
+        /// <summary>LINEAR_POWER (same as POWER_LINEAR).</summary>
+        LINEAR_POWER = POWER_LINEAR,
+        /// <summary>Power (same as POWER_LINEAR).</summary>
+        Power = POWER_LINEAR,
+        /// <summary>PowerSweep (same as POWER_LINEAR).</summary>
+        PowerSweep = POWER_LINEAR,
+        /// <summary>LinearPowerSweep (same as POWER_LINEAR).</summary>
+        LinearPowerSweep = POWER_LINEAR,
+        /// <summary>Linear_Power (same as POWER_LINEAR).</summary>
+        Linear_Power = POWER_LINEAR,
+        /// <summary>The log power sweep.</summary>
+        LogPower = 5,
+        /// <summary>POWER_LOG (same as LogPower).</summary>
+        POWER_LOG = LogPower,
         /// <summary>AmpSegment.</summary>
-        AmpSegment,
+        AmpSegment = 6,
         /// <summary>AutoSweep.</summary>
         AutoSweep,
         /// <summary>Barely.</summary>
@@ -965,14 +1043,6 @@ namespace ObneTec.MTEnum
         DCTkSweep,
         /// <summary>FlexSweep.</summary>
         FlexSweep,
-        /// <summary>FREQ_LINEAR.</summary>
-        FREQ_LINEAR,
-        /// <summary>FREQ_LOG.</summary>
-        FREQ_LOG,
-        /// <summary>FREQ_SEGMENTED.</summary>
-        FREQ_SEGMENTED,
-        /// <summary>FreqBasedSegmentSweep.</summary>
-        FreqBasedSegmentSweep,
         /// <summary>Frequency.</summary>
         Frequency,
         /// <summary>Frequency_Swept.</summary>
@@ -987,14 +1057,8 @@ namespace ObneTec.MTEnum
         Horizontal_Segmented,
         /// <summary>IFBW.</summary>
         IFBW,
-        /// <summary>INDEX_SEGMENTED.</summary>
-        INDEX_SEGMENTED,
         /// <summary>IndexBased.</summary>
         IndexBased,
-        /// <summary>IndexBasedSegmentSweep.</summary>
-        IndexBasedSegmentSweep,
-        /// <summary>IndexBaseSegmented.</summary>
-        IndexBaseSegmented,
         /// <summary>IndexSegmented.</summary>
         IndexSegmented,
         /// <summary>INTERNAL_LIST.</summary>
@@ -1007,56 +1071,22 @@ namespace ObneTec.MTEnum
         LIN_FREQ_LIST,
         /// <summary>LIN_FREQ_SEGM.</summary>
         LIN_FREQ_SEGM,
-        /// <summary>Linear.</summary>
-        Linear,
-        /// <summary>Linear_f.</summary>
-        Linear_f,
-        /// <summary>LINEAR_FREQUENCY.</summary>
-        LINEAR_FREQUENCY,
-        /// <summary>LINEAR_POWER.</summary>
-        LINEAR_POWER,
-        /// <summary>Linear_Power.</summary>
-        Linear_Power,
         /// <summary>Linear_SegmentedByFreq.</summary>
         Linear_SegmentedByFreq,
         /// <summary>Linear_SegmentedByIndex.</summary>
         Linear_SegmentedByIndex,
         /// <summary>Linear_SpecifyFreq.</summary>
         Linear_SpecifyFreq,
-        /// <summary>LinearFrequency.</summary>
-        LinearFrequency,
-        /// <summary>LinearFrequencySweep.</summary>
-        LinearFrequencySweep,
         /// <summary>LinearLogFrequency.</summary>
         LinearLogFrequency,
         /// <summary>LinearPower.</summary>
         LinearPower,
-        /// <summary>LinearPowerSweep.</summary>
-        LinearPowerSweep,
-        /// <summary>LinearSeg.</summary>
-        LinearSeg,
         /// <summary>LinearSegmented.</summary>
         LinearSegmented,
-        /// <summary>LinPower.</summary>
-        LinPower,
         /// <summary>List.</summary>
         List,
         /// <summary>ListFrequency.</summary>
         ListFrequency,
-        /// <summary>Log.</summary>
-        Log,
-        /// <summary>Log_f.</summary>
-        Log_f,
-        /// <summary>Logarithmic.</summary>
-        Logarithmic,
-        /// <summary>LogFreq.</summary>
-        LogFreq,
-        /// <summary>LogFrequency.</summary>
-        LogFrequency,
-        /// <summary>LogFrequencySweep.</summary>
-        LogFrequencySweep,
-        /// <summary>LogPower.</summary>
-        LogPower,
         /// <summary>ManualFrequencySweep.</summary>
         ManualFrequencySweep,
         /// <summary>MultiPort.</summary>
@@ -1067,14 +1097,8 @@ namespace ObneTec.MTEnum
         OFFSET,
         /// <summary>PhaseLockedAlignment.</summary>
         PhaseLockedAlignment,
-        /// <summary>Power.</summary>
-        Power,
         /// <summary>POWER.</summary>
         POWER,
-        /// <summary>POWER_LINEAR.</summary>
-        POWER_LINEAR,
-        /// <summary>POWER_LOG.</summary>
-        POWER_LOG,
         /// <summary>POWER_SWEEP.</summary>
         POWER_SWEEP,
         /// <summary>Power_sweep.</summary>
@@ -1085,8 +1109,6 @@ namespace ObneTec.MTEnum
         PowerSlopePowerLevel,
         /// <summary>PowerSpectrum.</summary>
         PowerSpectrum,
-        /// <summary>PowerSweep.</summary>
-        PowerSweep,
         /// <summary>POWERSWEEP_RF_R_SEGM.</summary>
         POWERSWEEP_RF_R_SEGM,
         /// <summary>PowerSweepSweptFreq.</summary>
@@ -1101,20 +1123,12 @@ namespace ObneTec.MTEnum
         SCW,
         /// <summary>SegEach.</summary>
         SegEach,
-        /// <summary>SegFrequency.</summary>
-        SegFrequency,
-        /// <summary>SegIndex.</summary>
-        SegIndex,
         /// <summary>SegIndexSweep.</summary>
         SegIndexSweep,
-        /// <summary>SegLinear.</summary>
-        SegLinear,
         /// <summary>Segment.</summary>
         Segment,
         /// <summary>Segmented.</summary>
         Segmented,
-        /// <summary>Segmented_f.</summary>
-        Segmented_f,
         /// <summary>SEGMENTED_LIN_FREQ.</summary>
         SEGMENTED_LIN_FREQ,
         /// <summary>SEGMENTED_LOG_FREQ.</summary>
@@ -1131,8 +1145,6 @@ namespace ObneTec.MTEnum
         SegmentedFrequencySweep,
         /// <summary>SegmentedIndexBased.</summary>
         SegmentedIndexBased,
-        /// <summary>SegmentedLinearSweep.</summary>
-        SegmentedLinearSweep,
         /// <summary>SegmentedPowerSweep.</summary>
         SegmentedPowerSweep,
         /// <summary>SegmentedSweep.</summary>
@@ -1143,8 +1155,6 @@ namespace ObneTec.MTEnum
         SegmentedSweep_Index,
         /// <summary>SegmentedSweepNormal.</summary>
         SegmentedSweepNormal,
-        /// <summary>SEGMENTSWEEP.</summary>
-        SEGMENTSWEEP,
         /// <summary>SegSweep.</summary>
         SegSweep,
         /// <summary>SelfTest.</summary>
@@ -1157,10 +1167,6 @@ namespace ObneTec.MTEnum
         Span,
         /// <summary>ST_CUSTOMER.</summary>
         ST_CUSTOMER,
-        /// <summary>ST_LINEAR.</summary>
-        ST_LINEAR,
-        /// <summary>ST_LOGARITHMIC.</summary>
-        ST_LOGARITHMIC,
         /// <summary>ST_POWER.</summary>
         ST_POWER,
         /// <summary>ST_SEGMENTED.</summary>
@@ -1169,12 +1175,6 @@ namespace ObneTec.MTEnum
         ST_SEGMENTED_MIXED,
         /// <summary>StepFrequency.</summary>
         StepFrequency,
-        /// <summary>stLINEARFREQUENCY.</summary>
-        stLINEARFREQUENCY,
-        /// <summary>stLINEARSEGMENTED.</summary>
-        stLINEARSEGMENTED,
-        /// <summary>stLOGFREQUENCY.</summary>
-        stLOGFREQUENCY,
         /// <summary>stLOGSEGMENTED.</summary>
         stLOGSEGMENTED,
         /// <summary>SweptPower.</summary>

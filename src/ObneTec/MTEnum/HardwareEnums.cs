@@ -482,36 +482,26 @@ namespace ObneTec.MTEnum
     /// <summary>The nivnamodel values.</summary>
     public enum NIVNAModel
     {
-        /// <summary>A.</summary>
-        A,
         /// <summary>A_Two.</summary>
         A_Two,
         /// <summary>AC7050.</summary>
         AC7050,
         /// <summary>AC7700.</summary>
         AC7700,
-        /// <summary>B.</summary>
-        B,
         /// <summary>B_One.</summary>
         B_One,
         /// <summary>BBVNA901.</summary>
         BBVNA901,
         /// <summary>C1.</summary>
         C1,
-        /// <summary>E5061.</summary>
-        E5061,
         /// <summary>E8361A.</summary>
         E8361A,
-        /// <summary>ENA.</summary>
-        ENA,
         /// <summary>ExternalHardware.</summary>
         ExternalHardware,
         /// <summary>FCP.</summary>
         FCP,
         /// <summary>FiftyDdotSeven.</summary>
         FiftyDdotSeven,
-        /// <summary>FivePortModel.</summary>
-        FivePortModel,
         /// <summary>FourPortModel.</summary>
         FourPortModel,
         /// <summary>FSH4.</summary>
@@ -534,10 +524,6 @@ namespace ObneTec.MTEnum
         M2180,
         /// <summary>M5071B.</summary>
         M5071B,
-        /// <summary>M5080A.</summary>
-        M5080A,
-        /// <summary>M5090A.</summary>
-        M5090A,
         /// <summary>ME7838B.</summary>
         ME7838B,
         /// <summary>Model2B.</summary>
@@ -634,8 +620,6 @@ namespace ObneTec.MTEnum
         PICOVNAQ2,
         /// <summary>PNA.</summary>
         PNA,
-        /// <summary>PNA4.</summary>
-        PNA4,
         /// <summary>PNA_1.</summary>
         PNA_1,
         /// <summary>PNA_2.</summary>
@@ -654,16 +638,8 @@ namespace ObneTec.MTEnum
         RodeoZ,
         /// <summary>ShockLine.</summary>
         ShockLine,
-        /// <summary>Strata.</summary>
-        Strata,
-        /// <summary>SuperSpeed2Port.</summary>
-        SuperSpeed2Port,
-        /// <summary>SuperSpeed4Port.</summary>
-        SuperSpeed4Port,
         /// <summary>ThirtySevenDdotSix.</summary>
         ThirtySevenDdotSix,
-        /// <summary>ThreePortModel.</summary>
-        ThreePortModel,
         /// <summary>TPC1.</summary>
         TPC1,
         /// <summary>TWOPORT.</summary>
@@ -680,8 +656,6 @@ namespace ObneTec.MTEnum
         Vespucci,
         /// <summary>VESUVIUS.</summary>
         VESUVIUS,
-        /// <summary>VesuviusMini.</summary>
-        VesuviusMini,
         /// <summary>VMC204.</summary>
         VMC204,
         /// <summary>VMC206.</summary>
@@ -704,8 +678,6 @@ namespace ObneTec.MTEnum
         VNAN1,
         /// <summary>VNAN13.</summary>
         VNAN13,
-        /// <summary>VNAS.</summary>
-        VNAS,
         /// <summary>VNAType3201.</summary>
         VNAType3201,
         /// <summary>VNAType20001.</summary>
@@ -725,7 +697,35 @@ namespace ObneTec.MTEnum
         /// <summary>The Vesuvius hardware (Mobius USB interface).</summary>
         Mobius = Vesuvius,
         /// <summary>The Krakatoa hardware.</summary>
-        FPI = Krakatoa
+        FPI = Krakatoa,
+        /// <summary>The Vesuvius hardware under another name.</summary>
+        E5061 = Vesuvius,
+        /// <summary>The Vesuvius hardware under another name.</summary>
+        Strata = Vesuvius,
+        /// <summary>The Vesuvius hardware under another name.</summary>
+        ThreePortModel = Vesuvius,
+        /// <summary>The Vesuvius hardware under another name.</summary>
+        M5080A = Vesuvius,
+        /// <summary>The Krakatoa hardware under another name.</summary>
+        ENA = Krakatoa,
+        /// <summary>The Krakatoa hardware under another name.</summary>
+        PNA4 = Krakatoa,
+        /// <summary>The Krakatoa hardware under another name.</summary>
+        FivePortModel = Krakatoa,
+        /// <summary>The Krakatoa hardware under another name.</summary>
+        M5090A = Krakatoa,
+        /// <summary>SuperSpeed2Port (same as Vesuvius).</summary>
+        SuperSpeed2Port = Vesuvius,
+        /// <summary>SuperSpeed4Port (same as Krakatoa).</summary>
+        SuperSpeed4Port = Krakatoa,
+        /// <summary>A: the Krakatoa hardware under another name.</summary>
+        A = Krakatoa,
+        /// <summary>B: the Vesuvius hardware under another name.</summary>
+        B = Vesuvius,
+        /// <summary>VNAS: the Krakatoa hardware under another name.</summary>
+        VNAS = Krakatoa,
+        /// <summary>VesuviusMini: the Vesuvius hardware under another name.</summary>
+        VesuviusMini = Vesuvius
     }
 
     /// <summary>The power cal type values.</summary>

@@ -994,10 +994,6 @@ namespace ObneTec.MTEnum
         DC1,
         /// <summary>DC2.</summary>
         DC2,
-        /// <summary>Dsrc1.</summary>
-        Dsrc1,
-        /// <summary>Dsrc2.</summary>
-        Dsrc2,
         /// <summary>E0.</summary>
         E0,
         /// <summary>kParamA1.</summary>
@@ -1040,10 +1036,6 @@ namespace ObneTec.MTEnum
         r3,
         /// <summary>r4.</summary>
         r4,
-        /// <summary>Rcv1.</summary>
-        Rcv1,
-        /// <summary>Rcv2.</summary>
-        Rcv2,
         /// <summary>S0.</summary>
         S0,
         /// <summary>S1.</summary>
@@ -1071,7 +1063,15 @@ namespace ObneTec.MTEnum
         /// <summary>S_1.</summary>
         S_1,
         /// <summary>Undefined.</summary>
-        Undefined
+        Undefined,
+        /// <summary>Dsrc1.</summary>
+        Dsrc1 = 1,
+        /// <summary>Dsrc2.</summary>
+        Dsrc2 = 2,
+        /// <summary>Rcv1.</summary>
+        Rcv1 = 16,
+        /// <summary>Rcv2.</summary>
+        Rcv2 = 32
     }
 
     /// <summary>The recip ortho table values.</summary>
@@ -1200,10 +1200,6 @@ namespace ObneTec.MTEnum
         DC2,
         /// <summary>DutApatten.</summary>
         DutApatten,
-        /// <summary>ExternalAnalog1.</summary>
-        ExternalAnalog1,
-        /// <summary>ExternalAnalog2.</summary>
-        ExternalAnalog2,
         /// <summary>ExternalIn1.</summary>
         ExternalIn1,
         /// <summary>ExternalIn2.</summary>
@@ -1314,8 +1310,6 @@ namespace ObneTec.MTEnum
         Transmission,
         /// <summary>USER_DEFINED.</summary>
         USER_DEFINED,
-        /// <summary>UserDefine.</summary>
-        UserDefine,
         /// <summary>UserDefined.</summary>
         UserDefined,
         /// <summary>UserDefinedComplex.</summary>
@@ -1331,7 +1325,13 @@ namespace ObneTec.MTEnum
         /// <summary>WaveParaOverDUT.</summary>
         WaveParaOverDUT,
         /// <summary>WaveParaOverTermFet.</summary>
-        WaveParaOverTermFet
+        WaveParaOverTermFet,
+        /// <summary>UserDefine (same as Data).</summary>
+        UserDefine = Data,
+        /// <summary>ExternalAnalog1 (same as DC1).</summary>
+        ExternalAnalog1 = DC1,
+        /// <summary>ExternalAnalog2 (same as DC2).</summary>
+        ExternalAnalog2 = DC2
     }
 
     /// <summary>The s1 pport values.</summary>

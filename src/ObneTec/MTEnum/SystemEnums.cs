@@ -97,6 +97,8 @@ namespace ObneTec.MTEnum
         TRANSMISSION_REFLECTION = TransmissionReflection,
         /// <summary>TransmissonReflection.</summary>
         TransmissonReflection = TransmissionReflection,
+        /// <summary>TRANSMISSION, the key of the transmission/reflection post-processing set.</summary>
+        TRANSMISSION = TransmissionReflection,
         /// <summary>Actual.</summary>
         Actual,
         /// <summary>Attenuator.</summary>
@@ -163,8 +165,6 @@ namespace ObneTec.MTEnum
         Transmission,
         /// <summary>transmission.</summary>
         transmission,
-        /// <summary>TRANSMISSION.</summary>
-        TRANSMISSION,
         /// <summary>Unknown.</summary>
         Unknown,
         /// <summary>VallaTix.</summary>
@@ -326,10 +326,6 @@ namespace ObneTec.MTEnum
         HardwareCalibration,
         /// <summary>Idle.</summary>
         Idle,
-        /// <summary>IDLE.</summary>
-        IDLE,
-        /// <summary>IdleState.</summary>
-        IdleState,
         /// <summary>IF_ALIGNING.</summary>
         IF_ALIGNING,
         /// <summary>IFABORTING.</summary>
@@ -356,16 +352,10 @@ namespace ObneTec.MTEnum
         MANUAL_CAL,
         /// <summary>MANUAL_CALIBRATION.</summary>
         MANUAL_CALIBRATION,
-        /// <summary>MEAS.</summary>
-        MEAS,
         /// <summary>Measurement.</summary>
         Measurement,
         /// <summary>MechanicalCalibration.</summary>
         MechanicalCalibration,
-        /// <summary>Normal.</summary>
-        Normal,
-        /// <summary>NormalMeasurement.</summary>
-        NormalMeasurement,
         /// <summary>OFFLINE.</summary>
         OFFLINE,
         /// <summary>ONLINE.</summary>
@@ -376,18 +366,12 @@ namespace ObneTec.MTEnum
         PowerOnSelfTest,
         /// <summary>PresetState.</summary>
         PresetState,
-        /// <summary>PWR_UP_SELF_TEST.</summary>
-        PWR_UP_SELF_TEST,
         /// <summary>RcvrPowerCalibration.</summary>
         RcvrPowerCalibration,
         /// <summary>ReadBackEdgeOccurred.</summary>
         ReadBackEdgeOccurred,
         /// <summary>ReceiverCalibration.</summary>
         ReceiverCalibration,
-        /// <summary>Running.</summary>
-        Running,
-        /// <summary>SelfTest.</summary>
-        SelfTest,
         /// <summary>Shutdown.</summary>
         Shutdown,
         /// <summary>SHUTTING_DOWN.</summary>
@@ -404,24 +388,40 @@ namespace ObneTec.MTEnum
         SyncState,
         /// <summary>SystemStatePreCal.</summary>
         SystemStatePreCal,
-        /// <summary>TROUBLE_SHOOT.</summary>
-        TROUBLE_SHOOT,
-        /// <summary>TROUBLE_SHOOTING.</summary>
-        TROUBLE_SHOOTING,
         /// <summary>Troubleshooting.</summary>
         Troubleshooting,
-        /// <summary>TROUBLESHOOTING.</summary>
-        TROUBLESHOOTING,
-        /// <summary>TroubleShooting.</summary>
-        TroubleShooting,
         /// <summary>TwoPortCalState.</summary>
         TwoPortCalState,
         /// <summary>USER_CAL.</summary>
         USER_CAL,
-        /// <summary>USER_SELF_TEST.</summary>
-        USER_SELF_TEST,
         /// <summary>UserSelfTest.</summary>
-        UserSelfTest
+        UserSelfTest,
+        /// <summary>The measurement state under another name.</summary>
+        MEAS = Measurement,
+        /// <summary>The measurement state under another name.</summary>
+        Normal = Measurement,
+        /// <summary>The measurement state under another name.</summary>
+        NormalMeasurement = Measurement,
+        /// <summary>The measurement state under another name.</summary>
+        Running = Measurement,
+        /// <summary>The idle state under another name.</summary>
+        IDLE = Idle,
+        /// <summary>The idle state under another name.</summary>
+        IdleState = Idle,
+        /// <summary>The troubleshooting state under another name.</summary>
+        TROUBLE_SHOOT = Troubleshooting,
+        /// <summary>The troubleshooting state under another name.</summary>
+        TROUBLE_SHOOTING = Troubleshooting,
+        /// <summary>The troubleshooting state under another name.</summary>
+        TROUBLESHOOTING = Troubleshooting,
+        /// <summary>The troubleshooting state under another name.</summary>
+        TroubleShooting = Troubleshooting,
+        /// <summary>The user self-test state under another name.</summary>
+        USER_SELF_TEST = UserSelfTest,
+        /// <summary>The user self-test state under another name.</summary>
+        SelfTest = UserSelfTest,
+        /// <summary>The power-on self-test state under another name.</summary>
+        PWR_UP_SELF_TEST = PowerOnSelfTest
     }
 
     /// <summary>The user notification message values.</summary>

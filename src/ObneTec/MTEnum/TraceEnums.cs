@@ -1472,16 +1472,12 @@ namespace ObneTec.MTEnum
     {
         /// <summary>Raw.</summary>
         Raw,
-        /// <summary>Acquired.</summary>
-        Acquired,
         /// <summary>Correctd.</summary>
         Correctd,
         /// <summary>Corrected_Memory.</summary>
         Corrected_Memory,
         /// <summary>Data.</summary>
         Data,
-        /// <summary>DataAfterComplexMath.</summary>
-        DataAfterComplexMath,
         /// <summary>DataFmt.</summary>
         DataFmt,
         /// <summary>Displayed.</summary>
@@ -1492,10 +1488,6 @@ namespace ObneTec.MTEnum
         FIRSTDELAY,
         /// <summary>INOUT_DATA_BUFF.</summary>
         INOUT_DATA_BUFF,
-        /// <summary>InOutData.</summary>
-        InOutData,
-        /// <summary>InOutDataAfterMFGC.</summary>
-        InOutDataAfterMFGC,
         /// <summary>Memory.</summary>
         Memory,
         /// <summary>PostGainProcessing.</summary>
@@ -1513,7 +1505,15 @@ namespace ObneTec.MTEnum
         /// <summary>TraceDataBuffEnumCalibratedData.</summary>
         TraceDataBuffEnumCalibratedData,
         /// <summary>Actual.</summary>
-        Actual
+        Actual,
+        /// <summary>InOutData (same as Raw).</summary>
+        InOutData = Raw,
+        /// <summary>InOutDataAfterMFGC (same as Actual).</summary>
+        InOutDataAfterMFGC = Actual,
+        /// <summary>Acquired (same as Raw).</summary>
+        Acquired = Raw,
+        /// <summary>DataAfterComplexMath (same as Actual).</summary>
+        DataAfterComplexMath = Actual
     }
 
     /// <summary>The trace values.</summary>

@@ -66,9 +66,12 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             IsRFCalParameter               = 0x0100,
             Cal_CalExist                   = 0x0200,
             Cal_NeedNewPerformCalWithNoGeneration = 0x0200,
-            Cal_CalType                    = 0x0400,
-            Cal_CalMethod                  = 0x0400,
-            Cal_LineType                   = 0x0400,
+            /// <summary>
+            /// A new cal type, method or line type changes the needed measurements.
+            /// </summary>
+            Cal_CalType                    = ConfigureBitsNeeded,
+            Cal_CalMethod                  = ConfigureBitsNeeded,
+            Cal_LineType                   = ConfigureBitsNeeded,
             Cal_ErrCorrectionAttn          = 0x0800,
             SendThruConfig                 = 0x1000,
             SendIncl                       = 0x1000,

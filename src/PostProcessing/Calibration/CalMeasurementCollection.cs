@@ -66,6 +66,15 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         case MTEnum.CalMeasurementType.UnknownThru4Port:
         case MTEnum.CalMeasurementType.MixCalNoData3Port:
         case MTEnum.CalMeasurementType.UnknownThru3Port:
+        case MTEnum.CalMeasurementType.Open:
+        case MTEnum.CalMeasurementType.Short:
+        case MTEnum.CalMeasurementType.Load:
+        case MTEnum.CalMeasurementType.SlidingLoad1:
+        case MTEnum.CalMeasurementType.SlidingLoad2:
+        case MTEnum.CalMeasurementType.SlidingLoad3:
+        case MTEnum.CalMeasurementType.SlidingLoad4:
+        case MTEnum.CalMeasurementType.SlidingLoad5:
+        case MTEnum.CalMeasurementType.SlidingLoad6:
           this.CreateReflectionModel(maxPorts);
           break;
         case MTEnum.CalMeasurementType.TransmissionCorrection:
@@ -75,6 +84,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         case MTEnum.CalMeasurementType.TFRFullExceptCorrection:
         case MTEnum.CalMeasurementType.TFRFullExceptCorrecitonNoData:
         case MTEnum.CalMeasurementType.MixCalWithData4Port:
+        case MTEnum.CalMeasurementType.Isolation:
+        case MTEnum.CalMeasurementType.Recip:
+        case MTEnum.CalMeasurementType.Transmission:
           this.CreateTransmissionModel(maxPorts);
           break;
       }

@@ -1,0 +1,29 @@
+using ObneTec;
+using VallaLio.Impl;
+using Xunit;
+
+namespace VallaLio.Tests.SystemJobs
+{
+    /// <summary>
+    /// The time-domain option key check.
+    /// </summary>
+    [Collection("System")]
+    public class OptionAndCalStatusTests
+    {
+        private readonly SystemControl control;
+
+        public OptionAndCalStatusTests(VesuviusSystem system)
+        {
+            control = (SystemControl)system.System;
+        }
+
+        [Fact]
+        public void RefusedKeyLeavesTimeDomainOff()
+        {
+            Assert.False(control.SetTDOptionKey("too short"));
+            Assert.True(control.SetTDOptionKey("0123456789ABCDEF"));
+            Assert.False(control.GetLastReadTDOptionEnabled());
+            Assert.False(control.Configuration.OptionsAvailable.TimeDomain_002);
+        }
+    }
+}
