@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using VallaLio.Impl;
+using VallaLio.Impl.PostProcessing;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.PostProcessing
+{
+    /// <summary>Post-processing of channel 1's trace 1, each job checked against what it computes from the unprocessed data.</summary>
+    [Collection("System")]
+    public class TracePostProcessingTests : IDisposable
+    {
+        private readonly VesuviusSystem system;
+
+        public TracePostProcessingTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        private IApplication App
+        {
+            get { return system.Channel1.CurrentApplication; }
+        }
+
+        private Trace Trace1
+        {
+            get { return (Trace)App.TraceCollection[0]; }
+        }
+
+        private void Settle()
+        {
+            App.Commit();
+            system.WaitForSweeps();
+        }
+
+        private List<FloatComplex> Sweep()
+        {
+            Settle();
+            return new List<FloatComplex>(Trace1.Response.DataBuffer);
+        }
+
+        private List<float> Formatted(MTEnum.FinalDataEnum part)
+        {
+            return new List<float>(Trace1.FinalData[part]);
+        }
+
+        private static double Db(FloatComplex z)
+        {
+            return 20 * Math.Log10(Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag));
+        }
+
+        private static double Degrees(FloatComplex z)
+        {
+            return Math.Atan2(z.Imag, z.Real) * 180 / Math.PI;
+        }
+
+        private static double Wrap(double degrees)
+        {
+            return degrees - 360 * Math.Round(degrees / 360);
+        }
+
+        public void Dispose()
+        {
+            Trace1.Smoothing.IsOn = false;
+            Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
+            ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = 0;
+            App.Commit();
+        }
+
+        [Fact]
+        public void LogMagAndPhaseFormatTheMeasuredData()
+        {
+            List<FloatComplex> raw = Sweep();
+            List<float> logMag = Formatted(MTEnum.FinalDataEnum.LogMag);
+            for (int i = 0; i < raw.Count; i += 20)
+            {
+                Assert.Equal(Db(raw[i]), logMag[i], 3);
+            }
+
+            Trace1.GraphType = MTEnum.GraphTypeEnum.Phase;
+            raw = Sweep();
+            List<float> phase = Formatted(MTEnum.FinalDataEnum.Phase);
+            for (int i = 0; i < raw.Count; i += 20)
+            {
+                Assert.Equal(0, Wrap(phase[i] - Degrees(raw[i])), 2);
+            }
+        }
+
+        [Fact]
+        public void SmoothingAveragesOverTheAperture()
+        {
+            List<FloatComplex> raw = Sweep();
+            Trace1.Smoothing.Percentage = 10;
+            Trace1.Smoothing.IsOn = true;
+            Settle();
+            int half = Trace1.Smoothing.SmoothingPoints / 2;
+            Assert.True(half >= 1);
+            List<float> logMag = Formatted(MTEnum.FinalDataEnum.LogMag);
+            int mid = raw.Count / 2;
+            FloatComplex sum = new FloatComplex(0, 0);
+            for (int k = mid - half; k <= mid + half; k++)
+            {
+                sum += raw[k];
+            }
+            Assert.Equal(Db(sum / (2 * half + 1)), logMag[mid], 3);
+            Assert.NotEqual(Db(raw[mid]), logMag[mid], 3);
+        }
+
+        [Fact]
+        public void GroupDelayIsThePhaseSlopeOverTheAperture()
+        {
+            List<FloatComplex> raw = Sweep();
+            double[] f = App.LinearFrequencySweep.FrequencyList;
+            Trace1.GraphType = MTEnum.GraphTypeEnum.GroupDelay;
+            Settle();
+            List<float> delay = Formatted(MTEnum.FinalDataEnum.YData1);
+            int mid = raw.Count / 2;
+            double slope = Wrap(Degrees(raw[mid + 1]) - Degrees(raw[mid - 1])) / 360 / (f[mid + 1] - f[mid - 1]);
+            Assert.True(Math.Abs(delay[mid] + slope) < 1e-3 * Math.Abs(slope), delay[mid] + " vs " + (-slope));
+        }
+
+        [Fact]
+        public void ReferencePlaneRotatesThePhaseByTheLineLength()
+        {
+            Trace1.GraphType = MTEnum.GraphTypeEnum.Phase;
+            List<FloatComplex> raw = Sweep();
+            double[] f = App.LinearFrequencySweep.FrequencyList;
+            const double time = 50e-12;
+            ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = time;
+            Settle();
+            List<float> phase = Formatted(MTEnum.FinalDataEnum.Phase);
+            for (int i = 0; i < raw.Count; i += 40)
+            {
+                Assert.Equal(0, Wrap(phase[i] - Degrees(raw[i]) - 360 * f[i] * 2 * time), 1);
+            }
+        }
+    }
+}
