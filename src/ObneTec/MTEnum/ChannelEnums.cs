@@ -279,8 +279,6 @@ namespace ObneTec.MTEnum
         ManualHold,
         /// <summary>None.</summary>
         None,
-        /// <summary>Off.</summary>
-        Off,
         /// <summary>On.</summary>
         On,
         /// <summary>Read.</summary>
@@ -306,7 +304,9 @@ namespace ObneTec.MTEnum
         /// <summary>TriggerHold.</summary>
         TriggerHold,
         /// <summary>unhold.</summary>
-        unhold
+        unhold,
+        /// <summary>Off: the channel sweeps on, as Continue.</summary>
+        Off = Continue
     }
 
     /// <summary>The ifbw values.</summary>
@@ -955,6 +955,8 @@ namespace ObneTec.MTEnum
         stLINEARFREQUENCY = LinearFrequency,
         /// <summary>ST_LINEAR (same as LinearFrequency).</summary>
         ST_LINEAR = LinearFrequency,
+        /// <summary>Frequency (same as LinearFrequency).</summary>
+        Frequency = LinearFrequency,
         /// <summary>The log frequency sweep.</summary>
         LogFrequency = 1,
         /// <summary>FREQ_LOG (same as LogFrequency).</summary>
@@ -1043,8 +1045,6 @@ namespace ObneTec.MTEnum
         DCTkSweep,
         /// <summary>FlexSweep.</summary>
         FlexSweep,
-        /// <summary>Frequency.</summary>
-        Frequency,
         /// <summary>Frequency_Swept.</summary>
         Frequency_Swept,
         /// <summary>FrequencySweep.</summary>
