@@ -236,9 +236,6 @@ namespace ObneTec
     /// <summary>The transmission reflection interface.</summary>
     public interface ITransmissionReflection : IApplication
     {
-        /// <summary>Gets or sets the app config type.</summary>
-        AppConfigType AppConfigType { get; set; }
-
         /// <summary>Gets or sets the averaging.</summary>
         IAveraging Averaging { get; set; }
 
@@ -247,9 +244,6 @@ namespace ObneTec
 
         /// <summary>Gets or sets the group delay priority.</summary>
         GroupDelayOrderTypeEnum GroupDelayPriority { get; set; }
-
-        /// <summary>Gets or sets the ifbw val.</summary>
-        double IFBWVal { get; set; }
 
         /// <summary>Gets or sets the linear frequency sweep.</summary>
         ILinearFrequencySweep LinearFrequencySweep { get; set; }
@@ -260,20 +254,8 @@ namespace ObneTec
         /// <summary>Gets the linear segmented sweep.</summary>
         ILinearSegmentedSweep LinearSegmentedSweep { get; }
 
-        /// <summary>Gets or sets the post processing priority.</summary>
-        PostProcessingTypeEnum PostProcessingPriority { get; set; }
-
         /// <summary>Gets the rf calibrator.</summary>
         IRFCalibrator RFCalibrator { get; }
-
-        /// <summary>Gets the rcvr cal module.</summary>
-        IRcvrCalModule RcvrCalModule { get; }
-
-        /// <summary>Gets or sets the sub channel layout.</summary>
-        ChannelSubChannelLayoutEnum SubChannelLayout { get; set; }
-
-        /// <summary>Gets or sets the sweep type.</summary>
-        SweepTypeEnum SweepType { get; set; }
 
         /// <summary>Gets or sets the test set.</summary>
         ITestSetControl TestSet { get; set; }

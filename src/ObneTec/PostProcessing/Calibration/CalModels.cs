@@ -50,9 +50,6 @@ namespace ObneTec.PostProcessing.Calibration
         /// <summary>Gets or sets the capacitance3.</summary>
         double Capacitance3 { get; set; }
 
-        /// <summary>Gets or sets the color.</summary>
-        CalKitColor Color { get; set; }
-
         /// <summary>Gets or sets the inductance0.</summary>
         double Inductance0 { get; set; }
 
@@ -64,18 +61,6 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the inductance3.</summary>
         double Inductance3 { get; set; }
-
-        /// <summary>Gets or sets the is load S1 p.</summary>
-        bool IsLoadS1P { get; set; }
-
-        /// <summary>Gets or sets the is old model.</summary>
-        bool IsOldModel { get; set; }
-
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
-
-        /// <summary>Gets or sets the length.</summary>
-        double Length { get; set; }
 
         /// <summary>Gets or sets the length1.</summary>
         double Length1 { get; set; }
@@ -91,15 +76,6 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the resistance.</summary>
         double Resistance { get; set; }
-
-        /// <summary>Gets or sets the S1 p file path.</summary>
-        string S1PFilePath { get; set; }
-
-        /// <summary>Gets or sets the serial number.</summary>
-        string SerialNumber { get; set; }
-
-        /// <summary>Gets or sets the type.</summary>
-        StdType Type { get; set; }
     }
 
     /// <summary>Public contract of the load model collection.</summary>
@@ -126,9 +102,6 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the kit id.</summary>
         CalKitConst.MicrostripKitId KitId { get; set; }
-
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
 
         /// <summary>Gets or sets the strip width.</summary>
         double StripWidth { get; set; }
@@ -170,38 +143,11 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the capacitance3.</summary>
         double Capacitance3 { get; set; }
-
-        /// <summary>Gets or sets the color.</summary>
-        CalKitColor Color { get; set; }
-
-        /// <summary>Gets or sets the is load S1 p.</summary>
-        bool IsLoadS1P { get; set; }
-
-        /// <summary>Gets or sets the is old model.</summary>
-        bool IsOldModel { get; set; }
-
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
-
-        /// <summary>Gets or sets the length.</summary>
-        double Length { get; set; }
-
-        /// <summary>Gets or sets the S1 p file path.</summary>
-        string S1PFilePath { get; set; }
-
-        /// <summary>Gets or sets the serial number.</summary>
-        string SerialNumber { get; set; }
-
-        /// <summary>Gets or sets the type.</summary>
-        StdType Type { get; set; }
     }
 
     /// <summary>Public contract of the short model.</summary>
     public interface IShortModel : ICalModel
     {
-        /// <summary>Gets or sets the color.</summary>
-        CalKitColor Color { get; set; }
-
         /// <summary>Gets or sets the inductance0.</summary>
         double Inductance0 { get; set; }
 
@@ -213,27 +159,6 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the inductance3.</summary>
         double Inductance3 { get; set; }
-
-        /// <summary>Gets or sets the is load S1 p.</summary>
-        bool IsLoadS1P { get; set; }
-
-        /// <summary>Gets or sets the is old model.</summary>
-        bool IsOldModel { get; set; }
-
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
-
-        /// <summary>Gets or sets the length.</summary>
-        double Length { get; set; }
-
-        /// <summary>Gets or sets the S1 p file path.</summary>
-        string S1PFilePath { get; set; }
-
-        /// <summary>Gets or sets the serial number.</summary>
-        string SerialNumber { get; set; }
-
-        /// <summary>Gets or sets the type.</summary>
-        StdType Type { get; set; }
     }
 
     /// <summary>Public contract of the short model collection.</summary>
@@ -246,35 +171,11 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the simplified load model.</summary>
     public interface ISimplifiedLoadModel : ICalModel
     {
-        /// <summary>Gets or sets the color.</summary>
-        CalKitColor Color { get; set; }
-
         /// <summary>Gets or sets the inductance.</summary>
         double Inductance { get; set; }
 
-        /// <summary>Gets or sets the is load S1 p.</summary>
-        bool IsLoadS1P { get; set; }
-
-        /// <summary>Gets or sets the is old model.</summary>
-        bool IsOldModel { get; set; }
-
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
-
-        /// <summary>Gets or sets the length.</summary>
-        double Length { get; set; }
-
         /// <summary>Gets or sets the resistance.</summary>
         double Resistance { get; set; }
-
-        /// <summary>Gets or sets the S1 p file path.</summary>
-        string S1PFilePath { get; set; }
-
-        /// <summary>Gets or sets the serial number.</summary>
-        string SerialNumber { get; set; }
-
-        /// <summary>Gets or sets the type.</summary>
-        StdType Type { get; set; }
     }
 
     /// <summary>Public contract of the thru recip model.</summary>

@@ -42,17 +42,8 @@ namespace ObneTec.PostProcessing.Calibration
         /// <summary>Gets or sets the kit id.</summary>
         CalKitConst.SOLXConnectorId KitId { get; set; }
 
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
-
         /// <summary>Gets or sets the male model.</summary>
         ISOLXRefModel MaleModel { get; set; }
-
-        /// <summary>Gets or sets the model str.</summary>
-        string ModelStr { get; set; }
-
-        /// <summary>Gets or sets the serial number.</summary>
-        string SerialNumber { get; set; }
     }
 
     /// <summary>Public contract of the SOLX coax ref model kit collection.</summary>

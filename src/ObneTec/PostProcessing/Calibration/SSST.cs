@@ -43,14 +43,8 @@ namespace ObneTec.PostProcessing.Calibration
         /// <summary>Gets or sets the kit id.</summary>
         CalKitConst.SSSTConnectorId KitId { get; set; }
 
-        /// <summary>Gets or sets the label.</summary>
-        string Label { get; set; }
-
         /// <summary>Gets or sets the male model.</summary>
         ISSSTRefModel MaleModel { get; set; }
-
-        /// <summary>Gets or sets the serial number.</summary>
-        string SerialNumber { get; set; }
     }
 
     /// <summary>Public contract of the SSST coax ref model kit collection.</summary>
