@@ -679,8 +679,9 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Wires per-channel post-processing for transmission/reflection: raw channel data, the
-        /// reference plane with 4 ports, a receiver cal module and de-embedding on Krakatoa only,
-        /// the RF calibrator, S-parameter averaging, and finally the post-processing controller.
+        /// reference plane with 4 ports, the impedance transformation, a receiver cal module and
+        /// de-embedding on Krakatoa only, the RF calibrator, S-parameter averaging, and finally the
+        /// post-processing controller.
         /// The controller must be built last, because it reads all of these properties.
         /// </summary>
         internal virtual void CreateTRPostProcessingObjects(MTEnum.ChannelEnum chanNum, TransmisionReflection trApp, IIApplicationAccessPoint appObj, Dictionary<MTEnum.ChannelEnum, ChannelData> RawChannelDataCollection)
@@ -718,6 +719,11 @@ namespace VallaLio.Impl
                 }
                 ((ReferencePlane)trApp.ReferencePlane).ReferencePortCollection = refPortCollection;
                 appObj.ReferencePlane = refPlane;
+
+                ImpedanceTransformation impedanceTransformation = new ImpedanceTransformation(trApp.AppActionClass, sysCtrl.Configuration.MaxPortsAvailableWithExtTestSetIntVal);
+                impedanceTransformation.ChannelComponents = appObj;
+                trApp.ImpedanceTransformation = impedanceTransformation;
+                appObj.ImpedanceTransformation = impedanceTransformation;
 
                 if (m_RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
@@ -1134,8 +1140,9 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Builds the channel-level chain in execution order: S-parameter processing, receiver cal
-        /// on Krakatoa only, RF calibration, reference plane, trace post-processing. Receiver cal
-        /// therefore runs before RF calibration. The order parameter is not used.
+        /// on Krakatoa only, RF calibration, reference plane, impedance transformation, trace
+        /// post-processing. Receiver cal therefore runs before RF calibration. The order parameter is
+        /// not used.
         /// </summary>
         internal virtual IPostProcessingController CreateTrController(MTEnum.ChannelEnum chanNum, MTEnum.PostProcessingTypeEnum order, TransmisionReflection app, ISystemControl sysCtrl)
         {
@@ -1152,6 +1159,7 @@ namespace VallaLio.Impl
                 }
                 processingList.Add((IIPostProcessingControl)app.RFCalibrator);
                 processingList.Add((IIPostProcessingControl)app.ReferencePlane);
+                processingList.Add((IIPostProcessingControl)app.ImpedanceTransformation);
                 processingList.Add(app.TracesPostProcessing);
 
                 trController.ProcessingList = processingList;

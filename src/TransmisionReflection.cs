@@ -368,7 +368,8 @@ namespace VallaLio.Impl
                 lock (this.PostProcessingController.ProcessingList)
                 {
                     // Order is the processing order: s-parameter processing, receiver calibration
-                    // (Krakatoa only), RF calibration, reference plane, then traces.
+                    // (Krakatoa only), RF calibration, reference plane, impedance transformation,
+                    // then traces.
                     this.PostProcessingController.ProcessingList.Clear();
                     PostProcessingController.ProcessingList.Add(this.sparameterProcessing);
                     if (this.RcvrCalModule != null)
@@ -377,6 +378,7 @@ namespace VallaLio.Impl
                     }
                     PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.RFCalibrator);
                     PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.referencePlane);
+                    PostProcessingController.ProcessingList.Add((PostProcessing.IIPostProcessingControl)this.impedanceTransformation);
                     PostProcessingController.ProcessingList.Add(this.tracesPostProcessing);
                 }
             }

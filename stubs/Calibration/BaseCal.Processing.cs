@@ -280,16 +280,13 @@ namespace Rendalor.Calibration
             CalObjects.Write(data, x);
         }
 
-        /// <summary>Sets the arbitrary reference impedance R + jX of a port.</summary>
+        /// <summary>Sets the arbitrary reference impedance R + jX of a port (port enum value 0 is port 1).</summary>
         public void ArbitraryImpedancePortSetting(Enum port, double resistive, double reactive)
         {
-            foreach (int p in CalObjects.Ports(port))
-            {
-                portImpedances[p] = new Complex(resistive, reactive);
-            }
+            portImpedances[Convert.ToInt32(port) + 1] = new Complex(resistive, reactive);
         }
 
-        /// <summary>Renormalizes the corrected two-port S-parameters to the port impedances (S' = A^-1 (S - G*)(I - G S)^-1 A).</summary>
+        /// <summary>Renormalizes the post-processed two-port S-parameters (tables 8..11) to the port impedances (S' = A^-1 (S - G*)(I - G S)^-1 A).</summary>
         public void ArbitraryImpedanceTransform(object sparamData)
         {
             double z0 = RefImpedance > 0 ? RefImpedance : 50.0;
@@ -307,7 +304,7 @@ namespace Rendalor.Calibration
             Complex[][] s = new Complex[4][];
             for (int k = 0; k < 4; k++)
             {
-                s[k] = CalObjects.ToArray(Table(k + 4));
+                s[k] = CalObjects.ToArray(Table(k + 8));
             }
             for (int i = 0; i < s[0].Length && i < s[3].Length; i++)
             {
@@ -323,7 +320,7 @@ namespace Rendalor.Calibration
             }
             for (int k = 0; k < 4; k++)
             {
-                CalObjects.Write(Table(k + 4), s[k]);
+                CalObjects.Write(Table(k + 8), s[k]);
             }
         }
 

@@ -47,6 +47,11 @@ namespace VallaLio.Tests.PostProcessing
             return new List<float>(Trace1.FinalData[part]);
         }
 
+        private ImpedanceTransformation Transformation
+        {
+            get { return (ImpedanceTransformation)((TransmisionReflection)App).ImpedanceTransformation; }
+        }
+
         private static double Db(FloatComplex z)
         {
             return 20 * Math.Log10(Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag));
@@ -67,6 +72,7 @@ namespace VallaLio.Tests.PostProcessing
             Trace1.Smoothing.IsOn = false;
             Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
             ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = 0;
+            Transformation.ImpedancePorts[MTEnum.PortNumberEnum.P1].Resistive = 50;
             App.Commit();
         }
 
@@ -136,6 +142,15 @@ namespace VallaLio.Tests.PostProcessing
             {
                 Assert.Equal(0, Wrap(phase[i] - Degrees(raw[i]) - 360 * f[i] * 2 * time), 1);
             }
+        }
+
+        [Fact]
+        public void ImpedanceTransformationStaysOffWithoutThePermission()
+        {
+            // Nothing in the library grants AllowToBeTurnOn, so a request to apply the transformation is refused.
+            Transformation.ImpedancePorts[MTEnum.PortNumberEnum.P1].Resistive = 25;
+            Transformation.IsApply = true;
+            Assert.False(Transformation.IsApply);
         }
     }
 }

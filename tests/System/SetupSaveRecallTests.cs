@@ -27,6 +27,37 @@ namespace VallaLio.Tests.SystemJobs
 
 
         [Fact]
+        public void RecallBringsBackTheSavedPointsAndTheChannelSweeps()
+        {
+            Channel channel = (Channel)system.Channel1;
+            string file = Path.Combine(Path.GetTempPath(), "tsys-setup-recall.zip");
+            int points = Sweep.NumPoints;
+            // 1 kHz, as preset sets it: the 100 kHz a started channel has lies outside the
+            // Vesuvius IF bandwidth range, and recall sets the saved bandwidth back through it.
+            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
+            channel.SaveChannelSetup(file);
+            try
+            {
+                Sweep.NumPoints = points + 10;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+
+                channel.RecallChannelSetup(file);
+
+                Assert.Equal(points, Sweep.NumPoints);
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+            }
+            finally
+            {
+                Sweep.NumPoints = points;
+                system.Channel1.CurrentApplication.Commit();
+                File.Delete(file);
+            }
+        }
+
+
+        [Fact]
         public void BadNamesAreRefusedAndTheSetupStays()
         {
             Channel channel = (Channel)system.Channel1;

@@ -418,16 +418,12 @@ namespace ObneTec.MTEnum
         IFBW1MHz,
         /// <summary>IFBW100KHz.</summary>
         IFBW100KHz,
-        /// <summary>IFBW_1.</summary>
-        IFBW_1,
         /// <summary>IFBW_1Hz.</summary>
         IFBW_1Hz,
         /// <summary>IFBW_1kHz.</summary>
         IFBW_1kHz,
         /// <summary>IFBW_1KHz.</summary>
         IFBW_1KHz,
-        /// <summary>IFBW_3.</summary>
-        IFBW_3,
         /// <summary>IFBW_3Hz.</summary>
         IFBW_3Hz,
         /// <summary>IFBW_3kHz.</summary>
@@ -440,8 +436,6 @@ namespace ObneTec.MTEnum
         IFBW_7Hz,
         /// <summary>IFBW_7kHz.</summary>
         IFBW_7kHz,
-        /// <summary>IFBW_10.</summary>
-        IFBW_10,
         /// <summary>IFBW_10Hz.</summary>
         IFBW_10Hz,
         /// <summary>IFBW_10kHz.</summary>
@@ -476,62 +470,58 @@ namespace ObneTec.MTEnum
         IFBW_700kHz,
         /// <summary>IFBW_1000kHz.</summary>
         IFBW_1000kHz,
-        /// <summary>IFBW_30000.</summary>
-        IFBW_30000,
-        /// <summary>IFBW_100000.</summary>
-        IFBW_100000,
-        /// <summary>IFBW_500000.</summary>
-        IFBW_500000,
-        /// <summary>IFBW_FIFTY.</summary>
-        IFBW_FIFTY,
-        /// <summary>IFBW_FIFTY_KHZ.</summary>
-        IFBW_FIFTY_KHZ,
-        /// <summary>IFBW_FIVE.</summary>
-        IFBW_FIVE,
-        /// <summary>IFBW_FIVE_HUNDRED.</summary>
-        IFBW_FIVE_HUNDRED,
-        /// <summary>IFBW_FIVE_HUNDRED_KHZ.</summary>
-        IFBW_FIVE_HUNDRED_KHZ,
-        /// <summary>IFBW_FIVE_KHZ.</summary>
-        IFBW_FIVE_KHZ,
+        // The bandwidth steps the IF bandwidth validators map to, in rising order: the range
+        // validators compare these values, so a bandwidth lies between its limits only in this order.
         /// <summary>IFBW_ONE.</summary>
         IFBW_ONE,
-        /// <summary>IFBW_ONE_HUNDRED.</summary>
-        IFBW_ONE_HUNDRED,
-        /// <summary>IFBW_ONE_HUNDRED_KHZ.</summary>
-        IFBW_ONE_HUNDRED_KHZ,
-        /// <summary>IFBW_ONE_KHZ.</summary>
-        IFBW_ONE_KHZ,
-        /// <summary>IFBW_ONE_MHZ.</summary>
-        IFBW_ONE_MHZ,
-        /// <summary>IFBW_SEVEN.</summary>
-        IFBW_SEVEN,
-        /// <summary>IFBW_SEVEN_HUNDRED.</summary>
-        IFBW_SEVEN_HUNDRED,
-        /// <summary>IFBW_SEVEN_HUNDRED_KHZ.</summary>
-        IFBW_SEVEN_HUNDRED_KHZ,
-        /// <summary>IFBW_SEVEN_KHZ.</summary>
-        IFBW_SEVEN_KHZ,
-        /// <summary>IFBW_SEVENTY.</summary>
-        IFBW_SEVENTY,
-        /// <summary>IFBW_SEVENTY_KHZ.</summary>
-        IFBW_SEVENTY_KHZ,
-        /// <summary>IFBW_TEN.</summary>
-        IFBW_TEN,
-        /// <summary>IFBW_TEN_KHZ.</summary>
-        IFBW_TEN_KHZ,
-        /// <summary>IFBW_THIRTY.</summary>
-        IFBW_THIRTY,
-        /// <summary>IFBW_THIRTY_KHZ.</summary>
-        IFBW_THIRTY_KHZ,
         /// <summary>IFBW_THREE.</summary>
         IFBW_THREE,
+        /// <summary>IFBW_FIVE.</summary>
+        IFBW_FIVE,
+        /// <summary>IFBW_SEVEN.</summary>
+        IFBW_SEVEN,
+        /// <summary>IFBW_TEN.</summary>
+        IFBW_TEN,
+        /// <summary>IFBW_THIRTY.</summary>
+        IFBW_THIRTY,
+        /// <summary>IFBW_FIFTY.</summary>
+        IFBW_FIFTY,
+        /// <summary>IFBW_SEVENTY.</summary>
+        IFBW_SEVENTY,
+        /// <summary>IFBW_ONE_HUNDRED.</summary>
+        IFBW_ONE_HUNDRED,
         /// <summary>IFBW_THREE_HUNDRED.</summary>
         IFBW_THREE_HUNDRED,
-        /// <summary>IFBW_THREE_HUNDRED_KHZ.</summary>
-        IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>IFBW_FIVE_HUNDRED.</summary>
+        IFBW_FIVE_HUNDRED,
+        /// <summary>IFBW_SEVEN_HUNDRED.</summary>
+        IFBW_SEVEN_HUNDRED,
+        /// <summary>IFBW_ONE_KHZ.</summary>
+        IFBW_ONE_KHZ,
         /// <summary>IFBW_THREE_KHZ.</summary>
         IFBW_THREE_KHZ,
+        /// <summary>IFBW_FIVE_KHZ.</summary>
+        IFBW_FIVE_KHZ,
+        /// <summary>IFBW_SEVEN_KHZ.</summary>
+        IFBW_SEVEN_KHZ,
+        /// <summary>IFBW_TEN_KHZ.</summary>
+        IFBW_TEN_KHZ,
+        /// <summary>IFBW_THIRTY_KHZ.</summary>
+        IFBW_THIRTY_KHZ,
+        /// <summary>IFBW_FIFTY_KHZ.</summary>
+        IFBW_FIFTY_KHZ,
+        /// <summary>IFBW_SEVENTY_KHZ.</summary>
+        IFBW_SEVENTY_KHZ,
+        /// <summary>IFBW_ONE_HUNDRED_KHZ.</summary>
+        IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>IFBW_THREE_HUNDRED_KHZ.</summary>
+        IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>IFBW_FIVE_HUNDRED_KHZ.</summary>
+        IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>IFBW_SEVEN_HUNDRED_KHZ.</summary>
+        IFBW_SEVEN_HUNDRED_KHZ,
+        /// <summary>IFBW_ONE_MHZ.</summary>
+        IFBW_ONE_MHZ,
         /// <summary>kIFBW1.</summary>
         kIFBW1,
         /// <summary>kIFBW1KHZ.</summary>
@@ -583,7 +573,19 @@ namespace ObneTec.MTEnum
         /// <summary>kWBW700KHZ_30labs.</summary>
         kWBW700KHZ_30labs,
         /// <summary>SMALL.</summary>
-        SMALL
+        SMALL,
+        /// <summary>IFBW_1 (same as IFBW_ONE).</summary>
+        IFBW_1 = IFBW_ONE,
+        /// <summary>IFBW_3 (same as IFBW_THREE).</summary>
+        IFBW_3 = IFBW_THREE,
+        /// <summary>IFBW_10 (same as IFBW_TEN).</summary>
+        IFBW_10 = IFBW_TEN,
+        /// <summary>IFBW_30000 (same as IFBW_THIRTY_KHZ).</summary>
+        IFBW_30000 = IFBW_THIRTY_KHZ,
+        /// <summary>IFBW_100000 (same as IFBW_ONE_HUNDRED_KHZ).</summary>
+        IFBW_100000 = IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>IFBW_500000 (same as IFBW_FIVE_HUNDRED_KHZ).</summary>
+        IFBW_500000 = IFBW_FIVE_HUNDRED_KHZ
     }
 
     /// <summary>The measure sweep values.</summary>

@@ -403,12 +403,12 @@ namespace ObneTec.MTEnum
     {
         /// <summary>AC7050.</summary>
         AC7050,
-        /// <summary>AVNA.</summary>
-        AVNA,
         /// <summary>PXIVNA.</summary>
         PXIVNA,
         /// <summary>VESUVIUS.</summary>
-        VESUVIUS
+        VESUVIUS,
+        /// <summary>AVNA (same as AC7050): setups are saved as AVNA, and recall accepts AC7050.</summary>
+        AVNA = AC7050
     }
 
     /// <summary>The local module type values.</summary>

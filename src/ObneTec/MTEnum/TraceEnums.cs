@@ -1482,8 +1482,6 @@ namespace ObneTec.MTEnum
         DataFmt,
         /// <summary>Displayed.</summary>
         Displayed,
-        /// <summary>EXTDATA.</summary>
-        EXTDATA,
         /// <summary>FIRSTDELAY.</summary>
         FIRSTDELAY,
         /// <summary>INOUT_DATA_BUFF.</summary>
@@ -1494,12 +1492,6 @@ namespace ObneTec.MTEnum
         PostGainProcessing,
         /// <summary>PPCloned.</summary>
         PPCloned,
-        /// <summary>RAW_DATA_MEM.</summary>
-        RAW_DATA_MEM,
-        /// <summary>Raw_HardwareScanned.</summary>
-        Raw_HardwareScanned,
-        /// <summary>RAWDATA.</summary>
-        RAWDATA,
         /// <summary>Self.</summary>
         Self,
         /// <summary>TraceDataBuffEnumCalibratedData.</summary>
@@ -1513,7 +1505,15 @@ namespace ObneTec.MTEnum
         /// <summary>Acquired (same as Raw).</summary>
         Acquired = Raw,
         /// <summary>DataAfterComplexMath (same as Actual).</summary>
-        DataAfterComplexMath = Actual
+        DataAfterComplexMath = Actual,
+        /// <summary>EXTDATA: the data trace math works on (same as Actual).</summary>
+        EXTDATA = Actual,
+        /// <summary>RAWDATA: the data before memory math (same as Correctd).</summary>
+        RAWDATA = Correctd,
+        /// <summary>RAW_DATA_MEM: the data after memory math (same as Corrected_Memory).</summary>
+        RAW_DATA_MEM = Corrected_Memory,
+        /// <summary>Raw_HardwareScanned: the scanned data kept for hold and memory (same as Memory).</summary>
+        Raw_HardwareScanned = Memory
     }
 
     /// <summary>The trace values.</summary>
@@ -1626,16 +1626,16 @@ namespace ObneTec.MTEnum
         memoryBuffMin,
         /// <summary>Corrected.</summary>
         Corrected,
-        /// <summary>MemoryInOut.</summary>
-        MemoryInOut,
-        /// <summary>MemoryRaw.</summary>
-        MemoryRaw,
         /// <summary>Raw.</summary>
         Raw,
         /// <summary>TraceMemoryBuffEnumMemoryInOutTL50CalData_ZO.</summary>
         TraceMemoryBuffEnumMemoryInOutTL50CalData_ZO,
         /// <summary>memoryBuffMax.</summary>
-        memoryBuffMax
+        memoryBuffMax,
+        /// <summary>MemoryInOut: the memory after processing (same as Corrected).</summary>
+        MemoryInOut = Corrected,
+        /// <summary>MemoryRaw: the stored memory (same as Raw).</summary>
+        MemoryRaw = Raw
     }
 
     /// <summary>The view trace values.</summary>
