@@ -825,7 +825,7 @@ namespace VallaLio.Impl.ActionClass
                 this.DisplayDatapoints = this.Datapoints = dataIndexListBuffer.Count - 1;
                 errorFlag = true;
             }
-            else if (this.AppConfiguration.ActiveSweepType == MTEnum.SweepTypeEnum.LinearPower)
+            else if (this.AppConfiguration.ActiveSweepType == MTEnum.SweepTypeEnum.LinearPowerSweep)
             {
                 LinearPowerSweep powerSweep = ((LinearPowerSweep)this.ChannelComponents.LinearPowerSweep);
                 powerSweep.GeneratePowerFreqList();

@@ -99,6 +99,8 @@ namespace ObneTec.MTEnum
         TransmissonReflection = TransmissionReflection,
         /// <summary>TRANSMISSION, the key of the transmission/reflection post-processing set.</summary>
         TRANSMISSION = TransmissionReflection,
+        /// <summary>VNA_SParam, the S-parameter application (same as TransmissionReflection).</summary>
+        VNA_SParam = TransmissionReflection,
         /// <summary>Actual.</summary>
         Actual,
         /// <summary>Attenuator.</summary>
@@ -170,9 +172,7 @@ namespace ObneTec.MTEnum
         /// <summary>VallaTix.</summary>
         VallaTix,
         /// <summary>VNA.</summary>
-        VNA,
-        /// <summary>VNA_SParam.</summary>
-        VNA_SParam
+        VNA
     }
 
     /// <summary>The preset setup values.</summary>
