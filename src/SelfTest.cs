@@ -682,7 +682,7 @@ namespace VallaLio.Impl
             HardwareModuleTable[HardwareModuleTypeEnum.Receiver] = true;
             HardwareModuleTable[HardwareModuleTypeEnum.Source] = true;
             HardwareModuleTable[HardwareModuleTypeEnum.LocalOscillator] = true;
-            Perform();
+            Perform(SelfTestType.Triggered);
         }
 
         public ISelfTestConfig SelfTestsResults

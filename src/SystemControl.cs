@@ -2929,6 +2929,7 @@ namespace VallaLio.Impl
             StateController.IsSystemStart = true;
             SysScheduler.Start();
             HamClass.DspWaitForPC += HamClass_DspWaitForPC;
+            ((SelfTest)Diagnostics.SelfTest).Perform(MTEnum.SelfTestType.PowerOn);
         }
 
         void HamClass_DspWaitForPC(object sender, EventArgs e)

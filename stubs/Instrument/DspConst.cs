@@ -556,14 +556,12 @@ namespace AC_ManagedDspTypes
             START_ALC_OFFSET_CAL,
             START_LO_CAL_SQM_POWER_METER_ENUM,
             STOP_IMMEDIATELY,
-            StartFullSelfTest,
             StartHardwareCal,
             StartQuickSelfTest,
             StartSweep,
             TBS,
             TENMHZ_CAL_AUTO,
             TENMHZ_CAL_MANUAL,
-            TRIGGER_SELFTEST,
             TROUBLESHOOT,
             USERTRG_IF_CAL,
             USER_SELF_TEST,
@@ -572,7 +570,11 @@ namespace AC_ManagedDspTypes
             VIPER_FREQUENCY_POWER_SWEEP,
             VIPER_LO_SWEEP,
             VIPER_POWER_SWEEP,
-            VNA_SWEPT_START_IMMEDIATE
+            VNA_SWEPT_START_IMMEDIATE,
+            /// <summary>The power-on self-test as the power-up request names it.</summary>
+            TRIGGER_SELFTEST = POWER_ON_SELF_TEST,
+            /// <summary>The user self-test as the channel's start request names it.</summary>
+            StartFullSelfTest = USER_SELF_TEST
         }
 
         /// <summary>DSP enumeration STATUS_TYPE.</summary>

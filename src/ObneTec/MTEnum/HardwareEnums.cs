@@ -508,8 +508,6 @@ namespace ObneTec.MTEnum
         FSH4,
         /// <summary>FSH6.</summary>
         FSH6,
-        /// <summary>Fuji.</summary>
-        Fuji,
         /// <summary>HATSMetaSystem.</summary>
         HATSMetaSystem,
         /// <summary>HP8720D.</summary>
@@ -634,8 +632,6 @@ namespace ObneTec.MTEnum
         Res67,
         /// <summary>ROBIN.</summary>
         ROBIN,
-        /// <summary>RodeoZ.</summary>
-        RodeoZ,
         /// <summary>ShockLine.</summary>
         ShockLine,
         /// <summary>ThirtySevenDdotSix.</summary>
@@ -725,7 +721,11 @@ namespace ObneTec.MTEnum
         /// <summary>VNAS: the Krakatoa hardware under another name.</summary>
         VNAS = Krakatoa,
         /// <summary>VesuviusMini: the Vesuvius hardware under another name.</summary>
-        VesuviusMini = Vesuvius
+        VesuviusMini = Vesuvius,
+        /// <summary>RodeoZ: the Vesuvius hardware under another name (10 MHz reference, VesuviusCal).</summary>
+        RodeoZ = Vesuvius,
+        /// <summary>Fuji: the Krakatoa hardware under another name (100 MHz reference, KrakatoaCal).</summary>
+        Fuji = Krakatoa
     }
 
     /// <summary>The power cal type values.</summary>
