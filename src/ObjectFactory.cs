@@ -833,6 +833,8 @@ namespace VallaLio.Impl
                 RFCalAC acParams = new RFCalAC(4, commonRFAccess);
                 rfCalibrator.ACParams = acParams;
 
+                rfCalibrator.FlexibleCal = new FlexCal(commonRFAccess);
+
                 // The static model is used here because this method is static.
                 if (gRENROTIXModelInternal == MTEnum.RENROTIXModel.Krakatoa)
                 {

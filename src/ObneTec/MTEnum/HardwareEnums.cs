@@ -650,8 +650,6 @@ namespace ObneTec.MTEnum
         VectorStar40,
         /// <summary>Vespucci.</summary>
         Vespucci,
-        /// <summary>VESUVIUS.</summary>
-        VESUVIUS,
         /// <summary>VMC204.</summary>
         VMC204,
         /// <summary>VMC206.</summary>
@@ -692,6 +690,8 @@ namespace ObneTec.MTEnum
         Krakatoa = 1001,
         /// <summary>The Vesuvius hardware (Mobius USB interface).</summary>
         Mobius = Vesuvius,
+        /// <summary>The Vesuvius hardware as the RF calibrator names it.</summary>
+        VESUVIUS = Vesuvius,
         /// <summary>The Krakatoa hardware.</summary>
         FPI = Krakatoa,
         /// <summary>The Vesuvius hardware under another name.</summary>

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using AC_Ham;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using ObneTec.PostProcessing.Calibration;
+using VallaLio.Impl;
+using VallaLio.Impl.PostProcessing;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.Calibration
+{
+    /// <summary>
+    /// One-port (open, short, load) calibration of channel 1 on the simulated instrument.
+    /// </summary>
+    [Collection("System")]
+    public class OnePortCalTests
+    {
+        private readonly VesuviusSystem system;
+
+        public OnePortCalTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        private RFCalibrator Calibrator
+        {
+            get { return (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator; }
+        }
+
+        /// <summary>Connects a standard at port 1, measures it and waits until the calibrator has taken the data and left the measurement state.</summary>
+        private void Measure(PortTermination standard, Action<MTEnum.PortNumberEnum> measure)
+        {
+            SimulatedBench.Port1 = standard;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            using (ManualResetEventSlim ended = new ManualResetEventSlim())
+            {
+                EventHandler<ThreeParamEventArgs<CalMeasurementEventArgs>> handler = (sender, e) =>
+                {
+                    if (!e.ParamValue.IsTableCleared)
+                    {
+                        done.Set();
+                    }
+                };
+                // The state flag drops before the calibrator has finished leaving the state; the event comes last.
+                EventHandler stateHandler = (sender, e) =>
+                {
+                    if (done.IsSet && !((OneParamEventArg<bool>)e).Arg1)
+                    {
+                        ended.Set();
+                    }
+                };
+                Calibrator.CalMeasureTableEvent += handler;
+                Calibrator.CommonRFAccess.RFCalMeasurementStateEvent += stateHandler;
+                try
+                {
+                    measure(MTEnum.PortNumberEnum.Port1);
+                    system.Channel1.CurrentApplication.Commit();
+                    Assert.True(done.Wait(TimeSpan.FromSeconds(30)), standard + " was not measured");
+                    Assert.True(ended.Wait(TimeSpan.FromSeconds(5)), standard + " measurement did not end");
+                }
+                finally
+                {
+                    Calibrator.CalMeasureTableEvent -= handler;
+                    Calibrator.CommonRFAccess.RFCalMeasurementStateEvent -= stateHandler;
+                }
+            }
+        }
+
+        /// <summary>Gives port 1's kit flush standards with no parasitics and a 50 ohm load.</summary>
+        private static void UseIdealKit(ISOLXRefModel kit)
+        {
+            kit.OpenModel.Length = kit.OpenModel.Capacitance0 = kit.OpenModel.Capacitance1 = kit.OpenModel.Capacitance2 = kit.OpenModel.Capacitance3 = 0;
+            kit.ShortModel.Length = kit.ShortModel.Inductance0 = kit.ShortModel.Inductance1 = kit.ShortModel.Inductance2 = kit.ShortModel.Inductance3 = 0;
+            foreach (ILoadModel load in new[] { kit.LoadModel1, kit.LoadModel2 })
+            {
+                load.Length = load.Capacitance = load.Capacitance1 = load.Capacitance2 = load.Capacitance3 = 0;
+                load.Inductance0 = load.Inductance1 = load.Inductance2 = load.Inductance3 = 0;
+                load.Resistance = 50;
+            }
+        }
+
+        /// <summary>Trace 1 of channel 1, which shows S11.</summary>
+        private Trace Trace1
+        {
+            get { return (Trace)system.Channel1.CurrentApplication.TraceCollection[0]; }
+        }
+
+        [Fact]
+        public void OnePortCalOfPort1CorrectsTheRawReflectionToTheKitModel()
+        {
+            RFCalibrator cal = Calibrator;
+            // A setting change still pending (one updating the frequency list) would restart the cal at its first standard.
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps(1);
+            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.PortSelection = MTEnum.CalPort.Port1;
+            cal.CalType = MTEnum.CalType.FullPort1;
+            UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            try
+            {
+                Measure(PortTermination.Open, cal.MeasureOpen);
+                Measure(PortTermination.Short, cal.MeasureShort);
+                Assert.False(cal.CompleteNeededMeasurement);
+                Measure(PortTermination.Load, cal.MeasureLoad);
+                Assert.True(cal.CompleteNeededMeasurement);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(cal.CalStatus);
+
+                SimulatedBench.Port1 = PortTermination.Short;
+                system.WaitForSweeps();
+                List<FloatComplex> raw = new List<FloatComplex>(Trace1.Response.DataBuffer);
+                List<FloatComplex> corrected = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < raw.Count; i += 20)
+                {
+                    // The raw short shows the port's directivity, match and tracking; corrected it is the kit's -1.
+                    Assert.True(Math.Abs(raw[i].Real + 1) > 0.05, "raw short at point " + i + " is already -1");
+                    Assert.Equal(-1.0, corrected[i].Real, 3);
+                    Assert.Equal(0.0, corrected[i].Imag, 3);
+                }
+
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                List<FloatComplex> uncorrected = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < raw.Count; i += 20)
+                {
+                    Assert.Equal(raw[i].Real, uncorrected[i].Real, 4);
+                    Assert.Equal(raw[i].Imag, uncorrected[i].Imag, 4);
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+    }
+}
