@@ -523,7 +523,6 @@ namespace AC_ManagedDspTypes
             CAL_IF_POWER,
             CAL_TR_IF,
             COLLECT_GARBAGE,
-            DO_VSG_CAL,
             DSP_RUN_NORMAL,
             EXT_ANALOG_IN_CAL,
             E_ALC_ALC_MODE_CMD,
@@ -574,7 +573,9 @@ namespace AC_ManagedDspTypes
             /// <summary>The power-on self-test as the power-up request names it.</summary>
             TRIGGER_SELFTEST = POWER_ON_SELF_TEST,
             /// <summary>The user self-test as the channel's start request names it.</summary>
-            StartFullSelfTest = USER_SELF_TEST
+            StartFullSelfTest = USER_SELF_TEST,
+            /// <summary>The automatic 10 MHz reference cal as the auto front end names it.</summary>
+            DO_VSG_CAL = TENMHZ_CAL_AUTO
         }
 
         /// <summary>DSP enumeration STATUS_TYPE.</summary>

@@ -184,8 +184,6 @@ namespace ObneTec.MTEnum
         COMPLETE,
         /// <summary>Completed.</summary>
         Completed,
-        /// <summary>DONE.</summary>
-        DONE,
         /// <summary>Error.</summary>
         Error,
         /// <summary>EXT_PHASE_CAL_DONE.</summary>
@@ -243,7 +241,9 @@ namespace ObneTec.MTEnum
         /// <summary>UNINITIALIZED.</summary>
         UNINITIALIZED,
         /// <summary>WARNING.</summary>
-        WARNING
+        WARNING,
+        /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
+        DONE = SUCCESS
     }
 
     /// <summary>The display info type values.</summary>

@@ -889,14 +889,14 @@ namespace ObneTec.MTEnum
     {
         /// <summary>Full.</summary>
         Full,
-        /// <summary>POWER_UP.</summary>
-        POWER_UP,
         /// <summary>PowerOn.</summary>
         PowerOn,
         /// <summary>Quick.</summary>
         Quick,
         /// <summary>Triggered.</summary>
-        Triggered
+        Triggered,
+        /// <summary>The power-on self-test as HardwareCal.Perform reads it.</summary>
+        POWER_UP = PowerOn
     }
 
     /// <summary>The system connector values.</summary>

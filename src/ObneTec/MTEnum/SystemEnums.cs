@@ -392,8 +392,6 @@ namespace ObneTec.MTEnum
         Troubleshooting,
         /// <summary>TwoPortCalState.</summary>
         TwoPortCalState,
-        /// <summary>USER_CAL.</summary>
-        USER_CAL,
         /// <summary>UserSelfTest.</summary>
         UserSelfTest,
         /// <summary>The measurement state under another name.</summary>
@@ -421,7 +419,9 @@ namespace ObneTec.MTEnum
         /// <summary>The user self-test state under another name.</summary>
         SelfTest = UserSelfTest,
         /// <summary>The power-on self-test state under another name.</summary>
-        PWR_UP_SELF_TEST = PowerOnSelfTest
+        PWR_UP_SELF_TEST = PowerOnSelfTest,
+        /// <summary>The user hardware-cal state (HardwareCal.Perform) as the start-function check reads it.</summary>
+        USER_CAL = CalculateCoefficients
     }
 
     /// <summary>The user notification message values.</summary>
