@@ -1758,16 +1758,20 @@ namespace ObneTec.MTEnum
     /// <summary>The cal xconfig values.</summary>
     public enum CalXConfig
     {
+        /// <summary>CalSetA, index 0 of the auto-cal configuration collection.</summary>
+        CalSetA,
+        /// <summary>CalSetB, index 1 of the auto-cal configuration collection.</summary>
+        CalSetB,
+        /// <summary>twoPort, the first set (A).</summary>
+        twoPort = CalSetA,
+        /// <summary>threePort, the second set (B).</summary>
+        threePort = CalSetB,
         /// <summary>CAL_B.</summary>
         CAL_B,
         /// <summary>CalA.</summary>
         CalA,
         /// <summary>CalBoth.</summary>
         CalBoth,
-        /// <summary>CalSetA.</summary>
-        CalSetA,
-        /// <summary>CalSetB.</summary>
-        CalSetB,
         /// <summary>Config1.</summary>
         Config1,
         /// <summary>Config2.</summary>
@@ -1780,12 +1784,8 @@ namespace ObneTec.MTEnum
         PORT1PORT2,
         /// <summary>Pri.</summary>
         Pri,
-        /// <summary>threePort.</summary>
-        threePort,
         /// <summary>THRU.</summary>
-        THRU,
-        /// <summary>twoPort.</summary>
-        twoPort
+        THRU
     }
 
     /// <summary>The circuit type values.</summary>

@@ -12,6 +12,12 @@ namespace ObneTec.MTEnum
     /// <summary>The app config type values.</summary>
     public enum AppConfigType
     {
+        /// <summary>STANDARD, the configuration an application starts in (the field's default).</summary>
+        STANDARD,
+        /// <summary>Standard.</summary>
+        Standard = STANDARD,
+        /// <summary>PortConfig, the configuration preset selects.</summary>
+        PortConfig = STANDARD,
         /// <summary>BB.</summary>
         BB,
         /// <summary>BBmm.</summary>
@@ -58,8 +64,6 @@ namespace ObneTec.MTEnum
         OneTestPort,
         /// <summary>PanoramaConfig.</summary>
         PanoramaConfig,
-        /// <summary>PortConfig.</summary>
-        PortConfig,
         /// <summary>Power.</summary>
         Power,
         /// <summary>RecevierDeltaToA.</summary>
@@ -72,10 +76,6 @@ namespace ObneTec.MTEnum
         S_MIXER,
         /// <summary>S_PARAMS.</summary>
         S_PARAMS,
-        /// <summary>Standard.</summary>
-        Standard,
-        /// <summary>STANDARD.</summary>
-        STANDARD,
         /// <summary>SweepMode.</summary>
         SweepMode,
         /// <summary>TransAndRefl.</summary>
@@ -101,6 +101,12 @@ namespace ObneTec.MTEnum
         TRANSMISSION = TransmissionReflection,
         /// <summary>VNA_SParam, the S-parameter application (same as TransmissionReflection).</summary>
         VNA_SParam = TransmissionReflection,
+        /// <summary>Transmission, the application preset selects.</summary>
+        Transmission = TransmissionReflection,
+        /// <summary>ReflTransm, the application troubleshooting switches to.</summary>
+        ReflTransm = TransmissionReflection,
+        /// <summary>SParameter, the application the trace processing order is built for.</summary>
+        SParameter = TransmissionReflection,
         /// <summary>Actual.</summary>
         Actual,
         /// <summary>Attenuator.</summary>
@@ -151,10 +157,6 @@ namespace ObneTec.MTEnum
         NoiseFigure,
         /// <summary>Public.</summary>
         Public,
-        /// <summary>ReflTransm.</summary>
-        ReflTransm,
-        /// <summary>SParameter.</summary>
-        SParameter,
         /// <summary>SPARAMETER.</summary>
         SPARAMETER,
         /// <summary>Standard.</summary>
@@ -163,8 +165,6 @@ namespace ObneTec.MTEnum
         System,
         /// <summary>THIRD_ORDER_MODULATION.</summary>
         THIRD_ORDER_MODULATION,
-        /// <summary>Transmission.</summary>
-        Transmission,
         /// <summary>transmission.</summary>
         transmission,
         /// <summary>Unknown.</summary>

@@ -390,8 +390,6 @@ namespace ObneTec.MTEnum
         GRAPH_IS_SWR,
         /// <summary>GReIm.</summary>
         GReIm,
-        /// <summary>Group_Delay.</summary>
-        Group_Delay,
         /// <summary>Group_Delay_Phase.</summary>
         Group_Delay_Phase,
         /// <summary>GROUPDELAY.</summary>
@@ -894,6 +892,8 @@ namespace ObneTec.MTEnum
         group_delay = GroupDelay,
         /// <summary>Group delay as the group delay block names it.</summary>
         GroupDly_A_Fwd = GroupDelay,
+        /// <summary>Group delay as the trace builders' scale factors name it.</summary>
+        Group_Delay = GroupDelay,
         /// <summary>Log magnitude as the trace defaults name it.</summary>
         DB = LogMag,
         /// <summary>Log magnitude as statistics and marker search name it.</summary>
@@ -1043,8 +1043,8 @@ namespace ObneTec.MTEnum
         RefMarker = 12,
         /// <summary>InValid.</summary>
         InValid = 13,
-        /// <summary>Max.</summary>
-        Max = 14
+        /// <summary>Max, the marker count: markers are numbered below InValid.</summary>
+        Max = InValid
     }
 
     /// <summary>The marker peak search type values.</summary>
