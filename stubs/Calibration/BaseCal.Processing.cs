@@ -369,24 +369,48 @@ namespace Rendalor.Calibration
             CalObjects.Write(output, y);
         }
 
-        /// <summary>Embeds or de-embeds a two-port network (from its file data) at port 1 of the corrected data.</summary>
+        /// <summary>
+        /// Embeds or de-embeds a two-port network (its port 1 facing the instrument) at a port by changing the error terms:
+        /// de-embedding cascades the port's error adapter with the network, embedding with its inverse; the terms are then
+        /// written to the channel's coefficients.
+        /// </summary>
         public void PerformEmbedDeembed(Enum embedType, Enum calType, Enum port, object networkData)
         {
-            Complex[] n11 = CalObjects.ToArray(CalObjects.Get(networkData, "S11") as List<FloatComplex>);
-            Complex[] n12 = CalObjects.ToArray(CalObjects.Get(networkData, "S12") as List<FloatComplex>);
-            Complex[] n21 = CalObjects.ToArray(CalObjects.Get(networkData, "S21") as List<FloatComplex>);
-            Complex[] n22 = CalObjects.ToArray(CalObjects.Get(networkData, "S22") as List<FloatComplex>);
+            Complex[][] n = TwoPortMath.Read(networkData);
             bool embed = embedType != null && embedType.ToString().IndexOf("De", StringComparison.OrdinalIgnoreCase) < 0;
             List<int> ports = CalObjects.Ports(port);
-            int k = ports.Count > 0 && ports[0] == 2 ? 3 : 0;
-            List<FloatComplex> data = Table(k + 4);
-            Complex[] g = CalObjects.ToArray(data);
-            for (int i = 0; i < g.Length && i < n11.Length; i++)
+            bool second = ports.Count > 0 && ports[0] == 2;
+            // Directivity, source match and reflection tracking of the port, then its load match, the tracking of the
+            // signal leaving it and of the signal arriving at it (terms OC1..OC12: Ed, Es, Er, Ex, El, Et forward, then reverse).
+            int b = second ? 6 : 0, loadMatch = second ? 5 : 11, outgoing = second ? 12 : 6, incoming = second ? 6 : 12;
+            double z0 = RefImpedance > 0 ? RefImpedance : 50.0;
+            for (int i = 0; i < n[0].Length; i++)
             {
-                Complex t = n12[i] * n21[i];
-                g[i] = embed ? n11[i] + t * g[i] / (1 - n22[i] * g[i]) : (g[i] - n11[i]) / (t + n22[i] * (g[i] - n11[i]));
+                Complex[] s = TwoPortMath.At(n, i);
+                if (embed)
+                {
+                    s = TwoPortMath.ToS(TwoPortMath.Inverse(TwoPortMath.FromS(s, z0)), z0);
+                }
+                Complex es = Term(b + 2, i), d = 1 - es * s[0];
+                SetTerm(b + 1, i, Term(b + 1, i) + Term(b + 3, i, Complex.One) * s[0] / d);
+                SetTerm(b + 3, i, Term(b + 3, i, Complex.One) * s[1] * s[2] / (d * d));
+                SetTerm(b + 2, i, s[3] + s[1] * s[2] * es / d);
+                SetTerm(outgoing, i, Term(outgoing, i) * s[2] / d);
+                Complex el = Term(loadMatch, i), dl = 1 - el * s[0];
+                SetTerm(loadMatch, i, s[3] + s[1] * s[2] * el / dl);
+                SetTerm(incoming, i, Term(incoming, i) * s[1] / dl);
             }
-            CalObjects.Write(data, g);
+            WriteTerms(CalObjects.Get(CalObjects.Get(channel, "TrCalibrator"), "CoefficientsCollection"));
+
+            // Sets point i of an engine term that the calibration has.
+            void SetTerm(int oc, int i, Complex value)
+            {
+                Complex[] t;
+                if (terms.TryGetValue("OC" + oc, out t) && i < t.Length)
+                {
+                    t[i] = value;
+                }
+            }
         }
 
         #endregion

@@ -281,7 +281,9 @@ namespace Rendalor.Calibration
         {
             int start, stop;
             Range(out start, out stop);
-            bool full = terms.ContainsKey("OC6") && terms.ContainsKey("OC12");
+            // Two-port correction only where a thru was solved: terms copied back all zero (a one-port cal) do not count.
+            bool full = terms.ContainsKey("OC6") && terms.ContainsKey("OC12")
+                && Array.Exists(terms["OC6"], t => t != Complex.Zero) && Array.Exists(terms["OC12"], t => t != Complex.Zero);
             Complex[][] raw = new Complex[4][];
             for (int k = 0; k < 4; k++)
             {

@@ -50,14 +50,14 @@ namespace AC_Ham
         /// <summary>Holds the sweep.</summary>
         public DspConst.STATUS_TYPE Hold(DspConst.HOLD_FUNCTION function)
         {
-            Device.Stop();
+            Device.Hold(function == DspConst.HOLD_FUNCTION.Hold_Single);
             return DspConst.STATUS_TYPE.OK;
         }
 
         /// <summary>Releases the hold.</summary>
         public DspConst.STATUS_TYPE UnHold(DspConst.UNHOLD_FUNCTION function)
         {
-            Device.Start();
+            Device.UnHold();
             return DspConst.STATUS_TYPE.OK;
         }
 
@@ -208,6 +208,7 @@ namespace AC_Ham
         /// <summary>Sets the system measurement configuration.</summary>
         public DspConst.STATUS_TYPE SystemMeasurement(DspConst.SYSTEM_MEAS_CONFIG config)
         {
+            Device.SetWaitForTrigger(config.TriggerMode == DspConst.TRIGGER_MODE.MANUAL);
             return DspConst.STATUS_TYPE.OK;
         }
 

@@ -21,6 +21,11 @@ namespace AC_Ham
         private int numPoints = 201;
         private bool sweeping;
         private bool armed;
+        private bool held;
+        private bool holdAfterSweep;
+        private bool waitForTrigger;
+        private bool triggered;
+        private uint singleSweepsLeft;
         private Timer timer;
         private uint sweepCount;
         private bool driveForward = true;
@@ -80,11 +85,70 @@ namespace AC_Ham
         {
             lock (sync)
             {
+                if (held || (waitForTrigger && !triggered))
+                {
+                    return;
+                }
                 sweeping = true;
                 if (timer == null)
                 {
                     timer = new Timer(Sweep, null, 0, 50);
                 }
+            }
+        }
+
+        /// <summary>Holds the sweep: at once, or after one more channel sweep (the sweeps its translation table counts) when single is set; each sweep counts the traces it reports.</summary>
+        internal void Hold(bool single)
+        {
+            lock (sync)
+            {
+                held = !single;
+                holdAfterSweep = single;
+                singleSweepsLeft = single ? ChannelSweeps() : 0;
+                if (held)
+                {
+                    Pause();
+                }
+            }
+        }
+
+        /// <summary>Traces of one channel sweep: the sweeps its translation table counts, at least one.</summary>
+        private uint ChannelSweeps()
+        {
+            uint count = 0;
+            for (int i = 0; translation.Sweep_Count != null && i < translation.Sweep_Count.Length; i++)
+            {
+                count += translation.Sweep_Count[i] + (translation.Sweep_Count_p3p4_mp != null ? translation.Sweep_Count_p3p4_mp[i] : 0);
+            }
+            return Math.Max(1u, count);
+        }
+
+        /// <summary>Sets whether a sweep waits for a trigger (manual trigger) or runs freely (internal trigger).</summary>
+        internal void SetWaitForTrigger(bool wait)
+        {
+            lock (sync)
+            {
+                waitForTrigger = wait;
+                triggered = false;
+                if (wait)
+                {
+                    Pause();
+                }
+                else
+                {
+                    Resume();
+                }
+            }
+        }
+
+        /// <summary>Releases the hold and sweeps on.</summary>
+        internal void UnHold()
+        {
+            lock (sync)
+            {
+                held = false;
+                holdAfterSweep = false;
+                Start();
             }
         }
 
@@ -154,9 +218,18 @@ namespace AC_Ham
             get { return sweeping; }
         }
 
+        /// <summary>A trigger: while the sweep waits for one, takes one channel sweep.</summary>
         internal void SweepOnce()
         {
-            Sweep(null);
+            lock (sync)
+            {
+                if (waitForTrigger)
+                {
+                    triggered = true;
+                    singleSweepsLeft = ChannelSweeps();
+                    Run();
+                }
+            }
         }
 
         private double FrequencyAt(int index)
@@ -176,9 +249,17 @@ namespace AC_Ham
 
         private void Sweep(object state)
         {
-            if (!sweeping)
+            bool last;
+            lock (sync)
             {
-                return;
+                bool counted = holdAfterSweep || triggered;
+                if (!sweeping || (counted && singleSweepsLeft == 0))
+                {
+                    return;
+                }
+                uint traces = (driveForward ? 1u : 0u) + (driveReverse ? 1u : 0u);
+                singleSweepsLeft = counted ? singleSweepsLeft - Math.Min(traces, singleSweepsLeft) : 0;
+                last = counted && singleSweepsLeft == 0;
             }
             if (driveForward)
             {
@@ -189,6 +270,20 @@ namespace AC_Ham
                 RaiseTrace(DspConst.PORT_NUM_TYPE.PORT2);
             }
             sweepCount++;
+            lock (sync)
+            {
+                // A single sweep holds when done, a triggered one waits for the next trigger, unless
+                // a new one was asked for meanwhile.
+                if (last && holdAfterSweep && singleSweepsLeft == 0)
+                {
+                    Hold(false);
+                }
+                else if (last && triggered && singleSweepsLeft == 0)
+                {
+                    triggered = false;
+                    Pause();
+                }
+            }
         }
 
         private void RaiseTrace(DspConst.PORT_NUM_TYPE port)

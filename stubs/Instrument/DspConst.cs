@@ -303,8 +303,8 @@ namespace AC_ManagedDspTypes
         {
             Hold_OFF,
             Hold_Single,
-            OFF,
-            SINGLE_SWEEP
+            OFF = Hold_OFF,
+            SINGLE_SWEEP = Hold_Single
         }
 
         /// <summary>DSP enumeration IF_AD_FREQ_TYPE.</summary>

@@ -119,16 +119,16 @@ namespace Mobius_USB_Interface_Krakatoa
             set { segmentedSweep = value; }
         }
 
-        /// <summary>Reads the measurement configuration last sent.</summary>
+        /// <summary>Takes the measurement configuration the caller has filled in.</summary>
         public void MeasurementConfigurationInfo(ref DspConst.MEAS_CONFIGURATION config)
         {
-            config = measurement;
+            measurement = config;
         }
 
-        /// <summary>Reads the data point attributes last sent.</summary>
+        /// <summary>Takes the data point attributes the caller has filled in.</summary>
         public void DataPointAttributeInfo(DspConst.SWEEP_TYPE sweepType, ref DspConst.DATA_POINT_ATTRIBUTES attributes)
         {
-            attributes = dataPoints;
+            dataPoints = attributes;
         }
 
         /// <summary>Sets the frequency list with the measurement settings.</summary>

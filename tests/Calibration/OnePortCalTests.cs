@@ -13,25 +13,12 @@ using MTEnum = ObneTec.MTEnum;
 namespace VallaLio.Tests.Calibration
 {
     /// <summary>
-    /// One-port (open, short, load) calibration of channel 1 on the simulated instrument.
+    /// The caller's steps of a calibration on the simulated bench.
     /// </summary>
-    [Collection("System")]
-    public class OnePortCalTests
+    internal static class CalBench
     {
-        private readonly VesuviusSystem system;
-
-        public OnePortCalTests(VesuviusSystem system)
-        {
-            this.system = system;
-        }
-
-        private RFCalibrator Calibrator
-        {
-            get { return (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator; }
-        }
-
         /// <summary>Connects a standard at port 1, measures it and waits until the calibrator has taken the data and left the measurement state.</summary>
-        private void Measure(PortTermination standard, Action<MTEnum.PortNumberEnum> measure)
+        internal static void Measure(IChannel channel, RFCalibrator calibrator, PortTermination standard, Action<MTEnum.PortNumberEnum> measure)
         {
             SimulatedBench.Port1 = standard;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
@@ -52,25 +39,25 @@ namespace VallaLio.Tests.Calibration
                         ended.Set();
                     }
                 };
-                Calibrator.CalMeasureTableEvent += handler;
-                Calibrator.CommonRFAccess.RFCalMeasurementStateEvent += stateHandler;
+                calibrator.CalMeasureTableEvent += handler;
+                calibrator.CommonRFAccess.RFCalMeasurementStateEvent += stateHandler;
                 try
                 {
                     measure(MTEnum.PortNumberEnum.Port1);
-                    system.Channel1.CurrentApplication.Commit();
+                    channel.CurrentApplication.Commit();
                     Assert.True(done.Wait(TimeSpan.FromSeconds(30)), standard + " was not measured");
                     Assert.True(ended.Wait(TimeSpan.FromSeconds(5)), standard + " measurement did not end");
                 }
                 finally
                 {
-                    Calibrator.CalMeasureTableEvent -= handler;
-                    Calibrator.CommonRFAccess.RFCalMeasurementStateEvent -= stateHandler;
+                    calibrator.CalMeasureTableEvent -= handler;
+                    calibrator.CommonRFAccess.RFCalMeasurementStateEvent -= stateHandler;
                 }
             }
         }
 
         /// <summary>Gives port 1's kit flush standards with no parasitics and a 50 ohm load.</summary>
-        private static void UseIdealKit(ISOLXRefModel kit)
+        internal static void UseIdealKit(ISOLXRefModel kit)
         {
             kit.OpenModel.Length = kit.OpenModel.Capacitance0 = kit.OpenModel.Capacitance1 = kit.OpenModel.Capacitance2 = kit.OpenModel.Capacitance3 = 0;
             kit.ShortModel.Length = kit.ShortModel.Inductance0 = kit.ShortModel.Inductance1 = kit.ShortModel.Inductance2 = kit.ShortModel.Inductance3 = 0;
@@ -80,6 +67,25 @@ namespace VallaLio.Tests.Calibration
                 load.Inductance0 = load.Inductance1 = load.Inductance2 = load.Inductance3 = 0;
                 load.Resistance = 50;
             }
+        }
+    }
+
+    /// <summary>
+    /// One-port (open, short, load) calibration of channel 1 on the simulated instrument.
+    /// </summary>
+    [Collection("System")]
+    public class OnePortCalTests
+    {
+        private readonly VesuviusSystem system;
+
+        public OnePortCalTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        private RFCalibrator Calibrator
+        {
+            get { return (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator; }
         }
 
         /// <summary>Trace 1 of channel 1, which shows S11.</summary>
@@ -98,13 +104,13 @@ namespace VallaLio.Tests.Calibration
             cal.CalMethod = MTEnum.CalMethod.SOLT;
             cal.PortSelection = MTEnum.CalPort.Port1;
             cal.CalType = MTEnum.CalType.FullPort1;
-            UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
             try
             {
-                Measure(PortTermination.Open, cal.MeasureOpen);
-                Measure(PortTermination.Short, cal.MeasureShort);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
                 Assert.False(cal.CompleteNeededMeasurement);
-                Measure(PortTermination.Load, cal.MeasureLoad);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
                 Assert.True(cal.CompleteNeededMeasurement);
                 cal.CalComplete = true;
                 system.Channel1.CurrentApplication.Commit();

@@ -1410,8 +1410,6 @@ namespace ObneTec.MTEnum
         ONE_PATH_2_PORT_FORWARD,
         /// <summary>ONE_PATH_2_PORT_REVERSE.</summary>
         ONE_PATH_2_PORT_REVERSE,
-        /// <summary>ONE_PORT.</summary>
-        ONE_PORT,
         /// <summary>ONE_PORT_ARRAY.</summary>
         ONE_PORT_ARRAY,
         /// <summary>ONE_PORT_CAGE.</summary>
@@ -1733,7 +1731,9 @@ namespace ObneTec.MTEnum
         /// <summary>RRRR, the needed-bits name of the full one-port type.</summary>
         RRRR = FullPort1,
         /// <summary>UnknownThru, the completeness-check name of the full one-port type.</summary>
-        UnknownThru = FullPort1
+        UnknownThru = FullPort1,
+        /// <summary>ONE_PORT, the embedding and full-term-check name of the full one-port type.</summary>
+        ONE_PORT = FullPort1
     }
 
     /// <summary>The cal type sub set values.</summary>
@@ -1936,86 +1936,86 @@ namespace ObneTec.MTEnum
     /// <summary>The error terms values.</summary>
     public enum ErrorTerms
     {
-        /// <summary>CoeffEight.</summary>
-        CoeffEight,
-        /// <summary>CoeffEighteen.</summary>
-        CoeffEighteen,
-        /// <summary>CoeffEleven.</summary>
-        CoeffEleven,
-        /// <summary>CoeffFifteen.</summary>
-        CoeffFifteen,
-        /// <summary>CoeffFive.</summary>
-        CoeffFive,
-        /// <summary>CoeffForty.</summary>
-        CoeffForty,
-        /// <summary>CoeffFour.</summary>
-        CoeffFour,
-        /// <summary>CoeffFourteen.</summary>
-        CoeffFourteen,
-        /// <summary>CoeffNine.</summary>
-        CoeffNine,
-        /// <summary>CoeffNineteen.</summary>
-        CoeffNineteen,
         /// <summary>CoeffOne.</summary>
         CoeffOne,
-        /// <summary>CoeffSeven.</summary>
-        CoeffSeven,
-        /// <summary>CoeffSeventeen.</summary>
-        CoeffSeventeen,
-        /// <summary>CoeffSix.</summary>
-        CoeffSix,
-        /// <summary>CoeffSixteen.</summary>
-        CoeffSixteen,
-        /// <summary>CoeffTen.</summary>
-        CoeffTen,
-        /// <summary>CoeffThirteen.</summary>
-        CoeffThirteen,
-        /// <summary>CoeffThirty.</summary>
-        CoeffThirty,
-        /// <summary>CoeffThirtyEight.</summary>
-        CoeffThirtyEight,
-        /// <summary>CoeffThirtyFive.</summary>
-        CoeffThirtyFive,
-        /// <summary>CoeffThirtyFour.</summary>
-        CoeffThirtyFour,
-        /// <summary>CoeffThirtyNine.</summary>
-        CoeffThirtyNine,
-        /// <summary>CoeffThirtyOne.</summary>
-        CoeffThirtyOne,
-        /// <summary>CoeffThirtySeven.</summary>
-        CoeffThirtySeven,
-        /// <summary>CoeffThirtySix.</summary>
-        CoeffThirtySix,
-        /// <summary>CoeffThirtyThree.</summary>
-        CoeffThirtyThree,
-        /// <summary>CoeffThirtyTwo.</summary>
-        CoeffThirtyTwo,
-        /// <summary>CoeffThree.</summary>
-        CoeffThree,
-        /// <summary>CoeffTwelve.</summary>
-        CoeffTwelve,
-        /// <summary>CoeffTwenty.</summary>
-        CoeffTwenty,
-        /// <summary>CoeffTwentyEight.</summary>
-        CoeffTwentyEight,
-        /// <summary>CoeffTwentyFive.</summary>
-        CoeffTwentyFive,
-        /// <summary>CoeffTwentyFour.</summary>
-        CoeffTwentyFour,
-        /// <summary>CoeffTwentyNine.</summary>
-        CoeffTwentyNine,
-        /// <summary>CoeffTwentyOne.</summary>
-        CoeffTwentyOne,
-        /// <summary>CoeffTwentySeven.</summary>
-        CoeffTwentySeven,
-        /// <summary>CoeffTwentySix.</summary>
-        CoeffTwentySix,
-        /// <summary>CoeffTwentyThree.</summary>
-        CoeffTwentyThree,
-        /// <summary>CoeffTwentyTwo.</summary>
-        CoeffTwentyTwo,
         /// <summary>CoeffTwo.</summary>
         CoeffTwo,
+        /// <summary>CoeffThree.</summary>
+        CoeffThree,
+        /// <summary>CoeffFour.</summary>
+        CoeffFour,
+        /// <summary>CoeffFive.</summary>
+        CoeffFive,
+        /// <summary>CoeffSix.</summary>
+        CoeffSix,
+        /// <summary>CoeffSeven.</summary>
+        CoeffSeven,
+        /// <summary>CoeffEight.</summary>
+        CoeffEight,
+        /// <summary>CoeffNine.</summary>
+        CoeffNine,
+        /// <summary>CoeffTen.</summary>
+        CoeffTen,
+        /// <summary>CoeffEleven.</summary>
+        CoeffEleven,
+        /// <summary>CoeffTwelve.</summary>
+        CoeffTwelve,
+        /// <summary>CoeffThirteen.</summary>
+        CoeffThirteen,
+        /// <summary>CoeffFourteen.</summary>
+        CoeffFourteen,
+        /// <summary>CoeffFifteen.</summary>
+        CoeffFifteen,
+        /// <summary>CoeffSixteen.</summary>
+        CoeffSixteen,
+        /// <summary>CoeffSeventeen.</summary>
+        CoeffSeventeen,
+        /// <summary>CoeffEighteen.</summary>
+        CoeffEighteen,
+        /// <summary>CoeffNineteen.</summary>
+        CoeffNineteen,
+        /// <summary>CoeffTwenty.</summary>
+        CoeffTwenty,
+        /// <summary>CoeffTwentyOne.</summary>
+        CoeffTwentyOne,
+        /// <summary>CoeffTwentyTwo.</summary>
+        CoeffTwentyTwo,
+        /// <summary>CoeffTwentyThree.</summary>
+        CoeffTwentyThree,
+        /// <summary>CoeffTwentyFour.</summary>
+        CoeffTwentyFour,
+        /// <summary>CoeffTwentyFive.</summary>
+        CoeffTwentyFive,
+        /// <summary>CoeffTwentySix.</summary>
+        CoeffTwentySix,
+        /// <summary>CoeffTwentySeven.</summary>
+        CoeffTwentySeven,
+        /// <summary>CoeffTwentyEight.</summary>
+        CoeffTwentyEight,
+        /// <summary>CoeffTwentyNine.</summary>
+        CoeffTwentyNine,
+        /// <summary>CoeffThirty.</summary>
+        CoeffThirty,
+        /// <summary>CoeffThirtyOne.</summary>
+        CoeffThirtyOne,
+        /// <summary>CoeffThirtyTwo.</summary>
+        CoeffThirtyTwo,
+        /// <summary>CoeffThirtyThree.</summary>
+        CoeffThirtyThree,
+        /// <summary>CoeffThirtyFour.</summary>
+        CoeffThirtyFour,
+        /// <summary>CoeffThirtyFive.</summary>
+        CoeffThirtyFive,
+        /// <summary>CoeffThirtySix.</summary>
+        CoeffThirtySix,
+        /// <summary>CoeffThirtySeven.</summary>
+        CoeffThirtySeven,
+        /// <summary>CoeffThirtyEight.</summary>
+        CoeffThirtyEight,
+        /// <summary>CoeffThirtyNine.</summary>
+        CoeffThirtyNine,
+        /// <summary>CoeffForty.</summary>
+        CoeffForty,
         /// <summary>DELTA_MATCH_S11E.</summary>
         DELTA_MATCH_S11E,
         /// <summary>DELTA_MATCH_S11R.</summary>

@@ -5,26 +5,26 @@ namespace ObneTec.MTEnum
     /// <summary>The averaging type values.</summary>
     public enum AveragingTypeEnum
     {
-        /// <summary>Epoch.</summary>
-        Epoch,
-        /// <summary>IFBW.</summary>
-        IFBW,
-        /// <summary>kFRPP.</summary>
-        kFRPP,
-        /// <summary>kFRSS.</summary>
-        kFRSS,
-        /// <summary>Normal.</summary>
-        Normal,
-        /// <summary>OnePointSmoothing.</summary>
-        OnePointSmoothing,
-        /// <summary>POINT_BY_POINT.</summary>
+        /// <summary>Sweep by sweep: each sweep joins a running mean of the sweeps counted so far.</summary>
+        SWEEP_BY_SWEEP,
+        /// <summary>Point by point: each point is measured several times (the IF bandwidth is narrowed).</summary>
         POINT_BY_POINT,
-        /// <summary>Reduction.</summary>
-        Reduction,
         /// <summary>Sweep.</summary>
         Sweep,
-        /// <summary>SWEEP_BY_SWEEP.</summary>
-        SWEEP_BY_SWEEP
+        /// <summary>Sweep by sweep, as SWEEP_BY_SWEEP.</summary>
+        Epoch = SWEEP_BY_SWEEP,
+        /// <summary>Point by point, as POINT_BY_POINT.</summary>
+        IFBW = POINT_BY_POINT,
+        /// <summary>Point by point, as POINT_BY_POINT.</summary>
+        kFRPP = POINT_BY_POINT,
+        /// <summary>Sweep by sweep, as SWEEP_BY_SWEEP.</summary>
+        kFRSS = SWEEP_BY_SWEEP,
+        /// <summary>Sweep by sweep, as SWEEP_BY_SWEEP (the preset type).</summary>
+        Normal = SWEEP_BY_SWEEP,
+        /// <summary>Sweep by sweep, as SWEEP_BY_SWEEP (the running mean of the responses).</summary>
+        OnePointSmoothing = SWEEP_BY_SWEEP,
+        /// <summary>Sweep by sweep, as SWEEP_BY_SWEEP (the count of averaged sweeps).</summary>
+        Reduction = SWEEP_BY_SWEEP
     }
 
     /// <summary>The channel values.</summary>
@@ -247,14 +247,12 @@ namespace ObneTec.MTEnum
     /// <summary>The hold function values.</summary>
     public enum HoldFunctionEnum
     {
-        /// <summary>Channel.</summary>
-        Channel,
+        /// <summary>Continue: the channel sweeps on (the value a channel starts with).</summary>
+        Continue,
         /// <summary>CONT.</summary>
         CONT,
         /// <summary>ContContinue.</summary>
         ContContinue,
-        /// <summary>Continue.</summary>
-        Continue,
         /// <summary>ContinueChannel.</summary>
         ContinueChannel,
         /// <summary>Continuous.</summary>
@@ -306,7 +304,9 @@ namespace ObneTec.MTEnum
         /// <summary>unhold.</summary>
         unhold,
         /// <summary>Off: the channel sweeps on, as Continue.</summary>
-        Off = Continue
+        Off = Continue,
+        /// <summary>Channel: the channel sweeps on, as Continue (a sweeping channel is held before a factory receiver cal).</summary>
+        Channel = Continue
     }
 
     /// <summary>The ifbw values.</summary>

@@ -494,8 +494,6 @@ namespace ObneTec.MTEnum
         BBVNA901,
         /// <summary>C1.</summary>
         C1,
-        /// <summary>E8361A.</summary>
-        E8361A,
         /// <summary>ExternalHardware.</summary>
         ExternalHardware,
         /// <summary>FCP.</summary>
@@ -696,6 +694,8 @@ namespace ObneTec.MTEnum
         FPI = Krakatoa,
         /// <summary>The Vesuvius hardware under another name.</summary>
         E5061 = Vesuvius,
+        /// <summary>The Vesuvius hardware under another name (the sweep hold drives its USB data interface).</summary>
+        E8361A = Vesuvius,
         /// <summary>The Vesuvius hardware under another name.</summary>
         Strata = Vesuvius,
         /// <summary>The Vesuvius hardware under another name.</summary>

@@ -435,30 +435,30 @@ namespace ObneTec.MTEnum
     {
         /// <summary>BUS.</summary>
         BUS,
-        /// <summary>Continuous.</summary>
-        Continuous,
         /// <summary>EXTERNAL.</summary>
         EXTERNAL,
-        /// <summary>External.</summary>
-        External,
         /// <summary>GPIB.</summary>
         GPIB,
-        /// <summary>INTERNAL.</summary>
+        /// <summary>INTERNAL: the instrument sweeps on its own (continuous).</summary>
         INTERNAL,
-        /// <summary>Internal.</summary>
-        Internal,
         /// <summary>InternalBusPXIe.</summary>
         InternalBusPXIe,
-        /// <summary>MANUAL.</summary>
+        /// <summary>MANUAL: each sweep waits for a trigger.</summary>
         MANUAL,
-        /// <summary>Manual.</summary>
-        Manual,
         /// <summary>PointTrigger.</summary>
         PointTrigger,
         /// <summary>PXIe.</summary>
         PXIe,
         /// <summary>UseExternalTrigger.</summary>
-        UseExternalTrigger
+        UseExternalTrigger,
+        /// <summary>Internal trigger, as INTERNAL.</summary>
+        Internal = INTERNAL,
+        /// <summary>Internal trigger, as INTERNAL (the instrument's continuous trigger mode).</summary>
+        Continuous = INTERNAL,
+        /// <summary>Manual trigger, as MANUAL.</summary>
+        Manual = MANUAL,
+        /// <summary>External trigger, as EXTERNAL.</summary>
+        External = EXTERNAL
     }
 
     /// <summary>The trigger pxiline type values.</summary>

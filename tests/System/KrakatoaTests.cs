@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Numerics;
+using System.Threading;
+using AC_Ham;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using ObneTec.PostProcessing;
+using ObneTec.PostProcessing.Calibration;
+using VallaLio.Impl;
+using VallaLio.Impl.PostProcessing;
+using VallaLio.Tests.Calibration;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.SystemJobs
+{
+    /// <summary>
+    /// A second system, started the way its caller starts it, on the simulated Krakatoa instrument. The factory keeps one model
+    /// for the systems it creates next, so the model it had before is given back when this system is shut down.
+    /// </summary>
+    public sealed class KrakatoaSystem : IDisposable
+    {
+        private const string Key = "VallaLio.Tests.Krakatoa";
+        private readonly MTEnum.RENROTIXModel previousModel;
+
+        public KrakatoaSystem()
+        {
+            Factory = RootFactory.Instance.GetFactory("1.0");
+            previousModel = Factory.GetRENROTIXModel();
+            Factory.RENROTIXModel = MTEnum.RENROTIXModel.Krakatoa;
+            System = Factory.GetSystemControl(Key);
+            System.StartSystem();
+            System.InitializationPhase = false;
+            Channel1.CurrentApplication.Commit();
+        }
+
+        public IObjectFactory Factory { get; private set; }
+
+        public ISystemControl System { get; private set; }
+
+        public IChannel Channel1
+        {
+            get { return System.ChannelCollection[(int)MTEnum.ChannelEnum.Channel1]; }
+        }
+
+        /// <summary>Waits until channel 1 has finished the sweep that is under way and the next one.</summary>
+        public void WaitForSweeps()
+        {
+            using (ManualResetEventSlim swept = new ManualResetEventSlim())
+            {
+                EventHandler<ThreeParamEventArgs<MTEnum.ChannelEnum>> handler = (sender, e) => swept.Set();
+                Channel1.FinalDataEndOfSweepEvent += handler;
+                try
+                {
+                    Channel1.WaitFullSweepAndInformListener(1);
+                    Assert.True(swept.Wait(TimeSpan.FromSeconds(30)), "channel 1 did not sweep");
+                }
+                finally
+                {
+                    Channel1.FinalDataEndOfSweepEvent -= handler;
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            Factory.Shutdown(Key);
+            if (previousModel != MTEnum.RENROTIXModel.NotSupported)
+            {
+                Factory.RENROTIXModel = previousModel;
+            }
+        }
+    }
+
+    /// <summary>Channel 1 of the Krakatoa model: its setups reach the instrument.</summary>
+    public class KrakatoaTests : IClassFixture<KrakatoaSystem>, IDisposable
+    {
+        private readonly KrakatoaSystem system;
+        private readonly double start, stop;
+        private readonly int points;
+
+        public KrakatoaTests(KrakatoaSystem system)
+        {
+            this.system = system;
+            start = Frequency.StartFreq;
+            stop = Frequency.StopFreq;
+            points = Frequency.NumPoints;
+        }
+
+        public void Dispose()
+        {
+            Frequency.NumPoints = points;
+            Frequency.ConfigureStartStopFreq(start, stop);
+            system.Channel1.CurrentApplication.Commit();
+        }
+
+        private ObneTec.Sweep.IFrequencySweep Frequency
+        {
+            get { return system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency; }
+        }
+
+        private Trace Trace1
+        {
+            get { return (Trace)system.Channel1.CurrentApplication.TraceCollection[0]; }
+        }
+
+        /// <summary>Sets the sweep, commits it, and gives the S11 that comes back.</summary>
+        private List<FloatComplex> Sweep(double sweepStart, double sweepStop, int sweepPoints)
+        {
+            Frequency.StartFreq = sweepStart;
+            Frequency.StopFreq = sweepStop;
+            Frequency.NumPoints = sweepPoints;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            system.WaitForSweeps();
+            return new List<FloatComplex>(Trace1.Response.DataBuffer);
+        }
+
+        [Fact]
+        public void ACommittedSweepIsMeasuredAtItsOwnFrequencies()
+        {
+            // 1 to 2 GHz in 100 MHz steps, then 1 to 1.5 GHz in the same steps: the shared frequencies measure the same.
+            List<FloatComplex> wide = Sweep(1e9, 2e9, 11);
+            List<FloatComplex> narrow = Sweep(1e9, 1.5e9, 6);
+
+            Assert.Equal(6, narrow.Count);
+            for (int i = 0; i < 6; i++)
+            {
+                Assert.Equal(wide[i].Real, narrow[i].Real, 4);
+                Assert.Equal(wide[i].Imag, narrow[i].Imag, 4);
+            }
+        }
+
+        [Fact]
+        public void EmbeddingALineInFrontOfTheShortTurnsItsCorrectedReflectionByTheLine()
+        {
+            ITransmissionReflection tr = system.Channel1.TransmisionReflection;
+            RFCalibrator cal = (RFCalibrator)tr.RFCalibrator;
+            IEmbeddingDeembedding ede = tr.EmbeddingDeembedding;
+            // Few points keep the cal short.
+            Sweep(1e9, 2e9, 11);
+            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.PortSelection = MTEnum.CalPort.Port1;
+            cal.CalType = MTEnum.CalType.FullPort1;
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            try
+            {
+                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(cal.CalStatus);
+
+                // A lossless 50 ohm air line of 5 cm embedded at port 1: the short behind it shows -exp(-2j beta l).
+                EdeCircuit line = new EdeCircuit();
+                line.CircuitType = MTEnum.CircuitType.TRANSMISSION_LINE;
+                line.CalPort = MTEnum.CalPort.P1;
+                line.Length = 0.05;
+                line.LineImpedance = 50;
+                line.RelDielectric = 1;
+                ede.EmbedList = new List<IEdeCircuit> { line };
+                ede.IsOn = true;
+                SimulatedBench.Port1 = PortTermination.Short;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                List<FloatComplex> embedded = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < 11; i++)
+                {
+                    double f = 1e9 + i * 1e8;
+                    Complex expected = -Complex.Exp(new Complex(0, -2 * 2 * Math.PI * f * 0.05 / 299792458.0));
+                    Assert.Equal(expected.Real, embedded[i].Real, 3);
+                    Assert.Equal(expected.Imaginary, embedded[i].Imag, 3);
+                }
+
+                // Embedding off gives back the cal's own terms: the short reads -1 again.
+                ede.IsOn = false;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                List<FloatComplex> plain = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < 11; i++)
+                {
+                    Assert.Equal(-1.0, plain[i].Real, 3);
+                    Assert.Equal(0.0, plain[i].Imag, 3);
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                ede.IsOn = false;
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+    }
+}
