@@ -28,10 +28,11 @@ namespace AC_Ham
             return DspConst.STATUS_TYPE.OK;
         }
 
-        /// <summary>Stops a function.</summary>
+        /// <summary>Stops a function; a running hardware cal is aborted.</summary>
         public DspConst.STATUS_TYPE Stop(DspConst.STOP_FUNCTION function)
         {
             Device.Stop();
+            Device.AbortHardwareCal();
             return DspConst.STATUS_TYPE.OK;
         }
 

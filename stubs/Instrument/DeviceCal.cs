@@ -12,18 +12,31 @@ namespace AC_Ham
         private const float MaxTemperature = 70.0f;
         private const float MinTemperature = 0.0f;
         private DateTime calTime = DateTime.Now;
+        private volatile object runningCal;
 
         #region Hardware cals
-        /// <summary>Runs a hardware cal in the background: progress, cal data transfer, completion.</summary>
+        /// <summary>Runs a hardware cal in the background: progress, cal data transfer, completion. A step takes 0.1 s, so a stop sent after a progress report finds the cal still running.</summary>
         internal void RunHardwareCal(DspConst.START_FUNCTION function, DspConst.TIME_STAMP_STRUCT timeStamp)
         {
             Pause();
+            object run = new object();
+            runningCal = run;
             ThreadPool.QueueUserWorkItem(delegate
             {
-                for (int percent = 0; percent <= 100; percent += 25)
+                for (int percent = 0; percent <= 100 && runningCal == run; percent += 25)
                 {
                     SendInfo(DspConst.STATUS_TYPE.HW_CAL_IN_PROGRESS, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_FLOAT, percent, null);
-                    Thread.Sleep(20);
+                    Thread.Sleep(100);
+                }
+                lock (sync)
+                {
+                    // A cal ended by a stop transfers no cal data.
+                    if (runningCal != run)
+                    {
+                        Resume();
+                        return;
+                    }
+                    runningCal = null;
                 }
                 calTime = ToDateTime(timeStamp);
                 SendInfo(DspConst.STATUS_TYPE.PC_RECEIVED_TRANSFER_CAL_DATA_MESSAGE, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, null);
@@ -35,6 +48,20 @@ namespace AC_Ham
                 }
                 Resume();
             });
+        }
+
+        /// <summary>Ends a running hardware cal, as a stop command does, and reports that the cal was aborted.</summary>
+        internal void AbortHardwareCal()
+        {
+            lock (sync)
+            {
+                if (runningCal == null)
+                {
+                    return;
+                }
+                runningCal = null;
+            }
+            SendInfo(DspConst.STATUS_TYPE.DSP_RCVD_CAL_ABORT, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, null);
         }
 
         /// <summary>Runs the self-test of one module or all, reports each result and the final result.</summary>

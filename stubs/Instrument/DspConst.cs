@@ -587,8 +587,9 @@ namespace AC_ManagedDspTypes
             CURRENT_MAXERR_HUNDRED_MHZREF,
             CURRENT_MAXERR_LPC,
             CURRENT_MAXERR_TEN_MHZREF,
-            DSP_RCVD_CAL_ABORT,
-            DSP_SELFTEST_FAILED,
+            // Numbered apart from the display ids that the info dispatcher also compares statuses against.
+            DSP_RCVD_CAL_ABORT = 64,
+            DSP_SELFTEST_FAILED = 7,
             DSP_SELFTEST_INFO_INDIVIDUAL,
             DSP_SELFTEST_PASSED,
             EXT_SRC_FAST_TRIGGER_NOT_LOCKED,

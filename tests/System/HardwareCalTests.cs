@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using ObneTec;
 using ObneTec.VNAException;
+using VallaLio.Impl;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -40,6 +41,49 @@ namespace VallaLio.Tests.SystemJobs
             Assert.False(hardwareCal.CalInProgress);
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void AbortingTheRunningAutoTenMHzCalEndsItAndSweepingResumes()
+        {
+            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
+            Auto10MHzCal autoCal = (Auto10MHzCal)hardwareCal.TenMHzCal.AutoCal;
+            bool abortSent = false, completed = false;
+            // Aborted from the progress report, so the abort reaches the instrument while the cal runs.
+            EventHandler<OneParamEventArg<float>> abortWhileRunning = (sender, e) =>
+            {
+                if (e.Arg1 > 0 && !abortSent)
+                {
+                    abortSent = true;
+                    autoCal.AbortCal();
+                    system.Channel1.CurrentApplication.Commit();
+                }
+            };
+            EventHandler<OneParamEventArg<MTEnum.CalStatus>> onCompleted = (sender, e) => completed = true;
+            using (ManualResetEventSlim aborted = new ManualResetEventSlim())
+            {
+                EventHandler<OneParamEventArg<MTEnum.CalStatus>> onAborted = (sender, e) => aborted.Set();
+                autoCal.PercentageCompleteChangeEvent += abortWhileRunning;
+                autoCal.CalAbortCompleteEvent += onAborted;
+                autoCal.CalStatusEvent += onCompleted;
+                try
+                {
+                    autoCal.Perform();
+                    system.Channel1.CurrentApplication.Commit();
+
+                    Assert.True(aborted.Wait(TimeSpan.FromSeconds(10)), "the abort was not reported");
+                    Assert.False(hardwareCal.CalInProgress);
+                    Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+                    system.WaitForSweeps();
+                    Assert.False(completed, "the aborted cal completed");
+                }
+                finally
+                {
+                    autoCal.PercentageCompleteChangeEvent -= abortWhileRunning;
+                    autoCal.CalAbortCompleteEvent -= onAborted;
+                    autoCal.CalStatusEvent -= onCompleted;
+                }
+            }
         }
     }
 }

@@ -334,12 +334,6 @@ namespace ObneTec.MTEnum
         IFCalState,
         /// <summary>IFNormalization.</summary>
         IFNormalization,
-        /// <summary>IN_AMBIENT_CAL.</summary>
-        IN_AMBIENT_CAL,
-        /// <summary>IN_CAL_ECAL_NOT_READY.</summary>
-        IN_CAL_ECAL_NOT_READY,
-        /// <summary>IN_CAL_HP.</summary>
-        IN_CAL_HP,
         /// <summary>Incomplete.</summary>
         Incomplete,
         /// <summary>InteractiveCalculateCoefficients.</summary>
@@ -421,7 +415,13 @@ namespace ObneTec.MTEnum
         /// <summary>The power-on self-test state under another name.</summary>
         PWR_UP_SELF_TEST = PowerOnSelfTest,
         /// <summary>The user hardware-cal state (HardwareCal.Perform) as the start-function check reads it.</summary>
-        USER_CAL = CalculateCoefficients
+        USER_CAL = CalculateCoefficients,
+        /// <summary>The user hardware-cal state (USER_CAL) as BaseHardwareCal.AbortCal reads it.</summary>
+        IN_CAL_HP = CalculateCoefficients,
+        /// <summary>The IF-aligning state (IF_ALIGNING) as BaseHardwareCal.AbortCal reads it.</summary>
+        IN_CAL_ECAL_NOT_READY = IF_ALIGNING,
+        /// <summary>The troubleshooting state (TROUBLE_SHOOT) as BaseHardwareCal.AbortCal reads it.</summary>
+        IN_AMBIENT_CAL = Troubleshooting
     }
 
     /// <summary>The user notification message values.</summary>
