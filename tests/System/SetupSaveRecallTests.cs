@@ -4,6 +4,7 @@ using ObneTec.Sweep;
 using VNAException = ObneTec.VNAException;
 using VallaLio.Impl;
 using Xunit;
+using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.SystemJobs
 {
@@ -35,9 +36,12 @@ namespace VallaLio.Tests.SystemJobs
             // 1 kHz, as preset sets it: the 100 kHz a started channel has lies outside the
             // Vesuvius IF bandwidth range, and recall sets the saved bandwidth back through it.
             system.Channel1.CurrentApplication.IFBWVal = 1000.0;
+            IMarker marker = system.Channel1.CurrentApplication.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker4];
+            marker.IsOn = true;
             channel.SaveChannelSetup(file);
             try
             {
+                marker.IsOn = false;
                 Sweep.NumPoints = points + 10;
                 system.Channel1.CurrentApplication.Commit();
                 system.WaitForSweeps();
@@ -45,11 +49,13 @@ namespace VallaLio.Tests.SystemJobs
                 channel.RecallChannelSetup(file);
 
                 Assert.Equal(points, Sweep.NumPoints);
+                Assert.True(system.Channel1.CurrentApplication.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker4].IsOn, "marker 4 not recalled");
                 system.Channel1.CurrentApplication.Commit();
                 system.WaitForSweeps();
             }
             finally
             {
+                system.Channel1.CurrentApplication.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker4].IsOn = false;
                 Sweep.NumPoints = points;
                 system.Channel1.CurrentApplication.Commit();
                 File.Delete(file);

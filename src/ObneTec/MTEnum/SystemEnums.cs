@@ -107,6 +107,8 @@ namespace ObneTec.MTEnum
         ReflTransm = TransmissionReflection,
         /// <summary>SParameter, the application the trace processing order is built for.</summary>
         SParameter = TransmissionReflection,
+        /// <summary>Standard, the application the marker tables are kept for.</summary>
+        Standard = TransmissionReflection,
         /// <summary>Actual.</summary>
         Actual,
         /// <summary>Attenuator.</summary>
@@ -159,8 +161,6 @@ namespace ObneTec.MTEnum
         Public,
         /// <summary>SPARAMETER.</summary>
         SPARAMETER,
-        /// <summary>Standard.</summary>
-        Standard,
         /// <summary>System.</summary>
         System,
         /// <summary>THIRD_ORDER_MODULATION.</summary>
