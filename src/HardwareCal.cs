@@ -518,10 +518,10 @@ namespace VallaLio.Impl
                         SetStateChange(MTEnum.SystemStateEnum.USER_CAL);
                         StartFlag = ActionBitField.Flag.DSPStartFunction;
 
-                        // Linear power, ALC and LO cals need their power-meter calibration objects
-                        // before the start flag is sent. Other function values for a linear power
-                        // cal create nothing.
-                        if (calType == MTEnum.HardwareCalEnum.LinearPowerCal)
+                        // Linear and flat test port power, ALC and LO cals need their power-meter
+                        // calibration objects before the start flag is sent. Other function values
+                        // for a power cal create nothing.
+                        if (calType == MTEnum.HardwareCalEnum.LinearPowerCal || calType == MTEnum.HardwareCalEnum.Flat_Test_Port)
                         {
                             switch (function)
                             {

@@ -532,7 +532,6 @@ namespace AC_ManagedDspTypes
             HUNDREDMHZ_CAL_AUTO,
             HUNDREDMHZ_CAL_MANUAL,
             IF_CAL_STEP1,
-            INTERNAL_CAL_HUNDRED_MHZ,
             LINEARITY_CAL,
             LO_CAL,
             MANUAL_10MHZ_CAL,
@@ -544,7 +543,6 @@ namespace AC_ManagedDspTypes
             PRF_LINEAR_CAL,
             SCPI_START_TB_SINGLE_POINT_MEASURE_ALC_VERIFY,
             SELF_TEST,
-            SF_CAL_FLATNESS,
             SF_NOMINAL,
             SOURCE_CAL,
             SQM_MAX_POW,
@@ -566,7 +564,6 @@ namespace AC_ManagedDspTypes
             USER_SELF_TEST,
             USER_TRIG_IF_CAL,
             VIPER_ALC_SWEEP,
-            VIPER_FREQUENCY_POWER_SWEEP,
             VIPER_LO_SWEEP,
             VIPER_POWER_SWEEP,
             VNA_SWEPT_START_IMMEDIATE,
@@ -575,7 +572,13 @@ namespace AC_ManagedDspTypes
             /// <summary>The user self-test as the channel's start request names it.</summary>
             StartFullSelfTest = USER_SELF_TEST,
             /// <summary>The automatic 10 MHz reference cal as the auto front end names it.</summary>
-            DO_VSG_CAL = TENMHZ_CAL_AUTO
+            DO_VSG_CAL = TENMHZ_CAL_AUTO,
+            /// <summary>The automatic 100 MHz reference cal as the auto front end names it.</summary>
+            INTERNAL_CAL_HUNDRED_MHZ = HUNDREDMHZ_CAL_AUTO,
+            /// <summary>The flatness power cal as the flat test port cal names it.</summary>
+            SF_CAL_FLATNESS = FLATTNESS_CAL,
+            /// <summary>The flatness power cal as the hardware cal controller names it when it builds the power meter sweep.</summary>
+            VIPER_FREQUENCY_POWER_SWEEP = FLATTNESS_CAL
         }
 
         /// <summary>DSP enumeration STATUS_TYPE.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for the instrument's power sensor and AutoCal module access (Mobius_USB_Interface, AC_SerialIO): nothing is attached.
+// Stand-in for the instrument's power sensor and AutoCal module access (Mobius_USB_Interface, AC_SerialIO): one simulated USB power
+// sensor is attached, at the simulated instrument's port; no AutoCal module is attached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,8 +10,9 @@ namespace Mobius_USB_Interface
     /// <summary>Finds the USB power sensors attached to the PC.</summary>
     public class USBPowerSensorManager
     {
-        private readonly List<IPowerMeterControl> meters = new List<IPowerMeterControl>();
-        private int current = -1;
+        private readonly List<IPowerMeterControl> meters = new List<IPowerMeterControl> { new SimulatedPowerSensor() };
+        /// <summary>The first attached meter is in use from the start.</summary>
+        private int current = 0;
 
         /// <summary>Raised when the power meter in use changes.</summary>
         public event EventHandler<OneParamEventArg<IPowerMeterControl>> PowerMeterChangedEvent;
@@ -97,6 +99,29 @@ namespace Mobius_USB_Interface
         private static string DisplayString(int index)
         {
             return "USB Power Sensor " + (index + 1).ToString();
+        }
+    }
+
+    /// <summary>
+    /// A USB power sensor connected to the simulated instrument's test port: it reads the source's uncorrected output less the loss
+    /// of the test port cable, which grows with the square root of frequency.
+    /// </summary>
+    internal class SimulatedPowerSensor : IPowerMeterControl
+    {
+        /// <summary>Uncorrected output of the simulated source in dBm.</summary>
+        private const double SourceLevel = 0.0;
+        /// <summary>Loss of the test port cable in dB at 1 GHz.</summary>
+        private const double CableLossAt1GHz = 0.5;
+        private double frequency = 1e9;
+
+        /// <summary>Reads the power in dBm at the given frequency in Hz (0 keeps the last frequency).</summary>
+        public float ReadPower(double frequency)
+        {
+            if (frequency > 0)
+            {
+                this.frequency = frequency;
+            }
+            return (float)(SourceLevel - CableLossAt1GHz * Math.Sqrt(this.frequency / 1e9));
         }
     }
 

@@ -212,8 +212,6 @@ namespace ObneTec.MTEnum
         Loaded,
         /// <summary>NotPerformed.</summary>
         NotPerformed,
-        /// <summary>OK.</summary>
-        OK,
         /// <summary>Ok.</summary>
         Ok,
         /// <summary>OperationSucceessful.</summary>
@@ -243,7 +241,9 @@ namespace ObneTec.MTEnum
         /// <summary>WARNING.</summary>
         WARNING,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
-        DONE = SUCCESS
+        DONE = SUCCESS,
+        /// <summary>A finished hardware cal (reported as SUCCESS) as the 100 MHz reference cal logs it.</summary>
+        OK = SUCCESS
     }
 
     /// <summary>The display info type values.</summary>
