@@ -80,12 +80,12 @@ namespace ObneTec.MTEnum
         SweepMode,
         /// <summary>TransAndRefl.</summary>
         TransAndRefl,
-        /// <summary>TransmissionOnly.</summary>
-        TransmissionOnly,
         /// <summary>Unknown.</summary>
         Unknown,
         /// <summary>VNA_Multiple_Src.</summary>
-        VNA_Multiple_Src
+        VNA_Multiple_Src,
+        /// <summary>TransmissionOnly, the configuration troubleshooting switches to (the standard one, the only one allowed there).</summary>
+        TransmissionOnly = STANDARD
     }
 
     /// <summary>The application values.</summary>
