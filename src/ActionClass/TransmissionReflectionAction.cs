@@ -612,6 +612,11 @@ namespace VallaLio.Impl.ActionClass
                                 handleSendIFGainRangingConfig(ref sendStart);
                             }
 
+                            if (!CommandPendingFlag && localAction.AnyOn(ActionBitField.Flag.SendTBSWriteLatchInfoConfig))
+                            {
+                                handleSendTBSWriteLatchInfoConfigAction(ref sendStart);
+                            }
+
                             if (!CommandPendingFlag && localAction.AnyOn(ActionBitField.Flag.SendTenMhzReference))
                             {
                                 if (mobius2 != null)

@@ -28,6 +28,7 @@ namespace AC_Ham
         private uint singleSweepsLeft;
         private Timer timer;
         private uint sweepCount;
+        private volatile uint lastLatchValue;
         private bool driveForward = true;
         private bool driveReverse = true;
         private DspConst.MEAS_TRANSLATION_TABLE translation;
@@ -456,9 +457,10 @@ namespace AC_Ham
             return frequency > 3e9 ? 1 : 0;
         }
 
+        /// <summary>Reads a latch: the simulated board's latches loop back the last value written to any write latch.</summary>
         public uint ReadLatchValue(DspConst.TBS_READ_LATCH_ADDR_TYPE address)
         {
-            return (uint)address;
+            return lastLatchValue;
         }
 
         public DspConst.STATUS_TYPE FrequencyTable(DspConst.TBS_FREQ_TABLE table, int index)
@@ -466,8 +468,10 @@ namespace AC_Ham
             return DspConst.STATUS_TYPE.OK;
         }
 
+        /// <summary>Writes a latch.</summary>
         public DspConst.STATUS_TYPE WriteLatch(DspConst.TBS_WRITE_LATCH_ADDR_TYPE address, uint value)
         {
+            lastLatchValue = value;
             return DspConst.STATUS_TYPE.OK;
         }
         #endregion

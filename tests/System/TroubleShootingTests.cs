@@ -1,4 +1,7 @@
+using System;
+using System.Threading.Tasks;
 using ObneTec;
+using VallaLio.Impl;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -47,6 +50,31 @@ namespace VallaLio.Tests.SystemJobs
             Assert.Equal(0u, ts.SamplerBounceBit);
             Assert.Equal(traces, app.TraceCollection.NumberOfDisplayTrace);
             app.Commit();
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void ALatchWrittenInTroubleshootingReachesTheInstrument()
+        {
+            ITroubleShooting ts = system.System.Diagnostics.TroubleShooting;
+            TSLatchControl latches = (TSLatchControl)ts.LatchControl;
+            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
+            system.Channel1.CurrentApplication.Commit();
+            ts.InTroubleShootingMode = true;
+            try
+            {
+                latches.WriteLatch(MTEnum.WriteLatchAddressEnum.A_RF_FRONTEND_ATTEN1, 0x5A);
+                system.Channel1.CurrentApplication.Commit();
+                uint value = 0;
+                // A read waits until the write has gone to the instrument; the simulated board loops the written value back.
+                Assert.True(Task.Run(() => latches.ReadLatch(MTEnum.ReadLatchAddressEnum.A_RF_FRONTEND, ref value)).Wait(TimeSpan.FromSeconds(10)), "the latch write never went out");
+                Assert.Equal(0x5Au, value);
+            }
+            finally
+            {
+                ts.InTroubleShootingMode = false;
+            }
+            system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps();
         }
     }
