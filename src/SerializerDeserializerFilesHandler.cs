@@ -415,6 +415,9 @@ namespace VallaLio.Impl
                     rf.CommonRFAccess = refRf.CommonRFAccess;
                     rf.SolxParams = refRf.SolxParams;
                     rf.ACParams = refRf.ACParams;
+                    // CleanUpObjects dropped the flexible cal and the file holds none, so the channel
+                    // gets a new one on the recalled common access, as ObjectFactory gives it.
+                    rf.FlexibleCal = new VallaLio.Impl.PostProcessing.Calibration.FlexCal(rf.CommonRFAccess);
 
                     if (sysCtrl.NIVNAModel == NIVNAModel.AC7050)
                     {

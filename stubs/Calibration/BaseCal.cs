@@ -566,6 +566,26 @@ namespace Rendalor.Calibration
             }
         }
 
+        /// <summary>Loads the terms OC1..OCn a calibration left in a coefficient collection, on its frequencies; all-zero terms were not solved and are left out.</summary>
+        internal void ReadTerms(object collection)
+        {
+            IList list = CalObjects.Get(collection, "Coefficients") as IList;
+            List<double> f = CalObjects.Get(collection, "FrequencyList") as List<double>;
+            if (list == null || f == null)
+            {
+                return;
+            }
+            for (int k = 0; k < list.Count; k++)
+            {
+                List<FloatComplex> data = CalObjects.Buffer(list[k]);
+                if (data != null && data.Exists(c => c.Real != 0 || c.Imag != 0))
+                {
+                    terms["OC" + (k + 1)] = CalObjects.ToArray(data);
+                }
+            }
+            termFrequencies = new List<double>(f);
+        }
+
         private Complex Term(int oc, int i)
         {
             return Term(oc, i, Complex.Zero);

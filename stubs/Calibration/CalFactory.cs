@@ -26,10 +26,12 @@ namespace Rendalor.Calibration
             return new BaseCal(channel, method, errorModel, model);
         }
 
-        /// <summary>Orders an engine for a recalled cal of the given type.</summary>
+        /// <summary>Orders an engine for a recalled cal of the given type, holding the terms of the channel's active coefficients.</summary>
         public BaseCal RecallCal(Enum errorModel, Enum model)
         {
-            return new BaseCal(channel, null, errorModel, model);
+            BaseCal cal = new BaseCal(channel, null, errorModel, model);
+            cal.ReadTerms(CalObjects.Get(CalObjects.Get(channel, "TrCalibrator"), "ActiveCoefficientsCollection"));
+            return cal;
         }
     }
 }

@@ -1,8 +1,13 @@
 using System.IO;
+using AC_Ham;
+using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing.Calibration;
 using ObneTec.Sweep;
 using VNAException = ObneTec.VNAException;
 using VallaLio.Impl;
+using VallaLio.Impl.PostProcessing;
+using VallaLio.Tests.Calibration;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -57,6 +62,82 @@ namespace VallaLio.Tests.SystemJobs
             {
                 system.Channel1.CurrentApplication.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker4].IsOn = false;
                 Sweep.NumPoints = points;
+                system.Channel1.CurrentApplication.Commit();
+                File.Delete(file);
+            }
+        }
+
+
+        [Fact]
+        public void RecallOfSetupAndCalBringsBackTheOnePortCal()
+        {
+            Channel channel = (Channel)system.Channel1;
+            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            string file = Path.Combine(Path.GetTempPath(), "tsys-setup-cal-recall.zip");
+            // 1 kHz, as in the recall test above: recall sets the saved bandwidth back through its range check.
+            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps(1);
+            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.PortSelection = MTEnum.CalPort.Port1;
+            cal.CalType = MTEnum.CalType.FullPort1;
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            try
+            {
+                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                channel.SaveChannelSetupAndCal(file);
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+
+                channel.RecallChannelSetupAndCal(file);
+                system.Channel1.CurrentApplication.Commit();
+
+                Assert.True(cal.CalStatus, "cal not recalled");
+                SimulatedBench.Port1 = PortTermination.Short;
+                system.WaitForSweeps();
+                FloatComplex corrected = ((Trace)system.Channel1.CurrentApplication.TraceCollection[0]).InOutData[Sweep.NumPoints / 2];
+                Assert.Equal(-1.0, corrected.Real, 3);
+                Assert.Equal(0.0, corrected.Imag, 3);
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+                File.Delete(file);
+            }
+        }
+
+
+        [Fact]
+        public void RecallOfSetupAndCalBringsBackTheSsltKit()
+        {
+            Channel channel = (Channel)system.Channel1;
+            ISSLTRefModel model = system.System.CalKitAccess.SSLTCoaxKits[CalKitConst.SSLTCoaxialConnectorId._2pt4_mm].FemaleModel;
+            string file = Path.Combine(Path.GetTempPath(), "tsys-setup-kit-recall.zip");
+            double resistance = model.LoadModel1.Resistance;
+            double inductance = model.ShortsModel[0].Inductance0;
+            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
+            channel.SaveChannelSetupAndCal(file);
+            try
+            {
+                model.LoadModel1.Resistance = resistance + 1;
+                model.ShortsModel[0].Inductance0 = inductance + 1e-12;
+
+                channel.RecallChannelSetupAndCal(file);
+
+                Assert.Equal(resistance, model.LoadModel1.Resistance);
+                Assert.Equal(inductance, model.ShortsModel[0].Inductance0);
+            }
+            finally
+            {
+                model.LoadModel1.Resistance = resistance;
+                model.ShortsModel[0].Inductance0 = inductance;
                 system.Channel1.CurrentApplication.Commit();
                 File.Delete(file);
             }

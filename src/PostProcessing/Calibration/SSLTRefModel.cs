@@ -13,7 +13,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// for each frequency for a chosen x cal kit type and sex
     /// </summary>
     [Serializable]
-    internal class SSLTRefModel : ConnectorObjects, ISSLTRefModel
+    internal class SSLTRefModel : ConnectorObjects, ISSLTRefModel, ISerializable
     {
         IShortModelCollection shortsModel;
         ConnectorSex sex;

@@ -87,17 +87,14 @@ namespace ObneTec.PostProcessing.Calibration
         ISSLTMicrostripRefModelKit this[CalKitConst.SSLTMicrostripConnectorId key] { get; set; }
     }
 
-    /// <summary>Public contract of the SSLT ref model.</summary>
-    public interface ISSLTRefModel
+    /// <summary>Public contract of the SSLT ref model: the SSST ref model's shorts with two loads.</summary>
+    public interface ISSLTRefModel : ISSSTRefModel
     {
         /// <summary>Gets or sets the load model1.</summary>
         ILoadModel LoadModel1 { get; set; }
 
         /// <summary>Gets or sets the load model2.</summary>
         ILoadModel LoadModel2 { get; set; }
-
-        /// <summary>Gets or sets the shorts model.</summary>
-        IShortModelCollection ShortsModel { get; set; }
 
         /// <summary>Gets or sets the sliding load min freq.</summary>
         double SlidingLoadMinFreq { get; set; }
