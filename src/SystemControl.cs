@@ -696,6 +696,7 @@ namespace VallaLio.Impl
                     rfRetrace = info.GetBoolean("RFRetrace");
                     hundredMhzRefConnection =
                         (MTEnum.HundredMHzReference)info.GetValue("HundredMHzRefFreq", typeof(MTEnum.HundredMHzReference));
+                    colorConfiguration = (ISystemColorConfig)info.GetValue("ColorConfig", typeof(ISystemColorConfig));
                 }
                 catch (Exception)
                 {
@@ -752,6 +753,7 @@ namespace VallaLio.Impl
                 info.AddValue("Elapsed", elapsedseconds);
                 info.AddValue("DisplayFreqLabel", isDisplayFreqLabel);
                 info.AddValue("IFBWEnhancer", isIFBWEnhancer);
+                info.AddValue("ColorConfig", colorConfiguration);
                 // Failures in this block are ignored, so the base data may be missing from the
                 // stream without any error.
                 try

@@ -1,0 +1,74 @@
+using System.Drawing;
+using System.IO;
+using ObneTec;
+using ObneTec.Sweep;
+using VallaLio.Impl;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.SystemJobs
+{
+    /// <summary>
+    /// Saving the setup of the whole system (all channels and the system settings) to a file and recalling it.
+    /// </summary>
+    [Collection("System")]
+    public class SystemSaveRecallTests
+    {
+        private readonly VesuviusSystem system;
+
+        public SystemSaveRecallTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        private IFrequencySweep Sweep
+        {
+            get { return system.Channel1.CurrentApplication.AppAccessPoint.FrequencySweep; }
+        }
+
+        [Fact]
+        public void RecallBringsBackPointsFormatAndSystemSettingsAndTheChannelSweeps()
+        {
+            SystemControl sysCtrl = (SystemControl)system.System;
+            string file = Path.Combine(Path.GetTempPath(), "tsys-system-recall.zip");
+            int points = Sweep.NumPoints;
+            MTEnum.GraphTypeEnum format = system.Channel1.CurrentApplication.TraceCollection[0].GraphType;
+            MTEnum.ConvMode conv = sysCtrl.SparamConvMode;
+            Color marker = sysCtrl.ColorConfig.MarkerNormal;
+            // 1 kHz, as preset sets it: the 100 kHz a started channel has lies outside the
+            // Vesuvius IF bandwidth range, and recall sets the saved bandwidth back through it.
+            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
+            // The save writes the system settings only over a system file already in the
+            // serialization folder (a first recall writes one); write it as that recall does.
+            new SystemConfigurationManager().SaveSystemControl(sysCtrl);
+            sysCtrl.SaveAllChannelSetup(file);
+            try
+            {
+                Sweep.NumPoints = points + 10;
+                system.Channel1.CurrentApplication.TraceCollection[0].GraphType = MTEnum.GraphTypeEnum.Phase;
+                sysCtrl.SparamConvMode = MTEnum.ConvMode.MA;
+                sysCtrl.ColorConfig.MarkerNormal = Color.Red;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+
+                sysCtrl.RecallAllChannelSetup(file);
+
+                Assert.Equal(points, Sweep.NumPoints);
+                Assert.Equal(format, system.Channel1.CurrentApplication.TraceCollection[0].GraphType);
+                Assert.Equal(conv, sysCtrl.SparamConvMode);
+                Assert.Equal(marker, sysCtrl.ColorConfig.MarkerNormal);
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+            }
+            finally
+            {
+                Sweep.NumPoints = points;
+                system.Channel1.CurrentApplication.TraceCollection[0].GraphType = format;
+                sysCtrl.SparamConvMode = conv;
+                sysCtrl.ColorConfig.MarkerNormal = marker;
+                system.Channel1.CurrentApplication.Commit();
+                File.Delete(file);
+            }
+        }
+    }
+}
