@@ -540,7 +540,6 @@ namespace AC_ManagedDspTypes
             POWER_ON_SELF_TEST,
             PRETUNE_CAL,
             PRE_INSTALLED_IF_CAL_STEP1,
-            PRF_LINEAR_CAL,
             SCPI_START_TB_SINGLE_POINT_MEASURE_ALC_VERIFY,
             SELF_TEST,
             SF_NOMINAL,
@@ -565,7 +564,6 @@ namespace AC_ManagedDspTypes
             USER_TRIG_IF_CAL,
             VIPER_ALC_SWEEP,
             VIPER_LO_SWEEP,
-            VIPER_POWER_SWEEP,
             VNA_SWEPT_START_IMMEDIATE,
             /// <summary>The power-on self-test as the power-up request names it.</summary>
             TRIGGER_SELFTEST = POWER_ON_SELF_TEST,
@@ -578,7 +576,11 @@ namespace AC_ManagedDspTypes
             /// <summary>The flatness power cal as the flat test port cal names it.</summary>
             SF_CAL_FLATNESS = FLATTNESS_CAL,
             /// <summary>The flatness power cal as the hardware cal controller names it when it builds the power meter sweep.</summary>
-            VIPER_FREQUENCY_POWER_SWEEP = FLATTNESS_CAL
+            VIPER_FREQUENCY_POWER_SWEEP = FLATTNESS_CAL,
+            /// <summary>The linearity power cal as the linear power cal names it.</summary>
+            PRF_LINEAR_CAL = LINEARITY_CAL,
+            /// <summary>The linearity power cal as the hardware cal controller names it when it builds the power meter sweep.</summary>
+            VIPER_POWER_SWEEP = LINEARITY_CAL
         }
 
         /// <summary>DSP enumeration STATUS_TYPE.</summary>

@@ -1103,8 +1103,6 @@ namespace ObneTec.MTEnum
         POWER,
         /// <summary>POWER_SWEEP.</summary>
         POWER_SWEEP,
-        /// <summary>Power_sweep.</summary>
-        Power_sweep,
         /// <summary>PowerSlopeFrequency.</summary>
         PowerSlopeFrequency,
         /// <summary>PowerSlopePowerLevel.</summary>
@@ -1194,7 +1192,9 @@ namespace ObneTec.MTEnum
         /// <summary>SSegment.</summary>
         SSegment,
         /// <summary>DwellSeg.</summary>
-        DwellSeg
+        DwellSeg,
+        /// <summary>The linear power sweep as the power meter cals name it (same as POWER_LINEAR).</summary>
+        Power_sweep = POWER_LINEAR
     }
 
     /// <summary>The variable span type values.</summary>
