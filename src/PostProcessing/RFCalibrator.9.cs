@@ -92,8 +92,9 @@ namespace VallaLio.Impl.PostProcessing {
         public void SaveCal(string fileName) {
             try {
                 string XmlfilePath = IntMTConstants.XMLfilePath;
-                // SaveCal copies the channel's serialized file as it stands. The saved cal is
-                // whatever was last written for this channel number.
+                // SaveCal writes the channel's serialized file afresh and copies it, so the saved
+                // cal is the one the channel holds now.
+                SerializeRFCal();
                 string sourcePath = XmlfilePath + ChanNum + "RFCalibrator.xml";
                 SerializerDeserializerFilesHandler.CopyFile(sourcePath, fileName);
             }
