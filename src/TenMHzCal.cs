@@ -209,7 +209,12 @@ namespace VallaLio.Impl
         /// </summary>
         internal bool WriteContentFile(XmlTextWriter w)
         {
-            GenerateHeader("TimeBaseCal", w);
+            // The CalType LoadCal expects on this model.
+            String calType = "TenMHzCal";
+            if ((SysCtrl.NIVNAModel == NIVNAModel.ONEPORT) ||
+                (SysCtrl.NIVNAModel == NIVNAModel.TWOPORT))
+                calType = "TimeBaseCal";
+            GenerateHeader(calType, w);
 
             XMLHelper.WriteXMLElementInt("CalVersion", 1, w);//start with 1.
 

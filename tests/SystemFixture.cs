@@ -24,6 +24,8 @@ namespace VallaLio.Tests
             System.StartSystem();
             System.InitializationPhase = false;
             Channel1.CurrentApplication.Commit();
+            // The power-up self-test the start begins holds back every other system action until it ends.
+            Assert.True(SpinWait.SpinUntil(() => !((VallaLio.Impl.ActionClass.SystemAction)((VallaLio.Impl.SystemControl)System).ActionClass).InPwrUpSelfTest, TimeSpan.FromSeconds(30)), "power-up self-test did not finish");
         }
 
         public IObjectFactory Factory { get; private set; }

@@ -797,11 +797,11 @@ namespace VallaLio.Impl.Sweep
                 XMLHelper.WriteXMLElementString("VariableSpanType", seg.VariableSpanType.ToString(), w);
 
                 w.WriteComment("Power Level");
-                // Power is written for each port from First through Second. Element names come
-                // from the enum text followed by SrcPwr.
+                // Power is written for each port from First through Second, as Port1SrcPwr and
+                // Port2SrcPwr, the names ReadIndividualSegment reads.
                 for (PortNumberEnum i = PortNumberEnum.First; i <= PortNumberEnum.Second; i++)
                 {
-                    XMLHelper.WriteXMLElementDouble(i.ToString() + "SrcPwr", seg.PowerCollections[i].SrcPower , w);
+                    XMLHelper.WriteXMLElementDouble("Port" + ((int)i + 1) + "SrcPwr", seg.PowerCollections[i].SrcPower , w);
                 }
                 w.WriteEndElement();
             }

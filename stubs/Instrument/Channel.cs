@@ -134,7 +134,7 @@ namespace AC_Ham
             cal.dac = (ushort)dacNumber;
             cal.time_stamp = Device.CalTimeStamp();
             cal.TemperatureSensor = Device.GetTemperatureSensor();
-            LoadedTenMHzCal(cal);
+            Device.Mobius.LoadTimeBaseCalConfig(cal);
         }
 
         /// <summary>Keeps the 100 MHz reference DAC number.</summary>
@@ -151,6 +151,7 @@ namespace AC_Ham
         public void LoadedTenMHzCal(DspConst.HWC_10MHZ_CAL_COEFF cal)
         {
             Device.Mobius.LoadTimeBaseCalConfig(cal);
+            Device.AnswerLoadedCal();
         }
 
         /// <summary>Loads a stored 100 MHz reference cal.</summary>

@@ -39,6 +39,10 @@ namespace AC_Ham
                     runningCal = null;
                 }
                 calTime = ToDateTime(timeStamp);
+                if (function == DspConst.START_FUNCTION.TENMHZ_CAL_AUTO)
+                {
+                    mobius.KeepTenMHzCal(timeStamp, GetTemperatureSensor());
+                }
                 SendInfo(DspConst.STATUS_TYPE.PC_RECEIVED_TRANSFER_CAL_DATA_MESSAGE, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, null);
                 mobius.RaiseHardwareCal(function, CalStatus.Passed);
                 ChannelExecute exec = execute as ChannelExecute;
@@ -62,6 +66,12 @@ namespace AC_Ham
                 runningCal = null;
             }
             SendInfo(DspConst.STATUS_TYPE.DSP_RCVD_CAL_ABORT, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, null);
+        }
+
+        /// <summary>Answers a cal the PC loaded: the stop sent with it ends the automatic IF cal, which the data filter reports as aborted; that report is the answer the PC waits for.</summary>
+        internal void AnswerLoadedCal()
+        {
+            mobius.RaiseHardwareCal(DspConst.START_FUNCTION.AUTO_IF_CAL, CalStatus.Aborted);
         }
 
         /// <summary>Runs the self-test of one module or all, reports each result and the final result.</summary>

@@ -197,6 +197,14 @@ namespace AC_Ham
             timeBase10 = cal;
         }
 
+        /// <summary>Keeps the result of a finished 10 MHz reference cal: its time stamp, the reference DAC and the temperature.</summary>
+        internal void KeepTenMHzCal(DspConst.TIME_STAMP_STRUCT timeStamp, float temperature)
+        {
+            timeBase10.time_stamp = timeStamp;
+            timeBase10.dac = timeBaseDac;
+            timeBase10.TemperatureSensor = temperature;
+        }
+
         public void LoadLOCalData(ref LOCalStruct_46Pts cal)
         {
             loCal = cal;

@@ -238,12 +238,12 @@ namespace ObneTec.MTEnum
         TaskCompletedSuccessfully,
         /// <summary>UNINITIALIZED.</summary>
         UNINITIALIZED,
-        /// <summary>WARNING.</summary>
-        WARNING,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
         DONE = SUCCESS,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 100 MHz reference cal logs it.</summary>
-        OK = SUCCESS
+        OK = SUCCESS,
+        /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the 10 MHz reference cal's load reads it.</summary>
+        WARNING = HW_CAL_STARTED
     }
 
     /// <summary>The display info type values.</summary>

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using ObneTec;
 using ObneTec.VNAException;
 using VallaLio.Impl;
@@ -82,6 +84,40 @@ namespace VallaLio.Tests.SystemJobs
                     autoCal.PercentageCompleteChangeEvent -= abortWhileRunning;
                     autoCal.CalAbortCompleteEvent -= onAborted;
                     autoCal.CalStatusEvent -= onCompleted;
+                }
+            }
+        }
+
+        [Fact]
+        public void TenMHzCalSavedAfterARunLoadsBackAsTheLoadedCal()
+        {
+            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
+            ISystemReferenceCal tenMHzCal = hardwareCal.TenMHzCal;
+            tenMHzCal.AutoCal.Perform();
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(tenMHzCal.AutoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "10 MHz cal did not finish");
+            // The run's status and time stamp are logged before CalInProgress is cleared.
+            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(5)));
+            DateTime calTime = tenMHzCal.CalInfo.TimeStamp;
+            string path = Path.Combine(Path.GetTempPath(), "TenMHzCal-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                Assert.True(tenMHzCal.SaveCal(path));
+                tenMHzCal.CalInfo.TimeStamp = DateTime.MinValue;
+
+                Task<bool> load = Task.Run(() => tenMHzCal.LoadCal(path));
+                Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the instrument did not answer the loaded cal");
+                Assert.True(load.Result);
+                // The loaded cal's status carries the time stamp of the run that was saved.
+                Assert.Equal(calTime, tenMHzCal.CalInfo.TimeStamp);
+                system.WaitForSweeps();
+            }
+            finally
+            {
+                if (File.Exists(path))
+                {
+                    File.SetAttributes(path, FileAttributes.Normal);
+                    File.Delete(path);
                 }
             }
         }

@@ -474,6 +474,9 @@ namespace ObneTec
 
         /// <summary>Save cal.</summary>
         bool SaveCal(string fileName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string fileName);
     }
 
     /// <summary>The manual system reference cal interface.</summary>

@@ -170,8 +170,8 @@ namespace ObneTec.MTEnum
         NA = 24,
         /// <summary>None.</summary>
         None = 25,
-        /// <summary>ServiceChannel.</summary>
-        ServiceChannel = 26,
+        /// <summary>The channel hardware cals commit on: channel 1, the one channel the system creates.</summary>
+        ServiceChannel = 0,
         /// <summary>System.</summary>
         System = 1,
         /// <summary>UNAVAILABLE_CHANNEL.</summary>

@@ -261,8 +261,6 @@ namespace ObneTec.MTEnum
         SQMPowerCal,
         /// <summary>TenMhz.</summary>
         TenMhz,
-        /// <summary>TenMHz.</summary>
-        TenMHz,
         /// <summary>TimeBase.</summary>
         TimeBase,
         /// <summary>TR_CAL_IF.</summary>
@@ -270,7 +268,9 @@ namespace ObneTec.MTEnum
         /// <summary>VCO.</summary>
         VCO,
         /// <summary>VerifyALC.</summary>
-        VerifyALC
+        VerifyALC,
+        /// <summary>The 10 MHz reference cal (TenMhz, as its loads name it) as the loaded-cal send reads it.</summary>
+        TenMHz = TenMhz
     }
 
     /// <summary>The hardware module type values.</summary>

@@ -101,28 +101,28 @@ namespace ObneTec.MTEnum
     /// <summary>The data usage values.</summary>
     public enum DataUsage
     {
-        /// <summary>Both.</summary>
-        Both,
-        /// <summary>Double_Graph.</summary>
-        Double_Graph,
         /// <summary>GraphUsesBothData.</summary>
         GraphUsesBothData,
         /// <summary>GraphUsesImagData.</summary>
         GraphUsesImagData,
         /// <summary>GraphUsesRealData.</summary>
         GraphUsesRealData,
-        /// <summary>LowDataOnly.</summary>
-        LowDataOnly,
-        /// <summary>Lower.</summary>
-        Lower,
-        /// <summary>Sigle_Graph.</summary>
-        Sigle_Graph,
-        /// <summary>Upper.</summary>
-        Upper,
-        /// <summary>UpperDataOnly.</summary>
-        UpperDataOnly,
         /// <summary>Usage_Not_Set.</summary>
-        Usage_Not_Set
+        Usage_Not_Set,
+        /// <summary>A graph that shows two values per point.</summary>
+        Double_Graph = GraphUsesBothData,
+        /// <summary>Both values, as the memory and final data setters name it.</summary>
+        Both = GraphUsesBothData,
+        /// <summary>A graph that shows one value per point, kept in the real (upper) part.</summary>
+        Sigle_Graph = GraphUsesRealData,
+        /// <summary>The real (upper) values, as the memory setter names it.</summary>
+        Upper = GraphUsesRealData,
+        /// <summary>The real (upper) values, as the final data setter names it.</summary>
+        UpperDataOnly = GraphUsesRealData,
+        /// <summary>The imaginary (lower) values, as the memory setter names it.</summary>
+        Lower = GraphUsesImagData,
+        /// <summary>The imaginary (lower) values, as the final data setter names it.</summary>
+        LowDataOnly = GraphUsesImagData
     }
 
     /// <summary>The final data values.</summary>
@@ -185,12 +185,6 @@ namespace ObneTec.MTEnum
         DUAL_TRACE,
         /// <summary>FIRST.</summary>
         FIRST,
-        /// <summary>GD_DITHER_IQ.</summary>
-        GD_DITHER_IQ,
-        /// <summary>GD_DITHER_R.</summary>
-        GD_DITHER_R,
-        /// <summary>GD_REGULAR.</summary>
-        GD_REGULAR,
         /// <summary>INPHASE.</summary>
         INPHASE,
         /// <summary>NONE.</summary>
@@ -200,7 +194,13 @@ namespace ObneTec.MTEnum
         /// <summary>SECOND.</summary>
         SECOND,
         /// <summary>SINGLE_TRACE.</summary>
-        SINGLE_TRACE
+        SINGLE_TRACE,
+        /// <summary>Only the first column, as the trace data file names it.</summary>
+        GD_REGULAR = FIRST,
+        /// <summary>Only the second column, as the trace data file names it.</summary>
+        GD_DITHER_R = SECOND,
+        /// <summary>Both columns, as the trace data file names it.</summary>
+        GD_DITHER_IQ = BOTH
     }
 
     /// <summary>The graph type values.</summary>
@@ -524,8 +524,6 @@ namespace ObneTec.MTEnum
         LnMagnitude,
         /// <summary>Log_LinearPhase.</summary>
         Log_LinearPhase,
-        /// <summary>Log_Mag.</summary>
-        Log_Mag,
         /// <summary>Log_Mag_and_Imag.</summary>
         Log_Mag_and_Imag,
         /// <summary>Log_Mag_and_Phase.</summary>
@@ -540,8 +538,6 @@ namespace ObneTec.MTEnum
         log_polar_lin,
         /// <summary>log_polar_MagPhase.</summary>
         log_polar_MagPhase,
-        /// <summary>LOGMAG.</summary>
-        LOGMAG,
         /// <summary>LogMag_PaPhase.</summary>
         LogMag_PaPhase,
         /// <summary>LOGMAG_PHASE.</summary>
@@ -676,8 +672,6 @@ namespace ObneTec.MTEnum
         Real,
         /// <summary>real.</summary>
         real,
-        /// <summary>REAL_IMAG.</summary>
-        REAL_IMAG,
         /// <summary>Real_Imag_Imag_Time.</summary>
         Real_Imag_Imag_Time,
         /// <summary>Real_Imag_Real_Time.</summary>
@@ -899,7 +893,13 @@ namespace ObneTec.MTEnum
         /// <summary>Log magnitude as statistics and marker search name it.</summary>
         Data_Mag = LogMag,
         /// <summary>Log magnitude as the min/max search names it.</summary>
-        logMagLog = LogMag
+        logMagLog = LogMag,
+        /// <summary>Log magnitude as the data file columns name it.</summary>
+        LOGMAG = LogMag,
+        /// <summary>Log magnitude as the data usage and graph groups name it.</summary>
+        Log_Mag = LogMag,
+        /// <summary>Real and imaginary as the data file columns name it, the layout of raw data.</summary>
+        REAL_IMAG = GRAPH_IS_SMITH
     }
 
     /// <summary>The graph type group values.</summary>
@@ -1494,8 +1494,6 @@ namespace ObneTec.MTEnum
         PPCloned,
         /// <summary>Self.</summary>
         Self,
-        /// <summary>TraceDataBuffEnumCalibratedData.</summary>
-        TraceDataBuffEnumCalibratedData,
         /// <summary>Actual.</summary>
         Actual,
         /// <summary>InOutData (same as Raw).</summary>
@@ -1513,7 +1511,9 @@ namespace ObneTec.MTEnum
         /// <summary>RAW_DATA_MEM: the data after memory math (same as Corrected_Memory).</summary>
         RAW_DATA_MEM = Corrected_Memory,
         /// <summary>Raw_HardwareScanned: the scanned data kept for hold and memory (same as Memory).</summary>
-        Raw_HardwareScanned = Memory
+        Raw_HardwareScanned = Memory,
+        /// <summary>TraceDataBuffEnumCalibratedData: the calibrated data the trace receives (same as Raw).</summary>
+        TraceDataBuffEnumCalibratedData = Raw
     }
 
     /// <summary>The trace values.</summary>

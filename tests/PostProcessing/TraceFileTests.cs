@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using VallaLio.Impl;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.PostProcessing
+{
+    /// <summary>Channel 1's trace 1 saved to a data file and recalled from it into memory.</summary>
+    [Collection("System")]
+    public class TraceFileTests : IDisposable
+    {
+        private readonly VesuviusSystem system;
+
+        private readonly string file = Path.Combine(Path.GetTempPath(), "TraceFileTests-" + Guid.NewGuid().ToString("N") + ".xml");
+
+        public TraceFileTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        private IApplication App
+        {
+            get { return system.Channel1.CurrentApplication; }
+        }
+
+        private Trace Trace1
+        {
+            get { return (Trace)App.TraceCollection[0]; }
+        }
+
+        /// <summary>The ';'-separated fields of each saved point: stimulus in GHz, then the values.</summary>
+        private List<string[]> SavedPoints()
+        {
+            XElement dataFile = XDocument.Load(file).Root;
+            List<string[]> points = dataFile.Element("Values").Elements().Select(e => e.Value.Split(';')).ToList();
+            Assert.Equal(Trace1.NumPoints.ToString(), (string)dataFile.Attribute("NumPoints"));
+            Assert.Equal(Trace1.NumPoints, points.Count);
+            return points;
+        }
+
+        public void Dispose()
+        {
+            File.Delete(file);
+            Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
+            App.Commit();
+        }
+
+        [Fact]
+        public void FormattedDataRecallsIntoMemory()
+        {
+            system.WaitForSweeps();
+            List<float> shown = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.LogMag]);
+            Trace1.SaveTraceFormattedData(file, MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false);
+            List<string[]> points = SavedPoints();
+            Assert.Equal(App.LinearFrequencySweep.FrequencyList[1] / 1e9, double.Parse(points[1][0]), 6);
+
+            Trace1.RecallFormattedData(file, true);
+            Assert.True(Trace1.MemoryTraceAvailable);
+            for (int i = 0; i < points.Count; i++)
+            {
+                float saved = float.Parse(points[i][1]);
+                Assert.Equal((double)shown[i], saved, 1e-4);
+                Assert.Equal(saved, Trace1.MemoryData.RealValues[i]);
+            }
+        }
+
+        [Fact]
+        public void UnformattedDataRecallsIntoMemory()
+        {
+            system.WaitForSweeps();
+            List<FloatComplex> measured = new List<FloatComplex>(Trace1.Response.DataBuffer);
+            Trace1.SaveTraceUnFormattedData(file, MTEnum.TXTformat.TXT_IS_csv_FORMAT, false);
+            List<string[]> points = SavedPoints();
+
+            Trace1.RecallUnformattedData(file, true);
+            Assert.True(Trace1.MemoryTraceAvailable);
+            for (int i = 0; i < points.Count; i++)
+            {
+                FloatComplex saved = new FloatComplex(float.Parse(points[i][1]), float.Parse(points[i][2]));
+                Assert.Equal((double)measured[i].Real, saved.Real, 1e-6);
+                Assert.Equal((double)measured[i].Imag, saved.Imag, 1e-6);
+                Assert.Equal(saved, Trace1.MemoryRawBuf[i]);
+            }
+        }
+    }
+}
