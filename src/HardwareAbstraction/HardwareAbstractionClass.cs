@@ -470,8 +470,9 @@ namespace VallaLio.Impl.HardwareAbstraction
             ParseObject<PCMSG_HEADER>(rdr, ref rawHeader);
             ParseObject<TRACE_HEAD>(rdr, ref traceHeader);
             ObneTec.MTEnum.PortNumberEnum trPort;
-            // Maps the board's PORT1..PORT4 to Port_0..Port_3; any other value throws out of this
-            // method, and so out of ParseSingleChannelData, which only catches
+            // Maps the board's PORT1 and PORT2 to the slots of port 1 (Port_0) and port 2 (Port_2)
+            // that the S-parameters read, PORT3 and PORT4 to Port_2 and Port_3; any other value
+            // throws out of this method, and so out of ParseSingleChannelData, which only catches
             // ArgumentNullException.
             switch (traceHeader.Refchannel)
             {
@@ -479,7 +480,7 @@ namespace VallaLio.Impl.HardwareAbstraction
                     trPort = ObneTec.MTEnum.PortNumberEnum.Port_0;
                     break;
                 case DspConst.PORT_NUM_TYPE.PORT2:
-                    trPort = ObneTec.MTEnum.PortNumberEnum.Port_1;
+                    trPort = ObneTec.MTEnum.PortNumberEnum.Port_2;
                     break;
                 case DspConst.PORT_NUM_TYPE.PORT3:
                     trPort = ObneTec.MTEnum.PortNumberEnum.Port_2;

@@ -86,9 +86,10 @@ namespace Rendalor.Calibration
         public void CalDataIn(Enum measurement, Enum port)
         {
             List<int> ports = CalObjects.Ports(port);
+            string name = CalObjects.NameOf(measurement, "Open", "Short", "Load", "Thru", "TrueThru", "Isolation");
             if (ports.Count == 1)
             {
-                measured[measurement + "@" + ports[0]] = CalObjects.ToArray(RawTable(ports[0], ports[0]));
+                measured[name + "@" + ports[0]] = CalObjects.ToArray(RawTable(ports[0], ports[0]));
             }
             else if (ports.Count >= 2)
             {
@@ -97,7 +98,7 @@ namespace Rendalor.Calibration
                 {
                     foreach (int j in new[] { a, b })
                     {
-                        measured[measurement + "@" + a + b + ":" + i + j] = CalObjects.ToArray(RawTable(i, j));
+                        measured[name + "@" + a + b + ":" + i + j] = CalObjects.ToArray(RawTable(i, j));
                     }
                 }
             }

@@ -131,6 +131,19 @@ namespace Rendalor.Calibration
             return ports;
         }
 
+        /// <summary>The first of the given names that the value's enum defines for the same value (an alias hides it from ToString), else its own name.</summary>
+        internal static string NameOf(Enum value, params string[] names)
+        {
+            foreach (string name in names)
+            {
+                if (Enum.IsDefined(value.GetType(), name) && Enum.Parse(value.GetType(), name).Equals(value))
+                {
+                    return name;
+                }
+            }
+            return value.ToString();
+        }
+
         /// <summary>Converts to a double-precision complex.</summary>
         internal static Complex ToComplex(FloatComplex c)
         {

@@ -11,7 +11,9 @@ namespace AC_Ham
         /// <summary>A flush short (reflection -1).</summary>
         Short,
         /// <summary>A matched load (reflection 0).</summary>
-        Load
+        Load,
+        /// <summary>A flush thru joining port 1 to port 2 (reflection 0, transmission 1); set at port 1, it is what both ports see.</summary>
+        Thru
     }
 
     /// <summary>Terminations connected at the simulated instrument's ports.</summary>
@@ -19,5 +21,8 @@ namespace AC_Ham
     {
         /// <summary>Termination at port 1.</summary>
         public static PortTermination Port1 { get; set; }
+
+        /// <summary>Termination at port 2.</summary>
+        public static PortTermination Port2 { get; set; }
     }
 }

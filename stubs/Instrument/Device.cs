@@ -308,17 +308,19 @@ namespace AC_Ham
             Write(m, header);
             Write(m, head);
             PortTermination port1 = SimulatedBench.Port1;
-            double attenuation = port1 == PortTermination.Device ? 0.5 : 0;      // 6 dB; nothing passes with a standard on port 1
+            PortTermination port2 = port1 == PortTermination.Thru ? PortTermination.Thru : SimulatedBench.Port2;
+            double attenuation = port1 == PortTermination.Thru ? 1 : port1 == PortTermination.Device && port2 == PortTermination.Device ? 0.5 : 0;      // 6 dB; nothing passes with a standard on a port
             const double delay = 0.1 / 3e8 / 0.7;
             for (int i = 0; i < points; i++)
             {
-                double phase = -2 * Math.PI * FrequencyAt(i) * delay;
+                double phase = port1 == PortTermination.Thru ? 0 : -2 * Math.PI * FrequencyAt(i) * delay;
                 Complex dut = Complex.FromPolarCoordinates(0.05 * Math.Sqrt(FrequencyAt(i) / 1e10), 2 * phase);
-                Complex g1 = port1 == PortTermination.Open ? Complex.One : port1 == PortTermination.Short ? -Complex.One : port1 == PortTermination.Load ? Complex.Zero : dut;
+                Complex g = port == DspConst.PORT_NUM_TYPE.PORT1 ? Termination(port1, dut) : Termination(port2, dut);
                 DspConst.TRACE_PER_POINT p = new DspConst.TRACE_PER_POINT();
                 DspConst.CMPLX incident = new DspConst.CMPLX { real = 1f, imag = 0f };
-                DspConst.CMPLX through = new DspConst.CMPLX { real = (float)(attenuation * Math.Cos(phase)), imag = (float)(attenuation * Math.Sin(phase)) };
-                DspConst.CMPLX refl = Cmplx(PortErrors(port == DspConst.PORT_NUM_TYPE.PORT1 ? g1 : dut));
+                // The wave leaving the device bounces between its input and the driving port's source match.
+                DspConst.CMPLX through = Cmplx(Complex.FromPolarCoordinates(attenuation, phase) / (1 - SourceMatch * g));
+                DspConst.CMPLX refl = Cmplx(PortErrors(g));
                 if (port == DspConst.PORT_NUM_TYPE.PORT1)
                 {
                     p.a1 = incident; p.b1 = refl; p.b2 = through;
@@ -337,11 +339,20 @@ namespace AC_Ham
             }
         }
 
+        /// <summary>Source match of a port's coupler.</summary>
+        private static readonly Complex SourceMatch = new Complex(0.08, 0.05);
+
         /// <summary>Raw reflection a port reports for a true reflection g: directivity, source match and tracking of its coupler.</summary>
         private static Complex PortErrors(Complex g)
         {
-            Complex ed = new Complex(0.03, -0.02), es = new Complex(0.08, 0.05), er = new Complex(0.92, -0.15);
+            Complex ed = new Complex(0.03, -0.02), es = SourceMatch, er = new Complex(0.92, -0.15);
             return ed + er * g / (1 - es * g);
+        }
+
+        /// <summary>True reflection at a port with the given termination: the device shows its own, a load and a thru none.</summary>
+        private static Complex Termination(PortTermination termination, Complex dut)
+        {
+            return termination == PortTermination.Open ? Complex.One : termination == PortTermination.Short ? -Complex.One : termination == PortTermination.Device ? dut : Complex.Zero;
         }
 
         private static DspConst.CMPLX Cmplx(Complex c)

@@ -354,9 +354,11 @@ namespace AC_ManagedDspTypes
             M1,
             M2,
             M3,
-            NONE,
             REV,
-            REVERSE
+            /// <summary>Reverse only, as the trace scan names it.</summary>
+            REVERSE = REV,
+            /// <summary>Both directions, as the trace scan names traces that drive both ports.</summary>
+            NONE = BIDIR
         }
 
         /// <summary>DSP enumeration MEASUREMENT_MODE.</summary>

@@ -93,11 +93,12 @@ namespace VallaLio.Tests.SystemJobs
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
             ISystemReferenceCal tenMHzCal = hardwareCal.TenMHzCal;
+            tenMHzCal.CalInfo.TimeStamp = DateTime.MinValue;
             tenMHzCal.AutoCal.Perform();
             system.Channel1.CurrentApplication.Commit();
             Assert.True(tenMHzCal.AutoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "10 MHz cal did not finish");
-            // The run's status and time stamp are logged before CalInProgress is cleared.
-            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(5)));
+            // The run's status and time stamp are logged just after the completion event is set.
+            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress && tenMHzCal.CalInfo.TimeStamp != DateTime.MinValue, TimeSpan.FromSeconds(5)));
             DateTime calTime = tenMHzCal.CalInfo.TimeStamp;
             string path = Path.Combine(Path.GetTempPath(), "TenMHzCal-" + Guid.NewGuid() + ".xml");
             try

@@ -486,8 +486,6 @@ namespace ObneTec.MTEnum
         Through3,
         /// <summary>Through4.</summary>
         Through4,
-        /// <summary>Thru.</summary>
-        Thru,
         /// <summary>Thru11Forward.</summary>
         Thru11Forward,
         /// <summary>Thru22Forward.</summary>
@@ -512,8 +510,6 @@ namespace ObneTec.MTEnum
         TransDirectCorrect,
         /// <summary>TransFwd.</summary>
         TransFwd,
-        /// <summary>Transmission.</summary>
-        Transmission,
         /// <summary>TRANSMISSION.</summary>
         TRANSMISSION,
         /// <summary>TransmissionCorrection.</summary>
@@ -527,7 +523,11 @@ namespace ObneTec.MTEnum
         /// <summary>UnknownThru4Port.</summary>
         UnknownThru4Port,
         /// <summary>XTALK.</summary>
-        XTALK
+        XTALK,
+        /// <summary>Thru, the name the completion bookkeeping reads for the thru a transmission measurement records as Through.</summary>
+        Thru = Through,
+        /// <summary>Transmission, the name the SOLX completed table keeps the thru under.</summary>
+        Transmission = Through
     }
 
     /// <summary>The cal method values.</summary>
@@ -701,10 +701,10 @@ namespace ObneTec.MTEnum
         One = 0,
         /// <summary>VBR1.</summary>
         VBR1 = 0,
-        /// <summary>cal1.</summary>
-        cal1 = 1,
-        /// <summary>Cal1.</summary>
-        Cal1 = 1,
+        /// <summary>cal1, the first two-port subset as the subtype lookup counts from one.</summary>
+        cal1 = 0,
+        /// <summary>Cal1, the first two-port subset as the S-parameter and hybrid-cal code counts from one.</summary>
+        Cal1 = 0,
         /// <summary>Cal_B.</summary>
         Cal_B = 1,
         /// <summary>CAL_TWO.</summary>
@@ -727,8 +727,8 @@ namespace ObneTec.MTEnum
         Two = 1,
         /// <summary>VBR2.</summary>
         VBR2 = 1,
-        /// <summary>Cal2.</summary>
-        Cal2 = 2,
+        /// <summary>Cal2, the second two-port subset as the S-parameter and hybrid-cal code counts from one.</summary>
+        Cal2 = 1,
         /// <summary>APP_LRX.</summary>
         APP_LRX = 3,
         /// <summary>Cal3Num.</summary>
@@ -878,8 +878,6 @@ namespace ObneTec.MTEnum
         PortThree,
         /// <summary>PortTwo.</summary>
         PortTwo,
-        /// <summary>S12.</summary>
-        S12,
         /// <summary>S13.</summary>
         S13,
         /// <summary>S14.</summary>
@@ -1129,7 +1127,9 @@ namespace ObneTec.MTEnum
         /// <summary>S33, the reflection of port 3.</summary>
         S33 = Port3,
         /// <summary>S44, the reflection of port 4.</summary>
-        S44 = Port4
+        S44 = Port4,
+        /// <summary>S12, the transmission path between ports 1 and 2 that a thru is recorded on.</summary>
+        S12 = port12
     }
 
     /// <summary>The cal standard model values.</summary>
@@ -1282,8 +1282,6 @@ namespace ObneTec.MTEnum
         FourPortOneTRTestSetIsolationTNE,
         /// <summary>FourPortOneTRTestSetSingleTNE.</summary>
         FourPortOneTRTestSetSingleTNE,
-        /// <summary>FourPortOT.</summary>
-        FourPortOT,
         /// <summary>FourPortResp.</summary>
         FourPortResp,
         /// <summary>FourPortThreePortLRXCal.</summary>
@@ -1524,8 +1522,6 @@ namespace ObneTec.MTEnum
         RRRT,
         /// <summary>RRSR.</summary>
         RRSR,
-        /// <summary>RRSS.</summary>
-        RRSS,
         /// <summary>RRST.</summary>
         RRST,
         /// <summary>RRXX.</summary>
@@ -1733,7 +1729,11 @@ namespace ObneTec.MTEnum
         /// <summary>UnknownThru, the completeness-check name of the full one-port type.</summary>
         UnknownThru = FullPort1,
         /// <summary>ONE_PORT, the embedding and full-term-check name of the full one-port type.</summary>
-        ONE_PORT = FullPort1
+        ONE_PORT = FullPort1,
+        /// <summary>RRSS, the needed-bits name of the full two-port type (standards on every cal port and the thru).</summary>
+        RRSS = FullTwoPort,
+        /// <summary>FourPortOT, the completeness-check name of the full two-port type (every cal port and the thru).</summary>
+        FourPortOT = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>

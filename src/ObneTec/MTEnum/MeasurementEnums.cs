@@ -1150,10 +1150,6 @@ namespace ObneTec.MTEnum
         b1overA,
         /// <summary>b1overB.</summary>
         b1overB,
-        /// <summary>B1r1.</summary>
-        B1r1,
-        /// <summary>B1r2.</summary>
-        B1r2,
         /// <summary>B1r3.</summary>
         B1r3,
         /// <summary>B1r4.</summary>
@@ -1162,10 +1158,6 @@ namespace ObneTec.MTEnum
         b2overA,
         /// <summary>b2overB.</summary>
         b2overB,
-        /// <summary>B2r1.</summary>
-        B2r1,
-        /// <summary>B2r2.</summary>
-        B2r2,
         /// <summary>B2r3.</summary>
         B2r3,
         /// <summary>B2r4.</summary>
@@ -1331,7 +1323,15 @@ namespace ObneTec.MTEnum
         /// <summary>ExternalAnalog1 (same as DC1).</summary>
         ExternalAnalog1 = DC1,
         /// <summary>ExternalAnalog2 (same as DC2).</summary>
-        ExternalAnalog2 = DC2
+        ExternalAnalog2 = DC2,
+        /// <summary>B1r1, the port 1 reflection (receiver b1 over the port 1 drive) as the cal's standard setups name it.</summary>
+        B1r1 = S11,
+        /// <summary>B1r2, S12 as the cal's standard setups name it.</summary>
+        B1r2 = S12,
+        /// <summary>B2r1, S21 as the cal's standard setups name it.</summary>
+        B2r1 = S21,
+        /// <summary>B2r2, S22 as the cal's standard setups name it.</summary>
+        B2r2 = S22
     }
 
     /// <summary>The s1 pport values.</summary>
@@ -1966,8 +1966,6 @@ namespace ObneTec.MTEnum
         twentyfour,
         /// <summary>thirtyfour.</summary>
         thirtyfour,
-        /// <summary>Matrix.</summary>
-        Matrix,
         /// <summary>None.</summary>
         None,
         /// <summary>NONE.</summary>
@@ -2143,7 +2141,9 @@ namespace ObneTec.MTEnum
         /// <summary>XMTN24.</summary>
         XMTN24 = twentyfour,
         /// <summary>XMTN34.</summary>
-        XMTN34 = thirtyfour
+        XMTN34 = thirtyfour,
+        /// <summary>Matrix, the name the transmission-port check reads for the only path (1 to 2) of an instrument without the multiport test set.</summary>
+        Matrix = twelve
     }
 
     #endregion
