@@ -56,6 +56,20 @@ namespace VallaLio.Tests.Calibration
             }
         }
 
+        /// <summary>Calibrates port 1 (one-port SOLT, ideal kit): measures open, short and load and completes the cal.</summary>
+        internal static void CalibratePort1(IChannel channel, RFCalibrator calibrator)
+        {
+            calibrator.CalMethod = MTEnum.CalMethod.SOLT;
+            calibrator.PortSelection = MTEnum.CalPort.Port1;
+            calibrator.CalType = MTEnum.CalType.FullPort1;
+            UseIdealKit(calibrator.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            Measure(channel, calibrator, PortTermination.Open, calibrator.MeasureOpen);
+            Measure(channel, calibrator, PortTermination.Short, calibrator.MeasureShort);
+            Measure(channel, calibrator, PortTermination.Load, calibrator.MeasureLoad);
+            calibrator.CalComplete = true;
+            channel.CurrentApplication.Commit();
+        }
+
         /// <summary>Gives port 1's kit flush standards with no parasitics and a 50 ohm load.</summary>
         internal static void UseIdealKit(ISOLXRefModel kit)
         {

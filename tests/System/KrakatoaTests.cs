@@ -142,17 +142,9 @@ namespace VallaLio.Tests.SystemJobs
             IEmbeddingDeembedding ede = tr.EmbeddingDeembedding;
             // Few points keep the cal short.
             Sweep(1e9, 2e9, 11);
-            cal.CalMethod = MTEnum.CalMethod.SOLT;
-            cal.PortSelection = MTEnum.CalPort.Port1;
-            cal.CalType = MTEnum.CalType.FullPort1;
-            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
             try
             {
-                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
-                cal.CalComplete = true;
-                system.Channel1.CurrentApplication.Commit();
+                CalBench.CalibratePort1(system.Channel1, cal);
                 Assert.True(cal.CalStatus);
 
                 // A lossless 50 ohm air line of 5 cm embedded at port 1: the short behind it shows -exp(-2j beta l).

@@ -78,17 +78,9 @@ namespace VallaLio.Tests.SystemJobs
             system.Channel1.CurrentApplication.IFBWVal = 1000.0;
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps(1);
-            cal.CalMethod = MTEnum.CalMethod.SOLT;
-            cal.PortSelection = MTEnum.CalPort.Port1;
-            cal.CalType = MTEnum.CalType.FullPort1;
-            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
             try
             {
-                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
-                cal.CalComplete = true;
-                system.Channel1.CurrentApplication.Commit();
+                CalBench.CalibratePort1(system.Channel1, cal);
                 channel.SaveChannelSetupAndCal(file);
                 cal.CalStatus = false;
                 system.Channel1.CurrentApplication.Commit();
