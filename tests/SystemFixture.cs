@@ -10,17 +10,21 @@ using MTEnum = ObneTec.MTEnum;
 namespace VallaLio.Tests
 {
     /// <summary>
-    /// A system started the way its caller starts it, on the simulated Vesuvius instrument.
+    /// A system started the way its caller starts it, on a simulated instrument. The factory keeps one model for the systems
+    /// it creates next, so the model it had before is given back when this system is shut down.
     /// </summary>
-    public sealed class VesuviusSystem : IDisposable
+    public abstract class StartedSystem : IDisposable
     {
-        private const string Key = "VallaLio.Tests.Vesuvius";
+        private readonly string key;
+        private readonly MTEnum.RENROTIXModel previousModel;
 
-        public VesuviusSystem()
+        protected StartedSystem(MTEnum.RENROTIXModel model, string key)
         {
+            this.key = key;
             Factory = RootFactory.Instance.GetFactory("1.0");
-            Factory.RENROTIXModel = MTEnum.RENROTIXModel.Vesuvius;
-            System = Factory.GetSystemControl(Key);
+            previousModel = Factory.GetRENROTIXModel();
+            Factory.RENROTIXModel = model;
+            System = Factory.GetSystemControl(key);
             System.StartSystem();
             System.InitializationPhase = false;
             Channel1.CurrentApplication.Commit();
@@ -65,7 +69,22 @@ namespace VallaLio.Tests
 
         public void Dispose()
         {
-            Factory.Shutdown(Key);
+            Factory.Shutdown(key);
+            if (previousModel != MTEnum.RENROTIXModel.NotSupported)
+            {
+                Factory.RENROTIXModel = previousModel;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The system the tests of the "System" collection share, on the simulated Vesuvius instrument.
+    /// </summary>
+    public sealed class VesuviusSystem : StartedSystem
+    {
+        public VesuviusSystem()
+            : base(MTEnum.RENROTIXModel.Vesuvius, "VallaLio.Tests.Vesuvius")
+        {
         }
     }
 

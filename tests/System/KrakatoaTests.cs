@@ -16,62 +16,13 @@ using MTEnum = ObneTec.MTEnum;
 namespace VallaLio.Tests.SystemJobs
 {
     /// <summary>
-    /// A second system, started the way its caller starts it, on the simulated Krakatoa instrument. The factory keeps one model
-    /// for the systems it creates next, so the model it had before is given back when this system is shut down.
+    /// A second system, started the way its caller starts it, on the simulated Krakatoa instrument.
     /// </summary>
-    public sealed class KrakatoaSystem : IDisposable
+    public sealed class KrakatoaSystem : StartedSystem
     {
-        private const string Key = "VallaLio.Tests.Krakatoa";
-        private readonly MTEnum.RENROTIXModel previousModel;
-
         public KrakatoaSystem()
+            : base(MTEnum.RENROTIXModel.Krakatoa, "VallaLio.Tests.Krakatoa")
         {
-            Factory = RootFactory.Instance.GetFactory("1.0");
-            previousModel = Factory.GetRENROTIXModel();
-            Factory.RENROTIXModel = MTEnum.RENROTIXModel.Krakatoa;
-            System = Factory.GetSystemControl(Key);
-            System.StartSystem();
-            System.InitializationPhase = false;
-            Channel1.CurrentApplication.Commit();
-            // The power-up self-test the start begins holds back every other system action until it ends.
-            Assert.True(SpinWait.SpinUntil(() => !((VallaLio.Impl.ActionClass.SystemAction)((VallaLio.Impl.SystemControl)System).ActionClass).InPwrUpSelfTest, TimeSpan.FromSeconds(30)), "power-up self-test did not finish");
-        }
-
-        public IObjectFactory Factory { get; private set; }
-
-        public ISystemControl System { get; private set; }
-
-        public IChannel Channel1
-        {
-            get { return System.ChannelCollection[(int)MTEnum.ChannelEnum.Channel1]; }
-        }
-
-        /// <summary>Waits until channel 1 has finished the sweep that is under way and the next one.</summary>
-        public void WaitForSweeps()
-        {
-            using (ManualResetEventSlim swept = new ManualResetEventSlim())
-            {
-                EventHandler<ThreeParamEventArgs<MTEnum.ChannelEnum>> handler = (sender, e) => swept.Set();
-                Channel1.FinalDataEndOfSweepEvent += handler;
-                try
-                {
-                    Channel1.WaitFullSweepAndInformListener(1);
-                    Assert.True(swept.Wait(TimeSpan.FromSeconds(30)), "channel 1 did not sweep");
-                }
-                finally
-                {
-                    Channel1.FinalDataEndOfSweepEvent -= handler;
-                }
-            }
-        }
-
-        public void Dispose()
-        {
-            Factory.Shutdown(Key);
-            if (previousModel != MTEnum.RENROTIXModel.NotSupported)
-            {
-                Factory.RENROTIXModel = previousModel;
-            }
         }
     }
 
