@@ -70,6 +70,8 @@ namespace VallaLio.Tests.PostProcessing
         public void Dispose()
         {
             Trace1.Smoothing.IsOn = false;
+            Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
+            ((TraceMathOperation)Trace1.TraceMath).DataMemOperationType = MTEnum.MathOperationEnum.DIV;
             Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
             ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = 0;
             Transformation.ImpedancePorts[MTEnum.PortNumberEnum.P1].Resistive = 50;
@@ -151,6 +153,38 @@ namespace VallaLio.Tests.PostProcessing
             Transformation.ImpedancePorts[MTEnum.PortNumberEnum.P1].Resistive = 25;
             Transformation.IsApply = true;
             Assert.False(Transformation.IsApply);
+        }
+
+        [Fact]
+        public void MemoryMathUsesTheStoredSweep()
+        {
+            Settle();
+            List<FloatComplex> stored = new List<FloatComplex>(Trace1.Response.DataBuffer);
+            Trace1.StoreTraceToMemory();
+            Settle();
+            Assert.True(Trace1.MemoryTraceAvailable);
+
+            // The reference plane turns the new data by 2*pi*f*2t against the stored sweep.
+            const double time = 20e-12;
+            ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = time;
+            ((TraceMathOperation)Trace1.TraceMath).DataMemOperationType = MTEnum.MathOperationEnum.SUB;
+            Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.DataMathMemory;
+            Settle();
+            double[] f = App.LinearFrequencySweep.FrequencyList;
+            List<float> difference = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.LogMag]);
+            for (int i = 0; i < stored.Count; i += 40)
+            {
+                double half = Math.PI * f[i] * 2 * time;
+                Assert.Equal(Db(stored[i]) + 20 * Math.Log10(2 * Math.Abs(Math.Sin(half))), difference[i], 2);
+            }
+
+            ((TraceMathOperation)Trace1.TraceMath).DataMemOperationType = MTEnum.MathOperationEnum.DIV;
+            Settle();
+            List<float> ratio = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.LogMag]);
+            for (int i = 0; i < stored.Count; i += 40)
+            {
+                Assert.Equal(0, ratio[i], 3);
+            }
         }
     }
 }
