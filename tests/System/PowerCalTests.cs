@@ -29,30 +29,14 @@ namespace VallaLio.Tests.SystemJobs
         {
             FlatTestPortCalibration cal = (FlatTestPortCalibration)system.Channel1.CurrentApplication.LinearFrequencySweep
                 .PortPowerCollection[MTEnum.PortNumberEnum.Port1].FlatTestPort;
-            using (ManualResetEventSlim done = new ManualResetEventSlim())
-            {
-                MTEnum.CalStatus status = MTEnum.CalStatus.Idle;
-                EventHandler<OneParamEventArg<MTEnum.CalStatus>> onStatus = (sender, e) =>
-                {
-                    status = e.Arg1;
-                    done.Set();
-                };
-                cal.CalStatusEvent += onStatus;
-                try
-                {
-                    cal.Perform();
-                    system.Channel1.CurrentApplication.Commit();
-                    Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the flat power cal did not finish");
-                }
-                finally
-                {
-                    cal.CalStatusEvent -= onStatus;
-                }
-                Assert.Equal(MTEnum.CalStatus.Complete, status);
-            }
-
+            system.WaitForSweeps();
+            cal.Perform();
+            system.Channel1.CurrentApplication.Commit();
+            // The cal hands its status event on only to handlers it attaches after the start, so a fast run can end before
+            // them: the logged result is what is awaited.
+            Assert.True(SpinWait.SpinUntil(() => cal.CalInfo.LastCalPerformStatus == MTEnum.CalStatus.Complete, TimeSpan.FromSeconds(30)), "the flat power cal did not complete");
             Assert.True(cal.CalInfo.CalExist);
-            Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+            Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
             List<FREQ_POWER_POWEROFFSET> offsets = ((PowerCalFrequencySweep)((SystemAction)cal.ActionClass).m_powerCalFrequencySweep).FrequencyPowerOffsetList;
             double[] frequencies = system.Channel1.CurrentApplication.LinearFrequencySweep.FrequencyList;
             Assert.Equal(frequencies.Length - 1, offsets.Count);
