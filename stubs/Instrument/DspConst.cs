@@ -521,7 +521,6 @@ namespace AC_ManagedDspTypes
             AUTO_IF_CAL,
             AUTO_IF_CAL_GAIN,
             AUTO_IF_FILTER_CAL,
-            CALIBRATE_100MHZ,
             CAL_IF_POWER,
             CAL_TR_IF,
             COLLECT_GARBAGE,
@@ -536,7 +535,6 @@ namespace AC_ManagedDspTypes
             IF_CAL_STEP1,
             LINEARITY_CAL,
             LO_CAL,
-            MANUAL_10MHZ_CAL,
             NONE,
             PEDESTAL_CALC,
             POWER_ON_SELF_TEST,
@@ -545,7 +543,6 @@ namespace AC_ManagedDspTypes
             SCPI_START_TB_SINGLE_POINT_MEASURE_ALC_VERIFY,
             SELF_TEST,
             SF_NOMINAL,
-            SOURCE_CAL,
             SQM_MAX_POW,
             SQM_POWER_CAL,
             SQM_USER_TRIG_CAL,
@@ -575,6 +572,10 @@ namespace AC_ManagedDspTypes
             DO_VSG_CAL = TENMHZ_CAL_AUTO,
             /// <summary>The automatic 100 MHz reference cal as the auto front end names it.</summary>
             INTERNAL_CAL_HUNDRED_MHZ = HUNDREDMHZ_CAL_AUTO,
+            /// <summary>The manual 10 MHz reference cal as the manual front end names it.</summary>
+            MANUAL_10MHZ_CAL = TENMHZ_CAL_MANUAL,
+            /// <summary>The manual 100 MHz reference cal as the manual front end names it.</summary>
+            CALIBRATE_100MHZ = HUNDREDMHZ_CAL_MANUAL,
             /// <summary>The flatness power cal as the flat test port cal names it.</summary>
             SF_CAL_FLATNESS = FLATTNESS_CAL,
             /// <summary>The flatness power cal as the hardware cal controller names it when it builds the power meter sweep.</summary>
@@ -582,7 +583,9 @@ namespace AC_ManagedDspTypes
             /// <summary>The linearity power cal as the linear power cal names it.</summary>
             PRF_LINEAR_CAL = LINEARITY_CAL,
             /// <summary>The linearity power cal as the hardware cal controller names it when it builds the power meter sweep.</summary>
-            VIPER_POWER_SWEEP = LINEARITY_CAL
+            VIPER_POWER_SWEEP = LINEARITY_CAL,
+            /// <summary>The pretune cal as the source cal names it.</summary>
+            SOURCE_CAL = PRETUNE_CAL
         }
 
         /// <summary>DSP enumeration STATUS_TYPE.</summary>

@@ -236,14 +236,14 @@ namespace ObneTec.MTEnum
         Successful,
         /// <summary>TaskCompletedSuccessfully.</summary>
         TaskCompletedSuccessfully,
-        /// <summary>UNINITIALIZED.</summary>
-        UNINITIALIZED,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
         DONE = SUCCESS,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 100 MHz reference cal logs it.</summary>
         OK = SUCCESS,
         /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the 10 MHz reference cal's load reads it.</summary>
-        WARNING = HW_CAL_STARTED
+        WARNING = HW_CAL_STARTED,
+        /// <summary>A finished hardware cal (reported as SUCCESS) as the source (pretune) cal logs it.</summary>
+        UNINITIALIZED = SUCCESS
     }
 
     /// <summary>The display info type values.</summary>

@@ -11,7 +11,7 @@ using MTEnum = ObneTec.MTEnum;
 namespace VallaLio.Tests.SystemJobs
 {
     /// <summary>
-    /// A hardware cal the caller starts through the diagnostics: the automatic 10 MHz reference cal.
+    /// The hardware cals the caller starts through the diagnostics: the automatic and the manual 10 MHz reference cal and the source cal.
     /// </summary>
     [Collection("System")]
     public class HardwareCalTests
@@ -43,6 +43,31 @@ namespace VallaLio.Tests.SystemJobs
             Assert.False(hardwareCal.CalInProgress);
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void ManualTenMHzCalRunsAtTheEnteredDacAndSweepingResumes()
+        {
+            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
+            Manual10MHzCal manualCal = (Manual10MHzCal)hardwareCal.TenMHzCal.ManualCal;
+            uint dac = manualCal.DacNumber;
+            try
+            {
+                manualCal.DacNumber = 1500;
+                manualCal.Perform();
+                Assert.True(hardwareCal.CalInProgress);
+                system.Channel1.CurrentApplication.Commit();
+
+                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual 10 MHz cal did not finish");
+                // The instrument ran the cal at the DAC number the caller entered.
+                Assert.Equal(1500u, manualCal.QueryDACNum());
+                Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+                system.WaitForSweeps();
+            }
+            finally
+            {
+                manualCal.DacNumber = dac;
+            }
         }
 
         [Fact]
@@ -121,6 +146,24 @@ namespace VallaLio.Tests.SystemJobs
                     File.Delete(path);
                 }
             }
+        }
+
+        [Fact]
+        public void SourceCalRunsOnTheInstrumentAndSweepingResumes()
+        {
+            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
+            SourceCal sourceCal = (SourceCal)hardwareCal.SourceCal;
+
+            sourceCal.Perform();
+            Assert.True(hardwareCal.CalInProgress);
+            system.Channel1.CurrentApplication.Commit();
+
+            Assert.True(sourceCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "source cal did not finish");
+            // The status is logged just after the completion event is set.
+            Assert.True(SpinWait.SpinUntil(() => sourceCal.CalInfo.CalExist, TimeSpan.FromSeconds(5)), "source cal logged " + sourceCal.CalInfo.LastCalPerformStatus);
+            Assert.False(hardwareCal.CalInProgress);
+            Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+            system.WaitForSweeps();
         }
     }
 }

@@ -1,13 +1,14 @@
 using System;
 using System.Threading;
 using ObneTec;
+using VallaLio.Impl;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.SystemJobs
 {
     /// <summary>
-    /// A hardware cal the caller starts through the diagnostics of the Krakatoa model: the automatic 100 MHz reference cal.
+    /// A hardware cal the caller starts through the diagnostics of the Krakatoa model: the automatic and the manual 100 MHz reference cal.
     /// </summary>
     public class KrakatoaHardwareCalTests : IClassFixture<KrakatoaSystem>
     {
@@ -36,6 +37,31 @@ namespace VallaLio.Tests.SystemJobs
             Assert.False(hardwareCal.CalInProgress);
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void ManualHundredMHzCalRunsAtTheEnteredDacAndSweepingResumes()
+        {
+            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
+            Manual100MHzCal manualCal = (Manual100MHzCal)hardwareCal.HundredMHzCal.ManualCal;
+            uint dac = manualCal.DacNumber;
+            try
+            {
+                manualCal.DacNumber = 1500;
+                manualCal.Perform();
+                Assert.True(hardwareCal.CalInProgress);
+                system.Channel1.CurrentApplication.Commit();
+
+                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual 100 MHz cal did not finish");
+                // The instrument ran the cal at the DAC number the caller entered.
+                Assert.Equal(1500u, manualCal.QueryDACNum());
+                Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+                system.WaitForSweeps();
+            }
+            finally
+            {
+                manualCal.DacNumber = dac;
+            }
         }
     }
 }

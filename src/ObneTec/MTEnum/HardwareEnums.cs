@@ -324,8 +324,8 @@ namespace ObneTec.MTEnum
         Manual,
         /// <summary>MECH_CHANGE.</summary>
         MECH_CHANGE,
-        /// <summary>NoSource.</summary>
-        NoSource
+        /// <summary>The manual 100 MHz reference cal as the manual front end names it.</summary>
+        NoSource = Manual
     }
 
     /// <summary>The ifanalog digital freq values.</summary>
@@ -955,12 +955,12 @@ namespace ObneTec.MTEnum
     {
         /// <summary>Auto.</summary>
         Auto,
-        /// <summary>MANUAL.</summary>
-        MANUAL,
         /// <summary>Manual.</summary>
         Manual,
         /// <summary>MECH_CHANGE.</summary>
-        MECH_CHANGE
+        MECH_CHANGE,
+        /// <summary>The manual 10 MHz reference cal as the manual front end names it.</summary>
+        MANUAL = Manual
     }
 
     /// <summary>The trouble shooting mode values.</summary>
