@@ -293,7 +293,7 @@ namespace VallaLio.Impl
                         SysCtrl.InformClientOfDisplayMessage("Loading IFFilter Cal, Please Wait....", MTEnum.DisplayInfoType.Warning);
                         try
                         {
-                            Mobius2.ReadIFFilterCalData(ref ifFilterLoadedCal);
+                            Mobius2.SendIFFilterCalInformation(ref ifFilterLoadedCal);
 
                         }
                         catch (Exception ex)
@@ -2815,10 +2815,10 @@ namespace VallaLio.Impl
                                     ifFilterLoadedCal.Fine_BW_Code[1] = Convert.ToByte(r.ReadElementContentAsInt());
                                     break;
                                 case "A2":
-                                    ifFilterLoadedCal.Fine_BW_Code[2] = Convert.ToByte(r.ReadElementContentAsInt());
+                                    ifFilterLoadedCal.Fine_BW_Code[3] = Convert.ToByte(r.ReadElementContentAsInt());
                                     break;
                                 case "B2":
-                                    ifFilterLoadedCal.Fine_BW_Code[3] = Convert.ToByte(r.ReadElementContentAsInt());
+                                    ifFilterLoadedCal.Fine_BW_Code[2] = Convert.ToByte(r.ReadElementContentAsInt());
                                     break;
                                 case "Temperature":
                                     // The file value is truncated to a whole degree before scaling

@@ -142,13 +142,14 @@ namespace AC_Ham
             }
         }
 
-        /// <summary>Releases the hold and sweeps on.</summary>
+        /// <summary>Releases the hold and sweeps on; the data filter reports the sweep released from hold.</summary>
         internal void UnHold()
         {
             lock (sync)
             {
                 held = false;
                 holdAfterSweep = false;
+                mobius.HoldSweepState = Mobius_USB_Interface.HoldState.eUnhold;
                 Start();
             }
         }

@@ -36,6 +36,23 @@ namespace AC_Ham
             ReadyForTriggerReadStatus = NIOSQueryStatus.Unknown;
             TDSetKeyStatus = NIOSQueryStatus.Unknown;
             FirmwareUpgradeStatus = UpdateFirmwareStatus.Passed;
+            // The instrument powers up released from hold: a sweep stopped for a cal transfer starts again after it.
+            HoldSweepState = HoldState.eUnhold;
+            // The factory cal tables start empty, in the sizes the instrument keeps them: 7 VCO tuning points, 4 IF filter
+            // codes, 100 flatness frequencies and 3 power levels of 20 target powers each.
+            vcoCal.LOVTFreq = new uint[7];
+            vcoCal.LOVTDac = new uint[7];
+            vcoCal.SrcVTFreq = new uint[7];
+            vcoCal.SrcVTDac = new uint[7];
+            ifFilter.Fine_BW_Code = new byte[4];
+            flatPower.Freq = new uint[100];
+            flatPower.PwrCal = new FlatPwrCal_Param[3];
+            for (int i = 0; i < flatPower.PwrCal.Length; i++)
+            {
+                flatPower.PwrCal[i].TargetPwr = new short[20];
+                flatPower.PwrCal[i].Pwr = new short[2000];
+                flatPower.PwrCal[i].Atten = new ushort[2000];
+            }
         }
 
         #region Events
