@@ -70,28 +70,9 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
             try
             {
-                using (ManualResetEventSlim done = new ManualResetEventSlim())
-                {
-                    MTEnum.CalStatus status = MTEnum.CalStatus.Idle;
-                    EventHandler<OneParamEventArg<MTEnum.CalStatus>> onStatus = (sender, e) =>
-                    {
-                        status = e.Arg1;
-                        done.Set();
-                    };
-                    cal.CalStatusEvent += onStatus;
-                    try
-                    {
-                        cal.Perform();
-                        app.Commit();
-                        Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the linear power cal did not finish");
-                    }
-                    finally
-                    {
-                        cal.CalStatusEvent -= onStatus;
-                    }
-                    Assert.Equal(MTEnum.CalStatus.Complete, status);
-                }
-
+                cal.Perform();
+                app.Commit();
+                Assert.True(SpinWait.SpinUntil(() => cal.CalInfo.LastCalPerformStatus == MTEnum.CalStatus.Complete, TimeSpan.FromSeconds(30)), "the linear power cal did not complete");
                 Assert.True(cal.CalInfo.CalExist);
                 PowerCalPowerSweep sweep = (PowerCalPowerSweep)((SystemAction)cal.ActionClass).m_powerCalPowerSweep;
                 List<FREQ_POWER_POWEROFFSET> offsets = sweep.CWFrequencyPowerOffsetList;
