@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using VallaLio.Impl;
@@ -50,6 +51,12 @@ namespace VallaLio.Tests.PostProcessing
         private ImpedanceTransformation Transformation
         {
             get { return (ImpedanceTransformation)((TransmisionReflection)App).ImpedanceTransformation; }
+        }
+
+        private FloatComplex Show(MTEnum.GraphTypeEnum format, int point)
+        {
+            Trace1.GraphType = format;
+            return Sweep()[point];
         }
 
         private static double Db(FloatComplex z)
@@ -184,6 +191,67 @@ namespace VallaLio.Tests.PostProcessing
             for (int i = 0; i < stored.Count; i += 40)
             {
                 Assert.Equal(0, ratio[i], 3);
+            }
+        }
+
+        [Fact]
+        public void OtherFormatsGiveTheTextbookValuesOfTheMeasuredPoint()
+        {
+            int mid = Trace1.Response.DataBuffer.Count / 2;
+            FloatComplex s = Show(MTEnum.GraphTypeEnum.lin_mag, mid);
+            double mag = Math.Sqrt(s.Real * s.Real + s.Imag * s.Imag);
+            Assert.Equal(mag, Formatted(MTEnum.FinalDataEnum.YData)[mid], 5);
+
+            s = Show(MTEnum.GraphTypeEnum.swr, mid);
+            Assert.Equal((1 + mag) / (1 - mag), Formatted(MTEnum.FinalDataEnum.dataA)[mid], 4);
+
+            s = Show(MTEnum.GraphTypeEnum.ReImag, mid);
+            Assert.Equal(s.Real, Formatted(MTEnum.FinalDataEnum.dataA)[mid], 5);
+            Assert.Equal(s.Imag, Formatted(MTEnum.FinalDataEnum.dataB)[mid], 5);
+
+            s = Show(MTEnum.GraphTypeEnum.Zreal_one_path, mid);
+            Assert.Equal(s.Real, Formatted(MTEnum.FinalDataEnum.RealUpper)[mid], 5);
+            Assert.Equal(s.Imag, Formatted(MTEnum.FinalDataEnum.ImagLower)[mid], 5);
+
+            // Z = Z0 (1 + S) / (1 - S) with the trace's Z0 of 50 ohm, as resistance and reactance; the Smith chart reads out the same.
+            s = Show(MTEnum.GraphTypeEnum.Resistance_one_path, mid);
+            double d = (1 - s.Real) * (1 - s.Real) + s.Imag * s.Imag;
+            double r = 50 * (1 - mag * mag) / d;
+            double x = 100 * s.Imag / d;
+            Assert.Equal(r, Formatted(MTEnum.FinalDataEnum.YData)[mid], 3);
+            Assert.Equal(x, Formatted(MTEnum.FinalDataEnum.YData1)[mid], 3);
+
+            Show(MTEnum.GraphTypeEnum.PolarB, mid);
+            IFinalData smith = Trace1.GetFinalData(false);
+            Assert.Equal(r, smith.RealValues[mid], 3);
+            Assert.Equal(x, smith.ImagValue[mid], 3);
+        }
+
+        [Fact]
+        public void AutoscaleFitsTheTraceIntoTheGraph()
+        {
+            Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
+            Settle();
+            IScaling scale = Trace1.Scaling;
+            float resolution = scale.Resolution;
+            float reference = scale.ReferenceValue;
+            int line = scale.ReferenceLine;
+            try
+            {
+                Trace1.Autoscale();
+                List<float> shown = Formatted(MTEnum.FinalDataEnum.LogMag);
+                int divisions = system.Channel1.NumberOfDivision;
+                float bottom = scale.ReferenceValue - scale.ReferenceLine * scale.Resolution;
+                float top = bottom + divisions * scale.Resolution;
+                Assert.InRange(shown.Min(), bottom, top);
+                Assert.InRange(shown.Max(), bottom, top);
+                Assert.True(shown.Max() - shown.Min() > 0.25f * divisions * scale.Resolution, scale.Resolution + " per division");
+            }
+            finally
+            {
+                scale.ReferenceLine = line;
+                scale.Resolution = resolution;
+                scale.ReferenceValue = reference;
             }
         }
     }

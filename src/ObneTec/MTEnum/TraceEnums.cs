@@ -132,16 +132,12 @@ namespace ObneTec.MTEnum
         both,
         /// <summary>dataA.</summary>
         dataA,
-        /// <summary>dataB.</summary>
-        dataB,
         /// <summary>FinalDataEnumDataXVal.</summary>
         FinalDataEnumDataXVal,
         /// <summary>FinalDataEnumDataYVal.</summary>
         FinalDataEnumDataYVal,
         /// <summary>ImaginaryEnum.</summary>
         ImaginaryEnum,
-        /// <summary>ImagLower.</summary>
-        ImagLower,
         /// <summary>INPHASE.</summary>
         INPHASE,
         /// <summary>LogMag.</summary>
@@ -172,8 +168,12 @@ namespace ObneTec.MTEnum
         upper,
         /// <summary>YData.</summary>
         YData,
-        /// <summary>YData1.</summary>
-        YData1
+        /// <summary>The second (imaginary) part of two-part formats, as real/imaginary and polar formats name it.</summary>
+        dataB = ImaginaryEnum,
+        /// <summary>The second (imaginary) part of two-part formats, as magnitude/phase, impedance and group delay name it.</summary>
+        YData1 = ImaginaryEnum,
+        /// <summary>The second (imaginary) part of two-part formats, as the Smith chart conversions and the marker search name it.</summary>
+        ImagLower = ImaginaryEnum
     }
 
     /// <summary>The graph dither values.</summary>
