@@ -1739,9 +1739,9 @@ namespace VallaLio.Impl.PostProcessing
             {
                 this.TraceCollection.NumberOfDisplayTrace = 2;
                 this.TraceCollection[(int)TraceEnum.Tr1].SetResponse(tr1);
-                // With two traces on a one-port model, Tr2 gets tr4, the second port's reflection
-                // term, instead of the transmission term tr2.
-                this.TraceCollection[(int)TraceEnum.Tr2].SetResponse(tr4);
+                // With two traces on a one-port model, Tr2 gets tr3, the forward transmission term
+                // its one source port measures.
+                this.TraceCollection[(int)TraceEnum.Tr2].SetResponse(tr3);
 
                 // In high-sensitivity mode the sweep is stopped and Q data is collected.
                 // SettingChanges is called at once so the flags take effect before the measurement

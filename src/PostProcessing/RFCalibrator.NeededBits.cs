@@ -341,7 +341,8 @@ namespace VallaLio.Impl.PostProcessing
 
         /// <summary>
         /// Works out the per-port and transmission bits of a SOLX calibration of the given type;
-        /// the case grouping mirrors SetNeededBitsSSLT. Any exception is logged.
+        /// the case grouping mirrors SetNeededBitsSSLT, and the thru response (Response) needs the
+        /// thru only. Any exception is logged.
         /// </summary>
         private void SetNeededBitsSOLX(CalType type)
         {
@@ -395,6 +396,7 @@ namespace VallaLio.Impl.PostProcessing
                     case CalType.TRLM:
                     case CalType.TRLT:
                     case CalType.TRLX:
+                    case CalType.Response:
                         SetTransmissionNeededBits();
                         break;
                     case CalType.RRSS:

@@ -1,4 +1,4 @@
-// Stand-in for the outside calibration engine (Rendalor.Calibration): kit models, error-term solving (one-port, 12-term) and correction.
+// Stand-in for the outside calibration engine (Rendalor.Calibration): kit models, error-term solving (one-port, thru response, one-path and full 12-term) and correction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -285,6 +285,7 @@ namespace Rendalor.Calibration
             // Two-port correction only where a thru was solved: terms copied back all zero (a one-port cal) do not count.
             bool full = terms.ContainsKey("OC6") && terms.ContainsKey("OC12")
                 && Array.Exists(terms["OC6"], t => t != Complex.Zero) && Array.Exists(terms["OC12"], t => t != Complex.Zero);
+            bool forward = terms.ContainsKey("OC6") && Array.Exists(terms["OC6"], t => t != Complex.Zero);
             Complex[][] raw = new Complex[4][];
             for (int k = 0; k < 4; k++)
             {
@@ -315,6 +316,12 @@ namespace Rendalor.Calibration
                     if (i < raw[3].Length && terms.ContainsKey("OC9"))
                     {
                         cor[3][i] = CorrectOnePort(2, i, raw[3][i]);
+                    }
+                    // Forward path only (response or one-path two-port): S21 = N21 / (1 + Es N11), N21 = (M21 - Ex) / Et.
+                    if (forward && i < raw[2].Length && i < raw[0].Length)
+                    {
+                        Complex n11 = (raw[0][i] - Term(1, i)) / Term(3, i, Complex.One);
+                        cor[2][i] = (raw[2][i] - Term(4, i)) / Term(6, i, Complex.One) / (1 + Term(2, i) * n11);
                     }
                 }
             }
@@ -405,10 +412,12 @@ namespace Rendalor.Calibration
             Complex[] m11, m21, m12, m22;
             string k = "@" + a + b + ":";
             string thru = measured.ContainsKey("Thru" + k + a + a) ? "Thru" : measured.ContainsKey("TrueThru" + k + a + a) ? "TrueThru" : null;
-            if (thru == null || !terms.ContainsKey("OC3") || !terms.ContainsKey("OC9"))
+            if (thru == null)
             {
                 return;
             }
+            // Without the port terms of the driving port the thru gives a response (tracking only); the reverse terms need port b's.
+            bool forwardFull = terms.ContainsKey("OC3"), reverse = terms.ContainsKey("OC9");
             measured.TryGetValue(thru + k + a + a, out m11);
             measured.TryGetValue(thru + k + b + a, out m21);
             measured.TryGetValue(thru + k + a + b, out m12);
@@ -430,18 +439,24 @@ namespace Rendalor.Calibration
                 ex[i] = x21 != null && i < x21.Length ? x21[i] : Complex.Zero;
                 exr[i] = x12 != null && i < x12.Length ? x12[i] : Complex.Zero;
                 Complex d1 = m11[i] - Term(1, i);
-                el[i] = d1 / (t * t * (Term(3, i, Complex.One) + Term(2, i) * d1));
+                el[i] = forwardFull ? d1 / (t * t * (Term(3, i, Complex.One) + Term(2, i) * d1)) : Complex.Zero;
                 et[i] = (m21[i] - ex[i]) * (1 - Term(2, i) * el[i] * t * t) / t;
-                Complex d2 = m22[i] - Term(7, i);
-                elr[i] = d2 / (t * t * (Term(9, i, Complex.One) + Term(8, i) * d2));
-                etr[i] = (m12[i] - exr[i]) * (1 - Term(8, i) * elr[i] * t * t) / t;
+                if (reverse)
+                {
+                    Complex d2 = m22[i] - Term(7, i);
+                    elr[i] = d2 / (t * t * (Term(9, i, Complex.One) + Term(8, i) * d2));
+                    etr[i] = (m12[i] - exr[i]) * (1 - Term(8, i) * elr[i] * t * t) / t;
+                }
             }
             terms["OC4"] = ex;
             terms["OC5"] = el;
             terms["OC6"] = et;
-            terms["OC10"] = exr;
-            terms["OC11"] = elr;
-            terms["OC12"] = etr;
+            if (reverse)
+            {
+                terms["OC10"] = exr;
+                terms["OC11"] = elr;
+                terms["OC12"] = etr;
+            }
         }
 
         /// <summary>Reflection of a standard's kit model at a frequency (offset line, polynomial C or L, load R + jwL).</summary>

@@ -1708,8 +1708,6 @@ namespace ObneTec.MTEnum
         TwoPortS22inS11outCoupler,
         /// <summary>TwoPortSOLT2.</summary>
         TwoPortSOLT2,
-        /// <summary>TwoPortT.</summary>
-        TwoPortT,
         /// <summary>TwoPortThru.</summary>
         TwoPortThru,
         /// <summary>UNDEFINED.</summary>
@@ -1733,7 +1731,9 @@ namespace ObneTec.MTEnum
         /// <summary>RRSS, the needed-bits name of the full two-port type (standards on every cal port and the thru).</summary>
         RRSS = FullTwoPort,
         /// <summary>FourPortOT, the completeness-check name of the full two-port type (every cal port and the thru).</summary>
-        FourPortOT = FullTwoPort
+        FourPortOT = FullTwoPort,
+        /// <summary>TwoPortT, the completeness-check name of the thru response type (judged on the thru only).</summary>
+        TwoPortT = Response
     }
 
     /// <summary>The cal type sub set values.</summary>

@@ -542,8 +542,6 @@ namespace ObneTec.MTEnum
         NAHO,
         /// <summary>NIVNA.</summary>
         NIVNA,
-        /// <summary>niVNA1Port.</summary>
-        niVNA1Port,
         /// <summary>niVNA3.</summary>
         niVNA3,
         /// <summary>NiVNA3Port.</summary>
@@ -725,7 +723,9 @@ namespace ObneTec.MTEnum
         /// <summary>RodeoZ: the Vesuvius hardware under another name (10 MHz reference, VesuviusCal).</summary>
         RodeoZ = Vesuvius,
         /// <summary>Fuji: the Krakatoa hardware under another name (100 MHz reference, KrakatoaCal).</summary>
-        Fuji = Krakatoa
+        Fuji = Krakatoa,
+        /// <summary>niVNA1Port: the Vesuvius hardware (one source port, S11 and S21) as the cal's standard setups name it.</summary>
+        niVNA1Port = Vesuvius
     }
 
     /// <summary>The power cal type values.</summary>
