@@ -23,30 +23,10 @@ namespace VallaLio.Tests.SystemJobs
         public void AllFactoryHardwareCalsLoadedFromAFileAreHeldByTheInstrument()
         {
             VesuviusCal cal = (VesuviusCal)system.System.Diagnostics.HardwareCal.VesuviusCal;
-            string saved = FactoryCalFiles.NewPath(), edited = FactoryCalFiles.NewPath(), readBack = FactoryCalFiles.NewPath();
-            try
-            {
-                Assert.True(cal.SaveAllHardwareCal(saved));
-                FactoryCalFiles.Edit(saved, edited,
-                    "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "1234",
-                    "//HardwareCal[@CalType='KFactor']/Gain_30dB/Imag", "-0.25",
-                    "//HardwareCal[@CalType='VCO']/LOVoltageTuning/Point_4", "4000000000;77");
-
-                Assert.True(cal.LoadAllHardwareCal(edited));
-                Assert.True(cal.SaveAllHardwareCal(readBack));
-
-                FactoryCalFiles.AssertHolds(readBack,
-                    "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "1234",
-                    "//HardwareCal[@CalType='KFactor']/Gain_30dB/Imag", "-0.25",
-                    "//HardwareCal[@CalType='VCO']/LOVoltageTuning/Point_4", "4000000000;77");
-            }
-            finally
-            {
-                // The instrument gets its own tables back.
-                cal.LoadAllHardwareCal(saved);
-                FactoryCalFiles.Delete(saved, edited, readBack);
-            }
-            system.WaitForSweeps();
+            FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveAllHardwareCal, cal.LoadAllHardwareCal,
+                "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "1234",
+                "//HardwareCal[@CalType='KFactor']/Gain_30dB/Imag", "-0.25",
+                "//HardwareCal[@CalType='VCO']/LOVoltageTuning/Point_4", "4000000000;77");
         }
     }
 
@@ -64,40 +44,45 @@ namespace VallaLio.Tests.SystemJobs
         public void AllFactoryHardwareCalsLoadedFromAFileAreHeldByTheInstrument()
         {
             KrakatoaCal cal = (KrakatoaCal)system.System.Diagnostics.HardwareCal.KrakatoaCal;
-            string saved = FactoryCalFiles.NewPath(), edited = FactoryCalFiles.NewPath(), readBack = FactoryCalFiles.NewPath();
-            try
-            {
-                Assert.True(cal.SaveAllHardwareCal(saved));
-                FactoryCalFiles.Edit(saved, edited,
-                    "//HardwareCal[@CalType='IFFilterCal']/B2", "9",
-                    "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "4321");
-
-                Assert.True(cal.LoadAllHardwareCal(edited));
-                Assert.True(cal.SaveAllHardwareCal(readBack));
-
-                FactoryCalFiles.AssertHolds(readBack,
-                    "//HardwareCal[@CalType='IFFilterCal']/B2", "9",
-                    "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "4321");
-            }
-            finally
-            {
-                cal.LoadAllHardwareCal(saved);
-                FactoryCalFiles.Delete(saved, edited, readBack);
-            }
-            system.WaitForSweeps();
+            FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveAllHardwareCal, cal.LoadAllHardwareCal,
+                "//HardwareCal[@CalType='IFFilterCal']/B2", "9",
+                "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "4321");
         }
     }
 
     /// <summary>Factory cal files of the tests: values set in and read from their XML.</summary>
     internal static class FactoryCalFiles
     {
-        internal static string NewPath()
+        /// <summary>
+        /// Saves the instrument's cals, loads a copy with the given path/value pairs set, saves again and finds the values
+        /// held; the instrument gets its own cals back afterwards.
+        /// </summary>
+        internal static void LoadEditedAndReadBack(StartedSystem system, Func<string, bool> save, Func<string, bool> load, params string[] pathsAndValues)
+        {
+            string saved = NewPath(), edited = NewPath(), readBack = NewPath();
+            try
+            {
+                Assert.True(save(saved));
+                Edit(saved, edited, pathsAndValues);
+                Assert.True(load(edited));
+                Assert.True(save(readBack));
+                AssertHolds(readBack, pathsAndValues);
+            }
+            finally
+            {
+                load(saved);
+                Delete(saved, edited, readBack);
+            }
+            system.WaitForSweeps();
+        }
+
+        private static string NewPath()
         {
             return Path.Combine(Path.GetTempPath(), "FactoryCal-" + Guid.NewGuid() + ".xml");
         }
 
         /// <summary>Writes a copy of a file with the elements found by each path/value pair set to the value.</summary>
-        internal static void Edit(string from, string to, params string[] pathsAndValues)
+        private static void Edit(string from, string to, params string[] pathsAndValues)
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(from);
@@ -108,7 +93,7 @@ namespace VallaLio.Tests.SystemJobs
             doc.Save(to);
         }
 
-        internal static void AssertHolds(string path, params string[] pathsAndValues)
+        private static void AssertHolds(string path, params string[] pathsAndValues)
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(path);
@@ -118,7 +103,7 @@ namespace VallaLio.Tests.SystemJobs
             }
         }
 
-        internal static void Delete(params string[] paths)
+        private static void Delete(params string[] paths)
         {
             foreach (string path in paths)
             {

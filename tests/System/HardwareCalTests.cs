@@ -45,22 +45,23 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
         }
 
-        [Fact]
-        public void ManualTenMHzCalRunsAtTheEnteredDacAndSweepingResumes()
+        /// <summary>
+        /// Runs a manual reference cal at the DAC number the caller entered: the instrument runs the cal at it and sweeping
+        /// resumes. The entered number is given back afterwards.
+        /// </summary>
+        internal static void RunManualCalAtEnteredDac(StartedSystem system, IManualSystemReferenceCal manualCal, Action perform, Func<uint> queryDac)
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
-            Manual10MHzCal manualCal = (Manual10MHzCal)hardwareCal.TenMHzCal.ManualCal;
             uint dac = manualCal.DacNumber;
             try
             {
                 manualCal.DacNumber = 1500;
-                manualCal.Perform();
+                perform();
                 Assert.True(hardwareCal.CalInProgress);
                 system.Channel1.CurrentApplication.Commit();
 
-                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual 10 MHz cal did not finish");
-                // The instrument ran the cal at the DAC number the caller entered.
-                Assert.Equal(1500u, manualCal.QueryDACNum());
+                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual cal did not finish");
+                Assert.Equal(1500u, queryDac());
                 Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
                 system.WaitForSweeps();
             }
@@ -68,6 +69,13 @@ namespace VallaLio.Tests.SystemJobs
             {
                 manualCal.DacNumber = dac;
             }
+        }
+
+        [Fact]
+        public void ManualTenMHzCalRunsAtTheEnteredDacAndSweepingResumes()
+        {
+            Manual10MHzCal manualCal = (Manual10MHzCal)system.System.Diagnostics.HardwareCal.TenMHzCal.ManualCal;
+            RunManualCalAtEnteredDac(system, manualCal, manualCal.Perform, manualCal.QueryDACNum);
         }
 
         [Fact]

@@ -42,26 +42,8 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void ManualHundredMHzCalRunsAtTheEnteredDacAndSweepingResumes()
         {
-            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
-            Manual100MHzCal manualCal = (Manual100MHzCal)hardwareCal.HundredMHzCal.ManualCal;
-            uint dac = manualCal.DacNumber;
-            try
-            {
-                manualCal.DacNumber = 1500;
-                manualCal.Perform();
-                Assert.True(hardwareCal.CalInProgress);
-                system.Channel1.CurrentApplication.Commit();
-
-                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual 100 MHz cal did not finish");
-                // The instrument ran the cal at the DAC number the caller entered.
-                Assert.Equal(1500u, manualCal.QueryDACNum());
-                Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
-                system.WaitForSweeps();
-            }
-            finally
-            {
-                manualCal.DacNumber = dac;
-            }
+            Manual100MHzCal manualCal = (Manual100MHzCal)system.System.Diagnostics.HardwareCal.HundredMHzCal.ManualCal;
+            HardwareCalTests.RunManualCalAtEnteredDac(system, manualCal, manualCal.Perform, manualCal.QueryDACNum);
         }
     }
 }
