@@ -214,7 +214,9 @@ namespace VallaLio.Impl.PostProcessing
 					}
 
 					//EXIT_POINT - ON EVERY TRACE - ON SEGMENT OR COMPLETE SWEEP, AT END OF SWEEP
-					if (CheckIfEndSweep() && LastTrace())
+					// Not in the action class's reprocessing of the data shown (buffer reconfiguration, regeneration):
+					// that is no new sweep, and would put the count of a two-direction sweep half a sweep ahead.
+					if (CheckIfEndSweep() && LastTrace() && !ActionClass.LocalAction.AnyOn(Impl.ActionClass.ActionBitField.Flag.ReconfigureDataBuffer | Impl.ActionClass.ActionBitField.Flag.RegeneratePCFromZero))
 					{
 						processingParams.FinalDataEndOfSweep();
 					}

@@ -28,6 +28,8 @@ namespace AC_Ham
         private uint singleSweepsLeft;
         private Timer timer;
         private uint sweepCount;
+        private uint stops;
+        private int raising;
         private volatile uint lastLatchValue;
         private bool driveForward = true;
         private bool driveReverse = true;
@@ -66,7 +68,13 @@ namespace AC_Ham
             lock (sync)
             {
                 armed = false;
+                stops++;
                 Pause();
+                // As a board answers a stop only after the data it sent before: a trace being reported is delivered first.
+                while (raising > 0)
+                {
+                    Monitor.Wait(sync);
+                }
             }
         }
 
@@ -252,6 +260,7 @@ namespace AC_Ham
         private void Sweep(object state)
         {
             bool last;
+            uint stop;
             lock (sync)
             {
                 bool counted = holdAfterSweep || triggered;
@@ -262,14 +271,15 @@ namespace AC_Ham
                 uint traces = (driveForward ? 1u : 0u) + (driveReverse ? 1u : 0u);
                 singleSweepsLeft = counted ? singleSweepsLeft - Math.Min(traces, singleSweepsLeft) : 0;
                 last = counted && singleSweepsLeft == 0;
+                stop = stops;
             }
             if (driveForward)
             {
-                RaiseTrace(DspConst.PORT_NUM_TYPE.PORT1);
+                RaiseTrace(DspConst.PORT_NUM_TYPE.PORT1, stop);
             }
             if (driveReverse)
             {
-                RaiseTrace(DspConst.PORT_NUM_TYPE.PORT2);
+                RaiseTrace(DspConst.PORT_NUM_TYPE.PORT2, stop);
             }
             sweepCount++;
             lock (sync)
@@ -288,7 +298,8 @@ namespace AC_Ham
             }
         }
 
-        private void RaiseTrace(DspConst.PORT_NUM_TYPE port)
+        /// <summary>Reports one direction of the sweep begun after the given number of stops, unless the sweep was stopped since.</summary>
+        private void RaiseTrace(DspConst.PORT_NUM_TYPE port, uint stop)
         {
             int points = Math.Max(1, numPoints);
             MemoryStream m = new MemoryStream();
@@ -334,9 +345,30 @@ namespace AC_Ham
                 Write(m, p);
             }
             EventHandler handler = OnRawTraceData;
-            if (handler != null)
+            lock (sync)
             {
-                handler(this, new TraceDataEventArgs { channelIndex = default(DspConst.CHANNEL_TYPE), byteData = m.ToArray() });
+                // A stopped sweep reports no more directions: the listener, which clears its data on a stop, would
+                // take the rest for the start of the sweep that follows.
+                if (stop != stops)
+                {
+                    return;
+                }
+                raising++;
+            }
+            try
+            {
+                if (handler != null)
+                {
+                    handler(this, new TraceDataEventArgs { channelIndex = default(DspConst.CHANNEL_TYPE), byteData = m.ToArray() });
+                }
+            }
+            finally
+            {
+                lock (sync)
+                {
+                    raising--;
+                    Monitor.PulseAll(sync);
+                }
             }
         }
 

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Numerics;
+using AC_Ham;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using VallaLio.Impl;
+using VallaLio.Impl.PostProcessing;
+using VallaLio.Tests.SystemJobs;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.Calibration
+{
+    /// <summary>
+    /// Full two-port (SOLT) calibration of channel 1 on the simulated Krakatoa instrument, which measures both directions.
+    /// </summary>
+    public class TwoPortCalTests : IClassFixture<KrakatoaSystem>
+    {
+        private readonly KrakatoaSystem system;
+
+        public TwoPortCalTests(KrakatoaSystem system)
+        {
+            this.system = system;
+        }
+
+        [Fact]
+        public void FullTwoPortCalCorrectsTheDeviceToItsAttenuatorOnALine()
+        {
+            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
+            double start = frequency.StartFreq, stop = frequency.StopFreq;
+            int points = frequency.NumPoints;
+            // Few points keep the cal short.
+            frequency.ConfigureStartStopFreq(1e9, 2e9);
+            frequency.NumPoints = 11;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.PortSelection = MTEnum.CalPort.port12;
+            cal.CalType = MTEnum.CalType.FullTwoPort;
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port2].Connector.ConnectorInfo);
+            try
+            {
+                // The same standard on both ports, measured at each.
+                foreach (PortTermination standard in new[] { PortTermination.Open, PortTermination.Short, PortTermination.Load })
+                {
+                    SimulatedBench.Port2 = standard;
+                    Action<MTEnum.PortNumberEnum> measure = standard == PortTermination.Open ? (Action<MTEnum.PortNumberEnum>)cal.MeasureOpen
+                        : standard == PortTermination.Short ? (Action<MTEnum.PortNumberEnum>)cal.MeasureShort : cal.MeasureLoad;
+                    CalBench.Measure(system.Channel1, cal, standard, measure);
+                    CalBench.Measure(system.Channel1, cal, standard, port => measure(MTEnum.PortNumberEnum.Port2));
+                }
+                Assert.False(cal.CompleteNeededMeasurement);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => cal.MeasureTransmission(MTEnum.TransmissionPort.twelve));
+                Assert.True(cal.CompleteNeededMeasurement);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(cal.CalStatus);
+
+                // The device: a 6 dB attenuator on a 10 cm line (velocity 0.7 c) whose ports reflect 0.05 sqrt(f / 10 GHz) turned by the line twice.
+                SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
+                // Each end of sweep comes after the sweep's second direction, the one port 2 drives.
+                IPostProcessingParam param = system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam;
+                List<MTEnum.PortNumberEnum> ends = new List<MTEnum.PortNumberEnum>();
+                EventHandler end = (sender, e) => ends.Add(param.CurrentDrivingPort);
+                param.FinalDataEndSweepEvent += end;
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                param.FinalDataEndSweepEvent -= end;
+                List<FloatComplex>[] s = new List<FloatComplex>[4];
+                // Read between two passes of the processing: each pass writes the raw values into the traces before the calibrator corrects them.
+                lock (param.SynchObject)
+                {
+                    Assert.All(ends, port => Assert.Equal(MTEnum.PortNumberEnum.Port2, port));
+                    for (int k = 0; k < 4; k++)
+                    {
+                        s[k] = new List<FloatComplex>(((Trace)system.Channel1.CurrentApplication.TraceCollection[k]).InOutData);
+                    }
+                }
+                for (int i = 0; i < 11; i++)
+                {
+                    double f = 1e9 + i * 1e8, phase = -2 * Math.PI * f * 0.1 / 3e8 / 0.7;
+                    Complex[] expected = { Complex.FromPolarCoordinates(0.05 * Math.Sqrt(f / 1e10), 2 * phase), Complex.FromPolarCoordinates(0.5, phase) };
+                    // Traces 1 to 4 show S11, S12, S21 and S22.
+                    for (int k = 0; k < 4; k++)
+                    {
+                        Complex e = k == 0 || k == 3 ? expected[0] : expected[1];
+                        Assert.Equal(e.Real, s[k][i].Real, 2e-3);
+                        Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
+                    }
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
+                cal.CalStatus = false;
+                frequency.NumPoints = points;
+                frequency.ConfigureStartStopFreq(start, stop);
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+    }
+}
