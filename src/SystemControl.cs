@@ -3292,8 +3292,8 @@ namespace VallaLio.Impl
             {
                 SetInRecallStateTrue(MTEnum.RecallType.AllChannels);
                 string workingPath = SystemPath.SerializationPath;
-                // Last setup is read from lastsetup.zip in the serialization folder.
-                string zipFilePathName = workingPath + "lastsetup.zip";
+                // Last setup is read from the zip CreateLastSetupZipFiles writes.
+                string zipFilePathName = IntMTConstants.LastSetupFilePath;
                 SerializerDeserializerFilesHandler.DeserializeAllChannelsFrontPanelAndCalSetup(workingPath, zipFilePathName, false, this);
             }
             catch (Exception e)
