@@ -61,7 +61,9 @@ namespace VallaLio.Tests.Calibration
 
                 // The device: a 6 dB attenuator on a 10 cm line (velocity 0.7 c) whose ports reflect 0.05 sqrt(f / 10 GHz) turned by the line twice.
                 SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
-                // Each end of sweep comes after the sweep's second direction, the one port 2 drives.
+                // Once the sweeps that follow the cal's commit have settled, each end of sweep comes after the sweep's second
+                // direction, the one port 2 drives.
+                system.WaitForSweeps();
                 IPostProcessingParam param = system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam;
                 List<MTEnum.PortNumberEnum> ends = new List<MTEnum.PortNumberEnum>();
                 EventHandler end = (sender, e) => ends.Add(param.CurrentDrivingPort);
