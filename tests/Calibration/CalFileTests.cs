@@ -1,11 +1,7 @@
 using System.IO;
 using AC_Ham;
-using CenterSpace.NMath.Core;
-using ObneTec;
-using VallaLio.Impl;
 using VallaLio.Impl.PostProcessing;
 using Xunit;
-using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.Calibration
 {
@@ -31,20 +27,7 @@ namespace VallaLio.Tests.Calibration
             system.WaitForSweeps(1);
             try
             {
-                CalBench.CalibratePort1(system.Channel1, cal);
-                cal.SaveCal(file);
-                cal.CalStatus = false;
-                system.Channel1.CurrentApplication.Commit();
-                system.WaitForSweeps();
-
-                cal.RecallCal(file);
-
-                Assert.True(cal.CalStatus, "cal not recalled");
-                SimulatedBench.Port1 = PortTermination.Short;
-                system.WaitForSweeps();
-                FloatComplex corrected = ((Trace)system.Channel1.CurrentApplication.TraceCollection[0]).InOutData[system.Channel1.CurrentApplication.AppAccessPoint.FrequencySweep.NumPoints / 2];
-                Assert.Equal(-1.0, corrected.Real, 3);
-                Assert.Equal(0.0, corrected.Imag, 3);
+                CalBench.RecallCorrectsTheShort(system, cal, () => cal.SaveCal(file), () => cal.RecallCal(file));
             }
             finally
             {

@@ -70,6 +70,29 @@ namespace VallaLio.Tests.Calibration
             channel.CurrentApplication.Commit();
         }
 
+        /// <summary>
+        /// Calibrates port 1, saves, turns the cal off and recalls: the recalled cal is on and corrects the re-measured short
+        /// to the kit's -1.
+        /// </summary>
+        internal static void RecallCorrectsTheShort(StartedSystem system, RFCalibrator calibrator, Action save, Action recall)
+        {
+            CalibratePort1(system.Channel1, calibrator);
+            save();
+            calibrator.CalStatus = false;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+
+            recall();
+
+            Assert.True(calibrator.CalStatus, "cal not recalled");
+            SimulatedBench.Port1 = PortTermination.Short;
+            system.WaitForSweeps();
+            IApplication app = system.Channel1.CurrentApplication;
+            FloatComplex corrected = ((Trace)app.TraceCollection[0]).InOutData[app.AppAccessPoint.FrequencySweep.NumPoints / 2];
+            Assert.Equal(-1.0, corrected.Real, 3);
+            Assert.Equal(0.0, corrected.Imag, 3);
+        }
+
         /// <summary>Gives port 1's kit flush standards with no parasitics and a 50 ohm load.</summary>
         internal static void UseIdealKit(ISOLXRefModel kit)
         {

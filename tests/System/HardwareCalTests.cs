@@ -23,26 +23,34 @@ namespace VallaLio.Tests.SystemJobs
             this.system = system;
         }
 
-        [Fact]
-        public void AutoTenMHzCalRunsOnTheInstrumentAndSweepingResumes()
+        /// <summary>
+        /// Runs an automatic reference cal to the status it logs; the system measures and sweeps afterwards. The check given
+        /// runs while the cal is in progress.
+        /// </summary>
+        internal static void RunAutoCal(StartedSystem system, IAutoSystemReferenceCal autoCal, MTEnum.CalStatus logged, Action whileRunning)
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
-            IAutoSystemReferenceCal autoCal = hardwareCal.TenMHzCal.AutoCal;
-
             autoCal.Perform();
             Assert.True(hardwareCal.CalInProgress);
-            // A second cal is refused while this one runs.
-            Assert.Throws<VNASystemException>(() => autoCal.Perform());
+            whileRunning();
             system.Channel1.CurrentApplication.Commit();
 
-            Assert.True(autoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "10 MHz cal did not finish");
+            Assert.True(autoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "reference cal did not finish");
             // The status is logged just after the completion event is set.
             Assert.True(SpinWait.SpinUntil(() => autoCal.CalInfo.CalExist, TimeSpan.FromSeconds(5)));
-            Assert.Equal(MTEnum.CalStatus.DONE, autoCal.CalInfo.LastCalPerformStatus);
+            Assert.Equal(logged, autoCal.CalInfo.LastCalPerformStatus);
             Assert.Equal(100f, autoCal.PercentageComplete);
             Assert.False(hardwareCal.CalInProgress);
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void AutoTenMHzCalRunsOnTheInstrumentAndSweepingResumes()
+        {
+            IAutoSystemReferenceCal autoCal = system.System.Diagnostics.HardwareCal.TenMHzCal.AutoCal;
+            // A second cal is refused while this one runs.
+            RunAutoCal(system, autoCal, MTEnum.CalStatus.DONE, () => Assert.Throws<VNASystemException>(() => autoCal.Perform()));
         }
 
         /// <summary>

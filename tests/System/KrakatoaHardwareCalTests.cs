@@ -22,21 +22,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void AutoHundredMHzCalRunsOnTheInstrumentAndSweepingResumes()
         {
-            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
-            IAutoSystemReferenceCal autoCal = hardwareCal.HundredMHzCal.AutoCal;
-
-            autoCal.Perform();
-            Assert.True(hardwareCal.CalInProgress);
-            system.Channel1.CurrentApplication.Commit();
-
-            Assert.True(autoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "100 MHz cal did not finish");
-            // The status is logged just after the completion event is set.
-            Assert.True(SpinWait.SpinUntil(() => autoCal.CalInfo.CalExist, TimeSpan.FromSeconds(5)));
-            Assert.Equal(MTEnum.CalStatus.OK, autoCal.CalInfo.LastCalPerformStatus);
-            Assert.Equal(100f, autoCal.PercentageComplete);
-            Assert.False(hardwareCal.CalInProgress);
-            Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
-            system.WaitForSweeps();
+            HardwareCalTests.RunAutoCal(system, system.System.Diagnostics.HardwareCal.HundredMHzCal.AutoCal, MTEnum.CalStatus.OK, () => { });
         }
 
         [Fact]

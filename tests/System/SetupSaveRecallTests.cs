@@ -80,21 +80,11 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps(1);
             try
             {
-                CalBench.CalibratePort1(system.Channel1, cal);
-                channel.SaveChannelSetupAndCal(file);
-                cal.CalStatus = false;
-                system.Channel1.CurrentApplication.Commit();
-                system.WaitForSweeps();
-
-                channel.RecallChannelSetupAndCal(file);
-                system.Channel1.CurrentApplication.Commit();
-
-                Assert.True(cal.CalStatus, "cal not recalled");
-                SimulatedBench.Port1 = PortTermination.Short;
-                system.WaitForSweeps();
-                FloatComplex corrected = ((Trace)system.Channel1.CurrentApplication.TraceCollection[0]).InOutData[Sweep.NumPoints / 2];
-                Assert.Equal(-1.0, corrected.Real, 3);
-                Assert.Equal(0.0, corrected.Imag, 3);
+                CalBench.RecallCorrectsTheShort(system, cal, () => channel.SaveChannelSetupAndCal(file), () =>
+                {
+                    channel.RecallChannelSetupAndCal(file);
+                    system.Channel1.CurrentApplication.Commit();
+                });
             }
             finally
             {
