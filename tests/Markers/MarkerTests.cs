@@ -73,6 +73,21 @@ namespace VallaLio.Tests.Markers
         }
 
         [Fact]
+        public void MarkerFunctionsThroughTheApiMoveTheMarkerToTheSweepEnds()
+        {
+            IMarker marker = system.Channel1.TransmisionReflection.TraceCollection[MTEnum.TraceEnum.T1].MarkerCollection[MTEnum.MarkerEnum.Marker1];
+            ObneTec.Sweep.IFrequencySweep sweep = system.Channel1.CurrentApplication.LinearFrequencySweep.Frequency;
+            List<double> f = Frequencies;
+
+            marker.MarkerToStop();
+            Assert.Equal(f.Count - 1, (int)marker.MarkerDataPointValue);
+            marker.MarkerToCenter();
+            Assert.Equal(f.IndexOf(f.OrderBy(x => System.Math.Abs(x - sweep.CenterFreq)).First()), (int)marker.MarkerDataPointValue);
+            marker.MarkerToStart();
+            Assert.Equal(0, (int)marker.MarkerDataPointValue);
+        }
+
+        [Fact]
         public void StatisticsOverTheSweepMatchTheTrace()
         {
             int count = trace.ActionClass.DisplayDatapoints;

@@ -85,6 +85,9 @@ namespace ObneTec
 
         /// <summary>Gets phase inversion applied.</summary>
         bool PhaseInversionApplied { get; }
+
+        /// <summary>Save SXP file.</summary>
+        void SaveSXPFile(string fileName, MTEnum.SXPFileType type);
     }
 
     /// <summary>The harmonic interface.</summary>

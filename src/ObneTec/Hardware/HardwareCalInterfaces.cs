@@ -320,6 +320,9 @@ namespace ObneTec
 
         /// <summary>Abort cal.</summary>
         void AbortCal();
+
+        /// <summary>Perform.</summary>
+        void Perform();
     }
 
     /// <summary>The analog in cal interface.</summary>
@@ -327,6 +330,12 @@ namespace ObneTec
     {
         /// <summary>Gets cal info.</summary>
         IHardwareCalStatus CalInfo { get; }
+
+        /// <summary>Perform.</summary>
+        void Perform();
+
+        /// <summary>Log status.</summary>
+        void LogStatus(CalStatus status);
     }
 
     /// <summary>The source cal interface.</summary>
@@ -334,6 +343,9 @@ namespace ObneTec
     {
         /// <summary>Gets cal info.</summary>
         IHardwareCalStatus CalInfo { get; }
+
+        /// <summary>Perform.</summary>
+        void Perform();
     }
 
     /// <summary>The SQM Power Cal interface.</summary>
@@ -384,6 +396,9 @@ namespace ObneTec
 
         /// <summary>Gets cal info.</summary>
         IHardwareCalStatus CalInfo { get; }
+
+        /// <summary>Perform.</summary>
+        void Perform();
     }
 
     /// <summary>The flat test port cal control interface.</summary>
@@ -405,11 +420,19 @@ namespace ObneTec
 
         /// <summary>Gets cal info.</summary>
         IHardwareCalStatus CalInfo { get; }
+
+        /// <summary>Perform.</summary>
+        void Perform();
     }
 
     /// <summary>The ms vesuvius cal interface.</summary>
     public interface IMsVesuviusCal
     {
+        /// <summary>Save all hardware cal.</summary>
+        bool SaveAllHardwareCal(string fileName);
+
+        /// <summary>Load all hardware cal.</summary>
+        bool LoadAllHardwareCal(string pathName);
     }
 
     /// <summary>The ms cal setup interface.</summary>
@@ -484,6 +507,12 @@ namespace ObneTec
     {
         /// <summary>Gets or sets dac number.</summary>
         UInt32 DacNumber { get; set; }
+
+        /// <summary>Perform.</summary>
+        void Perform();
+
+        /// <summary>Query dac num.</summary>
+        UInt32 QueryDACNum();
     }
 
     /// <summary>The auto system reference cal interface.</summary>

@@ -222,8 +222,8 @@ namespace ObneTec
         /// <summary>Gets or sets a band by number.</summary>
         IMultipleSrcBand this[int key] { get; set; }
 
-        /// <summary>Gets is multiple source on.</summary>
-        bool IsMultipleSourceOn { get; }
+        /// <summary>Gets or sets is multiple source on.</summary>
+        bool IsMultipleSourceOn { get; set; }
 
         /// <summary>Any ext module bit on.</summary>
         bool AnyExtModuleBitOn();

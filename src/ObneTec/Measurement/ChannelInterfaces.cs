@@ -83,6 +83,51 @@ namespace ObneTec
 
         /// <summary>Wait full sweep and inform listener.</summary>
         void WaitFullSweepAndInformListener(int count);
+
+        /// <summary>Raised on application change event.</summary>
+        event EventHandler ApplicationChangeEvent;
+
+        /// <summary>Raised on number of division change event.</summary>
+        event EventHandler<ThreeParamEventArgs<ushort>> NumberOfDivisionChangeEvent;
+
+        /// <summary>Raised on channel title change event.</summary>
+        event EventHandler<ThreeParamEventArgs<string>> ChannelTitleChangeEvent;
+
+        /// <summary>Raised on channel title mode change event.</summary>
+        event EventHandler<ThreeParamEventArgs<bool>> ChannelTitleModeChangeEvent;
+
+        /// <summary>Raised on channel state change event.</summary>
+        event EventHandler<ThreeParamEventArgs<MTEnum.ChannelStateEnum>> ChannelStateChangeEvent;
+
+        /// <summary>Raised on horizontal sweep type change event.</summary>
+        event EventHandler<ThreeParamEventArgs<MTEnum.SegSweepType>> HorizontalSweepTypeChangeEvent;
+
+        /// <summary>Raised on sampler bounce change event.</summary>
+        event EventHandler<ThreeParamEventArgs<bool>> SamplerBounceChangeEvent;
+
+        /// <summary>Gets the is abort pending.</summary>
+        bool IsAbortPending { get; }
+
+        /// <summary>Clear abort pending.</summary>
+        void ClearAbortPending();
+
+        /// <summary>Abort post processing and wait.</summary>
+        void AbortPostProcessingAndWait();
+
+        /// <summary>Acknowledge abort pending.</summary>
+        void AcknowledgeAbortPending();
+
+        /// <summary>Auto scale.</summary>
+        void AutoScale();
+
+        /// <summary>Gets the ext analog out.</summary>
+        IExtAnalogOut ExtAnalogOut { get; }
+
+        /// <summary>Gets the harmonic application.</summary>
+        IHarmonic HarmonicApplication { get; }
+
+        /// <summary>Gets the imd application.</summary>
+        IThirdOrderModulation ImdApplication { get; }
     }
 
     /// <summary>The channel collection interface.</summary>
@@ -121,6 +166,8 @@ namespace ObneTec
     /// <summary>The sub channel collection interface.</summary>
     public interface ISubChannelCollection
     {
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ObneTec.ISubChannel> GetEnumerator();
     }
 
     /// <summary>The channel access point interface.</summary>

@@ -67,6 +67,24 @@ namespace ObneTec
 
         /// <summary>Test off.</summary>
         void TestOff();
+
+        /// <summary>Add limit segment.</summary>
+        ILimitSegment AddLimitSegment(double x1, float y1, double x2, float y2, LimitTestType testType);
+
+        /// <summary>Gets or sets the limit collection.</summary>
+        ILimitCollection LimitCollection { get; set; }
+
+        /// <summary>Test on.</summary>
+        void TestOn();
+
+        /// <summary>Get failed limit points.</summary>
+        void GetFailedLimitPoints(ref List<ILimitFailPoint> dataPoints);
+
+        /// <summary>Save limit.</summary>
+        void SaveLimit(string path);
+
+        /// <summary>Recall limit.</summary>
+        void RecallLimit(string path);
     }
 
     /// <summary>The channel limit controller interface.</summary>
@@ -111,6 +129,8 @@ namespace ObneTec
     /// <summary>The limit fail point interface.</summary>
     public interface ILimitFailPoint
     {
+        /// <summary>Gets the index.</summary>
+        int Index { get; }
     }
 
     /// <summary>The limit result rear panel output interface.</summary>
@@ -124,5 +144,8 @@ namespace ObneTec
 
         /// <summary>Raised on rear panel output polarity changed.</summary>
         event EventHandler<TwoParamEventArgs<OutputPolarityEnum, object>> RearPanelOutputPolarityChanged;
+
+        /// <summary>Set default.</summary>
+        void SetDefault();
     }
 }

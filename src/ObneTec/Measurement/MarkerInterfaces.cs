@@ -47,6 +47,75 @@ namespace ObneTec
 
         /// <summary>Gets or sets the upper marker value.</summary>
         float UpperMarkerValue { get; set; }
+
+        /// <summary>Update marker index.</summary>
+        void UpdateMarkerIndex();
+
+        /// <summary>Update marker.</summary>
+        void UpdateMarker();
+
+        /// <summary>Gets the sys ctrl.</summary>
+        ISystemControl SysCtrl { get; }
+
+        /// <summary>Gets the marker position.</summary>
+        double GetMarkerPosition { get; }
+
+        /// <summary>Gets or sets the delta marker position.</summary>
+        double DeltaMarkerPosition { get; set; }
+
+        /// <summary>Gets or sets the marker display info.</summary>
+        IMarkerDisplayInfo MarkerDisplayInfo { get; set; }
+
+        /// <summary>Gets the delta ref lower marker value.</summary>
+        float DeltaRefLowerMarkerValue { get; }
+
+        /// <summary>Gets the delta ref upper marker value.</summary>
+        float DeltaRefUpperMarkerValue { get; }
+
+        /// <summary>Marker to center.</summary>
+        void MarkerToCenter();
+
+        /// <summary>Marker to ref.</summary>
+        void MarkerToRef();
+
+        /// <summary>Marker to start.</summary>
+        void MarkerToStart();
+
+        /// <summary>Marker to stop.</summary>
+        void MarkerToStop();
+
+        /// <summary>Set ref value to marker val.</summary>
+        void SetRefValueToMarkerVal();
+
+        /// <summary>Set start to marker val.</summary>
+        void SetStartToMarkerVal();
+
+        /// <summary>Set stop to marker val.</summary>
+        void SetStopToMarkerVal();
+
+        /// <summary>Set center to marker val.</summary>
+        void SetCenterToMarkerVal();
+
+        /// <summary>Gets or sets the delta marker data point value.</summary>
+        float DeltaMarkerDataPointValue { get; set; }
+
+        /// <summary>Gets or sets the delta marker display index value.</summary>
+        float DeltaMarkerDisplayIndexValue { get; set; }
+
+        /// <summary>Gets the draw mkr.</summary>
+        bool DrawMkr { get; }
+
+        /// <summary>Search peak.</summary>
+        bool SearchPeak(MTEnum.MarkerSearchDirection direction, int start, int stop);
+
+        /// <summary>Search target.</summary>
+        bool SearchTarget(MTEnum.MarkerSearchDirection direction, int start, int stop);
+
+        /// <summary>Perform bw notch search.</summary>
+        void PerformBwNotchSearch(MTEnum.BandwidthType type);
+
+        /// <summary>Perform search.</summary>
+        bool PerformSearch();
     }
 
     /// <summary>The marker collection interface.</summary>
@@ -75,6 +144,12 @@ namespace ObneTec
 
         /// <summary>Gets or sets the item.</summary>
         IMarker this[MarkerEnum key] { get; set; }
+
+        /// <summary>Gets the multi peak.</summary>
+        IMarkerMultiPeak MultiPeak { get; }
+
+        /// <summary>Gets the multi target.</summary>
+        IMarkerMultiTarget MultiTarget { get; }
     }
 
     /// <summary>The marker search interface.</summary>
@@ -90,6 +165,8 @@ namespace ObneTec
     /// <summary>The marker search collection interface.</summary>
     public interface IMarkerSearchCollection
     {
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<IMarkerSearch> GetEnumerator();
     }
 
     /// <summary>The marker search range interface.</summary>
@@ -119,6 +196,12 @@ namespace ObneTec
 
         /// <summary>Gets or sets the polarity.</summary>
         TransitionEnum Polarity { get; set; }
+
+        /// <summary>Search.</summary>
+        void Search(MTEnum.MarkerPeakSearchType type);
+
+        /// <summary>Gets the last search found.</summary>
+        bool LastSearchFound { get; }
     }
 
     /// <summary>The marker peak variable interface.</summary>
@@ -145,6 +228,9 @@ namespace ObneTec
 
         /// <summary>Gets or sets the target value.</summary>
         float TargetValue { get; set; }
+
+        /// <summary>Search.</summary>
+        void Search(MTEnum.MarkerTargetSearchType type);
     }
 
     /// <summary>The marker target variable interface.</summary>
@@ -158,16 +244,29 @@ namespace ObneTec
 
         /// <summary>Gets or sets the transition.</summary>
         TransitionEnum Transition { get; set; }
+
+        /// <summary>Gets the last search found.</summary>
+        bool LastSearchFound { get; }
     }
 
     /// <summary>The marker multi peak interface.</summary>
     public interface IMarkerMultiPeak : IMarkerPeakVariable
     {
+        /// <summary>Search.</summary>
+        void Search();
+
+        /// <summary>Gets the last search found.</summary>
+        bool LastSearchFound { get; }
     }
 
     /// <summary>The marker multi target interface.</summary>
     public interface IMarkerMultiTarget : IMarkerTargetVariable
     {
+        /// <summary>Search.</summary>
+        void Search();
+
+        /// <summary>Gets the last search found.</summary>
+        bool LastSearchFound { get; }
     }
 
     /// <summary>The marker controller interface.</summary>
@@ -200,6 +299,21 @@ namespace ObneTec
 
         /// <summary>Gets or sets the display marker and readout.</summary>
         Boolean DisplayMarkerAndReadout { get; set; }
+
+        /// <summary>Gets the in update all marker.</summary>
+        Boolean InUpdateAllMarker { get; }
+
+        /// <summary>Update all marker.</summary>
+        void UpdateAllMarker();
+
+        /// <summary>Turn off all markers in channel.</summary>
+        void TurnOffAllMarkersInChannel();
+
+        /// <summary>Apply active trace search range to all traces.</summary>
+        void ApplyActiveTraceSearchRangeToAllTraces();
+
+        /// <summary>Set all marker on or off.</summary>
+        void SetAllMarkerOnOrOff(Boolean on);
     }
 
     /// <summary>The bandwidth notch parameters interface.</summary>
@@ -273,6 +387,27 @@ namespace ObneTec
 
         /// <summary>Gets the statistic range.</summary>
         StatisticRangeEnum StatisticRange { get; }
+
+        /// <summary>Update statistic.</summary>
+        void UpdateStatistic();
+
+        /// <summary>Gets the lower mean value.</summary>
+        float LowerMeanValue { get; }
+
+        /// <summary>Gets the lower peak to peak value.</summary>
+        float LowerPeakToPeakValue { get; }
+
+        /// <summary>Gets the lower std deviation value.</summary>
+        float LowerStdDeviationValue { get; }
+
+        /// <summary>Gets the upper mean value.</summary>
+        float UpperMeanValue { get; }
+
+        /// <summary>Gets the upper peak to peak value.</summary>
+        float UpperPeakToPeakValue { get; }
+
+        /// <summary>Gets the upper std deviation value.</summary>
+        float UpperStdDeviationValue { get; }
     }
 
     /// <summary>The statistic display info interface.</summary>

@@ -30,6 +30,9 @@ namespace ObneTec
 
         /// <summary>Gets the param name.</summary>
         ResponseEnum ParamName { get; }
+
+        /// <summary>Gets the averaging.</summary>
+        IAveraging Averaging { get; }
     }
 
     /// <summary>The response setting interface.</summary>

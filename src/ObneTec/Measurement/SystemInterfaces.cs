@@ -245,6 +245,9 @@ namespace ObneTec
 
         /// <summary>Gets or sets the trace colors.</summary>
         ITraceColorCollection TraceColors { get; set; }
+
+        /// <summary>Update limit line color.</summary>
+        void updateLimitLineColor(ISystemLimitController limitController);
     }
 
     /// <summary>The trace color interface.</summary>

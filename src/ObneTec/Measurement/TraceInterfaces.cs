@@ -144,6 +144,168 @@ namespace ObneTec
 
         /// <summary>Gets or sets the view trace mode.</summary>
         ViewTraceEnum ViewTraceMode { get; set; }
+
+        /// <summary>Raised on graph type event.</summary>
+        event EventHandler<ThreeParamEventArgs<MTEnum.GraphTypeEnum>> GraphTypeEvent;
+
+        /// <summary>Raised on response event.</summary>
+        event EventHandler<ThreeParamEventArgs<MTEnum.ResponseEnum>> ResponseEvent;
+
+        /// <summary>Raised on trace color change event.</summary>
+        event EventHandler<ThreeParamEventArgs<System.Drawing.Color>> TraceColorChangeEvent;
+
+        /// <summary>Raised on view trace mode change event.</summary>
+        event EventHandler<ThreeParamEventArgs<MTEnum.ViewTraceEnum>> ViewTraceModeChangeEvent;
+
+        /// <summary>Raised on memory trace available change event.</summary>
+        event EventHandler<ThreeParamEventArgs<bool>> MemoryTraceAvailableChangeEvent;
+
+        /// <summary>Raised on trace impedance change event.</summary>
+        event EventHandler<ThreeParamEventArgs<float>> TraceImpedanceChangeEvent;
+
+        /// <summary>Raised on trace math available change event.</summary>
+        event EventHandler<ThreeParamEventArgs<bool>> TraceMathAvailableChangeEvent;
+
+        /// <summary>Raised on update mixed mode port event.</summary>
+        event EventHandler UpdateMixedModePortEvent;
+
+        /// <summary>Raised on trace impedance reactive change event.</summary>
+        event EventHandler<ThreeParamEventArgs<float>> TraceImpedanceReactiveChangeEvent;
+
+        /// <summary>Gets or sets the data before ref plane.</summary>
+        List<FloatComplex> DataBeforeRefPlane { get; set; }
+
+        /// <summary>Gets the trace post processing data buffers.</summary>
+        ITraceDataBuffs TracePostProcessingDataBuffers { get; }
+
+        /// <summary>Gets the saved memory in out buf.</summary>
+        List<FloatComplex> SavedMemoryInOutBuf { get; }
+
+        /// <summary>Gets the saved memory raw buf.</summary>
+        List<FloatComplex> SavedMemoryRawBuf { get; }
+
+        /// <summary>Gets the current buff id.</summary>
+        MTEnum.TraceBuffEnum CurrentBuffId { get; }
+
+        /// <summary>Gets the final data buffers.</summary>
+        List<IFinalData> FinalDataBuffers { get; }
+
+        /// <summary>Gets the memory data buffers.</summary>
+        List<IFinalData> MemoryDataBuffers { get; }
+
+        /// <summary>Gets the gate data buffers.</summary>
+        List<IFinalData> GateDataBuffers { get; }
+
+        /// <summary>Gets the s11.</summary>
+        IResponse S11 { get; }
+
+        /// <summary>Gets the s22.</summary>
+        IResponse S22 { get; }
+
+        /// <summary>Gets the s12.</summary>
+        IResponse S12 { get; }
+
+        /// <summary>Gets the s21.</summary>
+        IResponse S21 { get; }
+
+        /// <summary>Gets the s13.</summary>
+        IResponse S13 { get; }
+
+        /// <summary>Gets the s23.</summary>
+        IResponse S23 { get; }
+
+        /// <summary>Gets the s31.</summary>
+        IResponse S31 { get; }
+
+        /// <summary>Gets the s32.</summary>
+        IResponse S32 { get; }
+
+        /// <summary>Gets the s33.</summary>
+        IResponse S33 { get; }
+
+        /// <summary>Gets the s14.</summary>
+        IResponse S14 { get; }
+
+        /// <summary>Gets the s24.</summary>
+        IResponse S24 { get; }
+
+        /// <summary>Gets the s34.</summary>
+        IResponse S34 { get; }
+
+        /// <summary>Gets the s41.</summary>
+        IResponse S41 { get; }
+
+        /// <summary>Gets the s42.</summary>
+        IResponse S42 { get; }
+
+        /// <summary>Gets the s43.</summary>
+        IResponse S43 { get; }
+
+        /// <summary>Gets the s44.</summary>
+        IResponse S44 { get; }
+
+        /// <summary>Gets the external analog2.</summary>
+        IResponse ExternalAnalog2 { get; }
+
+        /// <summary>Gets the mixed mode response.</summary>
+        IResponse MixedModeResponse { get; }
+
+        /// <summary>Gets or sets the color.</summary>
+        System.Drawing.Color Color { get; set; }
+
+        /// <summary>Gets or sets the response type.</summary>
+        MTEnum.ResponseEnum ResponseType { get; set; }
+
+        /// <summary>Gets or sets the response changed.</summary>
+        bool ResponseChanged { get; set; }
+
+        /// <summary>Processing pending s parameter changes.</summary>
+        bool ProcessingPendingSParameterChanges();
+
+        /// <summary>Set response internal.</summary>
+        void SetResponseInternal();
+
+        /// <summary>Gets the trace data usage.</summary>
+        MTEnum.DataUsage TraceDataUsage { get; }
+
+        /// <summary>Gets the display num points.</summary>
+        int DisplayNumPoints { get; }
+
+        /// <summary>Gets the memory data.</summary>
+        IFinalData MemoryData { get; }
+
+        /// <summary>Gets the gate data.</summary>
+        IFinalData GateData { get; }
+
+        /// <summary>Set trace data before mem math.</summary>
+        void SetTraceDataBeforeMemMath(float[] dataIn);
+
+        /// <summary>Set trace final data.</summary>
+        void SetTraceFinalData(float[] dataIn);
+
+        /// <summary>Gets the data before post processing.</summary>
+        List<FloatComplex> DataBeforePostProcessing { get; }
+
+        /// <summary>Save trace formatted data.</summary>
+        void SaveTraceFormattedData(string fileName, bool tabflag, bool useMemoryData);
+
+        /// <summary>Save trace un formatted data.</summary>
+        void SaveTraceUnFormattedData(string fileName, bool tabflag, bool useMemoryTrace);
+
+        /// <summary>Recall formatted data.</summary>
+        void RecallFormattedData(string fileName, bool recallIntoMemory);
+
+        /// <summary>Recall unformatted data.</summary>
+        void RecallUnformattedData(string fileName, bool isIntoMemory);
+
+        /// <summary>Store trace to memory.</summary>
+        void StoreTraceToMemory();
+
+        /// <summary>Save trace formatted data.</summary>
+        void SaveTraceFormattedData(string fileName, MTEnum.TXTformat txtformat, bool useMemoryData);
+
+        /// <summary>Save trace un formatted data.</summary>
+        void SaveTraceUnFormattedData(string fileName, MTEnum.TXTformat txtformat, bool useMemoryTrace);
     }
 
     /// <summary>The trace collection interface.</summary>
@@ -171,6 +333,8 @@ namespace ObneTec
     /// <summary>The trace memory buffs interface.</summary>
     public interface ITraceMemoryBuffs
     {
+        /// <summary>Copy from to.</summary>
+        void CopyFromTo(TraceMemoryBuffEnum from, TraceMemoryBuffEnum to, int start, int stop);
     }
 
     /// <summary>The trace data buffs interface.</summary>
@@ -204,6 +368,12 @@ namespace ObneTec
 
         /// <summary>Gets or sets the resolution.</summary>
         float Resolution { get; set; }
+
+        /// <summary>Autoscale.</summary>
+        void Autoscale();
+
+        /// <summary>Gets or sets the scale factors.</summary>
+        IDictionary<GraphTypeEnum, IScaleFactor> ScaleFactors { get; set; }
     }
 
     /// <summary>The scale factor interface.</summary>
@@ -226,6 +396,30 @@ namespace ObneTec
 
         /// <summary>Gets or sets the resolution.</summary>
         float Resolution { get; set; }
+
+        /// <summary>Set upper scale factors.</summary>
+        void SetUpperScaleFactors(int refLine, float resol, float refVal);
+
+        /// <summary>Set lower scale factors.</summary>
+        void SetLowerScaleFactors(int refLine, float resol, float refVal);
+
+        /// <summary>Set ref line without validating.</summary>
+        void SetRefLineWithoutValidating(int refLine);
+
+        /// <summary>Set lower ref line without validating.</summary>
+        void SetLowerRefLineWithoutValidating(int refLine);
+
+        /// <summary>Set resolution without validating.</summary>
+        void SetResolutionWithoutValidating(float val);
+
+        /// <summary>Set lower resolution without validating.</summary>
+        void SetLowerResolutionWithoutValidating(float val);
+
+        /// <summary>Set ref level without validating.</summary>
+        void SetRefLevelWithoutValidating(float val);
+
+        /// <summary>Set lower ref level without validating.</summary>
+        void SetLowerRefLevelWithoutValidating(float val);
     }
 
     /// <summary>The trace response collection interface.</summary>
@@ -236,6 +430,9 @@ namespace ObneTec
 
         /// <summary>Gets the item.</summary>
         IResponse this[ResponseEnum key] { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<IResponse> GetEnumerator();
     }
 
     /// <summary>The final data interface.</summary>

@@ -24,6 +24,12 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets the terms applied.</summary>
         IDictionary<ResponseEnum, bool> TermsApplied { get; }
+
+        /// <summary>Apply selection.</summary>
+        void ApplySelection();
+
+        /// <summary>Gets the allow to be turn on.</summary>
+        bool AllowToBeTurnOn { get; }
     }
 
     /// <summary>Public contract of the hybrid cal.</summary>
@@ -81,6 +87,15 @@ namespace ObneTec.PostProcessing
     {
         /// <summary>Gets or sets the is on.</summary>
         bool IsOn { get; set; }
+
+        /// <summary>Gets the start process index.</summary>
+        int StartProcessIndex { get; }
+
+        /// <summary>Gets the stop process index.</summary>
+        int StopProcessIndex { get; }
+
+        /// <summary>Perform processing.</summary>
+        void PerformProcessing();
     }
 
     /// <summary>Public contract of the RF calibrator.</summary>
@@ -181,6 +196,12 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the solx params.</summary>
         ISolxCal SolxParams { get; set; }
+
+        /// <summary>Allow thru update.</summary>
+        bool AllowThruUpdate();
+
+        /// <summary>Gets or sets the cal complete.</summary>
+        bool CalComplete { get; set; }
     }
 
     /// <summary>Public contract of the trace math operations.</summary>
@@ -189,5 +210,7 @@ namespace ObneTec.PostProcessing
         /// <summary>Gets the view trace mode.</summary>
         ObneTec.MTEnum.ViewTraceEnum ViewTraceMode { get; }
 
+        /// <summary>Gets or sets the data mem operation type.</summary>
+        MathOperationEnum DataMemOperationType { get; set; }
     }
 }

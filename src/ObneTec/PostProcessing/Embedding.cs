@@ -111,6 +111,9 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the is apply.</summary>
         bool IsApply { get; set; }
+
+        /// <summary>Gets the allow to be turn on.</summary>
+        bool AllowToBeTurnOn { get; }
     }
 
     /// <summary>Public contract of the impedance transformation port.</summary>

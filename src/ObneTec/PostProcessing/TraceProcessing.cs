@@ -50,6 +50,9 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the smoothing aperture percentage.</summary>
         float SmoothingAperturePercentage { get; set; }
+
+        /// <summary>Gets the group delay buffer.</summary>
+        List<FloatComplex> GroupDelayBuffer { get; }
     }
 
     /// <summary>Public contract of the intra trace op.</summary>

@@ -106,6 +106,12 @@ namespace ObneTec.Sweep
 
         /// <summary>Gets or sets the step size.</summary>
         double StepSize { get; set; }
+
+        /// <summary>Create harmonic sweep.</summary>
+        void CreateHarmonicSweep();
+
+        /// <summary>Get freq step size.</summary>
+        double GetFreqStepSize();
     }
 
     /// <summary>Public contract of the linear frequency sweep.</summary>

@@ -53,5 +53,20 @@ namespace ObneTec.Sweep
 
         /// <summary>Gets or sets the item at the given key.</summary>
         IHold this[ChannelEnum key] { get; set; }
+
+        /// <summary>Gets or sets the hold list.</summary>
+        List<IHold> HoldList { get; set; }
+
+        /// <summary>Continuos all channels.</summary>
+        void ContinuosAllChannels();
+
+        /// <summary>Hold all channels.</summary>
+        void HoldAllChannels();
+
+        /// <summary>Single sweep hold all channels.</summary>
+        void SingleSweepHoldAllChannels();
+
+        /// <summary>Restart all channels.</summary>
+        void RestartAllChannels();
     }
 }

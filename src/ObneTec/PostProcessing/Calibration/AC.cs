@@ -12,6 +12,18 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the use auto sense.</summary>
         bool useAutoSense { get; set; }
+
+        /// <summary>Gets or sets the port connectors.</summary>
+        IACCalPortCollection PortConnectors { get; set; }
+
+        /// <summary>Gets the wave guide params.</summary>
+        IACWaveGuideKit WaveGuideParams { get; }
+
+        /// <summary>Gets or sets the wave guide kit id.</summary>
+        CalKitConst.ACWaveGuideKitId WaveGuideKitId { get; set; }
+
+        /// <summary>Gets the characterization.</summary>
+        ObneTec.Utilities.ICharacterization Characterization { get; }
     }
 
     /// <summary>Public contract of the AC cal port.</summary>
@@ -19,6 +31,12 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the connector.</summary>
         IACConnector Connector { get; set; }
+
+        /// <summary>Gets or sets the load selection.</summary>
+        LoadSelection LoadSelection { get; set; }
+
+        /// <summary>Check if load reqd in sliding load.</summary>
+        bool CheckIfLoadReqdInSlidingLoad(double startFreq);
     }
 
     /// <summary>Public contract of the AC cal port collection.</summary>
@@ -59,6 +77,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the connector type.</summary>
         CalKitConst.ACConnectorId ConnectorType { get; set; }
+
+        /// <summary>Gets or sets the serial num.</summary>
+        string SerialNum { get; set; }
     }
 
     /// <summary>Public contract of the AC microstrip ref model kit.</summary>

@@ -12,6 +12,9 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets the match models.</summary>
         ILoadModelCollection MatchModels { get; }
+
+        /// <summary>Gets the band num.</summary>
+        BandNum BandNum { get; }
     }
 
     /// <summary>Public contract of the auto cal config coll.</summary>

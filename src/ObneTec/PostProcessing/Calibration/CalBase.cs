@@ -24,6 +24,8 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the cal port.</summary>
     public interface ICalPort
     {
+        /// <summary>Gets or sets the is port used in cal.</summary>
+        bool IsPortUsedInCal { get; set; }
     }
 
     /// <summary>Public contract of the cal port used.</summary>
@@ -103,10 +105,44 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the connector.</summary>
     public interface IConnector<cType, cInfo>
     {
+        /// <summary>Gets the connector info.</summary>
+        cInfo ConnectorInfo { get; }
+
+        /// <summary>Gets or sets the connector sex.</summary>
+        ConnectorSex ConnectorSex { get; set; }
+
+        /// <summary>Gets or sets the connector type.</summary>
+        cType ConnectorType { get; set; }
     }
 
     /// <summary>Public contract of the RF cal base.</summary>
     public interface IRFCalBase
     {
+        /// <summary>Gets the cal method.</summary>
+        CalMethod CalMethod { get; }
+
+        /// <summary>Gets or sets the line type.</summary>
+        LineType LineType { get; set; }
+
+        /// <summary>Gets or sets the response cal type.</summary>
+        ResponseCalType ResponseCalType { get; set; }
+
+        /// <summary>Gets or sets the calibration type.</summary>
+        CalType CalType { get; set; }
+
+        /// <summary>Gets or sets the main calibration type.</summary>
+        CalType MainCalType { get; set; }
+
+        /// <summary>Gets or sets the calibration include isolation status.</summary>
+        Boolean IncludeIsolation { get; set; }
+
+        /// <summary>Rf cal init.</summary>
+        void RFCalInit();
+
+        /// <summary>Cal init.</summary>
+        void CalInit();
+
+        /// <summary>Gets or sets the current measurement.</summary>
+        CalMeasurementType CurrentMeasurement { get; set; }
     }
 }

@@ -97,6 +97,18 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets the W1 kit.</summary>
         IW1Kit W1Kit { get; }
+
+        /// <summary>Gets the mil kit10.</summary>
+        IMicroStripKit MilKit10 { get; }
+
+        /// <summary>Gets the mil kit15.</summary>
+        IMicroStripKit MilKit15 { get; }
+
+        /// <summary>Gets the mil kit25.</summary>
+        IMicroStripKit MilKit25 { get; }
+
+        /// <summary>Gets the n conn75 kit.</summary>
+        ISOLXCoaxRefModelKit NConn75Kit { get; }
     }
 
     /// <summary>Public contract of the cal kit file reader writer.</summary>

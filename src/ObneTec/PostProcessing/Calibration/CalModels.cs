@@ -120,6 +120,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Raised on substrate thickness event.</summary>
         event EventHandler SubstrateThicknessEvent;
+
+        /// <summary>Restore factory coef.</summary>
+        void RestoreFactoryCoef();
     }
 
     /// <summary>Public contract of the microstrip kit collection.</summary>

@@ -34,6 +34,11 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the LRX cal method collection.</summary>
     public interface ILRXCalMethodCollection
     {
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ILRXCalMethod> GetEnumerator();
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
     }
 
     /// <summary>Public contract of the LRX device.</summary>
@@ -184,6 +189,27 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets the item at the given key.</summary>
         ILRXSubSet this[CalNum key] { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ILRXSubSet> GetEnumerator();
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Set cal b is used.</summary>
+        void SetCalBIsUsed(bool val);
+
+        /// <summary>Set cal a port.</summary>
+        void SetCalAPort(TransmissionPort port);
+
+        /// <summary>Set three port cal type.</summary>
+        void SetThreePortCalType(LRXThreePortCalType type);
+
+        /// <summary>Set three port single ended port.</summary>
+        void SetThreePortSingleEndedPort(PortNumberEnum port);
+
+        /// <summary>Set cal b port for three port two lrl.</summary>
+        void SetCalBPortForThreePortTwoLRL(TransmissionPort port);
     }
 
     /// <summary>Public contract of the LRX wave guide kit.</summary>
@@ -207,5 +233,14 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ILRXWaveGuideKit this[CalKitConst.LRXWaveGuideKitId key] { set; get; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.LRXWaveGuideKitId, ILRXWaveGuideKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ILRXWaveGuideKit> GetEnumerator();
     }
 }

@@ -51,6 +51,15 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ISOLXCoaxRefModelKit this[CalKitConst.SOLXCoaxialConnectorId key] { get; set; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.SOLXCoaxialConnectorId, ISOLXCoaxRefModelKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ISOLXCoaxRefModelKit> GetEnumerator();
     }
 
     /// <summary>Public contract of the SOLX connector.</summary>
@@ -64,6 +73,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the connector type.</summary>
         CalKitConst.SOLXConnectorId ConnectorType { get; set; }
+
+        /// <summary>Gets or sets the serial num.</summary>
+        string SerialNum { get; set; }
     }
 
     /// <summary>Public contract of the SOLX microstrip ref model kit.</summary>

@@ -12,6 +12,15 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets the wave guide params.</summary>
         ISSLTWaveGuideKit WaveGuideParams { get; }
+
+        /// <summary>Gets or sets the ports connector.</summary>
+        ISSLTCalPortCollection PortsConnector { get; set; }
+
+        /// <summary>Gets or sets the port connectors.</summary>
+        ISSLTCalPortCollection PortConnectors { get; set; }
+
+        /// <summary>Gets or sets the wave guide kit id.</summary>
+        CalKitConst.SSLTWaveGuideKitId WaveGuideKitId { get; set; }
     }
 
     /// <summary>Public contract of the SSLT cal port.</summary>
@@ -51,6 +60,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the male model.</summary>
         ISSLTRefModel MaleModel { get; set; }
+
+        /// <summary>Restore factory coef.</summary>
+        void RestoreFactoryCoef();
     }
 
     /// <summary>Public contract of the SSLT coax ref model kit collection.</summary>
@@ -78,6 +90,9 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the model.</summary>
         ISSLTRefModel Model { get; set; }
+
+        /// <summary>Gets or sets the kit id.</summary>
+        CalKitConst.SSLTConnectorId KitId { get; set; }
     }
 
     /// <summary>Public contract of the SSLT microstrip ref model kit collection.</summary>
@@ -85,6 +100,12 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ISSLTMicrostripRefModelKit this[CalKitConst.SSLTMicrostripConnectorId key] { get; set; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.SSLTMicrostripConnectorId, ISSLTMicrostripRefModelKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
     }
 
     /// <summary>Public contract of the SSLT ref model: the SSST ref model's shorts with two loads.</summary>
@@ -123,6 +144,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the sliding load min freq.</summary>
         double SlidingLoadMinFreq { get; set; }
+
+        /// <summary>Restore factory coef.</summary>
+        void RestoreFactoryCoef();
     }
 
     /// <summary>Public contract of the SSLT wave guide kit collection.</summary>
@@ -130,5 +154,14 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ISSLTWaveGuideKit this[CalKitConst.SSLTWaveGuideKitId key] { set; get; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.SSLTWaveGuideKitId, ISSLTWaveGuideKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ISSLTWaveGuideKit> GetEnumerator();
     }
 }

@@ -45,6 +45,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the male model.</summary>
         ISSSTRefModel MaleModel { get; set; }
+
+        /// <summary>Restore factory coef.</summary>
+        void RestoreFactoryCoef();
     }
 
     /// <summary>Public contract of the SSST coax ref model kit collection.</summary>
@@ -52,6 +55,15 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ISSSTCoaxRefModelKit this[CalKitConst.SSSTCoaxialConnectorId key] { get; set; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.SSSTCoaxialConnectorId, ISSSTCoaxRefModelKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ISSSTCoaxRefModelKit> GetEnumerator();
     }
 
     /// <summary>Public contract of the SSST connector.</summary>
@@ -72,6 +84,9 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the model.</summary>
         ISSSTRefModel Model { get; set; }
+
+        /// <summary>Gets or sets the kit id.</summary>
+        CalKitConst.SSSTConnectorId KitId { get; set; }
     }
 
     /// <summary>Public contract of the SSST microstrip ref model kit collection.</summary>
@@ -79,6 +94,15 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ISSSTMicrostripRefModelKit this[CalKitConst.SSSTMicrostripConnectorId key] { get; set; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.SSSTMicrostripConnectorId, ISSSTMicrostripRefModelKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ISSSTMicrostripRefModelKit> GetEnumerator();
     }
 
     /// <summary>Public contract of the SSST ref model.</summary>
@@ -121,5 +145,14 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets or sets the item at the given key.</summary>
         ISSSTWaveGuideKit this[CalKitConst.SSSTWaveGuideKitId key] { set; get; }
+
+        /// <summary>Gets the kits.</summary>
+        IDictionary<CalKitConst.SSSTWaveGuideKitId, ISSSTWaveGuideKit> Kits { get; }
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ISSSTWaveGuideKit> GetEnumerator();
     }
 }

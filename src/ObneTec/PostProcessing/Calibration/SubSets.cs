@@ -18,11 +18,34 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets or sets the port selection.</summary>
         CalPort PortSelection { get; set; }
+
+        /// <summary>Gets the cal num.</summary>
+        CalNum CalNum { get; }
+
+        /// <summary>Gets the complete needed measurement.</summary>
+        bool CompleteNeededMeasurement { get; }
+
+        /// <summary>Check if reflection measurement complete for12 term.</summary>
+        bool CheckIfReflectionMeasurementCompleteFor12Term();
+
+        /// <summary>Check if reflective measurement complete for12 term lrx.</summary>
+        bool CheckIfReflectiveMeasurementCompleteFor12TermLRX();
+
+        /// <summary>Check if has any measurement done.</summary>
+        bool CheckIfHasAnyMeasurementDone();
     }
 
     /// <summary>Public contract of the cal sub set collection.</summary>
     public interface ICalSubSetCollection
     {
+        /// <summary>Get enumerator.</summary>
+        IEnumerator<ICalSubSet> GetEnumerator();
+
+        /// <summary>Gets the count.</summary>
+        int Count { get; }
+
+        /// <summary>Set cal sub set type.</summary>
+        void SetCalSubSetType(CalNum calNum, CalPort port, CalTypeSubSet type);
     }
 
     /// <summary>Public contract of the load type sub set.</summary>
