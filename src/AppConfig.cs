@@ -27,10 +27,10 @@ namespace VallaLio.Impl
         /// <param name="appBase">Constructor of application associated with this AppConfig object</param>
         public AppConfig(ApplicationBase appBase)
         {
-            // The enum and numeric IF bandwidth start in step at 100 kHz so both agree before any
-            // validator runs.
-            this.iFBW = IFBWEnum.IFBW100KHz;
-            this.iFBWVal = 100000;
+            // The enum and numeric IF bandwidth start in step at 1 kHz, the preset's bandwidth,
+            // which lies in every model's range.
+            this.iFBW = IFBWEnum.IFBW_ONE_KHZ;
+            this.iFBWVal = 1000;
             this.appBase = appBase;
         }
         #endregion

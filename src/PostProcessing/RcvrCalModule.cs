@@ -163,7 +163,7 @@ namespace VallaLio.Impl.PostProcessing
 
         internal void SerializeRcvrCal()
         {
-            if (SysCtrl.NIVNAModel == MTEnum.NIVNAModel.Vesuvius)
+            if (SysCtrl.NIVNAModel == MTEnum.NIVNAModel.FPI)
             {
                 // The channel sync lock keeps channel settings from changing while this module's
                 // state is being written.

@@ -140,5 +140,27 @@ namespace VallaLio.Tests.SystemJobs
                 system.Channel1.CurrentApplication.Commit();
             }
         }
+
+        [Fact]
+        public void ASetupSavedFromTheStartWithItsReceiverCalIsRecalled()
+        {
+            Channel channel = (Channel)system.Channel1;
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tsys-krakatoa-setup.zip");
+            channel.SaveChannelSetup(file);
+            try
+            {
+                Frequency.NumPoints = points + 10;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+
+                channel.RecallChannelSetup(file);
+
+                Assert.Equal(points, Frequency.NumPoints);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }

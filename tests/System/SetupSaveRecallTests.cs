@@ -38,9 +38,6 @@ namespace VallaLio.Tests.SystemJobs
             Channel channel = (Channel)system.Channel1;
             string file = Path.Combine(Path.GetTempPath(), "tsys-setup-recall.zip");
             int points = Sweep.NumPoints;
-            // 1 kHz, as preset sets it: the 100 kHz a started channel has lies outside the
-            // Vesuvius IF bandwidth range, and recall sets the saved bandwidth back through it.
-            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
             IMarker marker = system.Channel1.CurrentApplication.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker4];
             marker.IsOn = true;
             channel.SaveChannelSetup(file);
@@ -74,10 +71,6 @@ namespace VallaLio.Tests.SystemJobs
             Channel channel = (Channel)system.Channel1;
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
             string file = Path.Combine(Path.GetTempPath(), "tsys-setup-cal-recall.zip");
-            // 1 kHz, as in the recall test above: recall sets the saved bandwidth back through its range check.
-            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
-            system.Channel1.CurrentApplication.Commit();
-            system.WaitForSweeps(1);
             try
             {
                 CalBench.RecallCorrectsTheShort(system, cal, () => channel.SaveChannelSetupAndCal(file), () =>
@@ -104,7 +97,6 @@ namespace VallaLio.Tests.SystemJobs
             string file = Path.Combine(Path.GetTempPath(), "tsys-setup-kit-recall.zip");
             double resistance = model.LoadModel1.Resistance;
             double inductance = model.ShortsModel[0].Inductance0;
-            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
             channel.SaveChannelSetupAndCal(file);
             try
             {

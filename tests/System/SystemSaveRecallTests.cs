@@ -35,9 +35,6 @@ namespace VallaLio.Tests.SystemJobs
             MTEnum.GraphTypeEnum format = system.Channel1.CurrentApplication.TraceCollection[0].GraphType;
             MTEnum.ConvMode conv = sysCtrl.SparamConvMode;
             Color marker = sysCtrl.ColorConfig.MarkerNormal;
-            // 1 kHz, as preset sets it: the 100 kHz a started channel has lies outside the
-            // Vesuvius IF bandwidth range, and recall sets the saved bandwidth back through it.
-            system.Channel1.CurrentApplication.IFBWVal = 1000.0;
             // The save writes the system settings only over a system file already in the
             // serialization folder (a first recall writes one); write it as that recall does.
             new SystemConfigurationManager().SaveSystemControl(sysCtrl);
