@@ -2611,22 +2611,39 @@ namespace VallaLio.Impl
             #endregion
         }
 
+        /// <summary>
+        /// Saves the whole state (every channel's setup and cal and the system settings) as
+        /// SaveAllChannelSetupAndCal does; a blank name is refused as a channel setup save refuses it.
+        /// </summary>
         public void SaveState(string FileName)
         {
+            if (HelperFunctions.IsValidFileName(FileName) == false)
+            {
+                throw new VNAArgumentException(VNAException.ExceptionEnum.VNA_InvalidFilePath, "Invalid file.", "Invalid File Name");
+            }
+            SaveAllChannelSetupAndCal(FileName);
         }
 
+        /// <summary>
+        /// Recalls a state SaveState wrote; a missing file is refused as a channel setup recall refuses it.
+        /// </summary>
         public void RecallState(string FileName)
         {
+            if (HelperFunctions.IsValidFile(FileName) == false)
+            {
+                throw new VNASystemException(VNAException.ExceptionEnum.VNA_InvalidFileName, "Invalid File", "Invalid file");
+            }
+            RecallAllChannelSetupAndCal(FileName);
         }
 
         void ObneTec.ISystemControl.RecallState(string FileName)
         {
-
+            RecallState(FileName);
         }
 
         void ObneTec.ISystemControl.SaveState(string FileName)
         {
-
+            SaveState(FileName);
         }
 
         public bool IsGaining

@@ -3,6 +3,7 @@ using System.IO;
 using ObneTec;
 using ObneTec.Sweep;
 using VallaLio.Impl;
+using VNAException = ObneTec.VNAException;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -63,6 +64,34 @@ namespace VallaLio.Tests.SystemJobs
                 system.Channel1.CurrentApplication.TraceCollection[0].GraphType = format;
                 sysCtrl.SparamConvMode = conv;
                 sysCtrl.ColorConfig.MarkerNormal = marker;
+                system.Channel1.CurrentApplication.Commit();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void StateRecallBringsBackTheSavedPointsAndRefusesABlankNameOrAMissingFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "tsys-state-recall.zip");
+            int points = Sweep.NumPoints;
+            system.System.SaveState(file);
+            try
+            {
+                Sweep.NumPoints = points + 10;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+
+                system.System.RecallState(file);
+
+                Assert.Equal(points, Sweep.NumPoints);
+                Assert.Throws<VNAException.VNAArgumentException>(() => system.System.SaveState("  "));
+                Assert.Throws<VNAException.VNASystemException>(() => system.System.RecallState(Path.Combine(Path.GetTempPath(), "tsys-no-such-state.zip")));
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+            }
+            finally
+            {
+                Sweep.NumPoints = points;
                 system.Channel1.CurrentApplication.Commit();
                 File.Delete(file);
             }
