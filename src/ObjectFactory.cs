@@ -2400,6 +2400,9 @@ namespace VallaLio.Impl
                 SystemColorConfig sysColorCfg = new SystemColorConfig(sysCtrl);
                 sysCtrl.ColorConfig = sysColorCfg;
 
+                sysCtrl.NetworkSetup = new NetworkConfiguruation();
+                sysCtrl.USBSetup = new USBConfiguration(sysCtrl);
+
                 if (m_RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
                     InternalSrcCollection intSrcCol = new InternalSrcCollection(sysCtrl);

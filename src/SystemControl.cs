@@ -532,7 +532,8 @@ namespace VallaLio.Impl
         ulong elapsedseconds = 0;
         [NonSerialized]
         ulong elapsedtime = 0;
-        public ulong ElapsedSeconds { get { return elapsedseconds; } }
+        /// <summary>Seconds on: those a recalled system had counted and those since this turn-on.</summary>
+        public ulong ElapsedSeconds { get { return elapsedtime + (ulong)(DateTime.Now - lastturnontime).TotalSeconds; } }
 
         public bool IsPresetPending { get { return isPresetPending; } set { isPresetPending = value; } }
 
@@ -625,6 +626,7 @@ namespace VallaLio.Impl
             includeHeaderForDataFile = true;
             enableAutomaticIFCal = true;
             lastturnontime = DateTime.Now;
+            initialturnontime = lastturnontime;
             elapsedtime = 0;
             factoryCal = new FactoryCal(this);
             gpibdata = new GpibData(true);
@@ -750,7 +752,7 @@ namespace VallaLio.Impl
                 info.AddValue("IncludeHeader", includeHeaderForDataFile);
                 info.AddValue("EnableAutomaticIFCal", enableAutomaticIFCal);
                 info.AddValue("InitialTurnon", initialturnontime);
-                info.AddValue("Elapsed", elapsedseconds);
+                info.AddValue("Elapsed", ElapsedSeconds);
                 info.AddValue("DisplayFreqLabel", isDisplayFreqLabel);
                 info.AddValue("IFBWEnhancer", isIFBWEnhancer);
                 info.AddValue("ColorConfig", colorConfiguration);

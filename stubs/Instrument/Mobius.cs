@@ -409,7 +409,7 @@ namespace Mobius_USB_Interface
         UpdateFirmwareStatus FirmwareUpgradeStatus { get; set; }
         /// <summary>Time of the instrument's first use.</summary>
         DateTime FirstUseTimeStamp { get; }
-        /// <summary>Writes the first-use time if none is stored; true on success.</summary>
+        /// <summary>Writes the first-use time handed over; true on success.</summary>
         bool SetGetFirstUseTimeStamp(object timeStamp);
         /// <summary>Runs the self-test and reports through the info display data.</summary>
         void TriggerSelfTest(object results, Enum type);

@@ -140,15 +140,22 @@ namespace AC_Ham
             get { return firstUse ?? powerOn; }
         }
 
+        /// <summary>Keeps the stamp handed over (the library's time stamp: Year, Month, Date, Hour, Minute, Second); false for
+        /// none or one that is no date.</summary>
         public bool SetGetFirstUseTimeStamp(object timeStamp)
         {
             if (timeStamp == null)
             {
                 return false;
             }
-            if (!firstUse.HasValue)
+            Func<string, int> part = name => Convert.ToInt32(timeStamp.GetType().GetProperty(name).GetValue(timeStamp, null));
+            try
             {
-                firstUse = DateTime.Now;
+                firstUse = new DateTime(part("Year"), part("Month"), part("Date"), part("Hour"), part("Minute"), part("Second"));
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return false;
             }
             return true;
         }

@@ -1,0 +1,72 @@
+using System;
+using System.Threading;
+using ObneTec;
+using VallaLio.Impl;
+using Xunit;
+
+namespace VallaLio.Tests.SystemJobs
+{
+    /// <summary>
+    /// The system's own records and setups: its turn-on time, the instrument's first-use stamp, the network and USB setups.
+    /// </summary>
+    [Collection("System")]
+    public class SystemSetupTests
+    {
+        private readonly VesuviusSystem system;
+
+        public SystemSetupTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        private SystemControl Control
+        {
+            get { return (SystemControl)system.System; }
+        }
+
+        [Fact]
+        public void TurnOnTimeIsTheStartAndTheSecondsOnCount()
+        {
+            Assert.InRange(Control.InitialTurnonTime, Control.LastTurnonTime.AddSeconds(-1), Control.LastTurnonTime);
+            ulong elapsed = Control.ElapsedSeconds;
+            Assert.True(SpinWait.SpinUntil(() => Control.ElapsedSeconds > elapsed, TimeSpan.FromSeconds(5)), "seconds on do not count");
+            Assert.InRange(Control.ElapsedSeconds, 1ul, (ulong)(DateTime.Now - Control.LastTurnonTime).TotalSeconds);
+        }
+
+        [Fact]
+        public void FirstUseStampReadsBackTheStampSet()
+        {
+            ITimeStamp stamp = Control.GetTimeStampStruct();
+            stamp.Year = 2024;
+            stamp.Month = 5;
+            stamp.Date = 17;
+            stamp.Hour = 9;
+            stamp.Minute = 30;
+            Control.SetFirstUseTimeStamp(stamp);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(SpinWait.SpinUntil(() => Control.FirstUseTimeStamp.Year == 2024, TimeSpan.FromSeconds(10)), "first-use stamp not kept");
+            ITimeStamp read = Control.FirstUseTimeStamp;
+            Assert.Equal(new uint[] { 5, 17, 9, 30, 0 }, new[] { read.Month, read.Date, read.Hour, read.Minute, read.Second });
+        }
+
+        [Fact]
+        public void NetworkSetupAnnouncesItsPortAndUsbSetupCarriesTheSerialNumber()
+        {
+            NetworkConfiguruation network = (NetworkConfiguruation)Control.NetworkSetup;
+            int port = network.TcpPort;
+            int announced = 0;
+            network.TCPPortChangedEvent += (sender, e) => announced = e.Arg1;
+            try
+            {
+                network.TcpPort = port + 1;
+                Assert.Equal(port + 1, network.TcpPort);
+                Assert.Equal(port + 1, announced);
+            }
+            finally
+            {
+                network.TcpPort = port;
+            }
+            Assert.Equal(Control.Configuration.SerialNum, Control.USBSetup.SerialNum);
+        }
+    }
+}
