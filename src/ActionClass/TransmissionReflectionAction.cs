@@ -345,15 +345,16 @@ namespace VallaLio.Impl.ActionClass
                                             }
                                             break;
                                         case START_FUNCTION.StartFullSelfTest:
+                                            // The user self-test hands on the module mask the self-test set (its sub-status).
                                             try
                                             {
                                                 if (SysCtrl.NIVNAModel == NIVNAModel.Vesuvius)
                                                 {
-                                                    mobius2.TriggerSelfTest(SysCtrl.Diagnostics.SelfTest.SelfTestsResults, SelfTestType.Full);
+                                                    mobius2.TriggerSelfTest(SysCtrl.Diagnostics.SelfTest.SelfTestsResults, ((SelfTest)SysCtrl.Diagnostics.SelfTest).GenericStart.SubStatus);
                                                 }
                                                 else if (SysCtrl.NIVNAModel == NIVNAModel.Krakatoa)
                                                 {
-                                                    mobius2.TriggerSelfTest(SysCtrl.Diagnostics.SelfTest.SelfTestsResultsK, SelfTestType.Full);
+                                                    mobius2.TriggerSelfTest(SysCtrl.Diagnostics.SelfTest.SelfTestsResultsK, ((SelfTest)SysCtrl.Diagnostics.SelfTest).GenericStart.SubStatus);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -404,7 +405,7 @@ namespace VallaLio.Impl.ActionClass
                                 // after each new frequency list.
                                 if ((SysCtrl.SystemState == SystemStateEnum.SelfTest) && (SysCtrl.NIVNAModel == NIVNAModel.Krakatoa))
                                 {
-                                    mobius2.TriggerSelfTest(SysCtrl.Diagnostics.SelfTest.SelfTestsResultsK, SelfTestType.Full);
+                                    mobius2.TriggerSelfTest(SysCtrl.Diagnostics.SelfTest.SelfTestsResultsK, ((SelfTest)SysCtrl.Diagnostics.SelfTest).GenericStart.SubStatus);
                                 }
                             }
 

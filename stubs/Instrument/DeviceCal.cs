@@ -74,16 +74,17 @@ namespace AC_Ham
             mobius.RaiseHardwareCal(DspConst.START_FUNCTION.AUTO_IF_CAL, CalStatus.Aborted);
         }
 
-        /// <summary>Runs the self-test of one module or all, reports each result and the final result.</summary>
-        internal void RunSelfTest(Enum module)
+        /// <summary>Runs the self-test of the modules in the mask (all when none), reports each result (to record too,
+        /// when given) and the final result.</summary>
+        internal void RunSelfTest(Enum module, Action<DspConst.SELFTEST_INFO, bool> record = null)
         {
+            int mask = module == null ? 0 : Convert.ToInt32(module);
             ThreadPool.QueueUserWorkItem(delegate
             {
                 bool passed = true;
                 foreach (DspConst.HARDWARE_MODULE_TYPE m in Enum.GetValues(typeof(DspConst.HARDWARE_MODULE_TYPE)))
                 {
-                    bool all = module == null || Convert.ToInt32(module) == (int)DspConst.HARDWARE_MODULE_TYPE.ALL_MODULES;
-                    if (m == DspConst.HARDWARE_MODULE_TYPE.ALL_MODULES || (!all && Convert.ToInt32(module) != (int)m))
+                    if (m == DspConst.HARDWARE_MODULE_TYPE.ALL_MODULES || (mask != 0 && (mask & (int)m) == 0))
                     {
                         continue;
                     }
@@ -93,7 +94,12 @@ namespace AC_Ham
                     info.selftest_val = GetTemperatureSensor();
                     info.max_high = MaxTemperature;
                     info.max_low = MinTemperature;
-                    passed &= info.selftest_val <= info.max_high && info.selftest_val >= info.max_low;
+                    bool ok = info.selftest_val <= info.max_high && info.selftest_val >= info.max_low;
+                    passed &= ok;
+                    if (record != null)
+                    {
+                        record(info, ok);
+                    }
                     SendInfo(DspConst.STATUS_TYPE.STATUS_CALSELFTEST, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, info);
                 }
                 mobius.RaiseHardwareCal(DspConst.START_FUNCTION.IF_CAL_STEP1, passed ? CalStatus.Pass : CalStatus.Fail);

@@ -288,14 +288,15 @@ namespace AC_ManagedDspTypes
             LOW_FREQ
         }
 
-        /// <summary>DSP enumeration HARDWARE_MODULE_TYPE.</summary>
+        /// <summary>DSP enumeration HARDWARE_MODULE_TYPE: one module or a mask of them (the bits of the library's
+        /// module table: source, receiver, local oscillator, DSP), none for all modules.</summary>
         public enum HARDWARE_MODULE_TYPE
         {
-            ALL_MODULES,
-            FREQ_CONTROL_MODULE,
-            OVERALL_MODULE,
-            RECEIVER_MODULE,
-            SOURCE_MODULE
+            ALL_MODULES = 0,
+            FREQ_CONTROL_MODULE = 4,
+            OVERALL_MODULE = 8,
+            RECEIVER_MODULE = 2,
+            SOURCE_MODULE = 1
         }
 
         /// <summary>DSP enumeration HOLD_FUNCTION.</summary>

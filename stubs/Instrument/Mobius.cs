@@ -411,7 +411,7 @@ namespace Mobius_USB_Interface
         DateTime FirstUseTimeStamp { get; }
         /// <summary>Writes the first-use time handed over; true on success.</summary>
         bool SetGetFirstUseTimeStamp(object timeStamp);
-        /// <summary>Runs the self-test and reports through the info display data.</summary>
+        /// <summary>Runs the self-test of the modules in the mask, writes the results into the results object and reports through the info display data.</summary>
         void TriggerSelfTest(object results, Enum type);
         #endregion
 

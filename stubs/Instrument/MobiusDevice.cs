@@ -1,6 +1,8 @@
 // Stand-in for the instrument's USB data interface (Mobius_USB_Interface): the data filter of the simulated device.
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using AC_ManagedDspTypes;
 using Mobius_USB_Interface;
 using ObneTec;
@@ -160,9 +162,39 @@ namespace AC_Ham
             return true;
         }
 
+        /// <summary>Runs the self-test of the modules in the mask (a HARDWARE_MODULE_TYPE; any other type: all) and writes
+        /// each result into the library's results object (its SelfTests or SelfTestsK table, whichever the model has).</summary>
         public void TriggerSelfTest(object results, Enum type)
         {
-            device.RunSelfTest(null);
+            Enum mask = type is DspConst.HARDWARE_MODULE_TYPE ? type : null;
+            IDictionary table = null;
+            foreach (string name in new[] { "SelfTests", "SelfTestsK" })
+            {
+                PropertyInfo property = results == null ? null : results.GetType().GetProperty(name);
+                table = table ?? (property == null ? null : property.GetValue(results, null) as IDictionary);
+            }
+            if (table == null)
+            {
+                device.RunSelfTest(mask);
+                return;
+            }
+            lock (table)
+            {
+                table.Clear();
+            }
+            Type[] types = table.GetType().GetGenericArguments();
+            ConstructorInfo create = types[1].GetConstructors()[0];
+            device.RunSelfTest(mask, (info, passed) =>
+            {
+                string module = info.hw_type == DspConst.HARDWARE_MODULE_TYPE.FREQ_CONTROL_MODULE ? "FREQUENCY_CONTROL"
+                    : info.hw_type == DspConst.HARDWARE_MODULE_TYPE.OVERALL_MODULE ? "OVERALL_HARDWARE" : info.hw_type.ToString().Replace("_MODULE", "");
+                object entry = create.Invoke(new object[] { Enum.Parse(create.GetParameters()[0].ParameterType, module), info.test_name,
+                    passed ? CalStatus.Pass : CalStatus.Fail, (double)info.selftest_val, 0.0, 0.0, 0.0, (double)info.max_high, (double)info.max_low });
+                lock (table)
+                {
+                    table[Enum.ToObject(types[0], table.Count)] = entry;
+                }
+            });
         }
         #endregion
 

@@ -67,5 +67,27 @@ namespace VallaLio.Tests.SystemJobs
             }
             system.WaitForSweeps();
         }
+
+        [Fact]
+        public void ATestWithTheReceiverOffRecordsTheOtherModulesOnly()
+        {
+            SelfTest selfTest = (SelfTest)system.System.Diagnostics.SelfTest;
+            selfTest.HardwareModuleTable[MTEnum.HardwareModuleTypeEnum.Receiver] = false;
+            try
+            {
+                selfTest.Perform(MTEnum.SelfTestType.Triggered);
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(selfTest.SelfTestCompleteEvent.WaitOne(TimeSpan.FromSeconds(20)), "self-test did not finish");
+            }
+            finally
+            {
+                selfTest.HardwareModuleTable[MTEnum.HardwareModuleTypeEnum.Receiver] = true;
+            }
+            List<SelfTestEventArgs> recorded = selfTest.SelfTestsResults.SelfTests.Values.ToList();
+            Assert.Contains(recorded, r => r.ModuleType == MTEnum.HardwareModuleTypeEnum.SOURCE);
+            Assert.DoesNotContain(recorded, r => r.ModuleType == MTEnum.HardwareModuleTypeEnum.RECEIVER);
+            Assert.All(recorded, r => Assert.Equal(MTEnum.CalStatus.Pass, r.TestResult));
+            system.WaitForSweeps();
+        }
     }
 }
