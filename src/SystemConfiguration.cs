@@ -79,6 +79,7 @@ namespace VallaLio.Impl
             }
             else
             {
+                modelType = Model.Vesuvius;
                 lowSrcFreq = IntMTConstants.VesuviusLowFreq;
                 highSrcFreq = IntMTConstants.VesuviusHighFreq;
                 minSrcPower = IntMTConstants.VesuviusMinSrcPower;

@@ -43,7 +43,7 @@ namespace VallaLio.Tests.SystemJobs
                 MtELWrapper.WriteInfoToServiceLog("tsys lock back");
                 control.SaveServiceLogToFile(file);
                 string text = File.ReadAllText(file);
-                Assert.Contains("MODEL: ", text);
+                Assert.Contains("MODEL: Vesuvius", text);
                 Assert.True(text.IndexOf("tsys lock lost") < text.IndexOf("tsys lock back"));
                 Assert.DoesNotContain("No Errors", text);
             }

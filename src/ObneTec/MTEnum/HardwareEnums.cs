@@ -459,7 +459,9 @@ namespace ObneTec.MTEnum
         /// <summary>Lucretia.</summary>
         Lucretia,
         /// <summary>SelfCal.</summary>
-        SelfCal
+        SelfCal,
+        /// <summary>Vesuvius.</summary>
+        Vesuvius
     }
 
     /// <summary>The module type values.</summary>
