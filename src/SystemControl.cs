@@ -532,7 +532,7 @@ namespace VallaLio.Impl
         ulong elapsedseconds = 0;
         [NonSerialized]
         ulong elapsedtime = 0;
-        /// <summary>Seconds on: those a recalled system had counted and those since this turn-on.</summary>
+        /// <summary>Seconds on since this turn-on, plus those the saved data this object was read from had counted.</summary>
         public ulong ElapsedSeconds { get { return elapsedtime + (ulong)(DateTime.Now - lastturnontime).TotalSeconds; } }
 
         public bool IsPresetPending { get { return isPresetPending; } set { isPresetPending = value; } }
