@@ -153,8 +153,6 @@ namespace VallaLio.Impl
         {
         try
         {
-        	// Note that includeInBWSearch is set to false here, whereas the field initializer
-        	// starts it as true.
         	definedValue = 0;
         	includeInBWSearch = false;
         	highShapeFactor = 0;
@@ -448,7 +446,7 @@ namespace VallaLio.Impl
 			}
 			internal set { shapeFactor = value; }
         }
-        private bool includeInBWSearch = true;
+        private bool includeInBWSearch = false;
 		public bool IncludeShapeFactorInSearch
 		{
 			get { return includeInBWSearch; }

@@ -611,7 +611,6 @@ namespace VallaLio.Impl
                     break;
                 case ObneTec.MTEnum.GraphTypeEnum.Log_Mag:
                     ret = ObneTec.Utilities.Terminator.TerminatorType.DB_v80;
-                    useUpper = false;
                     break;
                 case ObneTec.MTEnum.GraphTypeEnum.Return_Loss:
                 case ObneTec.MTEnum.GraphTypeEnum.VSWR:
@@ -636,8 +635,8 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// Mirrors the useUpper flag set in GetYAxisUnitPerRectGraphType for Phase, Impedance,
-        /// Log_Mag and Real; any change to one must be made in the other.
+        /// Mirrors the useUpper flag set in GetYAxisUnitPerRectGraphType for Phase, Impedance
+        /// and Real; any change to one must be made in the other.
         /// </summary>
         public static bool CheckIfUseUpperPerRectGraphType(ObneTec.MTEnum.GraphTypeEnum type)
         {
@@ -646,7 +645,6 @@ namespace VallaLio.Impl
             {
                 case ObneTec.MTEnum.GraphTypeEnum.Phase:
                 case ObneTec.MTEnum.GraphTypeEnum.Impedance:
-                case ObneTec.MTEnum.GraphTypeEnum.Log_Mag:
                 case ObneTec.MTEnum.GraphTypeEnum.Real:
                     ret = false;
                     break;

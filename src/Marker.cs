@@ -1969,15 +1969,15 @@ namespace VallaLio.Impl
                             val = comVal;
 
 
-                            // For Negative or Off polarity the highest peak value is chosen.
-                            // Otherwise the lowest is chosen.
+                            // For Negative or Off polarity the lowest peak value is chosen.
+                            // Otherwise the highest is chosen.
                             if (this.MarkerPeak.Polarity == MTEnum.TransitionEnum.Negative ||
                                 this.MarkerPeak.Polarity == MTEnum.TransitionEnum.Off)
                             {
                                 for (int i = 0; i < PeakCol.Count; ++i)
                                 {
                                     val = PeakCol[i].PeakVal;
-                                    if (val > comVal)
+                                    if (val < comVal)
                                     {
                                         comVal = val;
                                         colIndex = i;
@@ -1991,7 +1991,7 @@ namespace VallaLio.Impl
                                 for (int i = 0; i < PeakCol.Count; ++i)
                                 {
                                     val = PeakCol[i].PeakVal;
-                                    if (val < comVal)
+                                    if (val > comVal)
                                     {
                                         comVal = val;
                                         colIndex = i;

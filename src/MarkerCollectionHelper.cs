@@ -116,7 +116,7 @@ namespace VallaLio.Impl
     }
 
     /// <summary>
-    /// Returns null for any model other than the two listed, so callers will fail on that null.
+    /// The frequency (or, for time markers, time) list the marker positions are taken from; null for any other model than the two listed.
     /// </summary>
     internal List<Double> GetAppropriateListRange() 
     {

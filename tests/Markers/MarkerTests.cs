@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObneTec;
@@ -19,6 +20,7 @@ namespace VallaLio.Tests.Markers
             this.system = system;
             trace = (Trace)system.Channel1.TransmisionReflection.TraceCollection[MTEnum.TraceEnum.T1];
             system.WaitForSweeps();
+            Marker1.IsOn = true;
         }
 
         private List<double> Frequencies
@@ -33,6 +35,28 @@ namespace VallaLio.Tests.Markers
         private IMarker Marker1
         {
             get { return trace.MarkerCollection[MTEnum.MarkerEnum.Marker1]; }
+        }
+
+        /// <summary>The displayed points of the trace.</summary>
+        private List<float> Values
+        {
+            get { return trace.FinalData.RealValues.Take(trace.ActionClass.DisplayDatapoints).ToList(); }
+        }
+
+        /// <summary>The trace read at a fractional point, as a marker there reads it.</summary>
+        private static float At(List<float> v, float point)
+        {
+            int i = (int)point;
+            return v[i] + (point - i) * (v[Math.Min(i + 1, v.Count - 1)] - v[i]);
+        }
+
+        /// <summary>Limits the searches to points start..stop, set by their frequencies as a caller sets them.</summary>
+        private void SearchBetween(int start, int stop)
+        {
+            IMarkerSearchRange range = trace.MarkerCollection.SearchRange;
+            range.StartPosition = Frequencies[start];
+            range.StopPosition = Frequencies[stop];
+            range.ApplySearchRange = true;
         }
 
         [Fact]
@@ -108,6 +132,118 @@ namespace VallaLio.Tests.Markers
             finally
             {
                 stats.IsStatisticDisplay = false;
+            }
+        }
+
+        [Fact]
+        public void SearchRangeSetByFrequenciesLimitsTheSearch()
+        {
+            List<float> v = Values;
+            SearchBetween(20, 150);
+            try
+            {
+                Assert.Equal(20f, trace.MarkerCollection.SearchRange.StartDataPointValue);
+                Assert.Equal(150f, trace.MarkerCollection.SearchRange.StopDataPointValue);
+                Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Max;
+                Assert.Equal(v.IndexOf(v.Skip(20).Take(131).Max()), (int)Marker1.MarkerDataPointValue);
+            }
+            finally
+            {
+                trace.MarkerCollection.SearchRange.ApplySearchRange = false;
+            }
+        }
+
+        [Fact]
+        public void PeakSearchFindsTheTracesPeaksInTheRange()
+        {
+            List<float> v = Values;
+            List<float> inRange = v.Skip(20).Take(131).ToList();
+            MarkerPeak peak = (MarkerPeak)Marker1.MarkerPeak;
+            SearchBetween(20, 150);
+            try
+            {
+                Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Peak;
+                peak.Threshold = -100f;
+                peak.Excursion = 1f;
+                peak.Polarity = MTEnum.TransitionEnum.Positive;
+                peak.Search(MTEnum.MarkerPeakSearchType.Peak);
+                Assert.True(peak.LastSearchFound);
+                Assert.Equal(inRange.Max(), v[(int)Marker1.MarkerDataPointValue]);
+
+                peak.Polarity = MTEnum.TransitionEnum.Negative;
+                peak.Search(MTEnum.MarkerPeakSearchType.Peak);
+                Assert.True(peak.LastSearchFound);
+                Assert.Equal(inRange.Min(), v[(int)Marker1.MarkerDataPointValue]);
+
+                // The next peak after the marker: the trace rises up to it and falls after it, with no peak between.
+                peak.Polarity = MTEnum.TransitionEnum.Positive;
+                Marker1.MarkerDataPointValue = 60;
+                peak.Search(MTEnum.MarkerPeakSearchType.FIRST_NEXT_PEAK_AFTER);
+                int found = (int)Marker1.MarkerDataPointValue;
+                Assert.True(peak.LastSearchFound);
+                Assert.True(found > 60 && v[found] > v[found + 1]);
+                Assert.All(Enumerable.Range(61, found - 61), i => Assert.True(v[i] <= v[i + 1]));
+            }
+            finally
+            {
+                trace.MarkerCollection.SearchRange.ApplySearchRange = false;
+            }
+        }
+
+        [Fact]
+        public void TargetSearchFindsTheNextCrossing()
+        {
+            trace.MarkerCollection.IsDiscreteMode = false;
+            List<float> v = Values;
+            MarkerTarget target = (MarkerTarget)Marker1.MarkerTarget;
+            Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Target;
+            Marker1.MarkerDataPointValue = 60;
+            float level = v[60] + 0.5f;
+            target.Transition = MTEnum.TransitionEnum.Both;
+            target.TargetValue = level;
+            target.Search(MTEnum.MarkerTargetSearchType.Positive);
+
+            float point = Marker1.MarkerDataPointValue;
+            Assert.True(target.LastSearchFound);
+            Assert.True(point > 60);
+            Assert.Equal(level, Marker1.UpperMarkerValue, 2);
+            Assert.Equal(level, At(v, point), 2);
+        }
+
+        [Fact]
+        public void BandwidthAndNotchSearchFindTheThreeDbPoints()
+        {
+            trace.MarkerCollection.IsDiscreteMode = false;
+            MarkerCollection markers = (MarkerCollection)trace.MarkerCollection;
+            List<float> v = Values;
+            Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Max;
+            int top = (int)Marker1.MarkerDataPointValue;
+            float level = v[top] - 3f;
+            try
+            {
+                markers.ApplyBandwidthSearch = true;
+                Marker1.BandwidthParameters.DefinedValue = 3f;
+                IBandwidthNotchParameters bw = Marker1.BandwidthParameters;
+                Assert.True(bw.FoundVal);
+                Assert.InRange(top, bw.LowerCutOffPositionPointValue, bw.HigherCutOffPositionPointValue);
+                Assert.Equal(level, At(v, bw.LowerCutOffPositionPointValue), 2);
+                Assert.Equal(level, At(v, bw.HigherCutOffPositionPointValue), 2);
+
+                // The notch below the marker's level, searched leftward from the marker.
+                markers.ApplyNotchSearch = true;
+                Marker1.NotchParameters.DefinedValue = 3f;
+                IBandwidthNotchParameters notch = Marker1.NotchParameters;
+                Assert.True(notch.FoundVal);
+                Assert.True(notch.HigherCutOffPositionPointValue < top);
+                Assert.Equal(level, At(v, notch.LowerCutOffPositionPointValue), 2);
+                Assert.Equal(level, At(v, notch.HigherCutOffPositionPointValue), 2);
+                int from = (int)notch.LowerCutOffPositionPointValue + 1;
+                Assert.All(v.Skip(from).Take((int)notch.HigherCutOffPositionPointValue - from + 1), x => Assert.True(x < level));
+            }
+            finally
+            {
+                markers.ApplyBandwidthSearch = false;
+                markers.ApplyNotchSearch = false;
             }
         }
     }

@@ -556,8 +556,6 @@ namespace ObneTec.MTEnum
         NiVNA2002,
         /// <summary>NiVNA2003.</summary>
         NiVNA2003,
-        /// <summary>NIVNA_2H.</summary>
-        NIVNA_2H,
         /// <summary>NIVNA_2PORT.</summary>
         NIVNA_2PORT,
         /// <summary>NIVNA_3_Port.</summary>
@@ -566,8 +564,6 @@ namespace ObneTec.MTEnum
         NIVNA_4PORT,
         /// <summary>NIVNA_5_Port.</summary>
         NIVNA_5_Port,
-        /// <summary>NIVNA_5H.</summary>
-        NIVNA_5H,
         /// <summary>NIVNA_14xB.</summary>
         NIVNA_14xB,
         /// <summary>NIVNA_1002.</summary>
@@ -727,7 +723,11 @@ namespace ObneTec.MTEnum
         /// <summary>Fuji: the Krakatoa hardware under another name (100 MHz reference, KrakatoaCal).</summary>
         Fuji = Krakatoa,
         /// <summary>niVNA1Port: the Vesuvius hardware (one source port, S11 and S21) as the cal's standard setups name it.</summary>
-        niVNA1Port = Vesuvius
+        niVNA1Port = Vesuvius,
+        /// <summary>NIVNA_2H: the Vesuvius hardware as the marker search range names it.</summary>
+        NIVNA_2H = Vesuvius,
+        /// <summary>NIVNA_5H: the Krakatoa hardware as the marker search range names it.</summary>
+        NIVNA_5H = Krakatoa
     }
 
     /// <summary>The power cal type values.</summary>

@@ -14,10 +14,10 @@ namespace ObneTec.MTEnum
     {
         /// <summary>Bandwidth.</summary>
         Bandwidth,
-        /// <summary>BandWidth.</summary>
-        BandWidth,
         /// <summary>Notch.</summary>
-        Notch
+        Notch,
+        /// <summary>Bandwidth, as the marker's bandwidth search names it.</summary>
+        BandWidth = Bandwidth
     }
 
     /// <summary>The mtmeas param values.</summary>

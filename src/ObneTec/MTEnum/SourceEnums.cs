@@ -320,22 +320,22 @@ namespace ObneTec.MTEnum
     {
         /// <summary>BOTH.</summary>
         BOTH,
-        /// <summary>DEC.</summary>
-        DEC,
         /// <summary>DontCare.</summary>
         DontCare,
-        /// <summary>Down.</summary>
-        Down,
-        /// <summary>INC.</summary>
-        INC,
-        /// <summary>Negative.</summary>
+        /// <summary>Negative: a rise from the first value to the second (their difference is negative).</summary>
         Negative,
         /// <summary>NotSet.</summary>
         NotSet,
-        /// <summary>Positive.</summary>
+        /// <summary>Positive: a fall from the first value to the second (their difference is positive).</summary>
         Positive,
-        /// <summary>Up.</summary>
-        Up
+        /// <summary>A rise, as the one-transition peak finders name it.</summary>
+        INC = Negative,
+        /// <summary>A rise, as the both-transition peak finder names it.</summary>
+        Up = Negative,
+        /// <summary>A fall, as the one-transition peak finders name it.</summary>
+        DEC = Positive,
+        /// <summary>A fall, as the both-transition peak finder names it.</summary>
+        Down = Positive
     }
 
     /// <summary>The src values.</summary>
@@ -385,22 +385,22 @@ namespace ObneTec.MTEnum
     {
         /// <summary>Both.</summary>
         Both,
-        /// <summary>BOTH.</summary>
-        BOTH,
-        /// <summary>BothTransitions.</summary>
-        BothTransitions,
         /// <summary>Negative.</summary>
         Negative,
-        /// <summary>NEGATIVE.</summary>
-        NEGATIVE,
         /// <summary>Off.</summary>
         Off,
         /// <summary>Positive.</summary>
         Positive,
-        /// <summary>POSITIVE.</summary>
-        POSITIVE,
         /// <summary>tra_Undefined.</summary>
-        tra_Undefined
+        tra_Undefined,
+        /// <summary>Both transitions, as the peak search names it.</summary>
+        BOTH = Both,
+        /// <summary>Both transitions, as the multi-target search names it.</summary>
+        BothTransitions = Both,
+        /// <summary>The negative transition, as the peak search names it.</summary>
+        NEGATIVE = Negative,
+        /// <summary>The positive transition, as the peak search names it.</summary>
+        POSITIVE = Positive
     }
 
     /// <summary>The trigger category values.</summary>

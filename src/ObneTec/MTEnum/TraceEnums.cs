@@ -544,8 +544,6 @@ namespace ObneTec.MTEnum
         LOGMAG_PHASE,
         /// <summary>logMagKel.</summary>
         logMagKel,
-        /// <summary>LogMagnitude.</summary>
-        LogMagnitude,
         /// <summary>LogMagnitudePhase.</summary>
         LogMagnitudePhase,
         /// <summary>LogMagPhase.</summary>
@@ -556,8 +554,6 @@ namespace ObneTec.MTEnum
         LOGMAGSI,
         /// <summary>LogPolar.</summary>
         LogPolar,
-        /// <summary>MAG_DB.</summary>
-        MAG_DB,
         /// <summary>MFGC.</summary>
         MFGC,
         /// <summary>MinusDeltaAngle.</summary>
@@ -898,6 +894,10 @@ namespace ObneTec.MTEnum
         LOGMAG = LogMag,
         /// <summary>Log magnitude as the data usage and graph groups name it.</summary>
         Log_Mag = LogMag,
+        /// <summary>Log magnitude as the marker target search names it.</summary>
+        MAG_DB = LogMag,
+        /// <summary>Log magnitude as the bandwidth/notch search buffer, the scale factors and the receiver cal name it.</summary>
+        LogMagnitude = LogMag,
         /// <summary>Real and imaginary as the data file columns name it, the layout of raw data.</summary>
         REAL_IMAG = GRAPH_IS_SMITH
     }
@@ -1050,26 +1050,26 @@ namespace ObneTec.MTEnum
     /// <summary>The marker peak search type values.</summary>
     public enum MarkerPeakSearchType
     {
-        /// <summary>BestSearch.</summary>
-        BestSearch,
-        /// <summary>Both.</summary>
-        Both,
-        /// <summary>FIND_ALL_PEAKS.</summary>
-        FIND_ALL_PEAKS,
+        /// <summary>Peak.</summary>
+        Peak,
         /// <summary>FIRST_NEXT_PEAK_AFTER.</summary>
         FIRST_NEXT_PEAK_AFTER,
         /// <summary>FIRST_PREV_PEAK_BEFORE.</summary>
         FIRST_PREV_PEAK_BEFORE,
-        /// <summary>Maximum.</summary>
-        Maximum,
-        /// <summary>Minimum.</summary>
-        Minimum,
-        /// <summary>MultipleSearch.</summary>
-        MultipleSearch,
-        /// <summary>Peak.</summary>
-        Peak,
-        /// <summary>RightSearch.</summary>
-        RightSearch
+        /// <summary>The peaks of the whole range, as the marker's search direction names it.</summary>
+        Both = Peak,
+        /// <summary>The peaks of the whole range, as the both-transition peak finder names it.</summary>
+        BestSearch = Peak,
+        /// <summary>The peaks of the whole range, as the one-transition peak finders name it.</summary>
+        FIND_ALL_PEAKS = Peak,
+        /// <summary>The next peak after the marker, as the marker's search direction names it.</summary>
+        Maximum = FIRST_NEXT_PEAK_AFTER,
+        /// <summary>The next peak after the marker, as the both-transition peak finder names it.</summary>
+        MultipleSearch = FIRST_NEXT_PEAK_AFTER,
+        /// <summary>The first peak before the marker, as the marker's search direction names it.</summary>
+        Minimum = FIRST_PREV_PEAK_BEFORE,
+        /// <summary>The first peak before the marker, as the both-transition peak finder names it.</summary>
+        RightSearch = FIRST_PREV_PEAK_BEFORE
     }
 
     /// <summary>The marker search direction values.</summary>
@@ -1077,16 +1077,16 @@ namespace ObneTec.MTEnum
     {
         /// <summary>Both.</summary>
         Both,
-        /// <summary>Ceated.</summary>
-        Ceated,
-        /// <summary>Left.</summary>
-        Left,
         /// <summary>LeftToRight.</summary>
         LeftToRight,
-        /// <summary>Right.</summary>
-        Right,
         /// <summary>RightToLeft.</summary>
-        RightToLeft
+        RightToLeft,
+        /// <summary>The whole range, as the marker's peak and target searches name it.</summary>
+        Ceated = Both,
+        /// <summary>From the marker toward the range start, as the marker's peak and target searches name it.</summary>
+        Left = RightToLeft,
+        /// <summary>From the marker toward the range stop, as the marker's peak and target searches name it.</summary>
+        Right = LeftToRight
     }
 
     /// <summary>The marker search range values.</summary>
@@ -1107,8 +1107,6 @@ namespace ObneTec.MTEnum
         Max,
         /// <summary>Min.</summary>
         Min,
-        /// <summary>Normal.</summary>
-        Normal,
         /// <summary>Peak.</summary>
         Peak,
         /// <summary>Target.</summary>
@@ -1118,34 +1116,36 @@ namespace ObneTec.MTEnum
         /// <summary>Min, as the marker collection names it.</summary>
         Minimum = Min,
         /// <summary>Target, as the marker commands name it.</summary>
-        target = Target
+        target = Target,
+        /// <summary>Peak, as the marker's peak search names it.</summary>
+        Normal = Peak
     }
 
     /// <summary>The marker target search type values.</summary>
     public enum MarkerTargetSearchType
     {
-        /// <summary>All.</summary>
-        All,
         /// <summary>Both.</summary>
         Both,
-        /// <summary>BOTH.</summary>
-        BOTH,
-        /// <summary>First.</summary>
-        First,
         /// <summary>FIRST_NEXT.</summary>
         FIRST_NEXT,
         /// <summary>FIRST_PREV.</summary>
         FIRST_PREV,
-        /// <summary>Last.</summary>
-        Last,
         /// <summary>MultiTarget.</summary>
         MultiTarget,
-        /// <summary>Negative.</summary>
-        Negative,
-        /// <summary>peak.</summary>
-        peak,
-        /// <summary>Positive.</summary>
-        Positive
+        /// <summary>The crossings of the whole range, as the negative-transition target finder names it.</summary>
+        All = Both,
+        /// <summary>The crossings of the whole range, as the other target finders name it.</summary>
+        BOTH = Both,
+        /// <summary>The crossings of the whole range, as the marker's default target search names it.</summary>
+        peak = Both,
+        /// <summary>The next crossing after the marker, as the negative-transition target finder names it.</summary>
+        First = FIRST_NEXT,
+        /// <summary>The next crossing after the marker, as the marker's search direction names it.</summary>
+        Positive = FIRST_NEXT,
+        /// <summary>The first crossing before the marker, as the negative-transition target finder names it.</summary>
+        Last = FIRST_PREV,
+        /// <summary>The first crossing before the marker, as the marker's search direction names it.</summary>
+        Negative = FIRST_PREV
     }
 
     /// <summary>The marker type values.</summary>
