@@ -1017,8 +1017,8 @@ namespace VallaLio.Impl
                                 if (!rangeInValid)
                                 {                                    
                                     ParentTrace.GraphTypeConversion.GetMinMaxIndex(
-                                     ref minIndex,
                                      ref maxIndex,
+                                     ref minIndex,
                                      startIdx,
                                      stopIdx);
                                 }

@@ -246,5 +246,23 @@ namespace VallaLio.Tests.Markers
                 markers.ApplyNotchSearch = false;
             }
         }
+
+        [Fact]
+        public void TrackingMinFollowsTheMinimumEachSweep()
+        {
+            Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Min;
+            Marker1.MarkerSearch.Tracking = true;
+            try
+            {
+                Marker1.MarkerDataPointValue = 0;
+                system.WaitForSweeps();
+                List<float> v = Values;
+                Assert.Equal(v.IndexOf(v.Min()), (int)Marker1.MarkerDataPointValue);
+            }
+            finally
+            {
+                Marker1.MarkerSearch.Tracking = false;
+            }
+        }
     }
 }
