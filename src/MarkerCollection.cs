@@ -37,7 +37,7 @@ namespace VallaLio.Impl
         private bool isAnyMrkrOn;
         private System.Drawing.Color markerColor = System.Drawing.Color.White;
         IStatistic statisticInfo;
-        MarkerTypeEnum markerType;
+        MarkerTypeEnum markerType = MarkerTypeEnum.Auto;
         IIChanMarker parentChanMrkr;
         IMarkerSearchRange searchRange;
         bool applyBwSearch;

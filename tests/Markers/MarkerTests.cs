@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using ObneTec;
+using ObneTec.Sweep;
 using VallaLio.Impl;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -262,6 +264,53 @@ namespace VallaLio.Tests.Markers
             finally
             {
                 Marker1.MarkerSearch.Tracking = false;
+            }
+        }
+
+        [Fact]
+        public void MarkerSetsTheStartAndTheReferenceValue()
+        {
+            IFrequencySweep sweep = system.Channel1.CurrentApplication.LinearFrequencySweep.Frequency;
+            double start = sweep.StartFreq;
+            float reference = trace.Scaling.ReferenceValue;
+            Marker1.MarkerDataPointValue = 10;
+            try
+            {
+                ((Marker)Marker1).SetRefValueToMarkerVal();
+                Assert.Equal(Marker1.UpperMarkerValue, trace.Scaling.ReferenceValue);
+
+                double position = Marker1.MarkerPosition;
+                ((Marker)Marker1).SetStartToMarkerVal();
+                Assert.Equal(position, sweep.StartFreq);
+            }
+            finally
+            {
+                sweep.StartFreq = start;
+                system.Channel1.CurrentApplication.Commit();
+                trace.Scaling.ReferenceValue = reference;
+            }
+        }
+
+        [Fact]
+        public void TableRowAndStatisticsReadoutShowTheValues()
+        {
+            Marker1.MarkerDataPointValue = 30;
+            MarkerDisplayInfo info = (MarkerDisplayInfo)((Marker)Marker1).MarkerDisplayInfo;
+            Assert.Equal(Marker1.UpperMarkerValue, double.Parse(info.UpperReadoutString.Split(' ')[0]), 3);
+            Assert.EndsWith(info.UpperReadoutString, info.TableReadoutString);
+
+            Statistics stats = (Statistics)trace.MarkerCollection.StatisticInfo;
+            stats.IsStatisticDisplay = true;
+            try
+            {
+                stats.UpdateStatistic();
+                string readout = ((StatisticDisplayInfo)stats.StatisticReadout).TableReadout;
+                Assert.Equal(stats.UpperMeanValue, double.Parse(Regex.Match(readout, "Mean: (\\S+) dB").Groups[1].Value), 3);
+                Assert.Equal(stats.UpperPeakToPeakValue, double.Parse(Regex.Match(readout, "P-P: (\\S+) dB").Groups[1].Value), 3);
+            }
+            finally
+            {
+                stats.IsStatisticDisplay = false;
             }
         }
     }

@@ -905,42 +905,42 @@ namespace ObneTec.MTEnum
     /// <summary>The graph type group values.</summary>
     public enum GraphTypeGroup
     {
-        /// <summary>Circular.</summary>
-        Circular,
         /// <summary>CT_Linear.</summary>
         CT_Linear,
         /// <summary>CT_SmithChart.</summary>
         CT_SmithChart,
-        /// <summary>DoubleRectangular.</summary>
-        DoubleRectangular,
         /// <summary>DualLogMagScaling.</summary>
         DualLogMagScaling,
         /// <summary>LogMagToAll.</summary>
         LogMagToAll,
         /// <summary>None.</summary>
         None,
-        /// <summary>NoneGroup.</summary>
-        NoneGroup,
         /// <summary>Not_Set.</summary>
         Not_Set,
         /// <summary>Polar.</summary>
         Polar,
         /// <summary>PolarChart.</summary>
         PolarChart,
-        /// <summary>Rectangular.</summary>
-        Rectangular,
-        /// <summary>RectLog.</summary>
-        RectLog,
         /// <summary>Smith.</summary>
         Smith,
-        /// <summary>SmithChart.</summary>
-        SmithChart,
-        /// <summary>SmithChartGroup.</summary>
-        SmithChartGroup,
-        /// <summary>SplitRectGroup.</summary>
-        SplitRectGroup,
         /// <summary>XY.</summary>
-        XY
+        XY,
+        /// <summary>A single rectangular graph (no group), as the marker readouts name it.</summary>
+        Rectangular = Not_Set,
+        /// <summary>A single rectangular graph (no group), as the statistics readouts name it.</summary>
+        NoneGroup = Not_Set,
+        /// <summary>A single rectangular graph (no group), as the bandwidth/notch readouts name it.</summary>
+        RectLog = Not_Set,
+        /// <summary>The two-part rectangular graphs, as the marker readouts name them.</summary>
+        DoubleRectangular = CT_Linear,
+        /// <summary>The two-part rectangular graphs, as the statistics readouts name them.</summary>
+        SplitRectGroup = CT_Linear,
+        /// <summary>The Smith charts, as the marker readouts name them.</summary>
+        Circular = CT_SmithChart,
+        /// <summary>The Smith charts, as the statistics readouts name them.</summary>
+        SmithChartGroup = CT_SmithChart,
+        /// <summary>The Smith charts, as the bandwidth/notch readouts name them.</summary>
+        SmithChart = CT_SmithChart
     }
 
     /// <summary>The group delay order type values.</summary>
@@ -1157,8 +1157,6 @@ namespace ObneTec.MTEnum
         Auto,
         /// <summary>CW.</summary>
         CW,
-        /// <summary>Dac.</summary>
-        Dac,
         /// <summary>DacNormalized.</summary>
         DacNormalized,
         /// <summary>DacSweep.</summary>
@@ -1171,8 +1169,6 @@ namespace ObneTec.MTEnum
         DataPointInterpolatedNormalized,
         /// <summary>DataPointNormalized.</summary>
         DataPointNormalized,
-        /// <summary>Distance.</summary>
-        Distance,
         /// <summary>DistanceInFEET.</summary>
         DistanceInFEET,
         /// <summary>DistanceInMETERS.</summary>
@@ -1181,8 +1177,6 @@ namespace ObneTec.MTEnum
         Index,
         /// <summary>IndexNormalized.</summary>
         IndexNormalized,
-        /// <summary>LSS.</summary>
-        LSS,
         /// <summary>MarkerTypeCenter.</summary>
         MarkerTypeCenter,
         /// <summary>MarkerTypeFrequency.</summary>
@@ -1215,10 +1209,16 @@ namespace ObneTec.MTEnum
         RawMixValue,
         /// <summary>Segment.</summary>
         Segment,
-        /// <summary>Stimulus.</summary>
-        Stimulus,
         /// <summary>Time.</summary>
-        Time
+        Time,
+        /// <summary>The frequency sweep's stimulus axis, as the marker functions name it.</summary>
+        Stimulus = Auto,
+        /// <summary>The segmented sweep, as the marker functions name it.</summary>
+        LSS = Segment,
+        /// <summary>The troubleshooting DAC sweep, as the markers name it.</summary>
+        Dac = DacSweep,
+        /// <summary>The time-domain distance axis, as the markers name it.</summary>
+        Distance = DistanceInMETERS
     }
 
     /// <summary>The math operation values.</summary>
