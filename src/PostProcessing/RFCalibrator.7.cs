@@ -612,6 +612,9 @@ namespace VallaLio.Impl.PostProcessing
                         case ObneTec.MTEnum.CalType.ThruEnhancedResponse:
                         case ObneTec.MTEnum.CalType.ThruErrBox:
                         case ObneTec.MTEnum.CalType.AutoCal:
+                        case ObneTec.MTEnum.CalType.RRSR:
+                        case ObneTec.MTEnum.CalType.RRST:
+                        case ObneTec.MTEnum.CalType.TTST:
                             {
                                 //Since thrus only cal lacks several of the required 
                                 //connections, we should default to true and

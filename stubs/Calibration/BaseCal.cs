@@ -374,7 +374,13 @@ namespace Rendalor.Calibration
         private void SolveOnePort(int port, List<double> f)
         {
             Complex[] mo, ms, ml;
-            if (!measured.TryGetValue("Open@" + port, out mo) || !measured.TryGetValue("Short@" + port, out ms) || !measured.TryGetValue("Load@" + port, out ml))
+            bool open = measured.TryGetValue("Open@" + port, out mo), shortMeasured = measured.TryGetValue("Short@" + port, out ms);
+            if (!measured.TryGetValue("Load@" + port, out ml))
+            {
+                SolveResponse(port, f, mo, ms);
+                return;
+            }
+            if (!open || !shortMeasured)
             {
                 return;
             }
@@ -399,6 +405,29 @@ namespace Rendalor.Calibration
                 ed[i] = x[0];
                 es[i] = x[1];
                 er[i] = x[0] * x[1] - x[2];
+            }
+            int b = port == 1 ? 0 : 6;
+            terms["OC" + (b + 1)] = ed;
+            terms["OC" + (b + 2)] = es;
+            terms["OC" + (b + 3)] = er;
+        }
+
+        /// <summary>Reflection response from the open and/or short alone: M = Ed + Er G from both, M = Er G from one; no source match.</summary>
+        private void SolveResponse(int port, List<double> f, Complex[] mo, Complex[] ms)
+        {
+            Complex[] m = mo ?? ms;
+            if (m == null)
+            {
+                return;
+            }
+            int n = mo != null && ms != null ? Math.Min(mo.Length, ms.Length) : m.Length;
+            Complex[] ed = new Complex[n], es = new Complex[n], er = new Complex[n];
+            for (int i = 0; i < n; i++)
+            {
+                double fi = i < f.Count ? f[i] : 0;
+                Complex g = Standard(mo != null ? "Open" : "Short", port, fi);
+                er[i] = mo != null && ms != null ? (mo[i] - ms[i]) / (g - Standard("Short", port, fi)) : m[i] / g;
+                ed[i] = mo != null && ms != null ? mo[i] - er[i] * g : Complex.Zero;
             }
             int b = port == 1 ? 0 : 6;
             terms["OC" + (b + 1)] = ed;

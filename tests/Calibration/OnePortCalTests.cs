@@ -182,5 +182,50 @@ namespace VallaLio.Tests.Calibration
                 system.Channel1.CurrentApplication.Commit();
             }
         }
+
+        [Fact]
+        public void ReflectionResponseCalOfPort1CorrectsTheStandardsThePortsResponseTypeNames()
+        {
+            RFCalibrator cal = Calibrator;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps(1);
+            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.PortSelection = MTEnum.CalPort.Port1;
+            cal.CalType = MTEnum.CalType.RRSR;
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            try
+            {
+                // Set after the cal type, the port's response type still decides the standards: open and short.
+                cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].ResponseType = MTEnum.ResponseCalType.Both;
+                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+                Assert.False(cal.CompleteNeededMeasurement);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
+                Assert.True(cal.CompleteNeededMeasurement);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(cal.CalStatus);
+
+                foreach (PortTermination standard in new[] { PortTermination.Open, PortTermination.Short })
+                {
+                    SimulatedBench.Port1 = standard;
+                    system.WaitForSweeps();
+                    double kit = standard == PortTermination.Open ? 1 : -1;
+                    int last = Trace1.InOutData.Count - 1;
+                    FloatComplex raw = Trace1.Response.DataBuffer[last];
+                    Assert.True(Math.Abs(raw.Real - kit) + Math.Abs(raw.Imag) > 0.05, "raw " + standard + " is already the kit's");
+                    for (int i = 0; i <= last; i += 20)
+                    {
+                        Assert.Equal(kit, Trace1.InOutData[i].Real, 3);
+                        Assert.Equal(0.0, Trace1.InOutData[i].Imag, 3);
+                    }
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// </summary>
     internal static class PortCalState
     {
-        /// <summary>The port calibration must be verified again.</summary>
-        public const ushort PortCalStateMustVerify = (ushort)CalActionBitField.ActionFlag.ValidateCompleteNeededBits;
+        /// <summary>The port calibration must be verified again: its standards (a response type) changed, so the needed measurements are configured again first.</summary>
+        public const ushort PortCalStateMustVerify = (ushort)(CalActionBitField.ActionFlag.ConfigureBitsNeeded | CalActionBitField.ActionFlag.ValidateCompleteNeededBits);
     }
 }
