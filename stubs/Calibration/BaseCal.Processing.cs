@@ -49,15 +49,15 @@ namespace Rendalor.Calibration
             PerformSmoothing(trace, ref displayStart, ref displayStop, start, stop, data, data);
         }
 
-        /// <summary>Group delay -dphi/(2 pi df) over the trace's aperture, written as real values.</summary>
+        /// <summary>Group delay -dphi/(2 pi df) over the trace's aperture (its group delay points), written as real values.</summary>
         public void PerformGroupDelay(int trace, ref int displayStart, ref int displayStop, int start, int stop, List<FloatComplex> input, List<FloatComplex> output)
         {
-            double percent = CalObjects.Number(CalObjects.Get(Trace(trace), "GroupDelay"), "SmoothingAperturePercentage", 0);
+            int points = (int)CalObjects.Number(CalObjects.Get(Trace(trace), "GroupDelay"), "GroupDelayPoints", 2);
             List<double> f = ChannelFrequencies();
             Complex[] x = CalObjects.ToArray(input);
             stop = Math.Min(stop, Math.Min(x.Length, f.Count) - 1);
             Complex[] y = (Complex[])x.Clone();
-            int half = Math.Max(1, (int)Math.Round(percent / 100.0 * (stop - start) / 2));
+            int half = Math.Max(1, points / 2);
             double[] phase = new double[x.Length];
             for (int i = start; i <= stop; i++)
             {

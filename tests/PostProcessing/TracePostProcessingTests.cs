@@ -77,6 +77,7 @@ namespace VallaLio.Tests.PostProcessing
         public void Dispose()
         {
             Trace1.Smoothing.IsOn = false;
+            Trace1.GroupDelay.SmoothingAperturePercentage = 1;
             Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
             ((TraceMathOperation)Trace1.TraceMath).DataMemOperationType = MTEnum.MathOperationEnum.DIV;
             Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
@@ -130,10 +131,16 @@ namespace VallaLio.Tests.PostProcessing
             List<FloatComplex> raw = Sweep();
             double[] f = App.LinearFrequencySweep.FrequencyList;
             Trace1.GraphType = MTEnum.GraphTypeEnum.GroupDelay;
+            Trace1.GroupDelay.SmoothingAperturePercentage = 10;
             Settle();
             List<float> delay = Formatted(MTEnum.FinalDataEnum.YData1);
-            int mid = raw.Count / 2;
-            double slope = Wrap(Degrees(raw[mid + 1]) - Degrees(raw[mid - 1])) / 360 / (f[mid + 1] - f[mid - 1]);
+            int mid = raw.Count / 2, half = Trace1.GroupDelay.GroupDelayPoints / 2;
+            double turn = 0;
+            for (int k = mid - half; k < mid + half; k++)
+            {
+                turn += Wrap(Degrees(raw[k + 1]) - Degrees(raw[k]));
+            }
+            double slope = turn / 360 / (f[mid + half] - f[mid - half]);
             Assert.True(Math.Abs(delay[mid] + slope) < 1e-3 * Math.Abs(slope), delay[mid] + " vs " + (-slope));
         }
 
