@@ -223,12 +223,12 @@ namespace Rendalor.Calibration
             settings["RefPlane"] = referencePlane;
         }
 
-        /// <summary>Electrical length (s) that removes the linear phase of the data.</summary>
+        /// <summary>Port extension distance (m, in the plane's dielectric) that removes the linear phase of the trace's data (half of it on a reflection).</summary>
         public double RotatationAutoLength(object referencePlane, int trace, List<FloatComplex> data)
         {
             List<double> f = ChannelFrequencies();
             Complex[] x = CalObjects.ToArray(data);
-            int n = Math.Min(x.Length, f.Count);
+            int n = Math.Min((int)CalObjects.Number(Trace(trace), "NumPoints", x.Length), Math.Min(x.Length, f.Count));
             if (n < 2 || f[n - 1] == f[0])
             {
                 return 0;
@@ -238,7 +238,8 @@ namespace Rendalor.Calibration
             {
                 phase += (x[i] * Complex.Conjugate(x[i - 1])).Phase;
             }
-            return -phase / (2 * Math.PI * (f[n - 1] - f[0]));
+            int trips = CalObjects.Ports(CalObjects.Get(CalObjects.Get(Trace(trace), "Response"), "ParamName")).Count == 1 ? 2 : 1;
+            return -phase / (2 * Math.PI * (f[n - 1] - f[0])) / trips * SpeedOfLight / Math.Sqrt(CalObjects.Number(referencePlane, "DielectricVal", 1));
         }
 
         /// <summary>Applies the port extensions (time and loss) to the channel's S-parameters.</summary>

@@ -161,6 +161,25 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         [Fact]
+        public void AutomaticExtensionRemovesTheLinearPhase()
+        {
+            Trace1.GraphType = MTEnum.GraphTypeEnum.Phase;
+            List<FloatComplex> raw = Sweep();
+            ReferencePort port1 = (ReferencePort)((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1];
+            port1.AutoFunc();
+            Settle();
+            List<float> phase = Formatted(MTEnum.FinalDataEnum.Phase);
+            double before = 0, after = 0;
+            for (int i = 1; i < raw.Count; i++)
+            {
+                before += Wrap(Degrees(raw[i]) - Degrees(raw[i - 1]));
+                after += Wrap(phase[i] - phase[i - 1]);
+            }
+            Assert.True(Math.Abs(port1.Distance) > 1e-3, port1.Distance + " m");
+            Assert.True(Math.Abs(after) < 1e-3 * Math.Abs(before), after + " of " + before + " degrees left");
+        }
+
+        [Fact]
         public void ImpedanceTransformationStaysOffWithoutThePermission()
         {
             // Nothing in the library grants AllowToBeTurnOn, so a request to apply the transformation is refused.
