@@ -1491,6 +1491,7 @@ namespace VallaLio.Impl.PostProcessing
                                 break;
                             case CircuitType.PARALLEL_RESISTANCE:
                             case CircuitType.SERIES_RESISTANCE:
+                                ckt.SetParameter(CircuitParam.RES, oneckt.Resistance);
                                 ckt.SetParameter(CircuitParam.CAP, oneckt.Cap1);
                                 break;
                             case CircuitType.DELAY_LINE:

@@ -371,14 +371,14 @@ namespace Rendalor.Calibration
         }
 
         /// <summary>
-        /// Embeds or de-embeds a two-port network (its port 1 facing the instrument) at a port by changing the error terms:
-        /// de-embedding cascades the port's error adapter with the network, embedding with its inverse; the terms are then
-        /// written to the channel's coefficients.
+        /// Embeds (embed type eSeries, a new circuit's) or de-embeds (none) a two-port network (its port 1 facing the instrument)
+        /// at a port by changing the error terms: de-embedding cascades the port's error adapter with the network, embedding
+        /// with its inverse; the terms are then written to the channel's coefficients.
         /// </summary>
         public void PerformEmbedDeembed(Enum embedType, Enum calType, Enum port, object networkData)
         {
             Complex[][] n = TwoPortMath.Read(networkData);
-            bool embed = embedType != null && embedType.ToString().IndexOf("De", StringComparison.OrdinalIgnoreCase) < 0;
+            bool embed = embedType != null && CalObjects.NameOf(embedType, "none") != "none";
             List<int> ports = CalObjects.Ports(port);
             bool second = ports.Count > 0 && ports[0] == 2;
             // Directivity, source match and reflection tracking of the port, then its load match, the tracking of the

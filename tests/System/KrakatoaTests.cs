@@ -86,7 +86,7 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
-        public void EmbeddingALineInFrontOfTheShortTurnsItsCorrectedReflectionByTheLine()
+        public void EmbeddingOrDeEmbeddingANetworkInFrontOfTheShortChangesItsCorrectedReflection()
         {
             ITransmissionReflection tr = system.Channel1.TransmisionReflection;
             RFCalibrator cal = (RFCalibrator)tr.RFCalibrator;
@@ -118,6 +118,40 @@ namespace VallaLio.Tests.SystemJobs
                     Complex expected = -Complex.Exp(new Complex(0, -2 * 2 * Math.PI * f * 0.05 / 299792458.0));
                     Assert.Equal(expected.Real, embedded[i].Real, 3);
                     Assert.Equal(expected.Imaginary, embedded[i].Imag, 3);
+                }
+
+                // The same line de-embedded (embed type none) turns the short the other way: -exp(+2j beta l).
+                ede.IsOn = false;
+                line.EmbedType = MTEnum.EmbedType.none;
+                ede.IsOn = true;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                List<FloatComplex> deembedded = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < 11; i++)
+                {
+                    double f = 1e9 + i * 1e8;
+                    Complex expected = -Complex.Exp(new Complex(0, 2 * 2 * Math.PI * f * 0.05 / 299792458.0));
+                    Assert.Equal(expected.Real, deembedded[i].Real, 3);
+                    Assert.Equal(expected.Imaginary, deembedded[i].Imag, 3);
+                }
+
+                // A series 50 ohm resistor embedded in front of the short is all the port sees: a match.
+                ede.IsOn = false;
+                EdeCircuit resistor = new EdeCircuit();
+                resistor.CircuitType = MTEnum.CircuitType.SERIES_RESISTANCE;
+                resistor.CalPort = MTEnum.CalPort.P1;
+                resistor.Resistance = 50;
+                ede.EmbedList = new List<IEdeCircuit> { resistor };
+                ede.IsOn = true;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                List<FloatComplex> matched = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < 11; i++)
+                {
+                    Assert.Equal(0.0, matched[i].Real, 3);
+                    Assert.Equal(0.0, matched[i].Imag, 3);
                 }
 
                 // Embedding off gives back the cal's own terms: the short reads -1 again.
