@@ -660,6 +660,7 @@ namespace VallaLio.Impl.PostProcessing
                                 break;
                             }
 
+                        case ObneTec.MTEnum.CalType.SOLT:
                         case ObneTec.MTEnum.CalType.ThreePortOTThruOnly:
                         case ObneTec.MTEnum.CalType.ThreePortOT:
                         case ObneTec.MTEnum.CalType.FourPortOT:

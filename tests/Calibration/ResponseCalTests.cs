@@ -113,7 +113,9 @@ namespace VallaLio.Tests.Calibration
                 CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
                 CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
                 CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
+                Assert.False(cal.CompleteNeededMeasurement);
                 MeasureThru(cal, PortTermination.Thru);
+                Assert.True(cal.CompleteNeededMeasurement);
                 List<FloatComplex> raw, corrected;
                 CompleteAndMeasureDevice(cal, out raw, out corrected);
                 double[] f = App.LinearFrequencySweep.FrequencyList;
