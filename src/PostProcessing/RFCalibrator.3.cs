@@ -533,9 +533,9 @@ namespace VallaLio.Impl.PostProcessing
                         HandleInterpolationOff(value);
 
                         // Turning interpolation on with a point count that differs from the
-                        // channel's requires the cal to be recalculated for the new frequency
-                        // list.
-                        if (interpolation && interpolativeCoefficientCollection.FrequencyList.Count != ChannelComponents.FrequencyList.Count && CalStatus)
+                        // channel's (or with none interpolated yet) requires the cal to be
+                        // recalculated for the new frequency list.
+                        if (interpolation && interpolativeCoefficientCollection.FrequencyList?.Count != ChannelComponents.FrequencyList.Count && CalStatus)
                         {
                             InformCalOfFreqChange();
                         }

@@ -132,6 +132,45 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void InterpolatedCalCorrectsASpanInsideTheCalibratedOne()
+        {
+            RFCalibrator cal = Calibrator;
+            ObneTec.Sweep.IFrequencySweep sweep = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
+            double start = sweep.StartFreq, stop = sweep.StopFreq;
+            int points = sweep.NumPoints;
+            try
+            {
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps(1);
+                CalBench.CalibratePort1(system.Channel1, cal);
+                cal.Interpolation = true;
+                sweep.ConfigureStartStopFreq(start + (stop - start) / 3, stop - (stop - start) / 5);
+                sweep.NumPoints = 37;
+                system.Channel1.CurrentApplication.Commit();
+                SimulatedBench.Port1 = PortTermination.Short;
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                Assert.True(cal.CalStatus);
+                List<FloatComplex> corrected = new List<FloatComplex>(Trace1.InOutData);
+                Assert.Equal(37, corrected.Count);
+                for (int i = 0; i < 37; i += 4)
+                {
+                    Assert.Equal(-1.0, corrected[i].Real, 3);
+                    Assert.Equal(0.0, corrected[i].Imag, 3);
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.Interpolation = false;
+                cal.CalStatus = false;
+                sweep.NumPoints = points;
+                sweep.ConfigureStartStopFreq(start, stop);
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+
+        [Fact]
         public void OnePortCalOfPort1CorrectsTheRawReflectionToTheKitModel()
         {
             RFCalibrator cal = Calibrator;
