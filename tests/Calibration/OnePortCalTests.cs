@@ -171,6 +171,53 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void AKitEditedThroughCalKitAccessIsTheOneThePortsCalUses()
+        {
+            RFCalibrator cal = Calibrator;
+            ISOLXConnector connector = cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector;
+            CalKitConst.SOLXConnectorId previous = connector.ConnectorType;
+            ISOLXRefModel kit = system.System.CalKitAccess.SOLXCoaxKits[CalKitConst.SOLXCoaxialConnectorId.SMA].MaleModel;
+            CalBench.UseIdealKit(kit);
+            kit.OpenModel.Capacitance0 = 12.5e-15;
+            connector.ConnectorType = CalKitConst.SOLXConnectorId.SMA;
+            connector.ConnectorSex = MTEnum.ConnectorSex.CONNECTOR_SEX_MALE;
+            try
+            {
+                Assert.Equal(12.5e-15, connector.ConnectorInfo.OpenModel.Capacitance0);
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps(1);
+                cal.CalMethod = MTEnum.CalMethod.SOLT;
+                cal.PortSelection = MTEnum.CalPort.Port1;
+                cal.CalType = MTEnum.CalType.FullPort1;
+                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                SimulatedBench.Port1 = PortTermination.Open;
+                system.WaitForSweeps();
+
+                // The flush open reads as the kit's open: a 12.5 fF capacitor, (1 - jwCZ0) / (1 + jwCZ0).
+                double[] f = system.Channel1.CurrentApplication.LinearFrequencySweep.FrequencyList;
+                List<FloatComplex> corrected = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < corrected.Count; i += 40)
+                {
+                    System.Numerics.Complex x = new System.Numerics.Complex(0, 2 * Math.PI * f[i] * 12.5e-15 * 50);
+                    System.Numerics.Complex open = (1 - x) / (1 + x);
+                    Assert.Equal(open.Real, corrected[i].Real, 3);
+                    Assert.Equal(open.Imaginary, corrected[i].Imag, 3);
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                connector.ConnectorType = previous;
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+
+        [Fact]
         public void OnePortCalOfPort1CorrectsTheRawReflectionToTheKitModel()
         {
             RFCalibrator cal = Calibrator;
