@@ -236,7 +236,11 @@ namespace VallaLio.Impl
         /// </summary>
         internal bool WriteContentFile(XmlTextWriter w)
         {
-            GenerateHeader("TimeBaseCal", w);
+            // The CalType LoadCal expects on this model.
+            string calType = "HundredMHzCal";
+            if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Mauritius || SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Madagascar)
+                calType = "TimeBaseCal";
+            GenerateHeader(calType, w);
             // The reader reads CalVersion and discards it, so the value is not checked on load.
             XMLHelper.WriteXMLElementInt("CalVersion", 1, w);
             XMLHelper.WriteXMLElementInt("CheckSum", savedCal.Checksum, w);

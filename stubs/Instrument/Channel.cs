@@ -144,7 +144,7 @@ namespace AC_Ham
             cal.dac = (uint)dacNumber;
             cal.time_stamp = Device.CalTimeStamp();
             cal.TemperatureSensor = Device.GetTemperatureSensor();
-            LoadedHundredMHzCal(cal);
+            Device.Mobius.LoadTimeBaseCalConfig(cal);
         }
 
         /// <summary>Loads a stored 10 MHz reference cal.</summary>
@@ -158,6 +158,7 @@ namespace AC_Ham
         public void LoadedHundredMHzCal(DspConst.HWC_100MHZ_CAL_COEFF cal)
         {
             Device.Mobius.LoadTimeBaseCalConfig(cal);
+            Device.AnswerLoadedCal();
         }
 
         /// <summary>Called when a hardware cal has finished.</summary>

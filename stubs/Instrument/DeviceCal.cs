@@ -43,6 +43,10 @@ namespace AC_Ham
                 {
                     mobius.KeepTenMHzCal(timeStamp, GetTemperatureSensor());
                 }
+                if (function == DspConst.START_FUNCTION.HUNDREDMHZ_CAL_AUTO)
+                {
+                    mobius.KeepHundredMHzCal(timeStamp, GetTemperatureSensor());
+                }
                 SendInfo(DspConst.STATUS_TYPE.PC_RECEIVED_TRANSFER_CAL_DATA_MESSAGE, DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, DspConst.DSP_DATA_TYPE.TYPE_VOID, 0, null);
                 mobius.RaiseHardwareCal(function, CalStatus.Passed);
                 ChannelExecute exec = execute as ChannelExecute;

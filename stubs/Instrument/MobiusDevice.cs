@@ -261,6 +261,14 @@ namespace AC_Ham
             timeBase10.TemperatureSensor = temperature;
         }
 
+        /// <summary>Keeps the result of a finished 100 MHz reference cal: its time stamp, the reference DAC and the temperature.</summary>
+        internal void KeepHundredMHzCal(DspConst.TIME_STAMP_STRUCT timeStamp, float temperature)
+        {
+            timeBase100.time_stamp = timeStamp;
+            timeBase100.dac = timeBaseDac;
+            timeBase100.TemperatureSensor = temperature;
+        }
+
         public void LoadLOCalData(ref LOCalStruct_46Pts cal)
         {
             loCal = cal;

@@ -166,8 +166,6 @@ namespace ObneTec.MTEnum
         ADVANCED_RCVR_CAL_DONE,
         /// <summary>Bad.</summary>
         Bad,
-        /// <summary>BoardMisMatched.</summary>
-        BoardMisMatched,
         /// <summary>CAL_IN_PROGRESS_GOOD.</summary>
         CAL_IN_PROGRESS_GOOD,
         /// <summary>CalAbort.</summary>
@@ -242,6 +240,8 @@ namespace ObneTec.MTEnum
         OK = SUCCESS,
         /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the 10 MHz reference cal's load reads it.</summary>
         WARNING = HW_CAL_STARTED,
+        /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the 100 MHz reference cal's load reads it.</summary>
+        BoardMisMatched = HW_CAL_STARTED,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the source (pretune) cal logs it.</summary>
         UNINITIALIZED = SUCCESS
     }

@@ -129,29 +129,30 @@ namespace VallaLio.Tests.SystemJobs
             }
         }
 
-        [Fact]
-        public void TenMHzCalSavedAfterARunLoadsBackAsTheLoadedCal()
+        /// <summary>
+        /// Runs a reference cal's automatic cal, saves it to a file and loads the file back: the loaded cal's status carries
+        /// the time stamp of the run that was saved.
+        /// </summary>
+        internal static void SavedCalLoadsBack(StartedSystem system, ISystemReferenceCal cal)
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
-            ISystemReferenceCal tenMHzCal = hardwareCal.TenMHzCal;
-            tenMHzCal.CalInfo.TimeStamp = DateTime.MinValue;
-            tenMHzCal.AutoCal.Perform();
+            cal.CalInfo.TimeStamp = DateTime.MinValue;
+            cal.AutoCal.Perform();
             system.Channel1.CurrentApplication.Commit();
-            Assert.True(tenMHzCal.AutoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "10 MHz cal did not finish");
+            Assert.True(cal.AutoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "reference cal did not finish");
             // The run's status and time stamp are logged just after the completion event is set.
-            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress && tenMHzCal.CalInfo.TimeStamp != DateTime.MinValue, TimeSpan.FromSeconds(5)));
-            DateTime calTime = tenMHzCal.CalInfo.TimeStamp;
-            string path = Path.Combine(Path.GetTempPath(), "TenMHzCal-" + Guid.NewGuid() + ".xml");
+            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress && cal.CalInfo.TimeStamp != DateTime.MinValue, TimeSpan.FromSeconds(5)));
+            DateTime calTime = cal.CalInfo.TimeStamp;
+            string path = Path.Combine(Path.GetTempPath(), "ReferenceCal-" + Guid.NewGuid() + ".xml");
             try
             {
-                Assert.True(tenMHzCal.SaveCal(path));
-                tenMHzCal.CalInfo.TimeStamp = DateTime.MinValue;
+                Assert.True(cal.SaveCal(path));
+                cal.CalInfo.TimeStamp = DateTime.MinValue;
 
-                Task<bool> load = Task.Run(() => tenMHzCal.LoadCal(path));
+                Task<bool> load = Task.Run(() => cal.LoadCal(path));
                 Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the instrument did not answer the loaded cal");
                 Assert.True(load.Result);
-                // The loaded cal's status carries the time stamp of the run that was saved.
-                Assert.Equal(calTime, tenMHzCal.CalInfo.TimeStamp);
+                Assert.Equal(calTime, cal.CalInfo.TimeStamp);
                 system.WaitForSweeps();
             }
             finally
@@ -162,6 +163,12 @@ namespace VallaLio.Tests.SystemJobs
                     File.Delete(path);
                 }
             }
+        }
+
+        [Fact]
+        public void TenMHzCalSavedAfterARunLoadsBackAsTheLoadedCal()
+        {
+            SavedCalLoadsBack(system, system.System.Diagnostics.HardwareCal.TenMHzCal);
         }
 
         [Fact]

@@ -31,5 +31,11 @@ namespace VallaLio.Tests.SystemJobs
             Manual100MHzCal manualCal = (Manual100MHzCal)system.System.Diagnostics.HardwareCal.HundredMHzCal.ManualCal;
             HardwareCalTests.RunManualCalAtEnteredDac(system, manualCal, manualCal.Perform, manualCal.QueryDACNum);
         }
+
+        [Fact]
+        public void HundredMHzCalSavedAfterARunLoadsBackAsTheLoadedCal()
+        {
+            HardwareCalTests.SavedCalLoadsBack(system, system.System.Diagnostics.HardwareCal.HundredMHzCal);
+        }
     }
 }
