@@ -593,9 +593,8 @@ namespace VallaLio.Impl
                 MakeSurePathExists(sp.DependenciesFolderPath);
                 MakeSurePathExists(setupdir);
 
-                // Only the channel 1 flatness file for the current port is copied out, whatever
-                // CurrentChannelPerform is.
-                string sourceFileName = sp.DependenciesFolderPath + @"\FlatPowerCal\" + @"Ch1_" + CurrentPortPerform.ToString() + "FlatnessCal" + @".xml";
+                // The flatness file the cal wrote for the current channel and port is copied out.
+                string sourceFileName = setupdir + CurrentChannelPerform.ToString() + "_" + CurrentPortPerform.ToString() + fileType + ".xml";
 
                 if (System.IO.File.Exists(sourceFileName))
                 {

@@ -464,7 +464,7 @@ namespace VallaLio.Impl
 
 
 
-        /// <summary>Copies the temporary file into the working directory</summary>
+        /// <summary>Writes the offsets of the finished run to the setup file and copies it into the working directory</summary>
         protected override void queryDSPDataSaveToFile()
         {
             MakeSurePathExists(sp.DependenciesFolderPath);
@@ -474,6 +474,17 @@ namespace VallaLio.Impl
             // only if the setup file exists; otherwise nothing happens.
             String filename = this.CurrentChannelPerform.ToString() + "_" + this.CurrentPortPerform.ToString() + this.fileType + ".xml";
             String tempPath = setupdir + filename;
+            Sweep.PowerCalFrequencySweep run = ((SystemAction)ActionClass).m_powerCalFrequencySweep as Sweep.PowerCalFrequencySweep;
+            if (run != null)
+            {
+                List<Mobius_USB_Interface.HardwareConfiguration.FREQ_POWER_POWEROFFSET> offsets = run.FrequencyPowerOffsetList;
+                FLAT_PWR_CAL_CONFIG flatPowerCal = new FLAT_PWR_CAL_CONFIG();
+                flatPowerCal.time_stamp = ActionHelper.GetTimeStamp(InternalCalInfo.DspTimeStamp);
+                flatPowerCal.dataPoint = (uint)offsets.Count;
+                flatPowerCal.freq = offsets.ConvertAll(offset => offset.frequency).ToArray();
+                flatPowerCal.pwr_offset_tbl = offsets.ConvertAll(offset => offset.powerOffset).ToArray();
+                saveSingleCalDataFile(tempPath, flatPowerCal);
+            }
 
             if (File.Exists(tempPath) == true)
             {

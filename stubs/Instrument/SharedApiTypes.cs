@@ -230,8 +230,6 @@ namespace ObneTec.MTEnum
         Success,
         /// <summary>SUCCESS.</summary>
         SUCCESS,
-        /// <summary>Successful.</summary>
-        Successful,
         /// <summary>TaskCompletedSuccessfully.</summary>
         TaskCompletedSuccessfully,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
@@ -242,6 +240,8 @@ namespace ObneTec.MTEnum
         WARNING = HW_CAL_STARTED,
         /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the 100 MHz reference cal's load reads it.</summary>
         BoardMisMatched = HW_CAL_STARTED,
+        /// <summary>A finished power meter cal (reported as Complete) as the flat test port cal logs it.</summary>
+        Successful = Complete,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the source (pretune) cal logs it.</summary>
         UNINITIALIZED = SUCCESS
     }

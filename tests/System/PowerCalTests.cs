@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using Mobius_USB_Interface;
 using ObneTec;
@@ -46,6 +47,24 @@ namespace VallaLio.Tests.SystemJobs
             {
                 Assert.Equal(frequencies[i], offsets[i].frequency);
                 Assert.Equal(cal.TargetPower - meter.ReadPower(frequencies[i]), offsets[i].powerOffset, 4);
+            }
+            // The run's time stamp is logged; the cal saved to a file holds the offsets.
+            Assert.NotEqual(DateTime.MinValue, cal.CalInfo.TimeStamp);
+            string path = Path.Combine(Path.GetTempPath(), "FlatCal-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                Assert.True(cal.SaveCal(path));
+                PowerCalFrequencySweep saved = new PowerCalFrequencySweep();
+                Assert.True(saved.LoadPowerCalFrequencyOffsetData(path));
+                Assert.Equal(offsets.Count, saved.FrequencyPowerOffsetList.Count);
+                for (int i = 0; i < offsets.Count; i++)
+                {
+                    Assert.Equal(offsets[i].powerOffset, saved.FrequencyPowerOffsetList[i].powerOffset, 4);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
             }
             system.WaitForSweeps();
         }

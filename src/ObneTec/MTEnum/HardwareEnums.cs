@@ -538,8 +538,6 @@ namespace ObneTec.MTEnum
         n1925,
         /// <summary>n1930.</summary>
         n1930,
-        /// <summary>na7k.</summary>
-        na7k,
         /// <summary>NAHO.</summary>
         NAHO,
         /// <summary>NIVNA.</summary>
@@ -727,7 +725,9 @@ namespace ObneTec.MTEnum
         /// <summary>NIVNA_2H: the Vesuvius hardware as the marker search range names it.</summary>
         NIVNA_2H = Vesuvius,
         /// <summary>NIVNA_5H: the Krakatoa hardware as the marker search range names it.</summary>
-        NIVNA_5H = Krakatoa
+        NIVNA_5H = Krakatoa,
+        /// <summary>na7k: the Krakatoa hardware, the model whose power cals save their files on completion.</summary>
+        na7k = Krakatoa
     }
 
     /// <summary>The power cal type values.</summary>
