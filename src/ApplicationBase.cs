@@ -1569,7 +1569,8 @@ namespace VallaLio.Impl
                         }
                         else
                         {
-                            ((TestSetControl)this.TestSet).IsMMWavePanorama = false;
+                            // The test set itself: the TestSet property hands it only to callers with option 007.
+                            ((TestSetControl)this.testSetControl).IsMMWavePanorama = false;
                         }
                         // EXTERNAL_A_INPUT requires the ModularBB_080 option. The external analog
                         // output is switched off and the user is told.

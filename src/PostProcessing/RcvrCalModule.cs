@@ -785,9 +785,9 @@ namespace VallaLio.Impl.PostProcessing
 
                     MtELWrapper.WriteErrorToEventLog("-------in PerformProcessing DonedataCollection Section in Rcvr cal.");
 
-                    // A factory cal hands completion to the factory module, and InRcvrCalState
-                    // stays set here.
-                    if (SysCtrl.SystemState == SystemStateEnum.FactoryCalState)
+                    // The factory receiver cal (the state its module sets on entry) hands completion
+                    // to the factory module, and InRcvrCalState stays set here.
+                    if (SysCtrl.SystemState == SystemStateEnum.FactoryRcvrCal)
                     {
                         ((FactoryRcvrCalModule)SysCtrl.FactoryCal.RcvrCalModule).RcvrCalInformCalDone();
                         return;

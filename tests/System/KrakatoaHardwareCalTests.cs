@@ -37,5 +37,47 @@ namespace VallaLio.Tests.SystemJobs
         {
             HardwareCalTests.SavedCalLoadsBack(system, system.System.Diagnostics.HardwareCal.HundredMHzCal);
         }
+
+        [Fact]
+        public void FactoryReceiverCalStoresTheMeasuredReceiverResponseAndMeasuringResumes()
+        {
+            FactoryRcvrCalModule rcvrCal = (FactoryRcvrCalModule)((SystemControl)system.System).FactoryCal.RcvrCalModule;
+            system.WaitForSweeps();
+            using (ManualResetEventSlim measured = new ManualResetEventSlim())
+            {
+                EventHandler<TwoParamEventArgs<string, bool>> onStep = (sender, e) =>
+                {
+                    if (e.Arg2)
+                    {
+                        measured.Set();
+                    }
+                };
+                rcvrCal.StepChangeEvent += onStep;
+                try
+                {
+                    rcvrCal.PerformCal();
+                    Assert.True(rcvrCal.CalStarted);
+                    // Each port's receivers are measured in turn; the caller ends the cal once the last step is reported.
+                    Assert.True(measured.Wait(TimeSpan.FromSeconds(30)), "the receiver cal did not measure both ports");
+                }
+                finally
+                {
+                    rcvrCal.StepChangeEvent -= onStep;
+                }
+            }
+            rcvrCal.SetCalComplete();
+            Assert.True(rcvrCal.CalExist);
+            Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+            // Leaving the cal recalls the setup it saved on entry, with the channel held; the caller continues it.
+            system.Channel1.Hold.ContinueChannel();
+            system.Channel1.CurrentApplication.Commit();
+            foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+            {
+                // The simulated receivers answer at each of the 1601 points measured, so no coefficient stays at the floor
+                // the cal puts under a dead point.
+                Assert.All(rcvrCal.Ports[port].TestRcvrCal.CoefficientCollections[MTEnum.AttenuationSteps.STEPS0].CalCoeffList.GetRange(0, 1601), c => Assert.True(c > 1e-6f));
+            }
+            system.WaitForSweeps();
+        }
     }
 }

@@ -370,8 +370,6 @@ namespace ObneTec.MTEnum
         Shutdown,
         /// <summary>SHUTTING_DOWN.</summary>
         SHUTTING_DOWN,
-        /// <summary>Standby.</summary>
-        Standby,
         /// <summary>Startup.</summary>
         Startup,
         /// <summary>SWEEPING.</summary>
@@ -396,6 +394,8 @@ namespace ObneTec.MTEnum
         NormalMeasurement = Measurement,
         /// <summary>The measurement state under another name.</summary>
         Running = Measurement,
+        /// <summary>The measurement state as the factory receiver cal's entry and exit name it.</summary>
+        Standby = Measurement,
         /// <summary>The idle state under another name.</summary>
         IDLE = Idle,
         /// <summary>The idle state under another name.</summary>
