@@ -803,6 +803,7 @@ namespace VallaLio.Impl
 
                 if (CurrentAlcSequence != null)
                 {
+                    PrevSequence = CurrentAlcSequence;
                     CurrentPortPerform = CurrentAlcSequence.PortUse;
                     CurrentChannelPerform = CurrentAlcSequence.Channel;
                     CurrentPowerMeterAddressPerform = CurrentAlcSequence.PowerMeterAddress;

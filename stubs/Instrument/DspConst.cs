@@ -527,7 +527,6 @@ namespace AC_ManagedDspTypes
             COLLECT_GARBAGE,
             DSP_RUN_NORMAL,
             EXT_ANALOG_IN_CAL,
-            E_ALC_ALC_MODE_CMD,
             E_ALC_CAL_CMD,
             FIXTURE_SELF_TEST,
             FLATTNESS_CAL,
@@ -586,7 +585,9 @@ namespace AC_ManagedDspTypes
             /// <summary>The linearity power cal as the hardware cal controller names it when it builds the power meter sweep.</summary>
             VIPER_POWER_SWEEP = LINEARITY_CAL,
             /// <summary>The pretune cal as the source cal names it.</summary>
-            SOURCE_CAL = PRETUNE_CAL
+            SOURCE_CAL = PRETUNE_CAL,
+            /// <summary>The ALC cal as the ALC cal names it.</summary>
+            E_ALC_ALC_MODE_CMD = ALC_CAL
         }
 
         /// <summary>DSP enumeration STATUS_TYPE.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the instrument's power sensor and AutoCal module access (Mobius_USB_Interface, AC_SerialIO): one simulated USB power
-// sensor is attached, at the simulated instrument's port; no AutoCal module is attached.
+// sensor is attached, at the simulated instrument's port, and one GPIB power meter reads the same port; no AutoCal module is attached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -125,13 +125,13 @@ namespace Mobius_USB_Interface
         }
     }
 
-    /// <summary>Finds the GPIB power meters on the bus.</summary>
+    /// <summary>Finds the GPIB power meters on the bus: one meter is connected, at the simulated instrument's port.</summary>
     public class GPIBPowerSensorManager
     {
-        /// <summary>The power meter found on the bus, or null when none answers.</summary>
+        /// <summary>The power meter found on the bus.</summary>
         public IPowerMeterControl GetPowerMeterForCalibration()
         {
-            return null;
+            return new SimulatedPowerSensor();
         }
     }
 }

@@ -180,8 +180,6 @@ namespace ObneTec.MTEnum
         Complete,
         /// <summary>COMPLETE.</summary>
         COMPLETE,
-        /// <summary>Completed.</summary>
-        Completed,
         /// <summary>Error.</summary>
         Error,
         /// <summary>EXT_PHASE_CAL_DONE.</summary>
@@ -212,8 +210,6 @@ namespace ObneTec.MTEnum
         NotPerformed,
         /// <summary>Ok.</summary>
         Ok,
-        /// <summary>OperationSucceessful.</summary>
-        OperationSucceessful,
         /// <summary>OutOfBoundsWarning.</summary>
         OutOfBoundsWarning,
         /// <summary>PASS.</summary>
@@ -230,8 +226,6 @@ namespace ObneTec.MTEnum
         Success,
         /// <summary>SUCCESS.</summary>
         SUCCESS,
-        /// <summary>TaskCompletedSuccessfully.</summary>
-        TaskCompletedSuccessfully,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
         DONE = SUCCESS,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 100 MHz reference cal logs it.</summary>
@@ -243,7 +237,13 @@ namespace ObneTec.MTEnum
         /// <summary>A finished power meter cal (reported as Complete) as the flat test port cal logs it.</summary>
         Successful = Complete,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the source (pretune) cal logs it.</summary>
-        UNINITIALIZED = SUCCESS
+        UNINITIALIZED = SUCCESS,
+        /// <summary>A finished power meter cal (reported as Complete) as the LO cal logs it.</summary>
+        Completed = Complete,
+        /// <summary>A finished power meter cal (reported as Complete) as the ALC cal logs it.</summary>
+        OperationSucceessful = Complete,
+        /// <summary>A finished power meter cal (reported as Complete) as the ALC port logs its band.</summary>
+        TaskCompletedSuccessfully = Complete
     }
 
     /// <summary>The display info type values.</summary>

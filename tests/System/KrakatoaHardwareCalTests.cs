@@ -1,8 +1,11 @@
 using System;
 using System.Threading;
+using Mobius_USB_Interface;
 using ObneTec;
 using VallaLio.Impl;
+using VallaLio.Impl.ActionClass;
 using Xunit;
+using static Mobius_USB_Interface.HardwareConfiguration;
 using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.SystemJobs
@@ -77,6 +80,65 @@ namespace VallaLio.Tests.SystemJobs
                 // the cal puts under a dead point.
                 Assert.All(rcvrCal.Ports[port].TestRcvrCal.CoefficientCollections[MTEnum.AttenuationSteps.STEPS0].CalCoeffList.GetRange(0, 1601), c => Assert.True(c > 1e-6f));
             }
+            system.WaitForSweeps();
+        }
+
+        /// <summary>
+        /// Runs the ALC cal of port 1's high band with the GPIB power meter; the instrument's configuration holds what it measured.
+        /// </summary>
+        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system)
+        {
+            AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
+            var config = (Mobius_USB_Interface_Krakatoa.DspConfig)((SystemControl)system.System).HamClass.DspChannelCollection
+                .GetChannel((int)((SystemAction)alcCal.ActionClass).StartFunction.DSPChannel).Config;
+            system.WaitForSweeps();
+            config.ALCCalPowerDacList.Clear();
+            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+                MTEnum.PowerMeterChannel.Channel1, 13);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[MTEnum.PortNumberEnum.Port1].HighBandCalInfo.CalExist
+                && config.AlcBandList.Count > 0, TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
+            Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
+            return config;
+        }
+
+        [Fact]
+        public void AlcCalStoresThePowerMeteredAtEachDacStep()
+        {
+            var config = RunAlcCal(system);
+            float metered = new GPIBPowerSensorManager().GetPowerMeterForCalibration().ReadPower(0);
+            Assert.Equal(36, config.ALCCalPowerDacList.Count);
+            for (int i = 0; i < config.ALCCalPowerDacList.Count; i++)
+            {
+                Assert.Equal(i, config.ALCCalPowerDacList[i].dac);
+                Assert.Equal(metered, config.ALCCalPowerDacList[i].power);
+                Assert.Equal(-5 + i - metered, config.ALCCalFrequencyPowerOffsetList[i].powerOffset, 4);
+            }
+            bool available = false;
+            config.GetALCAvailable(0, ref available);
+            Assert.True(available);
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void LoCalStoresThePowerMeteredAtEachAlcBand()
+        {
+            var config = RunAlcCal(system);
+            LoCal loCal = (LoCal)system.System.Diagnostics.HardwareCal.LoCals[MTEnum.IntSrcEnum.INT_SOURCE_1];
+            config.LOFreqAndDACTable.Clear();
+            loCal.Perform(MTEnum.HardwareCalBand.HighBand);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(loCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(30)), "the LO cal did not finish");
+            Assert.True(SpinWait.SpinUntil(() => loCal.HighBandCalInfo.CalExist && config.LOFreqAndDACTable.Count > 0, TimeSpan.FromSeconds(5)),
+                "LO cal logged " + loCal.HighBandCalInfo.LastCalPerformStatus);
+            float metered = new GPIBPowerSensorManager().GetPowerMeterForCalibration().ReadPower(0);
+            Assert.Equal(config.AlcBandList.Count, config.LOFreqAndDACTable.Count);
+            for (int i = 0; i < config.AlcBandList.Count; i++)
+            {
+                Assert.Equal(config.AlcBandList[i].AlcDacLimit.Max, config.LOFreqAndDACTable[i].Dac);
+                Assert.Equal(metered, config.LOFreqAndDACTable[i].Power);
+            }
+            Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
             system.WaitForSweeps();
         }
     }

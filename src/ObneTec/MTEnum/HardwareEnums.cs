@@ -211,8 +211,6 @@ namespace ObneTec.MTEnum
         ALC_OFFSET,
         /// <summary>AlcCal.</summary>
         AlcCal,
-        /// <summary>ALCCal.</summary>
-        ALCCal,
         /// <summary>ALCOffset.</summary>
         ALCOffset,
         /// <summary>ALCStandard.</summary>
@@ -270,7 +268,9 @@ namespace ObneTec.MTEnum
         /// <summary>VerifyALC.</summary>
         VerifyALC,
         /// <summary>The 10 MHz reference cal (TenMhz, as its loads name it) as the loaded-cal send reads it.</summary>
-        TenMHz = TenMhz
+        TenMHz = TenMhz,
+        /// <summary>The ALC cal (AlcCal) as the ALC cal's start names it.</summary>
+        ALCCal = AlcCal
     }
 
     /// <summary>The hardware module type values.</summary>
