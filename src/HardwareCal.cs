@@ -1418,14 +1418,15 @@ namespace VallaLio.Impl
         #region Common to all functions
         
         /// <summary>
-        /// Does nothing unless a cal is running. Both channels are committed after the abort.
+        /// Does nothing unless a cal is running. The service channel, which sends the abort, is
+        /// committed after it.
         /// </summary>
         public void AbortCurrentHardwareCal()
         {
             if(this.CalInProgress)
             {
                 this.ActiveHardwareCal.AbortCal();
-                SysCtrl.ForceCommit(MTEnum.ChannelEnum.Both);
+                SysCtrl.ForceCommit(MTEnum.ChannelEnum.ServiceChannel);
             }
         }
 

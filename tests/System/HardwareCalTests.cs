@@ -89,6 +89,22 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void AbortingTheRunningAutoTenMHzCalEndsItAndSweepingResumes()
         {
+            AbortWhileRunning(autoCal =>
+            {
+                autoCal.AbortCal();
+                system.Channel1.CurrentApplication.Commit();
+            });
+        }
+
+        [Fact]
+        public void AbortingTheCurrentHardwareCalEndsTheRunningAutoTenMHzCal()
+        {
+            AbortWhileRunning(autoCal => ((HardwareCal)system.System.Diagnostics.HardwareCal).AbortCurrentHardwareCal());
+        }
+
+        /// <summary>Starts the automatic 10 MHz cal and aborts it as given (the abort sent with a commit) once it runs: the abort is reported, the cal does not complete.</summary>
+        private void AbortWhileRunning(Action<Auto10MHzCal> abort)
+        {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
             Auto10MHzCal autoCal = (Auto10MHzCal)hardwareCal.TenMHzCal.AutoCal;
             bool abortSent = false, completed = false;
@@ -98,8 +114,7 @@ namespace VallaLio.Tests.SystemJobs
                 if (e.Arg1 > 0 && !abortSent)
                 {
                     abortSent = true;
-                    autoCal.AbortCal();
-                    system.Channel1.CurrentApplication.Commit();
+                    abort(autoCal);
                 }
             };
             EventHandler<OneParamEventArg<MTEnum.CalStatus>> onCompleted = (sender, e) => completed = true;
