@@ -189,14 +189,16 @@ namespace VallaLio.Impl
             {
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.IF_FLATNESS, (HardwareCalStatus)this.IfCalClass.CalInfo);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.SSG, (HardwareCalStatus)this.sourceCal.CalInfo);
-                this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ANALOG, (HardwareCalStatus)this.analogInCal.CalInfo);
+                if (this.analogInCal != null)
+                    this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ANALOG, (HardwareCalStatus)this.analogInCal.CalInfo);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ALC_OFFSET, (HardwareCalStatus)this.alcCal.AlcOffsetCalInfo);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ALC_TARGET_OPEN_LOOP, (HardwareCalStatus)this.alcCal.AlcCalPorts[MTEnum.PortNumberEnum.PORT_PHYSICAL_1].HighBandCalInfo, MTEnum.PortNumberEnum.PORT_PHYSICAL_1, AC_ManagedDspTypes.DspConst.FREQ_TYPE.HIGH_BAND, 0);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ALC_TARGET_OPEN_LOOP, (HardwareCalStatus)this.alcCal.AlcCalPorts[MTEnum.PortNumberEnum.PORT_PHYSICAL_1].LowBandCalInfo, MTEnum.PortNumberEnum.PORT_PHYSICAL_1, AC_ManagedDspTypes.DspConst.FREQ_TYPE.LOW_BAND, 0);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ALC_TARGET_OPEN_LOOP, (HardwareCalStatus)this.alcCal.AlcCalPorts[MTEnum.PortNumberEnum.PORT_PHYSICAL_2].HighBandCalInfo, MTEnum.PortNumberEnum.PORT_PHYSICAL_2, AC_ManagedDspTypes.DspConst.FREQ_TYPE.HIGH_BAND, 0);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ALC_TARGET_OPEN_LOOP, (HardwareCalStatus)this.alcCal.AlcCalPorts[MTEnum.PortNumberEnum.PORT_PHYSICAL_2].LowBandCalInfo, MTEnum.PortNumberEnum.PORT_PHYSICAL_2, AC_ManagedDspTypes.DspConst.FREQ_TYPE.LOW_BAND, 0);
-                // Only one reference cal is queried, by model, along with its DAC number.
-                if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.RENROTIX_110)
+                // Only one reference cal is queried, by model, along with its DAC number: the
+                // hundred MHz cal on RENROTIX_110 and Krakatoa, which build no ten MHz cal.
+                if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.RENROTIX_110 || SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
                     this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.HUNDRED_MHZ, (HardwareCalStatus)this.HundredMHzCal.CalInfo);
                     ((HundredMHzCal)this.HundredMHzCal).QueryDACNum();
@@ -208,6 +210,9 @@ namespace VallaLio.Impl
                 }    
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.SSG_FLATNESS, (HardwareCalStatus)this.LoCals[MTEnum.IntSrcEnum.INT_SOURCE_1].HighBandCalInfo, AC_ManagedDspTypes.DspConst.FREQ_TYPE.HIGH_BAND, 0);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.SSG_FLATNESS, (HardwareCalStatus)this.LoCals[MTEnum.IntSrcEnum.INT_SOURCE_1].LowBandCalInfo, AC_ManagedDspTypes.DspConst.FREQ_TYPE.LOW_BAND, 0);
+                // The SQM and modular baseband cals are built only for modular baseband models.
+                if (this.modularBBLOCal == null)
+                    return;
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.PARAMETERIC_POWER, (HardwareCalStatus)this.SQMPowerCals[MTEnum.IntSrcEnum.INT_SOURCE_1].CalInfo);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.SSG_FLATNESS, (HardwareCalStatus)this.modularBBLOCal.HighBandCalInfo, AC_ManagedDspTypes.DspConst.FREQ_TYPE.HIGH_BAND,1);
                 this.QueryCalStatus(AC_ManagedDspTypes.DspConst.DIF_QUERY_ID.ALC_TARGET_OPEN_LOOP, (HardwareCalStatus)this.ModularBBAlcCal.AlcCalPorts[MTEnum.PortNumberEnum.PORT_PHYSICAL_1].HighBandCalInfo, MTEnum.PortNumberEnum.PORT_PHYSICAL_1, AC_ManagedDspTypes.DspConst.FREQ_TYPE.HIGH_BAND, 1);
@@ -1736,7 +1741,7 @@ namespace VallaLio.Impl
                     w.WriteComment("*********END PRETUNE CAL********");
                 }
 
-                if (analogInCal.CalInfo.CalExist)
+                if (analogInCal != null && analogInCal.CalInfo.CalExist)
                 {
                     w.WriteComment("*********START ANALOGIN CAL********");
                     ((AnalogInCal)this.analogInCal).SaveCal(w);
@@ -1744,9 +1749,9 @@ namespace VallaLio.Impl
                 }               
 
                 // Only one reference cal is saved, chosen by model: the hundred MHz cal on
-                // RENROTIX_110 and the ten MHz cal on all others. QueryAllCalStatus uses the same
-                // rule.
-                if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.RENROTIX_110)
+                // RENROTIX_110 and Krakatoa and the ten MHz cal on all others. QueryAllCalStatus
+                // uses the same rule.
+                if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.RENROTIX_110 || SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
                     if (hundredMHzCal.CalInfo.CalExist)
                     {
@@ -1778,20 +1783,20 @@ namespace VallaLio.Impl
                     ((AlcCal)this.AlcCal).SaveCal(w);
                     w.WriteComment("*********END ALC CAL********");
                 }
-                if (this.sqmPowerCals[MTEnum.IntSrcEnum.INT_SOURCE_1].CalInfo.CalExist)
+                if (this.sqmPowerCals != null && this.sqmPowerCals[MTEnum.IntSrcEnum.INT_SOURCE_1].CalInfo.CalExist)
                 {
                     w.WriteComment("*********START SQM Power CAL********");
                     ((SQMPowerCal)this.sqmPowerCals[MTEnum.IntSrcEnum.INT_SOURCE_1]).SaveCal(w);
                     w.WriteComment("*********END SQM POwer CAL********");
                 }
-                if (this.modularBBLOCal.AnyLOCalExistsForSource())
+                if (this.modularBBLOCal != null && this.modularBBLOCal.AnyLOCalExistsForSource())
                 {
                     w.WriteComment("*********START Modular-BB LO CAL********");
                     ((LoCal)this.modularBBLOCal).SaveCal(w);
                     w.WriteComment("*********END Modular-BB LO CAL********");
                 }
 
-                if (this.modularAlcCal.AnyAlcCalExists())
+                if (this.modularAlcCal != null && this.modularAlcCal.AnyAlcCalExists())
                 {
                     w.WriteComment("*********START Modular-BB ALC CAL********");
                     ((AlcCal)this.ModularBBAlcCal).SaveCal(w);

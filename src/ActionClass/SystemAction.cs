@@ -665,8 +665,8 @@ namespace VallaLio.Impl.ActionClass
             if (!CommandPendingFlag && localAction.AnyOn(ActionBitField.Flag.SendLoadedHardwareCalConfig))
             {
                 HardwareCal hardwareCal = (HardwareCal)this.Diagnostics.HardwareCal;
-                // Only the 10 MHz and 100 MHz cals have loaded setups to send. Any other current
-                // cal name clears the bit without a hardware call.
+                // Only the 10 MHz, 100 MHz and pretune cals have loaded setups to send. Any other
+                // current cal name clears the bit without a hardware call.
                 switch (hardwareCal.CurrentLoadCal.CurrentCalName)
                 {
                     case ObneTec.MTEnum.HardwareCalEnum.TenMHz:
@@ -674,6 +674,9 @@ namespace VallaLio.Impl.ActionClass
                         break;
                     case ObneTec.MTEnum.HardwareCalEnum.HundredMHz:
                         DspChannel.Execute.LoadedHundredMHzCal(((HundredMHzCal)this.Diagnostics.HardwareCal.HundredMHzCal).LoadedCalSetup);
+                        break;
+                    case ObneTec.MTEnum.HardwareCalEnum.PretuneCal:
+                        DspChannel.Execute.LoadedPretuneCal(((SourceCal)this.Diagnostics.HardwareCal.SourceCal).LoadedCalSetup);
                         break;
                     default:
                         break;

@@ -161,6 +161,13 @@ namespace AC_Ham
             Device.AnswerLoadedCal();
         }
 
+        /// <summary>Loads a stored pretune (source) cal.</summary>
+        public void LoadedPretuneCal(DspConst.PRETUNE_CAL_COEFFICIENTS cal)
+        {
+            Device.KeepPretuneCal(cal);
+            Device.AnswerLoadedCal();
+        }
+
         /// <summary>Called when a hardware cal has finished.</summary>
         internal virtual void OnCalFinished(DspConst.START_FUNCTION function, ObneTec.MTEnum.CalStatus status)
         {

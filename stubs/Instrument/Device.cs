@@ -585,6 +585,8 @@ namespace AC_IntCommonInterfaces
         void LoadedTenMHzCal(DspConst.HWC_10MHZ_CAL_COEFF cal);
         /// <summary>Loads a stored 100 MHz reference cal.</summary>
         void LoadedHundredMHzCal(DspConst.HWC_100MHZ_CAL_COEFF cal);
+        /// <summary>Loads a stored pretune (source) cal.</summary>
+        void LoadedPretuneCal(DspConst.PRETUNE_CAL_COEFFICIENTS cal);
     }
 
     /// <summary>Queries of a DSP channel.</summary>

@@ -13,6 +13,8 @@ namespace AC_Ham
         private const float MinTemperature = 0.0f;
         private DateTime calTime = DateTime.Now;
         private volatile object runningCal;
+        /// <summary>The pretune cal loaded last, until a source cal runs (its coefficients are null then).</summary>
+        private DspConst.PRETUNE_CAL_COEFFICIENTS pretuneCal;
 
         #region Hardware cals
         /// <summary>Runs a hardware cal in the background: progress, cal data transfer, completion. A step takes 0.1 s, so a stop sent after a progress report finds the cal still running.</summary>
@@ -39,6 +41,10 @@ namespace AC_Ham
                     runningCal = null;
                 }
                 calTime = ToDateTime(timeStamp);
+                if (function == DspConst.START_FUNCTION.PRETUNE_CAL)
+                {
+                    pretuneCal = new DspConst.PRETUNE_CAL_COEFFICIENTS();
+                }
                 if (function == DspConst.START_FUNCTION.TENMHZ_CAL_AUTO)
                 {
                     mobius.KeepTenMHzCal(timeStamp, GetTemperatureSensor());
@@ -177,6 +183,18 @@ namespace AC_Ham
         public void GetPretuneCal(ref DspConst.PRETUNE_CAL_COEFFICIENTS cal)
         {
             cal.time_stamp = CalTimeStamp();
+            if (pretuneCal.PTC_src_coeffs != null)
+            {
+                cal.time_stamp = pretuneCal.time_stamp;
+                cal.PTC_src_coeffs = (double[])pretuneCal.PTC_src_coeffs.Clone();
+                cal.PTC_lo_coeffs = (double[])pretuneCal.PTC_lo_coeffs.Clone();
+            }
+        }
+
+        /// <summary>Keeps a loaded pretune cal; a source cal run afterwards replaces it.</summary>
+        internal void KeepPretuneCal(DspConst.PRETUNE_CAL_COEFFICIENTS cal)
+        {
+            pretuneCal = cal;
         }
 
         public void GetSQMPowerCal(ref DspConst.SQM_CAL_CONFIG cal)

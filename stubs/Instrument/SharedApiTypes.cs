@@ -178,8 +178,6 @@ namespace ObneTec.MTEnum
         CALNotValid,
         /// <summary>Complete.</summary>
         Complete,
-        /// <summary>COMPLETE.</summary>
-        COMPLETE,
         /// <summary>Error.</summary>
         Error,
         /// <summary>EXT_PHASE_CAL_DONE.</summary>
@@ -238,6 +236,8 @@ namespace ObneTec.MTEnum
         Successful = Complete,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the source (pretune) cal logs it.</summary>
         UNINITIALIZED = SUCCESS,
+        /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the source cal's load reads it.</summary>
+        COMPLETE = HW_CAL_STARTED,
         /// <summary>A finished power meter cal (reported as Complete) as the LO cal logs it.</summary>
         Completed = Complete,
         /// <summary>A finished power meter cal (reported as Complete) as the ALC cal logs it.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using System.Xml;
 using VallaLio.Impl;
 using Xunit;
@@ -27,6 +28,38 @@ namespace VallaLio.Tests.SystemJobs
                 "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "1234",
                 "//HardwareCal[@CalType='KFactor']/Gain_30dB/Imag", "-0.25",
                 "//HardwareCal[@CalType='VCO']/LOVoltageTuning/Point_4", "4000000000;77");
+        }
+    }
+
+    /// <summary>The hardware cals the diagnostics hold, their status read from the instrument, saved into one file and loaded back.</summary>
+    [Collection("System")]
+    public class AllHardwareCalTests
+    {
+        private readonly VesuviusSystem system;
+
+        public AllHardwareCalTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        [Fact]
+        public void AllHardwareCalsTheInstrumentReportsAreSavedAndLoadedBack()
+        {
+            HardwareCal hardwareCal = (HardwareCal)system.System.Diagnostics.HardwareCal;
+            ObneTec.ILoCal loCal = hardwareCal.LoCals[ObneTec.MTEnum.IntSrcEnum.INT_SOURCE_1];
+            hardwareCal.TenMHzCal.CalInfo.TimeStamp = DateTime.MinValue;
+            ((HardwareCalStatus)loCal.HighBandCalInfo).CalExist = false;
+            hardwareCal.QueryAllCalStatus();
+            Assert.NotEqual(DateTime.MinValue, hardwareCal.TenMHzCal.CalInfo.TimeStamp);
+            Assert.True(hardwareCal.SourceCal.CalInfo.CalExist && hardwareCal.TenMHzCal.CalInfo.CalExist && loCal.HighBandCalInfo.CalExist
+                && hardwareCal.AlcCal.AlcCalPorts[ObneTec.MTEnum.PortNumberEnum.Port1].HighBandCalInfo.CalExist);
+            // The load waits for the instrument's answer to each cal it hands on.
+            FactoryCalFiles.LoadEditedAndReadBack(system, hardwareCal.SaveAllHWCal, path =>
+                {
+                    Task<bool> load = Task.Run(() => hardwareCal.LoadAllHWCal(path));
+                    return load.Wait(TimeSpan.FromSeconds(10)) && load.Result;
+                },
+                "//HardwareCal[@CalType='PretuneCal']/Coefficients/Source", "1.5;2;0;0;0");
         }
     }
 

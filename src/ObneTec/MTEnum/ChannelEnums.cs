@@ -828,10 +828,10 @@ namespace ObneTec.MTEnum
         Port5_1st3Port = 24,
         /// <summary>Port5_2nd3Port.</summary>
         Port5_2nd3Port = 25,
-        /// <summary>PORT_PHYSICAL_1.</summary>
-        PORT_PHYSICAL_1 = 26,
-        /// <summary>PORT_PHYSICAL_2.</summary>
-        PORT_PHYSICAL_2 = 27,
+        /// <summary>Port 1 (Port1) as the hardware cals name the physical port.</summary>
+        PORT_PHYSICAL_1 = 0,
+        /// <summary>Port 2 (Port2) as the hardware cals name the physical port.</summary>
+        PORT_PHYSICAL_2 = 1,
         /// <summary>PortX.</summary>
         PortX = 28,
         /// <summary>PortY.</summary>
