@@ -520,12 +520,13 @@ namespace VallaLio.Impl
                     }
                     else
                     {
-                        SetStateChange(MTEnum.SystemStateEnum.USER_CAL);
                         StartFlag = ActionBitField.Flag.DSPStartFunction;
 
                         // Linear and flat test port power, ALC and LO cals need their power-meter
                         // calibration objects before the start flag is sent. Other function values
-                        // for a power cal create nothing.
+                        // for a power cal create nothing. They are built before the cal state is
+                        // entered, so a cal refused here (no power meter, or a model whose channel
+                        // configuration holds no power cal tables) leaves the system measuring.
                         if (calType == MTEnum.HardwareCalEnum.LinearPowerCal || calType == MTEnum.HardwareCalEnum.Flat_Test_Port)
                         {
                             switch (function)
@@ -548,6 +549,7 @@ namespace VallaLio.Impl
                         {
                             this.CreateLOCalObjectsForCal(DspConst.START_FUNCTION.VIPER_LO_SWEEP);
                         }
+                        SetStateChange(MTEnum.SystemStateEnum.USER_CAL);
                     }
 
                     // Progress is reset, and the type and function are stored on the start

@@ -203,5 +203,22 @@ namespace VallaLio.Tests.SystemJobs
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             system.WaitForSweeps();
         }
+
+        [Fact]
+        public void PowerMeterCalsTheVesuviusChannelCannotRunLeaveItMeasuring()
+        {
+            IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
+            FlatTestPortCalibration flatCal = (FlatTestPortCalibration)system.Channel1.CurrentApplication.LinearFrequencySweep.PortPowerCollection[MTEnum.PortNumberEnum.Port1].FlatTestPort;
+            LoCal loCal = (LoCal)hardwareCal.LoCals[MTEnum.IntSrcEnum.INT_SOURCE_1];
+            AlcCal alcCal = (AlcCal)hardwareCal.AlcCal;
+            // The power meter sweeps are built on the Krakatoa channel's cal tables; Vesuvius's channel configuration has none.
+            Assert.Throws<InvalidCastException>(() => flatCal.Perform());
+            Assert.Throws<InvalidCastException>(() => loCal.Perform(MTEnum.HardwareCalBand.HighBand));
+            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+                MTEnum.PowerMeterChannel.Channel1, 13);
+            Assert.False(hardwareCal.CalInProgress);
+            Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
+            SourceCalRunsOnTheInstrumentAndSweepingResumes();
+        }
     }
 }
