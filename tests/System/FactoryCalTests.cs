@@ -59,7 +59,9 @@ namespace VallaLio.Tests.SystemJobs
                     Task<bool> load = Task.Run(() => hardwareCal.LoadAllHWCal(path));
                     return load.Wait(TimeSpan.FromSeconds(10)) && load.Result;
                 },
-                "//HardwareCal[@CalType='PretuneCal']/Coefficients/Source", "1.5;2;0;0;0");
+                "//HardwareCal[@CalType='PretuneCal']/Coefficients/Source", "1.5;2;0;0;0",
+                "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Year", "2025", "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Month", "3",
+                "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Day", "3");
         }
     }
 
