@@ -1085,15 +1085,15 @@ namespace VallaLio.Impl
                         bool available = false;
                         dspConfig.GetALCAvailable(0, ref available);
                         // Each port is compiled into the module only when it appeared in the file
-                        // and the file version is 1000. Otherwise the user is told that the cal
-                        // will not be kept.
+                        // and the file version is 1000. A file of another version is not kept,
+                        // and the user is told so.
                         if (available && writeToFlash)
                         {
                             //write out flash
                             Mobius2.SendALCCalVersionInfo(1000);
                             dspConfig.CompileALCCalibrationInformation(0);
                         }
-                        else
+                        else if (!writeToFlash)
                         {
                             System.Windows.Forms.MessageBox.Show("The recalled ALC Cal version is different from the most current version of the ALC Calibration. Calibration will not be persisted in the module");
                         }
@@ -1105,7 +1105,7 @@ namespace VallaLio.Impl
                             Mobius2.SendALCCalVersionInfo(1000);
                             dspConfig.CompileALCCalibrationInformation(1);
                         }
-                        else
+                        else if (!writeToFlash)
                         {
                             System.Windows.Forms.MessageBox.Show("The recalled ALC Cal version is different from the most current version of the ALC Calibration. Calibration will not be persisted in the module");
                         }

@@ -55,7 +55,11 @@ namespace Mobius_USB_Interface_Krakatoa
         public Dictionary<int, object> PowerSweepPowerCalCoeffients { get; private set; }
 
         /// <summary>Version of the ALC cal.</summary>
-        public uint ALCCalVersion { get; set; }
+        public uint ALCCalVersion
+        {
+            get { return Device.Mobius.AlcCalVersion; }
+            set { Device.Mobius.AlcCalVersion = value; }
+        }
 
         /// <summary>Version of the LO cal.</summary>
         public uint LOCalVersion { get; set; }

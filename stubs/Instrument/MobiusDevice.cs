@@ -338,8 +338,12 @@ namespace AC_Ham
             flatPower = cal;
         }
 
+        /// <summary>The version of the ALC cal the instrument holds.</summary>
+        internal uint AlcCalVersion { get; set; }
+
         public void SendALCCalVersionInfo(int version)
         {
+            AlcCalVersion = (uint)version;
         }
 
         public void SendLOCalVersionInfo(int version)

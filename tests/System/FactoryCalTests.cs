@@ -138,7 +138,7 @@ namespace VallaLio.Tests.SystemJobs
             }
         }
 
-        private static void Delete(params string[] paths)
+        internal static void Delete(params string[] paths)
         {
             foreach (string path in paths)
             {

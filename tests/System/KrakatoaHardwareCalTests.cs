@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using Mobius_USB_Interface;
 using ObneTec;
@@ -139,6 +141,31 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(metered, config.LOFreqAndDACTable[i].Power);
             }
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void AlcCalSavedToAFileLoadsBackIntoTheInstrument()
+        {
+            var config = RunAlcCal(system);
+            KrakatoaCal cal = (KrakatoaCal)system.System.Diagnostics.HardwareCal.KrakatoaCal;
+            List<POWER_DAC> measured = new List<POWER_DAC>(config.ALCCalPowerDacList);
+            string path = Path.Combine(Path.GetTempPath(), "AlcCal-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                Assert.True(cal.SaveALCCal(path));
+                config.ALCCalPowerDacList.Clear();
+                // Only port 1 was calibrated: the file holds port 1 alone.
+                Assert.True(cal.LoadALCCal(path));
+                Assert.Equal(measured, config.ALCCalPowerDacList);
+                bool available = false;
+                config.GetALCAvailable(0, ref available);
+                Assert.True(available);
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path);
+            }
             system.WaitForSweeps();
         }
     }
