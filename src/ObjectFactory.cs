@@ -782,7 +782,8 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Builds the RF calibrator. One thru/reciprocal model is made per port pair from 12 to 34
-        /// (six pairs for four ports), along with SOLX and AC parameters for four ports. Krakatoa
+        /// (six pairs for four ports), along with SOLX, AC, SSLT and SSST parameters for four ports, cal
+        /// merge, hybrid cal and network extraction. Krakatoa
         /// also gets LRX parameters and adapter removal. Plain and interpolated coefficient sets
         /// are kept separately per channel.
         /// </summary>
@@ -832,6 +833,12 @@ namespace VallaLio.Impl
 
                 RFCalAC acParams = new RFCalAC(4, commonRFAccess);
                 rfCalibrator.ACParams = acParams;
+
+                rfCalibrator.SSLTParams = new RFCalSSLT(4, commonRFAccess);
+                rfCalibrator.SSSTParams = new RFCalSSST(4, commonRFAccess);
+                rfCalibrator.CalMerge = new CalMerge(commonRFAccess);
+                rfCalibrator.HybridCal = new HybridCal(commonRFAccess);
+                rfCalibrator.NtwkExtraction = new NetworkExtraction(commonRFAccess);
 
                 rfCalibrator.FlexibleCal = new FlexCal(commonRFAccess);
 

@@ -1978,7 +1978,7 @@ namespace VallaLio.Impl.PostProcessing
 
             this.TraceCollection[(int)TraceEnum.Tr1].SetResponse(this.FindProperReflectionSparam(port));
 
-            this.CurrentMeasurement = this.FindProperReflectionMeasurement(port, CalStandardModel.Short_Hard);
+            this.CurrentMeasurement = CalMeasurementType.OffsetShort1;
             this.CurrentMeasuredPort = this.DecodeCalPortReflection(port);
         }
 
@@ -1994,7 +1994,7 @@ namespace VallaLio.Impl.PostProcessing
 
             this.TraceCollection[(int)TraceEnum.Tr1].SetResponse(this.FindProperReflectionSparam(port));
 
-            this.CurrentMeasurement = this.FindProperReflectionMeasurement(port, CalStandardModel.OffsetShort1);
+            this.CurrentMeasurement = CalMeasurementType.OffsetShort2;
             this.CurrentMeasuredPort = this.DecodeCalPortReflection(port);
         }
 
@@ -2010,7 +2010,7 @@ namespace VallaLio.Impl.PostProcessing
 
             this.TraceCollection[(int)TraceEnum.Tr1].SetResponse(this.FindProperReflectionSparam(port));
 
-            this.CurrentMeasurement = this.FindProperReflectionMeasurement(port, CalStandardModel.OffsetShort2);
+            this.CurrentMeasurement = CalMeasurementType.OffsetShort3;
             this.CurrentMeasuredPort = this.DecodeCalPortReflection(port);
         }
 

@@ -762,13 +762,12 @@ namespace VallaLio.Impl.PostProcessing
                         switch (CalMethod)
                         {
                             case CalMethod.SSS:
-                            case CalMethod.SSST:
                                 retCal = solxCal;
                                 break;
                             case CalMethod.SSLT:
                                 retCal = ssltCal;
                                 break;
-                            case CalMethod.SSSY:
+                            case CalMethod.SSST:
                                 retCal = ssstCal;
                                 break;
                             case CalMethod.ET:

@@ -313,19 +313,19 @@ namespace VallaLio.Impl.PostProcessing
                                 SetNeededBitsSOLX(calType);
                                 break;
                             }
-                        case ObneTec.MTEnum.CalMethod.CalKit:
+                        case ObneTec.MTEnum.CalMethod.SSLT:
                             {
                                 SetNeededBitsSSLT(calType);
                                 break;
                             }
-                        case ObneTec.MTEnum.CalMethod.SSS:
+                        case ObneTec.MTEnum.CalMethod.SSST:
                             {
                                 SetNeededBitsSSST(calType);
                                 break;
                             }
-                        case ObneTec.MTEnum.CalMethod.LRXSOLT:
-                        case ObneTec.MTEnum.CalMethod.LRXSSST:
-                        case ObneTec.MTEnum.CalMethod.LRXTRLorU:
+                        case ObneTec.MTEnum.CalMethod.LRL:
+                        case ObneTec.MTEnum.CalMethod.LRM:
+                        case ObneTec.MTEnum.CalMethod.SLRM:
                             {
                                 SetNeededBitsLRX(calType);
                                 break;

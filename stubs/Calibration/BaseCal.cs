@@ -86,7 +86,7 @@ namespace Rendalor.Calibration
         public void CalDataIn(Enum measurement, Enum port)
         {
             List<int> ports = CalObjects.Ports(port);
-            string name = CalObjects.NameOf(measurement, "Open", "Short", "Load", "Thru", "TrueThru", "Isolation");
+            string name = CalObjects.NameOf(measurement, "Open", "Short", "Load", "Thru", "TrueThru", "Isolation", "OffsetShort1", "OffsetShort2", "OffsetShort3");
             if (ports.Count == 1)
             {
                 measured[name + "@" + ports[0]] = CalObjects.ToArray(RawTable(ports[0], ports[0]));
@@ -370,14 +370,23 @@ namespace Rendalor.Calibration
 
         #region Solving
 
-        /// <summary>Three-term solve from open, short and load: M = Ed + Er G / (1 - Es G).</summary>
+        /// <summary>
+        /// Three-term solve from three known reflections, M = Ed + Er G / (1 - Es G): open, short and load; for SSLT two
+        /// offset shorts and the load; for SSST three offset shorts.
+        /// </summary>
         private void SolveOnePort(int port, List<double> f)
         {
+            string method = calMethod.ToString();
+            string[] data = method == "SSST" ? new[] { "OffsetShort1", "OffsetShort2", "OffsetShort3" } : method == "SSLT" ? new[] { "OffsetShort1", "OffsetShort2", "Load" } : new[] { "Open", "Short", "Load" };
+            string[] standards = method == "SSST" ? new[] { "External1", "External2", "External3" } : method == "SSLT" ? new[] { "OffsetShortOne", "OffsetShortTwo", "Load" } : data;
             Complex[] mo, ms, ml;
-            bool open = measured.TryGetValue("Open@" + port, out mo), shortMeasured = measured.TryGetValue("Short@" + port, out ms);
-            if (!measured.TryGetValue("Load@" + port, out ml))
+            bool open = measured.TryGetValue(data[0] + "@" + port, out mo), shortMeasured = measured.TryGetValue(data[1] + "@" + port, out ms);
+            if (!measured.TryGetValue(data[2] + "@" + port, out ml))
             {
-                SolveResponse(port, f, mo, ms);
+                if (data[0] == "Open")
+                {
+                    SolveResponse(port, f, mo, ms);
+                }
                 return;
             }
             if (!open || !shortMeasured)
@@ -389,7 +398,7 @@ namespace Rendalor.Calibration
             for (int i = 0; i < n; i++)
             {
                 double fi = i < f.Count ? f[i] : 0;
-                Complex[] g = { Standard("Open", port, fi), Standard("Short", port, fi), Standard("Load", port, fi) };
+                Complex[] g = { Standard(standards[0], port, fi), Standard(standards[1], port, fi), Standard(standards[2], port, fi) };
                 Complex[] m = { mo[i], ms[i], ml[i] };
                 // M = a + b (G M) - c G with a = Ed, b = Es, c = Ed Es - Er.
                 Complex[,] A = new Complex[3, 3];
@@ -494,16 +503,17 @@ namespace Rendalor.Calibration
             Dictionary<string, double> p = KitOf(name + "@" + port);
             double w = 2 * Math.PI * f;
             double z0 = RefImpedance > 0 ? RefImpedance : 50.0;
-            double length = Value(p, "StandardType", Value(p, "Length", 0));
+            double length = Value(p, "StandardType", Value(p, "Length", Value(p, "Delay", 0)));
             Complex z;
             if (name == "Open")
             {
                 double c = Value(p, "Capacitance0", Value(p, "C0", 0)) + f * (Value(p, "Capacitance1", Value(p, "C1", 0)) + f * (Value(p, "Capacitance2", Value(p, "C2", 0)) + f * Value(p, "Capacitance3", Value(p, "C3", 0))));
                 z = c == 0 || w == 0 ? Complex.Zero : 1 / new Complex(0, w * c);
             }
-            else if (name == "Short")
+            else if (name != "Load")
             {
-                double l = Value(p, "Inductance0", Value(p, "L0", 0)) + f * (Value(p, "Inductance1", Value(p, "L1", 0)) + f * (Value(p, "Inductance2", Value(p, "L2", 0)) + f * Value(p, "Inductance3", Value(p, "L3", 0))));
+                // A short, offset short (SSLT) or external short (SSST).
+                double l = Value(p, "Inductance0", Value(p, "InD0", Value(p, "L0", 0))) + f * (Value(p, "Inductance1", Value(p, "InD1", Value(p, "L1", 0))) + f * (Value(p, "Inductance2", Value(p, "InD2", Value(p, "L2", 0))) + f * Value(p, "Inductance3", Value(p, "InD3", Value(p, "L3", 0)))));
                 z = new Complex(0, w * l);
             }
             else

@@ -320,14 +320,15 @@ namespace AC_Ham
             Write(m, header);
             Write(m, head);
             PortTermination port1 = SimulatedBench.Port1;
-            PortTermination port2 = port1 == PortTermination.Thru ? PortTermination.Thru : SimulatedBench.Port2;
-            double attenuation = port1 == PortTermination.Thru ? 1 : port1 == PortTermination.Device && port2 == PortTermination.Device ? 0.5 : 0;      // 6 dB; nothing passes with a standard on a port
-            const double delay = 0.1 / 3e8 / 0.7;
+            bool joined = port1 == PortTermination.Thru || port1 == PortTermination.Line;
+            PortTermination port2 = joined ? port1 : SimulatedBench.Port2;
+            double attenuation = joined ? 1 : port1 == PortTermination.Device && port2 == PortTermination.Device ? 0.5 : 0;      // 6 dB; nothing passes with a standard on a port
+            double delay = port1 == PortTermination.Thru ? 0 : port1 == PortTermination.Line ? SimulatedBench.LineLength / SpeedOfLight : 0.1 / 3e8 / 0.7;
             for (int i = 0; i < points; i++)
             {
-                double phase = port1 == PortTermination.Thru ? 0 : -2 * Math.PI * FrequencyAt(i) * delay;
+                double phase = -2 * Math.PI * FrequencyAt(i) * delay;
                 Complex dut = Complex.FromPolarCoordinates(0.05 * Math.Sqrt(FrequencyAt(i) / 1e10), 2 * phase);
-                Complex g = port == DspConst.PORT_NUM_TYPE.PORT1 ? Termination(port1, dut) : Termination(port2, dut);
+                Complex g = Termination(port == DspConst.PORT_NUM_TYPE.PORT1 ? port1 : port2, dut, FrequencyAt(i));
                 DspConst.TRACE_PER_POINT p = new DspConst.TRACE_PER_POINT();
                 DspConst.CMPLX incident = new DspConst.CMPLX { real = 1f, imag = 0f };
                 // The wave leaving the device bounces between its input and the driving port's source match.
@@ -382,10 +383,14 @@ namespace AC_Ham
             return ed + er * g / (1 - es * g);
         }
 
-        /// <summary>True reflection at a port with the given termination: the device shows its own, a load and a thru none.</summary>
-        private static Complex Termination(PortTermination termination, Complex dut)
+        private const double SpeedOfLight = 299792458.0;
+
+        /// <summary>True reflection at a port with the given termination at frequency f: the device shows its own, an offset short its line twice, a load, thru and line none.</summary>
+        private static Complex Termination(PortTermination termination, Complex dut, double f)
         {
-            return termination == PortTermination.Open ? Complex.One : termination == PortTermination.Short ? -Complex.One : termination == PortTermination.Device ? dut : Complex.Zero;
+            double offset = termination == PortTermination.OffsetShort1 ? SimulatedBench.OffsetShort1Length : SimulatedBench.OffsetShort2Length;
+            return termination == PortTermination.Open ? Complex.One : termination == PortTermination.Short ? -Complex.One : termination == PortTermination.Device ? dut
+                : termination == PortTermination.OffsetShort1 || termination == PortTermination.OffsetShort2 ? -Complex.Exp(new Complex(0, -4 * Math.PI * f * offset / SpeedOfLight)) : Complex.Zero;
         }
 
         private static DspConst.CMPLX Cmplx(Complex c)

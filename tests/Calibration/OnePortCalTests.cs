@@ -93,12 +93,29 @@ namespace VallaLio.Tests.Calibration
             Assert.Equal(0.0, corrected.Imag, 3);
         }
 
+        /// <summary>Gives an offset-short kit's first shorts the bench's: a flush one, then the two on their air lines.</summary>
+        internal static void UseBenchShorts(ISSSTRefModel kit, int count)
+        {
+            double[] lengths = { 0, SimulatedBench.OffsetShort1Length, SimulatedBench.OffsetShort2Length };
+            for (int k = 0; k < count; k++)
+            {
+                kit.ShortsModel[k].Length = lengths[k];
+                kit.ShortsModel[k].Inductance0 = kit.ShortsModel[k].Inductance1 = kit.ShortsModel[k].Inductance2 = kit.ShortsModel[k].Inductance3 = 0;
+            }
+        }
+
         /// <summary>Gives port 1's kit flush standards with no parasitics and a 50 ohm load.</summary>
         internal static void UseIdealKit(ISOLXRefModel kit)
         {
             kit.OpenModel.Length = kit.OpenModel.Capacitance0 = kit.OpenModel.Capacitance1 = kit.OpenModel.Capacitance2 = kit.OpenModel.Capacitance3 = 0;
             kit.ShortModel.Length = kit.ShortModel.Inductance0 = kit.ShortModel.Inductance1 = kit.ShortModel.Inductance2 = kit.ShortModel.Inductance3 = 0;
-            foreach (ILoadModel load in new[] { kit.LoadModel1, kit.LoadModel2 })
+            UseIdealLoads(kit.LoadModel1, kit.LoadModel2);
+        }
+
+        /// <summary>Gives loads 50 ohm with no parasitics.</summary>
+        internal static void UseIdealLoads(params ILoadModel[] loads)
+        {
+            foreach (ILoadModel load in loads)
             {
                 load.Length = load.Capacitance = load.Capacitance1 = load.Capacitance2 = load.Capacitance3 = 0;
                 load.Inductance0 = load.Inductance1 = load.Inductance2 = load.Inductance3 = 0;

@@ -4,6 +4,7 @@ using System.Numerics;
 using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl;
 using VallaLio.Impl.PostProcessing;
 using VallaLio.Tests.SystemJobs;
@@ -27,6 +28,48 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void FullTwoPortCalCorrectsTheDeviceToItsAttenuatorOnALine()
         {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLT, cal =>
+            {
+                CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+                CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port2].Connector.ConnectorInfo);
+            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
+                PortTermination.Open, PortTermination.Short, PortTermination.Load);
+        }
+
+        [Fact]
+        public void SSSTCalCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SSST, cal =>
+            {
+                foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                {
+                    CalBench.UseBenchShorts(((VallaLio.Impl.PostProcessing.Calibration.RFCalSSST)cal.SSSTParams).PortConnectors[port].Connector.ConnectorInfo, 3);
+                }
+            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOffsetShort1, cal.MeasureOffsetShort2, cal.MeasureOffsetShort3 },
+                PortTermination.Short, PortTermination.OffsetShort1, PortTermination.OffsetShort2);
+        }
+
+        [Fact]
+        public void SSLTCalCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SSLT, cal =>
+            {
+                foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                {
+                    ISSLTRefModel kit = ((VallaLio.Impl.PostProcessing.Calibration.RFCalSSLT)cal.SSLTParams).PortConnectors[port].Connector.ConnectorInfo;
+                    CalBench.UseBenchShorts(kit, 2);
+                    CalBench.UseIdealLoads(kit.LoadModel1, kit.LoadModel2);
+                }
+            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOffsetShort1, cal.MeasureOffsetShort2, cal.MeasureLoad },
+                PortTermination.Short, PortTermination.OffsetShort1, PortTermination.Load);
+        }
+
+        /// <summary>
+        /// Calibrates ports 1 and 2 with the method: the kit is set, each reflection standard is measured at both ports, then
+        /// the thru; the corrected device reads its own S-parameters.
+        /// </summary>
+        private void CalibrateAndMeasureTheDevice(MTEnum.CalMethod method, Action<RFCalibrator> kit, Func<RFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
+        {
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
             ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = frequency.StartFreq, stop = frequency.StopFreq;
@@ -36,28 +79,26 @@ namespace VallaLio.Tests.Calibration
             frequency.NumPoints = 11;
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps();
-            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.CalMethod = method;
             cal.PortSelection = MTEnum.CalPort.port12;
             cal.CalType = MTEnum.CalType.FullTwoPort;
-            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
-            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port2].Connector.ConnectorInfo);
+            kit(cal);
             try
             {
                 // The same standard on both ports, measured at each.
-                foreach (PortTermination standard in new[] { PortTermination.Open, PortTermination.Short, PortTermination.Load })
+                for (int k = 0; k < standards.Length; k++)
                 {
-                    SimulatedBench.Port2 = standard;
-                    Action<MTEnum.PortNumberEnum> measure = standard == PortTermination.Open ? (Action<MTEnum.PortNumberEnum>)cal.MeasureOpen
-                        : standard == PortTermination.Short ? (Action<MTEnum.PortNumberEnum>)cal.MeasureShort : cal.MeasureLoad;
-                    CalBench.Measure(system.Channel1, cal, standard, measure);
-                    CalBench.Measure(system.Channel1, cal, standard, port => measure(MTEnum.PortNumberEnum.Port2));
+                    Action<MTEnum.PortNumberEnum> measure = steps(cal)[k];
+                    SimulatedBench.Port2 = standards[k];
+                    CalBench.Measure(system.Channel1, cal, standards[k], measure);
+                    CalBench.Measure(system.Channel1, cal, standards[k], port => measure(MTEnum.PortNumberEnum.Port2));
                 }
                 Assert.False(cal.CompleteNeededMeasurement);
                 CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => cal.MeasureTransmission(MTEnum.TransmissionPort.twelve));
-                Assert.True(cal.CompleteNeededMeasurement);
+                Assert.True(cal.CompleteNeededMeasurement, "cal incomplete");
                 cal.CalComplete = true;
                 system.Channel1.CurrentApplication.Commit();
-                Assert.True(cal.CalStatus);
+                Assert.True(cal.CalStatus, "cal off");
 
                 // The device: a 6 dB attenuator on a 10 cm line (velocity 0.7 c) whose ports reflect 0.05 sqrt(f / 10 GHz) turned by the line twice.
                 SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;

@@ -366,18 +366,8 @@ namespace ObneTec.MTEnum
         MeasDevice2Match,
         /// <summary>MeasDevice3Line.</summary>
         MeasDevice3Line,
-        /// <summary>MeasERaw.</summary>
-        MeasERaw,
-        /// <summary>MeasIsoRaw.</summary>
-        MeasIsoRaw,
-        /// <summary>MeasLRaw.</summary>
-        MeasLRaw,
         /// <summary>MeasRRaw.</summary>
         MeasRRaw,
-        /// <summary>MeasSRaw.</summary>
-        MeasSRaw,
-        /// <summary>MeasTRaw.</summary>
-        MeasTRaw,
         /// <summary>MeasXRaw.</summary>
         MeasXRaw,
         /// <summary>MixCalNoData3Port.</summary>
@@ -426,12 +416,6 @@ namespace ObneTec.MTEnum
         ReverseThruSmoothed,
         /// <summary>Short.</summary>
         Short,
-        /// <summary>SHORT_ALT1.</summary>
-        SHORT_ALT1,
-        /// <summary>SHORT_ALT2.</summary>
-        SHORT_ALT2,
-        /// <summary>SHORT_ALT3.</summary>
-        SHORT_ALT3,
         /// <summary>ShortS11A.</summary>
         ShortS11A,
         /// <summary>SlidingLoad1.</summary>
@@ -498,8 +482,6 @@ namespace ObneTec.MTEnum
         ThruRecipThruOnly,
         /// <summary>ThruSmoothed.</summary>
         ThruSmoothed,
-        /// <summary>TRANS.</summary>
-        TRANS,
         /// <summary>TRANS2.</summary>
         TRANS2,
         /// <summary>TRANS3.</summary>
@@ -527,7 +509,25 @@ namespace ObneTec.MTEnum
         /// <summary>Thru, the name the completion bookkeeping reads for the thru a transmission measurement records as Through.</summary>
         Thru = Through,
         /// <summary>Transmission, the name the SOLX completed table keeps the thru under.</summary>
-        Transmission = Through
+        Transmission = Through,
+        /// <summary>SHORT_ALT1, the name the SSST completed table keeps offset short 1 under.</summary>
+        SHORT_ALT1 = OffsetShort1,
+        /// <summary>SHORT_ALT2, the name the SSST completed table keeps offset short 2 under.</summary>
+        SHORT_ALT2 = OffsetShort2,
+        /// <summary>SHORT_ALT3, the name the SSST completed table keeps offset short 3 under.</summary>
+        SHORT_ALT3 = OffsetShort3,
+        /// <summary>TRANS, the name the SSST completed table keeps the thru under.</summary>
+        TRANS = Through,
+        /// <summary>MeasSRaw, the name the SSLT completed table keeps offset short 1 under.</summary>
+        MeasSRaw = OffsetShort1,
+        /// <summary>MeasERaw, the name the SSLT completed table keeps offset short 2 under.</summary>
+        MeasERaw = OffsetShort2,
+        /// <summary>MeasLRaw, the name the SSLT completed table keeps the load under.</summary>
+        MeasLRaw = Load,
+        /// <summary>MeasTRaw, the name the SSLT completed table keeps the thru under.</summary>
+        MeasTRaw = Through,
+        /// <summary>MeasIsoRaw, the name the SSLT completed table keeps the isolation under.</summary>
+        MeasIsoRaw = Isolation
     }
 
     /// <summary>The cal method values.</summary>

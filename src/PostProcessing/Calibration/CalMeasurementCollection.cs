@@ -68,6 +68,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         case MTEnum.CalMeasurementType.UnknownThru3Port:
         case MTEnum.CalMeasurementType.Open:
         case MTEnum.CalMeasurementType.Short:
+        case MTEnum.CalMeasurementType.OffsetShort1:
+        case MTEnum.CalMeasurementType.OffsetShort2:
+        case MTEnum.CalMeasurementType.OffsetShort3:
         case MTEnum.CalMeasurementType.Load:
         case MTEnum.CalMeasurementType.SlidingLoad1:
         case MTEnum.CalMeasurementType.SlidingLoad2:
