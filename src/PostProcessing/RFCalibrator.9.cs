@@ -477,7 +477,7 @@ namespace VallaLio.Impl.PostProcessing {
                         retResult = CalFilesErrorEnum.MergeFirstFileNotExist;
                     }
                     if (!SerializerDeserializerFilesHandler.CheckFileExist(secondFilePathName)) {
-                        retResult = CalFilesErrorEnum.MergeFirstFileNotExist;
+                        retResult = CalFilesErrorEnum.FILE_NONEXIST;
                     }
                     // Both existence checks run before anything is unzipped, so a missing input
                     // leaves the result non-NoError and the merge step is skipped entirely.

@@ -121,10 +121,34 @@ namespace Rendalor.Calibration
 
         #region Cal merging, adapter removal, hybrid cal
 
-        /// <summary>Not computed by this stand-in (cal merge): copies the first collection into the result.</summary>
+        /// <summary>Merges two cals' bands: the result holds the points of both in frequency order, the first's where both have a frequency.</summary>
         public void MergeCal(object first, object second, object result)
         {
-            CopyCoefficients(first, result);
+            SortedDictionary<double, KeyValuePair<IList, int>> points = new SortedDictionary<double, KeyValuePair<IList, int>>();
+            foreach (object cal in new[] { first, second })
+            {
+                List<double> f = CalObjects.Get(cal, "FrequencyList") as List<double>;
+                for (int i = 0; f != null && i < f.Count; i++)
+                {
+                    if (!points.ContainsKey(f[i]))
+                    {
+                        points[f[i]] = new KeyValuePair<IList, int>(CalObjects.Get(cal, "Coefficients") as IList, i);
+                    }
+                }
+            }
+            result.GetType().GetMethod("Resize").Invoke(result, new object[] { points.Count });
+            List<double> freq = CalObjects.Get(result, "FrequencyList") as List<double>;
+            IList terms = CalObjects.Get(result, "Coefficients") as IList;
+            int n = 0;
+            foreach (KeyValuePair<double, KeyValuePair<IList, int>> point in points)
+            {
+                freq[n] = point.Key;
+                for (int k = 0; k < Math.Min(terms.Count, point.Value.Key.Count); k++)
+                {
+                    CalObjects.Buffer(terms[k])[n] = CalObjects.Buffer(point.Value.Key[k])[point.Value.Value];
+                }
+                n++;
+            }
         }
 
         /// <summary>Not computed by this stand-in (adapter removal): copies the first port's terms into the result.</summary>

@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using VallaLio.Impl;
+using MTEnum = ObneTec.MTEnum;
 using AC_Ham;
 using VallaLio.Impl.PostProcessing;
 using Xunit;
@@ -35,6 +41,61 @@ namespace VallaLio.Tests.Calibration
                 cal.CalStatus = false;
                 system.Channel1.CurrentApplication.Commit();
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CalMergeJoinsTheBandsOfTwoCalsAndCorrectsThemBoth()
+        {
+            Channel channel = (Channel)system.Channel1;
+            RFCalibrator cal = (RFCalibrator)channel.TransmisionReflection.RFCalibrator;
+            ObneTec.Sweep.IFrequencySweep frequency = channel.TransmisionReflection.LinearFrequencySweep.Frequency;
+            double start = frequency.StartFreq, stop = frequency.StopFreq;
+            int points = frequency.NumPoints;
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-merge-low.zip"), Path.Combine(Path.GetTempPath(), "tcal-merge-high.zip") };
+            // 1 kHz: the merge sets the saved bandwidth back through its range check.
+            channel.CurrentApplication.IFBWVal = 1000.0;
+            try
+            {
+                List<double> bands = new List<double>();
+                // A port 1 cal of each band, saved with its setup.
+                for (int k = 0; k < 2; k++)
+                {
+                    // A cal that is on keeps the sweep inside its band.
+                    cal.CalStatus = false;
+                    frequency.StopFreq = 1.2e9 + k * 0.3e9;
+                    frequency.StartFreq = 1e9 + k * 0.3e9;
+                    frequency.NumPoints = 5;
+                    channel.CurrentApplication.Commit();
+                    system.WaitForSweeps(1);
+                    CalBench.CalibratePort1(channel, cal);
+                    channel.SaveChannelSetupAndCal(files[k]);
+                    bands.AddRange(cal.CoefficientsCollection.FrequencyList);
+                }
+                cal.CalStatus = false;
+                channel.CurrentApplication.Commit();
+                Assert.Equal(MTEnum.CalFilesErrorEnum.FILE_NONEXIST, cal.PerformCalMerge(files[0], files[0] + ".none"));
+
+                Assert.Equal(MTEnum.CalFilesErrorEnum.NoError, cal.PerformCalMerge(files[0], files[1]));
+
+                Assert.True(cal.CalStatus, "merged cal not on");
+                Assert.Equal(bands, cal.CoefficientsCollection.FrequencyList);
+                SimulatedBench.Port1 = PortTermination.Short;
+                system.WaitForSweeps();
+                List<FloatComplex> corrected = ((Trace)channel.CurrentApplication.TraceCollection[0]).InOutData;
+                Assert.Equal(10, corrected.Count);
+                Assert.All(corrected, s11 => Assert.Equal(-1.0, s11.Real, 3));
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.CalStatus = false;
+                channel.CurrentApplication.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
+                frequency.NumPoints = points;
+                frequency.StartFreq = start;
+                frequency.StopFreq = stop;
+                channel.CurrentApplication.Commit();
+                Array.ForEach(files, File.Delete);
             }
         }
     }

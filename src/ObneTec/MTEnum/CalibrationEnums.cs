@@ -256,14 +256,10 @@ namespace ObneTec.MTEnum
         INCONSISTENT,
         /// <summary>MergeFirstFileNotExist.</summary>
         MergeFirstFileNotExist,
-        /// <summary>NO_ERROR.</summary>
-        NO_ERROR,
         /// <summary>NO_OF_PTS_MISSMATCH.</summary>
         NO_OF_PTS_MISSMATCH,
         /// <summary>NoError.</summary>
         NoError,
-        /// <summary>PASS.</summary>
-        PASS,
         /// <summary>POINTS_LESS_THAN_TWO.</summary>
         POINTS_LESS_THAN_TWO,
         /// <summary>POINTS_MORE_THAN_MAX.</summary>
@@ -273,7 +269,11 @@ namespace ObneTec.MTEnum
         /// <summary>RECEIVING_MODE_MISMATCH.</summary>
         RECEIVING_MODE_MISMATCH,
         /// <summary>WrongState.</summary>
-        WrongState
+        WrongState,
+        /// <summary>NO_ERROR, the name adapter removal reports success under.</summary>
+        NO_ERROR = NoError,
+        /// <summary>PASS, the name the cal merge reports success under.</summary>
+        PASS = NoError
     }
 
     /// <summary>The cal kit color values.</summary>

@@ -56,8 +56,6 @@ namespace ObneTec.MTEnum
         Normal,
         /// <summary>NormalPower.</summary>
         NormalPower,
-        /// <summary>NormalTestSetConfig.</summary>
-        NormalTestSetConfig,
         /// <summary>Offset.</summary>
         Offset,
         /// <summary>OneTestPort.</summary>
@@ -68,8 +66,6 @@ namespace ObneTec.MTEnum
         Power,
         /// <summary>RecevierDeltaToA.</summary>
         RecevierDeltaToA,
-        /// <summary>S2PConfig.</summary>
-        S2PConfig,
         /// <summary>S_IMD.</summary>
         S_IMD,
         /// <summary>S_MIXER.</summary>
@@ -85,7 +81,11 @@ namespace ObneTec.MTEnum
         /// <summary>VNA_Multiple_Src.</summary>
         VNA_Multiple_Src,
         /// <summary>TransmissionOnly, the configuration troubleshooting switches to (the standard one, the only one allowed there).</summary>
-        TransmissionOnly = STANDARD
+        TransmissionOnly = STANDARD,
+        /// <summary>NormalTestSetConfig, the name the cal merge reads for the configuration an application starts in.</summary>
+        NormalTestSetConfig = STANDARD,
+        /// <summary>S2PConfig, the receiver configuration a cal records on the models (ThreePortModel, FivePortModel): the one an application starts in.</summary>
+        S2PConfig = STANDARD
     }
 
     /// <summary>The application values.</summary>
