@@ -151,16 +151,25 @@ namespace Rendalor.Calibration
             }
         }
 
-        /// <summary>Not computed by this stand-in (adapter removal): copies the first port's terms into the result.</summary>
+        /// <summary>
+        /// Not computed by this stand-in (adapter removal; the adapter is not modelled): the result takes the forward terms
+        /// (port 1 and the path from it, OC1-OC6) of the first cal and the reverse terms (OC7-OC12) of the second.
+        /// </summary>
         public void AdapterRemoval_Manual(object first, object second, object result, double electricalLength)
         {
             CopyCoefficients(first, result);
+            IList b = CalObjects.Get(second, "Coefficients") as IList;
+            IList r = CalObjects.Get(result, "Coefficients") as IList;
+            for (int k = 6; b != null && r != null && k < Math.Min(12, Math.Min(b.Count, r.Count)); k++)
+            {
+                CalObjects.Write(CalObjects.Buffer(r[k]), CalObjects.ToArray(CalObjects.Buffer(b[k])));
+            }
         }
 
-        /// <summary>Not computed by this stand-in (adapter removal): copies the first port's terms into the result.</summary>
+        /// <summary>Not computed by this stand-in (adapter removal): as the overload without a port.</summary>
         public void AdapterRemoval_Manual(object first, object second, object result, double electricalLength, Enum port)
         {
-            CopyCoefficients(first, result);
+            AdapterRemoval_Manual(first, second, result, electricalLength);
         }
 
         /// <summary>Not computed by this stand-in (AutoCal adapter removal): copies the first cal's terms into the result.</summary>

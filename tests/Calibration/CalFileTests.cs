@@ -53,8 +53,6 @@ namespace VallaLio.Tests.Calibration
             double start = frequency.StartFreq, stop = frequency.StopFreq;
             int points = frequency.NumPoints;
             string[] files = { Path.Combine(Path.GetTempPath(), "tcal-merge-low.zip"), Path.Combine(Path.GetTempPath(), "tcal-merge-high.zip") };
-            // 1 kHz: the merge sets the saved bandwidth back through its range check.
-            channel.CurrentApplication.IFBWVal = 1000.0;
             try
             {
                 List<double> bands = new List<double>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Numerics;
 using AC_Ham;
 using CenterSpace.NMath.Core;
@@ -16,23 +17,39 @@ namespace VallaLio.Tests.Calibration
     /// <summary>
     /// Full two-port (SOLT) calibration of channel 1 on the simulated Krakatoa instrument, which measures both directions.
     /// </summary>
-    public class TwoPortCalTests : IClassFixture<KrakatoaSystem>
+    public class TwoPortCalTests : IClassFixture<KrakatoaSystem>, IDisposable
     {
         private readonly KrakatoaSystem system;
+        private readonly double start, stop;
+        private readonly int points;
 
         public TwoPortCalTests(KrakatoaSystem system)
         {
             this.system = system;
+            start = Frequency.StartFreq;
+            stop = Frequency.StopFreq;
+            points = Frequency.NumPoints;
+        }
+
+        private ObneTec.Sweep.IFrequencySweep Frequency
+        {
+            get { return system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency; }
+        }
+
+        /// <summary>Gives the fixture back the device, the sweep it had and its cal off.</summary>
+        public void Dispose()
+        {
+            SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
+            system.Channel1.TransmisionReflection.RFCalibrator.CalStatus = false;
+            Frequency.NumPoints = points;
+            Frequency.ConfigureStartStopFreq(start, stop);
+            system.Channel1.CurrentApplication.Commit();
         }
 
         [Fact]
         public void FullTwoPortCalCorrectsTheDeviceToItsAttenuatorOnALine()
         {
-            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLT, cal =>
-            {
-                CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
-                CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port2].Connector.ConnectorInfo);
-            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
                 PortTermination.Open, PortTermination.Short, PortTermination.Load);
         }
 
@@ -56,7 +73,7 @@ namespace VallaLio.Tests.Calibration
             {
                 foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
                 {
-                    ISSLTRefModel kit = ((VallaLio.Impl.PostProcessing.Calibration.RFCalSSLT)cal.SSLTParams).PortConnectors[port].Connector.ConnectorInfo;
+                    ISSLTRefModel kit = cal.SSLTParams.PortConnectors[port].Connector.ConnectorInfo;
                     CalBench.UseBenchShorts(kit, 2);
                     CalBench.UseIdealLoads(kit.LoadModel1, kit.LoadModel2);
                 }
@@ -64,84 +81,124 @@ namespace VallaLio.Tests.Calibration
                 PortTermination.Short, PortTermination.OffsetShort1, PortTermination.Load);
         }
 
-        /// <summary>
-        /// Calibrates ports 1 and 2 with the method: the kit is set, each reflection standard is measured at both ports, then
-        /// the thru; the corrected device reads its own S-parameters.
-        /// </summary>
-        private void CalibrateAndMeasureTheDevice(MTEnum.CalMethod method, Action<RFCalibrator> kit, Func<RFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
+        [Fact]
+        public void AdapterRemovalJoinsTwoFullCalsIntoOneThatCorrectsTheDevice()
         {
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
-            ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
-            double start = frequency.StartFreq, stop = frequency.StopFreq;
-            int points = frequency.NumPoints;
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-adapter-x.zip"), Path.Combine(Path.GetTempPath(), "tcal-adapter-y.zip") };
+            try
+            {
+                foreach (string file in files)
+                {
+                    Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
+                        PortTermination.Open, PortTermination.Short, PortTermination.Load);
+                    ((Channel)system.Channel1).SaveChannelSetupAndCal(file);
+                }
+                // The channel's own cal is then one whose kit misstates the loads: the right one must come from the removal.
+                Calibrate(MTEnum.CalMethod.SOLT, cal2 =>
+                {
+                    UseIdealKits(cal2);
+                    cal2.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo.LoadModel1.Resistance = 60;
+                    cal2.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo.LoadModel2.Resistance = 60;
+                }, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
+                    PortTermination.Open, PortTermination.Short, PortTermination.Load);
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+
+                Assert.Equal(MTEnum.CalFilesErrorEnum.NoError, cal.PerformManualAdapterRemoval(files[0], files[1], 0, MTEnum.TransmissionPort.twelve).ErrorCode);
+
+                Assert.True(cal.CalStatus, "cal off");
+                AssertTheDeviceIsCorrected();
+            }
+            finally
+            {
+                Array.ForEach(files, File.Delete);
+            }
+        }
+
+        private static void UseIdealKits(RFCalibrator cal)
+        {
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
+            CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port2].Connector.ConnectorInfo);
+        }
+
+        /// <summary>Calibrates ports 1 and 2 with the method (see <see cref="Calibrate"/>); the corrected device reads its own S-parameters.</summary>
+        private void CalibrateAndMeasureTheDevice(MTEnum.CalMethod method, Action<RFCalibrator> kit, Func<RFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
+        {
+            Calibrate(method, kit, steps, standards);
+            AssertTheDeviceIsCorrected();
+        }
+
+        /// <summary>
+        /// Calibrates ports 1 and 2 with the method on 11 points from 1 to 2 GHz: the kit is set, each reflection standard is
+        /// measured at both ports, then the thru.
+        /// </summary>
+        private void Calibrate(MTEnum.CalMethod method, Action<RFCalibrator> kit, Func<RFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
+        {
+            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
             // Few points keep the cal short.
-            frequency.ConfigureStartStopFreq(1e9, 2e9);
-            frequency.NumPoints = 11;
+            Frequency.ConfigureStartStopFreq(1e9, 2e9);
+            Frequency.NumPoints = 11;
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps();
             cal.CalMethod = method;
             cal.PortSelection = MTEnum.CalPort.port12;
             cal.CalType = MTEnum.CalType.FullTwoPort;
             kit(cal);
-            try
+            // The same standard on both ports, measured at each.
+            for (int k = 0; k < standards.Length; k++)
             {
-                // The same standard on both ports, measured at each.
-                for (int k = 0; k < standards.Length; k++)
-                {
-                    Action<MTEnum.PortNumberEnum> measure = steps(cal)[k];
-                    SimulatedBench.Port2 = standards[k];
-                    CalBench.Measure(system.Channel1, cal, standards[k], measure);
-                    CalBench.Measure(system.Channel1, cal, standards[k], port => measure(MTEnum.PortNumberEnum.Port2));
-                }
-                Assert.False(cal.CompleteNeededMeasurement);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => cal.MeasureTransmission(MTEnum.TransmissionPort.twelve));
-                Assert.True(cal.CompleteNeededMeasurement, "cal incomplete");
-                cal.CalComplete = true;
-                system.Channel1.CurrentApplication.Commit();
-                Assert.True(cal.CalStatus, "cal off");
+                Action<MTEnum.PortNumberEnum> measure = steps(cal)[k];
+                SimulatedBench.Port2 = standards[k];
+                CalBench.Measure(system.Channel1, cal, standards[k], measure);
+                CalBench.Measure(system.Channel1, cal, standards[k], port => measure(MTEnum.PortNumberEnum.Port2));
+            }
+            Assert.False(cal.CompleteNeededMeasurement);
+            CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => cal.MeasureTransmission(MTEnum.TransmissionPort.twelve));
+            Assert.True(cal.CompleteNeededMeasurement, "cal incomplete");
+            cal.CalComplete = true;
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(cal.CalStatus, "cal off");
+        }
 
-                // The device: a 6 dB attenuator on a 10 cm line (velocity 0.7 c) whose ports reflect 0.05 sqrt(f / 10 GHz) turned by the line twice.
-                SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
-                // Once the sweeps that follow the cal's commit have settled, each end of sweep comes after the sweep's second
-                // direction, the one port 2 drives.
-                system.WaitForSweeps();
-                IPostProcessingParam param = system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam;
-                List<MTEnum.PortNumberEnum> ends = new List<MTEnum.PortNumberEnum>();
-                EventHandler end = (sender, e) => ends.Add(param.CurrentDrivingPort);
-                param.FinalDataEndSweepEvent += end;
-                system.WaitForSweeps();
-                system.WaitForSweeps();
-                param.FinalDataEndSweepEvent -= end;
-                List<FloatComplex>[] s = new List<FloatComplex>[4];
-                // Read between two passes of the processing: each pass writes the raw values into the traces before the calibrator corrects them.
-                lock (param.SynchObject)
+        /// <summary>
+        /// Connects the device, a 6 dB attenuator on a 10 cm line (velocity 0.7 c) whose ports reflect 0.05 sqrt(f / 10 GHz)
+        /// turned by the line twice, and checks that the corrected S-parameters of the 11 points from 1 to 2 GHz are its own.
+        /// </summary>
+        private void AssertTheDeviceIsCorrected()
+        {
+            SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
+            // Once the sweeps that follow the cal's commit have settled, each end of sweep comes after the sweep's second
+            // direction, the one port 2 drives.
+            system.WaitForSweeps();
+            IPostProcessingParam param = system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam;
+            List<MTEnum.PortNumberEnum> ends = new List<MTEnum.PortNumberEnum>();
+            EventHandler end = (sender, e) => ends.Add(param.CurrentDrivingPort);
+            param.FinalDataEndSweepEvent += end;
+            system.WaitForSweeps();
+            system.WaitForSweeps();
+            param.FinalDataEndSweepEvent -= end;
+            List<FloatComplex>[] s = new List<FloatComplex>[4];
+            // Read between two passes of the processing: each pass writes the raw values into the traces before the calibrator corrects them.
+            lock (param.SynchObject)
+            {
+                Assert.All(ends, port => Assert.Equal(MTEnum.PortNumberEnum.Port2, port));
+                for (int k = 0; k < 4; k++)
                 {
-                    Assert.All(ends, port => Assert.Equal(MTEnum.PortNumberEnum.Port2, port));
-                    for (int k = 0; k < 4; k++)
-                    {
-                        s[k] = new List<FloatComplex>(((Trace)system.Channel1.CurrentApplication.TraceCollection[k]).InOutData);
-                    }
-                }
-                for (int i = 0; i < 11; i++)
-                {
-                    double f = 1e9 + i * 1e8, phase = -2 * Math.PI * f * 0.1 / 3e8 / 0.7;
-                    Complex[] expected = { Complex.FromPolarCoordinates(0.05 * Math.Sqrt(f / 1e10), 2 * phase), Complex.FromPolarCoordinates(0.5, phase) };
-                    // Traces 1 to 4 show S11, S12, S21 and S22.
-                    for (int k = 0; k < 4; k++)
-                    {
-                        Complex e = k == 0 || k == 3 ? expected[0] : expected[1];
-                        Assert.Equal(e.Real, s[k][i].Real, 2e-3);
-                        Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
-                    }
+                    s[k] = new List<FloatComplex>(((Trace)system.Channel1.CurrentApplication.TraceCollection[k]).InOutData);
                 }
             }
-            finally
+            for (int i = 0; i < 11; i++)
             {
-                SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
-                cal.CalStatus = false;
-                frequency.NumPoints = points;
-                frequency.ConfigureStartStopFreq(start, stop);
-                system.Channel1.CurrentApplication.Commit();
+                double f = 1e9 + i * 1e8, phase = -2 * Math.PI * f * 0.1 / 3e8 / 0.7;
+                Complex[] expected = { Complex.FromPolarCoordinates(0.05 * Math.Sqrt(f / 1e10), 2 * phase), Complex.FromPolarCoordinates(0.5, phase) };
+                // Traces 1 to 4 show S11, S12, S21 and S22.
+                for (int k = 0; k < 4; k++)
+                {
+                    Complex e = k == 0 || k == 3 ? expected[0] : expected[1];
+                    Assert.Equal(e.Real, s[k][i].Real, 2e-3);
+                    Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
+                }
             }
         }
     }

@@ -1208,8 +1208,6 @@ namespace ObneTec.MTEnum
         AutoCal,
         /// <summary>AXXX.</summary>
         AXXX,
-        /// <summary>CALIBRATION.</summary>
-        CALIBRATION,
         /// <summary>CalKitEdit.</summary>
         CalKitEdit,
         /// <summary>CALTYPE_T_NOCAL.</summary>
@@ -1264,8 +1262,6 @@ namespace ObneTec.MTEnum
         ECal,
         /// <summary>EmbeddingDeEmbedding.</summary>
         EmbeddingDeEmbedding,
-        /// <summary>eTwelveTerm.</summary>
-        eTwelveTerm,
         /// <summary>FOUR_PORT.</summary>
         FOUR_PORT,
         /// <summary>FOURPORT.</summary>
@@ -1733,7 +1729,11 @@ namespace ObneTec.MTEnum
         /// <summary>FourPortOT, the completeness-check name of the full two-port type (every cal port and the thru).</summary>
         FourPortOT = FullTwoPort,
         /// <summary>TwoPortT, the completeness-check name of the thru response type (judged on the thru only).</summary>
-        TwoPortT = Response
+        TwoPortT = Response,
+        /// <summary>CALIBRATION, the full two-port cal adapter removal takes as input.</summary>
+        CALIBRATION = FullTwoPort,
+        /// <summary>eTwelveTerm, the full two-port (12-term) cal as adapter removal and the 2-port reflection check name it.</summary>
+        eTwelveTerm = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>

@@ -337,10 +337,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 ((RFCalCoefficientCollection)CommonRFStructures.ChannelComponents.RFCalNonInterpolativeCoefficientsTable).CreateCoefficientTable(
                     CommonRFStructures.GetMaxErrorTermsNeeded(), firstPort.NumPoints);
                 CommonRFStructures.CalType = CalType.CALIBRATION;
-                // Output table is sized like the shared coefficient table: the maximum error terms
-                // needed by the first file's point count.
-                IRFCalCoefficientCollection outputCollection = new RFCalCoefficientCollection(CommonRFStructures.ChanNum);
-                ((RFCalCoefficientCollection)outputCollection).CreateCoefficientTable(CommonRFStructures.GetMaxErrorTermsNeeded(), firstPort.NumPoints);
+                // The result goes to the channel's own coefficient table, sized just above for the
+                // maximum error terms and the first file's point count.
+                IRFCalCoefficientCollection outputCollection = CommonRFStructures.ChannelComponents.RFCalNonInterpolativeCoefficientsTable;
                 if (setSelectedPort)
                 {
                     CommonRFStructures.BaseCal.AdapterRemoval_Manual(firstPort, secondPort, outputCollection, electricalLength,
