@@ -311,6 +311,8 @@ namespace VallaLio.Impl
 
 		public void StartTrigger()
 		{
+			SysCtrl.ActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.SendTriggerSweep);
+			SysCtrl.ActionClass.SettingChanges();
 		}
 
 		public event EventHandler<OneParamEventArg<TriggerMode>> TriggerModeChangeEvent;

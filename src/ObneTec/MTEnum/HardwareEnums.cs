@@ -592,8 +592,8 @@ namespace ObneTec.MTEnum
         NIVNAInt,
         /// <summary>NoModelSet.</summary>
         NoModelSet,
-        /// <summary>None.</summary>
-        None,
+        /// <summary>The Krakatoa hardware under another name (the sweep hold stops and restarts its sweep).</summary>
+        None = Krakatoa,
         /// <summary>NONE.</summary>
         NONE,
         /// <summary>none.</summary>

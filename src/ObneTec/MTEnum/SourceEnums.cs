@@ -518,18 +518,18 @@ namespace ObneTec.MTEnum
         Output2,
         /// <summary>Output3.</summary>
         Output3,
-        /// <summary>Trigger_0.</summary>
-        Trigger_0,
-        /// <summary>Trigger_1.</summary>
-        Trigger_1,
-        /// <summary>Trigger_2.</summary>
-        Trigger_2,
-        /// <summary>Trigger_3.</summary>
-        Trigger_3,
-        /// <summary>Trigger_4.</summary>
-        Trigger_4,
-        /// <summary>Trigger_5.</summary>
-        Trigger_5
+        /// <summary>Trigger_0: the assignment BackPlaneTrigger0 under the name the system measurement setup reads.</summary>
+        Trigger_0 = BackPlaneTrigger0,
+        /// <summary>Trigger_1: the assignment BackPlaneTrigger1 under the name the system measurement setup reads.</summary>
+        Trigger_1 = BackPlaneTrigger1,
+        /// <summary>Trigger_2: the assignment Output0 under the name the system measurement setup reads.</summary>
+        Trigger_2 = Output0,
+        /// <summary>Trigger_3: the assignment Output1 under the name the system measurement setup reads.</summary>
+        Trigger_3 = Output1,
+        /// <summary>Trigger_4: the assignment Output2 under the name the system measurement setup reads.</summary>
+        Trigger_4 = Output2,
+        /// <summary>Trigger_5: the assignment Output3 under the name the system measurement setup reads.</summary>
+        Trigger_5 = Output3
     }
 
     /// <summary>The vcxotable src init values.</summary>
