@@ -99,9 +99,10 @@ namespace VallaLio.Impl
             switch (LimitTestDataType)
             {
                 case LimitTestDataTypeEnum.Power:
-                    IPowerSweepPortPower psPort = GetAppropriatePowerSweepPort;
+                    PowerSweepPortPower psPort = (PowerSweepPortPower)GetAppropriatePowerSweepPort;
                     indexes = psPort.PowerIndexList;
-                    axisValues = ((PowerSweepPortPower)psPort).EffPowerList.ConvertAll<double>(HelperFunctions.FloatToDouble);
+                    // Until the channel's pass builds the power list there are no power points; that pass updates the limits.
+                    axisValues = psPort.UpdatePowerList ? new List<double>() : psPort.EffPowerList.ConvertAll<double>(HelperFunctions.FloatToDouble);
                     break;
                 case LimitTestDataTypeEnum.Time:
                     indexes = channelComponent.FrequencyIndexes;

@@ -18,7 +18,7 @@ namespace VallaLio.Tests
         private readonly string key;
         private readonly MTEnum.RENROTIXModel previousModel;
 
-        protected StartedSystem(MTEnum.RENROTIXModel model, string key)
+        protected StartedSystem(MTEnum.RENROTIXModel model, string key, Action<ISystemControl> atStart = null)
         {
             this.key = key;
             Factory = RootFactory.Instance.GetFactory("1.0");
@@ -26,6 +26,8 @@ namespace VallaLio.Tests
             Factory.RENROTIXModel = model;
             System = Factory.GetSystemControl(key);
             System.StartSystem();
+            // What the caller sets right after the start, before channel 1's first pass.
+            atStart?.Invoke(System);
             System.InitializationPhase = false;
             Channel1.CurrentApplication.Commit();
             // The power-up self-test the start begins holds back every other system action until it is sent, and its final

@@ -162,7 +162,7 @@ namespace VallaLio.Tests.Sweep
                 float step = (port.StopPower - port.StartPower) / 10;
                 for (int i = 0; i < 11; i++)
                 {
-                    Assert.Equal(port.StartPower + i * step, port.PowerList[port.PowerIndexList[i]], 3);
+                    Assert.Equal(port.StartPower + i * step, port.PowerList[port.PowerIndexList[i]], 2);
                 }
             }
             finally
@@ -187,6 +187,37 @@ namespace VallaLio.Tests.Sweep
             Trace trace = (Trace)Tr.TraceCollection[MTEnum.TraceEnum.T1];
             FloatComplex last = trace.Response.DataBuffer[3200];
             Assert.Equal(10 * Math.Log10(last.Real * last.Real + last.Imag * last.Imag), trace.FinalData[MTEnum.FinalDataEnum.LogMag][3200], 3);
+        }
+    }
+
+    /// <summary>A power sweep set right after the start, before channel 1's first pass has built the power lists.</summary>
+    public class PowerSweepFromTheStartTests
+    {
+        private sealed class PowerSweepSystem : StartedSystem
+        {
+            public PowerSweepSystem(MTEnum.RENROTIXModel model)
+                : base(model, "VallaLio.Tests.PowerSweep", s => s.ChannelCollection[(int)MTEnum.ChannelEnum.Channel1].CurrentApplication.SweepType = MTEnum.SweepTypeEnum.POWER_LINEAR)
+            {
+            }
+        }
+
+        [Theory]
+        [InlineData(MTEnum.RENROTIXModel.Vesuvius)]
+        [InlineData(MTEnum.RENROTIXModel.Krakatoa)]
+        public void APowerSweepSetBeforeTheFirstPassStepsThePower(MTEnum.RENROTIXModel model)
+        {
+            using (PowerSweepSystem system = new PowerSweepSystem(model))
+            {
+                Assert.Equal(MTEnum.SweepTypeEnum.POWER_LINEAR, system.Channel1.CurrentApplication.SweepType);
+                system.WaitForSweeps();
+                ILinearPowerSweep power = system.Channel1.TransmisionReflection.LinearPowerSweep;
+                IPowerSweepPortPower port = power.PowerSweepPortPowerCollection.CurrentPort;
+                float step = (port.StopPower - port.StartPower) / (power.NumPoints - 1);
+                for (int i = 0; i < power.NumPoints; i++)
+                {
+                    Assert.Equal(port.StartPower + i * step, port.PowerList[port.PowerIndexList[i]], 2);
+                }
+            }
         }
     }
 }

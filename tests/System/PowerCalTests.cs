@@ -78,8 +78,6 @@ namespace VallaLio.Tests.SystemJobs
             MTEnum.SweepTypeEnum sweepType = app.SweepType;
             float start = port.StartPower, stop = port.StopPower, target = cal.TargetStartPower;
             bool calOn = port.IsLinearCalOn;
-            // The power lists are built by the channel's first pass after the start; a sweep type set before it is refused.
-            system.WaitForSweeps();
             // The steps stay within what the cal accepts from the meter (-5 dBm to 30 dBm).
             app.SweepType = MTEnum.SweepTypeEnum.Power_sweep;
             port.StartPower = 0;
