@@ -348,8 +348,9 @@ namespace VallaLio.Impl
             }
         }
         /// <summary>
-        /// Maps an SnP term to the S-parameter table key used to fetch its data buffer. Any value
-        /// not listed falls back to S21.
+        /// Maps an SnP term to the S-parameter table key used to fetch its data buffer: the two-port
+        /// terms are the post-processed tables of the S11, S12, S21 and S22 traces. Any value not
+        /// listed falls back to S21.
         /// </summary>
         private MTEnum.SparamTableEnum GetAppropriatePostProcessParam(MTEnum.SparamSXPEnum val)
         {
@@ -357,10 +358,10 @@ namespace VallaLio.Impl
             switch (val)
             {
                 case MTEnum.SparamSXPEnum.Device11_Term1_1:
-                    paramType = MTEnum.SparamTableEnum.S11;
+                    paramType = MTEnum.SparamTableEnum.Table_8;
                     break;
                 case MTEnum.SparamSXPEnum.Device21_Term1_2:
-                    paramType = MTEnum.SparamTableEnum.S21;
+                    paramType = MTEnum.SparamTableEnum.Table_10;
                     break;
                 case MTEnum.SparamSXPEnum.Device21_Term1_3:
                     paramType = MTEnum.SparamTableEnum.S31;
@@ -369,10 +370,10 @@ namespace VallaLio.Impl
                     paramType = MTEnum.SparamTableEnum.S41;
                     break;
                 case MTEnum.SparamSXPEnum.Device12_Term2_1:
-                    paramType = MTEnum.SparamTableEnum.S12;
+                    paramType = MTEnum.SparamTableEnum.Table_9;
                     break;
                 case MTEnum.SparamSXPEnum.Device22_Term2_2:
-                    paramType = MTEnum.SparamTableEnum.S22;
+                    paramType = MTEnum.SparamTableEnum.Table_11;
                     break;
                 case MTEnum.SparamSXPEnum.Device21_Term2_3:
                     paramType = MTEnum.SparamTableEnum.S32;

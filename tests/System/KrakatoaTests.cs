@@ -9,6 +9,7 @@ using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl;
 using VallaLio.Impl.PostProcessing;
+using VallaLio.Impl.PostProcessing.Calibration;
 using VallaLio.Tests.Calibration;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -130,6 +131,55 @@ namespace VallaLio.Tests.SystemJobs
                 hold.ContinueChannel();
                 app.Commit();
                 system.WaitForSweeps();
+            }
+        }
+
+        [Fact]
+        public void TouchstoneTwoPortFileHoldsTheFourMeasuredParameters()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kr-" + Guid.NewGuid().ToString("N") + ".s2p");
+            ITraceCollection traces = system.Channel1.CurrentApplication.TraceCollection;
+            // Traces 1 to 4 show S11, S12, S21 and S22.
+            MTEnum.ResponseEnum[] shown = { MTEnum.ResponseEnum.S11, MTEnum.ResponseEnum.S12, MTEnum.ResponseEnum.S21, MTEnum.ResponseEnum.S22 };
+            traces.NumberOfDisplayTrace = 4;
+            for (int k = 0; k < 4; k++)
+            {
+                traces[k].SetResponse(shown[k]);
+            }
+            List<FloatComplex>[] s = new List<FloatComplex>[4];
+            try
+            {
+                Sweep(1e9, 2e9, 11);
+                lock (system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam.SynchObject)
+                {
+                    ((ApplicationBase)system.Channel1.CurrentApplication).SaveSXPFile(path, MTEnum.SXPFileType.S2P);
+                    for (int k = 0; k < 4; k++)
+                    {
+                        s[k] = new List<FloatComplex>(((Trace)traces[k]).InOutData);
+                    }
+                }
+                MTS2PData read = new MTS2PData(path);
+                Assert.Equal(11, read.NumPoints);
+                List<FloatComplex>[] columns = { read.S11, read.S12, read.S21, read.S22 };
+                for (int k = 0; k < 4; k++)
+                {
+                    for (int i = 0; i < 11; i++)
+                    {
+                        Assert.Equal(s[k][i].Real, columns[k][i].Real, 4);
+                        Assert.Equal(s[k][i].Imag, columns[k][i].Imag, 4);
+                    }
+                }
+                // The device between the ports: about 0.5 transmission.
+                Assert.InRange(Math.Sqrt(read.S21[0].Real * read.S21[0].Real + read.S21[0].Imag * read.S21[0].Imag), 0.4, 0.6);
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+                traces.NumberOfDisplayTrace = 1;
+                for (int k = 1; k < 4; k++)
+                {
+                    traces[k].SetResponse(MTEnum.ResponseEnum.S11);
+                }
             }
         }
 

@@ -1400,8 +1400,6 @@ namespace ObneTec.MTEnum
     /// <summary>The sxpfile type values.</summary>
     public enum SXPFileType
     {
-        /// <summary>FourPort.</summary>
-        FourPort,
         /// <summary>S1P.</summary>
         S1P,
         /// <summary>S2P.</summary>
@@ -1410,12 +1408,14 @@ namespace ObneTec.MTEnum
         S3P,
         /// <summary>S4P.</summary>
         S4P,
-        /// <summary>SinglePort.</summary>
-        SinglePort,
-        /// <summary>ThreePort.</summary>
-        ThreePort,
-        /// <summary>TwoPort.</summary>
-        TwoPort
+        /// <summary>FourPort: S4P under the name the save reads.</summary>
+        FourPort = S4P,
+        /// <summary>SinglePort: S1P under the name the save reads.</summary>
+        SinglePort = S1P,
+        /// <summary>ThreePort: S3P under the name the save reads.</summary>
+        ThreePort = S3P,
+        /// <summary>TwoPort: S2P under the name the save reads.</summary>
+        TwoPort = S2P
     }
 
     /// <summary>The sparam sxp values.</summary>

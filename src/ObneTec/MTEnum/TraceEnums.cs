@@ -72,30 +72,30 @@ namespace ObneTec.MTEnum
     /// <summary>The conv mode values.</summary>
     public enum ConvMode
     {
-        /// <summary>DB.</summary>
-        DB,
-        /// <summary>DecibelAngle.</summary>
-        DecibelAngle,
-        /// <summary>LogMagnitudeAngle.</summary>
-        LogMagnitudeAngle,
-        /// <summary>LogMagPhase.</summary>
-        LogMagPhase,
-        /// <summary>LogPhase.</summary>
+        /// <summary>Log magnitude (dB) and phase.</summary>
         LogPhase,
-        /// <summary>Low.</summary>
-        Low,
-        /// <summary>MA.</summary>
-        MA,
-        /// <summary>MagAngle.</summary>
-        MagAngle,
-        /// <summary>MagnitudeAngle.</summary>
-        MagnitudeAngle,
-        /// <summary>MagPhase.</summary>
+        /// <summary>Linear magnitude and phase.</summary>
         MagPhase,
-        /// <summary>RealImag.</summary>
+        /// <summary>Real and imaginary parts.</summary>
         RealImag,
-        /// <summary>RealImaginary.</summary>
-        RealImaginary
+        /// <summary>DB: LogPhase under another name.</summary>
+        DB = LogPhase,
+        /// <summary>DecibelAngle: LogPhase under another name.</summary>
+        DecibelAngle = LogPhase,
+        /// <summary>LogMagnitudeAngle: LogPhase under another name.</summary>
+        LogMagnitudeAngle = LogPhase,
+        /// <summary>LogMagPhase: LogPhase under another name.</summary>
+        LogMagPhase = LogPhase,
+        /// <summary>Low: RealImag under another name (the system default).</summary>
+        Low = RealImag,
+        /// <summary>MA: MagPhase under another name.</summary>
+        MA = MagPhase,
+        /// <summary>MagAngle: MagPhase under another name.</summary>
+        MagAngle = MagPhase,
+        /// <summary>MagnitudeAngle: MagPhase under another name.</summary>
+        MagnitudeAngle = MagPhase,
+        /// <summary>RealImaginary: RealImag under another name.</summary>
+        RealImaginary = RealImag
     }
 
     /// <summary>The data usage values.</summary>
