@@ -707,6 +707,11 @@ namespace VallaLio.Impl
                             result = true;
                             break;
 
+                        // Each trace has its own user-defined ratio, calculated with the trace.
+                        case ResponseEnum.UserDefined:
+                            result = true;
+                            break;
+
                         case ResponseEnum.SecondAnalogInReal:
                             result = false;
                             break;

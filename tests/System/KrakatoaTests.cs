@@ -184,6 +184,40 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void AUserRatioOfTheReceiversPort1DrivesReadsAsS21()
+        {
+            ITraceCollection traces = system.Channel1.CurrentApplication.TraceCollection;
+            IResponseSetting ratio = (IResponseSetting)traces[1].UserDefine;
+            traces.NumberOfDisplayTrace = 2;
+            traces[0].SetResponse(MTEnum.ResponseEnum.S21);
+            ratio.DrivingPort = MTEnum.PortNumberEnum.PortA;
+            ratio.Numerator = MTEnum.ParamDefEnum.B2;
+            ratio.Denominator = MTEnum.ParamDefEnum.A1;
+            traces[1].SetResponse(MTEnum.ResponseEnum.UserDefine);
+            try
+            {
+                Sweep(1e9, 2e9, 11);
+                lock (system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam.SynchObject)
+                {
+                    List<FloatComplex> s21 = ((Trace)traces[0]).InOutData, b2a1 = ((Trace)traces[1]).InOutData;
+                    for (int i = 0; i < 11; i++)
+                    {
+                        Assert.InRange(Math.Sqrt(s21[i].Real * s21[i].Real + s21[i].Imag * s21[i].Imag), 0.4, 0.6);
+                        Assert.Equal(s21[i].Real, b2a1[i].Real, 5);
+                        Assert.Equal(s21[i].Imag, b2a1[i].Imag, 5);
+                    }
+                }
+            }
+            finally
+            {
+                ratio.Numerator = MTEnum.ParamDefEnum.B1;
+                traces[0].SetResponse(MTEnum.ResponseEnum.S11);
+                traces[1].SetResponse(MTEnum.ResponseEnum.S11);
+                traces.NumberOfDisplayTrace = 1;
+            }
+        }
+
+        [Fact]
         public void EmbeddingOrDeEmbeddingANetworkInFrontOfTheShortChangesItsCorrectedReflection()
         {
             ITransmissionReflection tr = system.Channel1.TransmisionReflection;

@@ -932,14 +932,14 @@ namespace ObneTec.MTEnum
         A,
         /// <summary>a.</summary>
         a,
-        /// <summary>A1.</summary>
-        A1,
+        /// <summary>A1: the port 1 reference, the receiver bit Dsrc1 under the name the user ratio sets.</summary>
+        A1 = Dsrc1,
         /// <summary>a1.</summary>
         a1,
         /// <summary>a1_b2.</summary>
         a1_b2,
-        /// <summary>A2.</summary>
-        A2,
+        /// <summary>A2: the port 2 reference, the receiver bit Dsrc2 under the name the user ratio sets.</summary>
+        A2 = Dsrc2,
         /// <summary>a2.</summary>
         a2,
         /// <summary>a2_b1.</summary>
@@ -954,12 +954,12 @@ namespace ObneTec.MTEnum
         a_aux,
         /// <summary>B.</summary>
         B,
-        /// <summary>B1.</summary>
-        B1,
+        /// <summary>B1: the port 1 test receiver, the receiver bit Rcv1 under the name the user ratio sets.</summary>
+        B1 = Rcv1,
         /// <summary>b1.</summary>
         b1,
-        /// <summary>B2.</summary>
-        B2,
+        /// <summary>B2: the port 2 test receiver, the receiver bit Rcv2 under the name the user ratio sets.</summary>
+        B2 = Rcv2,
         /// <summary>b2.</summary>
         b2,
         /// <summary>B2OverA2.</summary>
