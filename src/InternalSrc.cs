@@ -296,6 +296,7 @@ namespace VallaLio.Impl
 				// The update is sent with change = false and goes out whether or not the value
 				// actually changed.
 				this.isActive = value;
+				if(value && Parent != null) QueryIntSrcInfo();
 				if(Parent != null) 
 				{
 					Parent.SendInternalSrcUpdateInfo(this, IntMTConstants.ActionType.System
@@ -385,8 +386,20 @@ namespace VallaLio.Impl
 		}
 
 
+		/// <summary>
+		/// The internal sources are the instrument's own: their range is the model's source range.
+		/// A power set while the source was off becomes its target within that range.
+		/// </summary>
 		public void QueryIntSrcInfo()
 		{
+			SystemConfiguration config = (SystemConfiguration)Parent.SysCtrl.Configuration;
+			ModelStr = Parent.SysCtrl.RENROTIXModel + " " + srcNum;
+			LowFreq = config.LowSrcFreq;
+			HighFreq = config.HighSrcFreq;
+			HighPwr = config.MaxSrcPower;
+			LowPwr = config.MinSrcPower;
+			LastQueryStatus = MTEnum.QueryStatus.Success;
+			ValidateIntSrcPower();
 		}
 		private void SetAllActiveInternalSrcInactive()
 		{

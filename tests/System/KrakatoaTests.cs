@@ -218,6 +218,28 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void AnInternalSourceTakesThePowerSetWhileOffWithinTheModelsRange()
+        {
+            IInternalSrc source = system.System.InternalSrcs[MTEnum.IntSrcEnum.Src2];
+            try
+            {
+                source.SrcPowerConfig.Power = -5;
+                source.IsOn = true;
+                Assert.NotEqual("", source.ModelStr);
+                Assert.Equal(-30f, source.LowPwr);
+                Assert.Equal(30f, source.HighPwr);
+                Assert.Equal(-5f, source.SrcPowerConfig.Power);
+                source.SrcPowerConfig.Power = 100;
+                Assert.Equal(30f, source.SrcPowerConfig.Power);
+            }
+            finally
+            {
+                source.IsOn = false;
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+
+        [Fact]
         public void EmbeddingOrDeEmbeddingANetworkInFrontOfTheShortChangesItsCorrectedReflection()
         {
             ITransmissionReflection tr = system.Channel1.TransmisionReflection;
