@@ -408,9 +408,8 @@ namespace VallaLio.Impl
         
         void SetAllActiveExternalSrcInactive()
         {
-            // Walks the channel enum values from 0 up to ChannelIter, so every channel slot must
-            // exist in the collection.
-            for (int i = 0; i < (int)MTEnum.ChannelEnum.ChannelIter; i++)
+            // Walks the channels the collection holds.
+            for (int i = 0; i < Parent.SysCtrl.ChannelCollection.Count; i++)
                 if (Parent.SysCtrl.ChannelCollection[(MTEnum.ChannelEnum)i].ExternalSrcControl[SrcNum].IsActive == true)
                     Parent.SysCtrl.ChannelCollection[(MTEnum.ChannelEnum)i].ExternalSrcControl[SrcNum].IsActive = false;
         }

@@ -188,7 +188,7 @@ namespace VallaLio.Impl
             // Band validation and the point limit adjustment are skipped during initialization.
             if (ChannelComponents.SysControl.InitializationPhase == false)
             {
-                if (val == true && ChannelComponents.MultipleSourceControl.IsMultipleSourceOn == true)
+                if (val == true && ChannelComponents.MultipleSourceControl?.IsMultipleSourceOn == true)
                 {
                     // Validate when turned on as well (MB.. just like flat & trig cal)
                     bool valid = true;

@@ -2428,6 +2428,21 @@ namespace VallaLio.Impl
                     sysCtrl.InternalSrcs = intSrcCol;
                 }
 
+                // The external sources at their default bus addresses, on the model whose channels control them (Vesuvius).
+                if (m_RENROTIXModel == MTEnum.RENROTIXModel.Vesuvius)
+                {
+                    ExternalSrcCollection extSrcCol = new ExternalSrcCollection(sysCtrl);
+                    int[] extSrcAddresses = { IntMTConstants.DfltExtSrc1Address, IntMTConstants.DfltExtSrc2Address, IntMTConstants.DfltExtSrc3Address, IntMTConstants.DfltExtSrc4Address };
+                    extSrcCol.Sources = new List<IExternalSrc>(IntMTConstants.MaxExtSrcs);
+                    for (MTEnum.ExtSrcEnum src = MTEnum.ExtSrcEnum.SrcA; src < MTEnum.ExtSrcEnum.NumberOfExtSrc; src++)
+                    {
+                        ExternalSrc extSrc = new ExternalSrc(src, extSrcAddresses[(int)src], extSrcCol);
+                        extSrc.SrcPowerConfig = new ExternalSrcPower(src, extSrcCol);
+                        extSrcCol.Sources.Add(extSrc);
+                    }
+                    sysCtrl.ExternalSrcs = extSrcCol;
+                }
+
                 // The hold configuration is created with a count of 1 and indexed by channel in
                 // CreateChannel.
                 HoldConfiguration holdSetup = new HoldConfiguration(1, sysCtrl);

@@ -1,4 +1,4 @@
-// Stand-in for the bench in front of the simulated instrument: what the user has connected at its test ports.
+// Stand-in for the bench in front of the simulated instrument: what the user has connected at its test ports and on its external source bus.
 namespace AC_Ham
 {
     /// <summary>What is connected at a test port of the simulated instrument.</summary>
@@ -39,5 +39,30 @@ namespace AC_Ham
 
         /// <summary>Air line length (m) of the line.</summary>
         public const double LineLength = 0.020;
+
+        /// <summary>The external sources on the instrument's source bus, by its source slots A to D; null where none is connected.</summary>
+        public static readonly BenchSource[] ExternalSources = new BenchSource[4];
+    }
+
+    /// <summary>An external source connected to the simulated instrument: its model and range.</summary>
+    public sealed class BenchSource
+    {
+        /// <summary>Model name.</summary>
+        public string Model { get; set; }
+
+        /// <summary>Lowest and highest frequency in Hz.</summary>
+        public double LowFreq { get; set; }
+
+        /// <summary>Highest frequency in Hz.</summary>
+        public double HighFreq { get; set; }
+
+        /// <summary>Lowest power in dBm.</summary>
+        public float LowPower { get; set; }
+
+        /// <summary>Highest power in dBm.</summary>
+        public float HighPower { get; set; }
+
+        /// <summary>Most points of a sweep the source takes.</summary>
+        public uint MaxPoints { get; set; }
     }
 }

@@ -204,9 +204,25 @@ namespace AC_Ham
         #endregion
 
         #region Peripherals
+        /// <summary>Reads the identity of the external source connected at a source slot of the bench.</summary>
         public DspConst.STATUS_TYPE GetExtSrcInfo(DspConst.EXTERNAL_SRCS source, ref DspConst.EXT_SOURCE_ID id)
         {
-            return DspConst.STATUS_TYPE.NotInstalled;
+            BenchSource connected = SimulatedBench.ExternalSources[(int)source];
+            if (connected == null)
+            {
+                return DspConst.STATUS_TYPE.NotInstalled;
+            }
+            id.SrcName = new uint[20];
+            for (int i = 0; i < Math.Min(connected.Model.Length, 20); i++)
+            {
+                id.SrcName[i] = connected.Model[i];
+            }
+            id.LowFreq = connected.LowFreq;
+            id.HighFreq = connected.HighFreq;
+            id.LowPwr = connected.LowPower;
+            id.HighPwr = connected.HighPower;
+            id.MaxNumPoint = connected.MaxPoints;
+            return DspConst.STATUS_TYPE.Success;
         }
 
         public DspConst.STATUS_TYPE GetMultiPortId(DspConst.MP_QUERY_TYPE type, ref DspConst.MP_ID id, ref int address)

@@ -48,5 +48,30 @@ namespace VallaLio.Tests.SystemJobs
             Assert.InRange(trace2.FinalData[MTEnum.FinalDataEnum.LogMag][last], -6.2f, -5.8f);
             Assert.True(trace1.FinalData[MTEnum.FinalDataEnum.LogMag][last] < -20f);
         }
+
+        [Fact]
+        public void AnExternalSourceOnTheBusIsUsedWithItsOwnRangeAndAMissingOneIsRefused()
+        {
+            IExternalSrcChanConfig control = system.Channel1.ExternalSrcControl[MTEnum.ExtSrcEnum.Ext1A];
+            try
+            {
+                Assert.Same(system.System.ExternalSrcs[MTEnum.ExtSrcEnum.Ext1A], control.SrcInfo);
+                Assert.Throws<ObneTec.VNAException.VNAArgumentException>(() => control.IsActive = true);
+                Assert.False(control.SrcIsOn);
+
+                AC_Ham.SimulatedBench.ExternalSources[0] = new AC_Ham.BenchSource { Model = "SG-20", LowFreq = 1e5, HighFreq = 2e10, LowPower = -40, HighPower = 15, MaxPoints = 20001 };
+                control.IsActive = true;
+                Assert.True(control.IsActive);
+                Assert.True(control.SrcIsOn);
+                Assert.Equal(20001, control.SrcInfo.MaxPtsAllowForSrc);
+                Assert.Equal(2e10, control.SrcInfo.HighFreq);
+                Assert.Equal(-40f, control.SrcInfo.LowPwr);
+            }
+            finally
+            {
+                control.IsActive = false;
+                AC_Ham.SimulatedBench.ExternalSources[0] = null;
+            }
+        }
     }
 }
