@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using ObneTec;
 using VallaLio;
+using VallaLio.Impl.PostProcessing;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -69,6 +70,18 @@ namespace VallaLio.Tests
                     Channel1.FinalDataEndOfSweepEvent -= handler;
                 }
             }
+        }
+
+        /// <summary>Counts channel 1's sweeps whose final data comes in during the given time.</summary>
+        public int FinalSweepsIn(int milliseconds)
+        {
+            int count = 0;
+            PostProcessingParam param = (PostProcessingParam)Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam;
+            EventHandler counter = (sender, e) => Interlocked.Increment(ref count);
+            param.FinalDataEndSweepEvent += counter;
+            Thread.Sleep(milliseconds);
+            param.FinalDataEndSweepEvent -= counter;
+            return count;
         }
 
         public void Dispose()

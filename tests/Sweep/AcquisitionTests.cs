@@ -12,7 +12,7 @@ using MTEnum = ObneTec.MTEnum;
 namespace VallaLio.Tests.Sweep
 {
     /// <summary>
-    /// How channel 1 acquires: averaging of its sweeps, and holding, single-sweeping and continuing the sweep.
+    /// How channel 1 acquires: averaging of its sweeps, holding, single-sweeping, manual triggering and continuing the sweep.
     /// </summary>
     [Collection("System")]
     public class AcquisitionTests
@@ -38,18 +38,6 @@ namespace VallaLio.Tests.Sweep
         {
             FloatComplex d = a - b;
             return Math.Sqrt(d.Real * d.Real + d.Imag * d.Imag);
-        }
-
-        /// <summary>Counts the channel sweeps whose final data comes in during the given time.</summary>
-        private int FinalSweepsIn(int milliseconds)
-        {
-            int count = 0;
-            PostProcessingParam param = (PostProcessingParam)App.AppAccessPoint.PostProcessingParam;
-            EventHandler counter = (sender, e) => Interlocked.Increment(ref count);
-            param.FinalDataEndSweepEvent += counter;
-            Thread.Sleep(milliseconds);
-            param.FinalDataEndSweepEvent -= counter;
-            return count;
         }
 
         [Fact]
@@ -90,51 +78,51 @@ namespace VallaLio.Tests.Sweep
         }
 
         [Fact]
-        public void HoldStopsTheSweepSingleTakesOneAndContinueResumes()
+        public void HoldSingleSweepAndManualTriggerReachTheInstrument()
         {
+            HoldSingleSweepAndManualTrigger(system);
+        }
+
+        /// <summary>
+        /// Holds channel 1 (no sweep), takes a single sweep (one), waits for a manual trigger (none) and triggers once (one),
+        /// then lets it sweep on.
+        /// </summary>
+        internal static void HoldSingleSweepAndManualTrigger(StartedSystem system)
+        {
+            IApplication app = system.Channel1.CurrentApplication;
             IHold hold = system.Channel1.Hold;
+            ITrigger trigger = system.System.Trigger;
+            system.WaitForSweeps();
             try
             {
                 hold.HoldChannel();
-                App.Commit();
+                app.Commit();
                 Thread.Sleep(500);
-                Assert.Equal(0, FinalSweepsIn(500));
+                Assert.Equal(0, system.FinalSweepsIn(500));
 
                 hold.SingleSweepHoldChannel();
-                App.Commit();
-                Assert.Equal(1, FinalSweepsIn(1000));
+                app.Commit();
+                Assert.Equal(1, system.FinalSweepsIn(1000));
 
                 hold.ContinueChannel();
-                App.Commit();
-                Assert.True(FinalSweepsIn(1000) > 1, "the channel did not sweep on");
-            }
-            finally
-            {
-                hold.ContinueChannel();
-                App.Commit();
-                system.WaitForSweeps();
-            }
-        }
-
-        [Fact]
-        public void ManualTriggerWaitsAndEachTriggerTakesOneSweep()
-        {
-            ITrigger trigger = system.System.Trigger;
-            try
-            {
                 trigger.TriggerMode = MTEnum.TriggerMode.MANUAL;
-                App.Commit();
-                Thread.Sleep(300);
-                Assert.Equal(0, FinalSweepsIn(500));
+                app.Commit();
+                Thread.Sleep(500);
+                Assert.Equal(0, system.FinalSweepsIn(500));
 
                 trigger.StartTrigger();
-                App.Commit();
-                Assert.Equal(1, FinalSweepsIn(1000));
+                app.Commit();
+                Assert.Equal(1, system.FinalSweepsIn(1000));
+
+                trigger.TriggerMode = MTEnum.TriggerMode.INTERNAL;
+                app.Commit();
+                Assert.True(system.FinalSweepsIn(1000) > 1, "the channel did not sweep on");
             }
             finally
             {
                 trigger.TriggerMode = MTEnum.TriggerMode.INTERNAL;
-                App.Commit();
+                hold.ContinueChannel();
+                app.Commit();
                 system.WaitForSweeps();
             }
         }

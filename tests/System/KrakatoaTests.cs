@@ -86,52 +86,10 @@ namespace VallaLio.Tests.SystemJobs
             }
         }
 
-        /// <summary>Counts the channel sweeps whose final data comes in during the given time.</summary>
-        private int FinalSweepsIn(int milliseconds)
-        {
-            int count = 0;
-            PostProcessingParam param = (PostProcessingParam)system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam;
-            EventHandler counter = (sender, e) => Interlocked.Increment(ref count);
-            param.FinalDataEndSweepEvent += counter;
-            Thread.Sleep(milliseconds);
-            param.FinalDataEndSweepEvent -= counter;
-            return count;
-        }
-
         [Fact]
         public void HoldSingleSweepAndManualTriggerReachTheInstrument()
         {
-            IApplication app = system.Channel1.CurrentApplication;
-            ObneTec.Sweep.IHold hold = system.Channel1.Hold;
-            ITrigger trigger = system.System.Trigger;
-            try
-            {
-                hold.HoldChannel();
-                app.Commit();
-                Thread.Sleep(500);
-                Assert.Equal(0, FinalSweepsIn(500));
-
-                hold.SingleSweepHoldChannel();
-                app.Commit();
-                Assert.Equal(1, FinalSweepsIn(1000));
-
-                hold.ContinueChannel();
-                trigger.TriggerMode = MTEnum.TriggerMode.MANUAL;
-                app.Commit();
-                Thread.Sleep(500);
-                Assert.Equal(0, FinalSweepsIn(500));
-
-                trigger.StartTrigger();
-                app.Commit();
-                Assert.Equal(1, FinalSweepsIn(1000));
-            }
-            finally
-            {
-                trigger.TriggerMode = MTEnum.TriggerMode.INTERNAL;
-                hold.ContinueChannel();
-                app.Commit();
-                system.WaitForSweeps();
-            }
+            VallaLio.Tests.Sweep.AcquisitionTests.HoldSingleSweepAndManualTrigger(system);
         }
 
         [Fact]
