@@ -68,7 +68,7 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.True(hardwareCal.CalInProgress);
                 system.Channel1.CurrentApplication.Commit();
 
-                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual cal did not finish");
+                Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress, TimeSpan.FromSeconds(10)), "manual cal did not finish: " + system.System.SystemState + " at " + ((HardwareCal)hardwareCal).PercentageComplete + " %");
                 Assert.Equal(1500u, queryDac());
                 Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
                 system.WaitForSweeps();
