@@ -469,16 +469,16 @@ namespace ObneTec.MTEnum
     {
         /// <summary>CMC.</summary>
         CMC,
-        /// <summary>ExternalModule.</summary>
-        ExternalModule,
-        /// <summary>ModularBaseband.</summary>
-        ModularBaseband,
         /// <summary>ModularBB.</summary>
         ModularBB,
         /// <summary>Standard.</summary>
         Standard,
         /// <summary>VNA_MAIN_FRAME.</summary>
-        VNA_MAIN_FRAME
+        VNA_MAIN_FRAME,
+        /// <summary>The standard (main) module under another name (the factory builds the ALC cal with it).</summary>
+        ExternalModule = Standard,
+        /// <summary>The modular baseband module under another name (the factory builds its ALC cal with it).</summary>
+        ModularBaseband = ModularBB
     }
 
     /// <summary>The nivnamodel values.</summary>
