@@ -409,6 +409,8 @@ namespace VallaLio.Impl.PostProcessing
                 CommonRFAccess.RcvrConfig = rcvrConfig;
             }
             ((IICommonRFCalParamAccess)ExistingCal).AssignExistingCal(CommonRFAccess);
+            // A full-term cal is what the flexible cal may be turned on over (and picks its terms from).
+            ((FlexCal)FlexibleCal).AllowToBeTurnOn = RFCalibratorHelper.IsFullTermCal(ExistingCal.CalType);
             // The coefficient frequency list is built after the existing cal is assigned, so it
             // matches the point count set above.
             AssignFreqListToCoeff(CoefficientsCollection);

@@ -331,10 +331,19 @@ namespace Rendalor.Calibration
             }
         }
 
-        /// <summary>Corrects only the responses whose terms are applied (flexible cal).</summary>
+        /// <summary>Corrects only the responses whose terms are applied (flexible cal): one whose term is off (Rcv1Response S11, Trans1Match S12, Rcv2Response S21, Trans2Match S22) keeps its raw data.</summary>
         public void PerformFlexCorrection(object termsApplied)
         {
             PerformCorrection();
+            string[] names = { "Rcv1Response", "Trans1Match", "Rcv2Response", "Trans2Match" };
+            foreach (DictionaryEntry term in (IDictionary)termsApplied)
+            {
+                int k = Array.IndexOf(names, term.Key.ToString());
+                if (k >= 0 && !(bool)term.Value)
+                {
+                    CalObjects.Write(Table(k + 4), CalObjects.ToArray(Table(k)));
+                }
+            }
         }
 
         /// <summary>Applies the factory correction for one response.</summary>

@@ -860,8 +860,6 @@ namespace ObneTec.MTEnum
         PORTS_1_2_AND_4,
         /// <summary>PORTS_1_3_AND_4.</summary>
         PORTS_1_3_AND_4,
-        /// <summary>PORTS_1_AND_2.</summary>
-        PORTS_1_AND_2,
         /// <summary>PORTS_1_AND_3.</summary>
         PORTS_1_AND_3,
         /// <summary>PORTS_1_AND_4.</summary>
@@ -1028,6 +1026,8 @@ namespace ObneTec.MTEnum
         PORTS_2_3_4 = port234,
         /// <summary>PORTS_2_4.</summary>
         PORTS_2_4 = port24,
+        /// <summary>PORTS_1_AND_2, the flexible cal's name of ports 1 and 2.</summary>
+        PORTS_1_AND_2 = port12,
         /// <summary>PORTS_3_4.</summary>
         PORTS_3_4 = port34,
         /// <summary>PORTS_12.</summary>
@@ -1612,8 +1612,6 @@ namespace ObneTec.MTEnum
         TRANSMISSION_FREQUENCY_RESPONSE_FORWARD,
         /// <summary>TRANSMISSION_FREQUENCY_RESPONSE_REVERSE.</summary>
         TRANSMISSION_FREQUENCY_RESPONSE_REVERSE,
-        /// <summary>TransRefl.</summary>
-        TransRefl,
         /// <summary>Trl.</summary>
         Trl,
         /// <summary>TRL2.</summary>
@@ -1646,8 +1644,6 @@ namespace ObneTec.MTEnum
         Twelveterm,
         /// <summary>TWO_PATH_3_PORT.</summary>
         TWO_PATH_3_PORT,
-        /// <summary>TWO_PORT.</summary>
-        TWO_PORT,
         /// <summary>TWO_PORT_ADAPTERS.</summary>
         TWO_PORT_ADAPTERS,
         /// <summary>TWO_PORT_ADAPTERS_ONE_PORT.</summary>
@@ -1733,7 +1729,11 @@ namespace ObneTec.MTEnum
         /// <summary>CALIBRATION, the full two-port cal adapter removal takes as input.</summary>
         CALIBRATION = FullTwoPort,
         /// <summary>eTwelveTerm, the full two-port (12-term) cal as adapter removal and the 2-port reflection check name it.</summary>
-        eTwelveTerm = FullTwoPort
+        eTwelveTerm = FullTwoPort,
+        /// <summary>TWO_PORT, the embedding and full-term-check name of the full two-port type.</summary>
+        TWO_PORT = FullTwoPort,
+        /// <summary>TransRefl, the flexible cal's name of the full two-port type (its terms on the cal's ports).</summary>
+        TransRefl = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>

@@ -1636,24 +1636,8 @@ namespace ObneTec.MTEnum
         AC3,
         /// <summary>AC4.</summary>
         AC4,
-        /// <summary>AmA11.</summary>
-        AmA11,
-        /// <summary>AmA12.</summary>
-        AmA12,
-        /// <summary>AmA21.</summary>
-        AmA21,
-        /// <summary>AmA22.</summary>
-        AmA22,
         /// <summary>AMPI.</summary>
         AMPI,
-        /// <summary>B11_Measurement.</summary>
-        B11_Measurement,
-        /// <summary>B12_Measurement.</summary>
-        B12_Measurement,
-        /// <summary>B21_Measurement.</summary>
-        B21_Measurement,
-        /// <summary>B22_Measurement.</summary>
-        B22_Measurement,
         /// <summary>DBI.</summary>
         DBI,
         /// <summary>Gamma11_1.</summary>
@@ -1939,7 +1923,23 @@ namespace ObneTec.MTEnum
         /// <summary>Table_11.</summary>
         Table_11 = 11,
         /// <summary>SCBcorrected.</summary>
-        SCBcorrected
+        SCBcorrected,
+        /// <summary>AmA11, the calibrator's name of S11's corrected table (its digits: driving port, receiver).</summary>
+        AmA11 = Table_4,
+        /// <summary>AmA21, the calibrator's name of S12's corrected table.</summary>
+        AmA21 = Table_5,
+        /// <summary>AmA12, the calibrator's name of S21's corrected table.</summary>
+        AmA12 = Table_6,
+        /// <summary>AmA22, the calibrator's name of S22's corrected table.</summary>
+        AmA22 = Table_7,
+        /// <summary>B11_Measurement, the calibrator's name of S11's post-processed table (it copies the corrected table into it).</summary>
+        B11_Measurement = Table_8,
+        /// <summary>B21_Measurement, the calibrator's name of S12's post-processed table.</summary>
+        B21_Measurement = Table_9,
+        /// <summary>B12_Measurement, the calibrator's name of S21's post-processed table.</summary>
+        B12_Measurement = Table_10,
+        /// <summary>B22_Measurement, the calibrator's name of S22's post-processed table.</summary>
+        B22_Measurement = Table_11
     }
 
     /// <summary>The special param combo values.</summary>
