@@ -533,8 +533,6 @@ namespace ObneTec.MTEnum
     /// <summary>The cal method values.</summary>
     public enum CalMethod
     {
-        /// <summary>AC.</summary>
-        AC,
         /// <summary>ACC1.</summary>
         ACC1,
         /// <summary>ACC2.</summary>
@@ -555,8 +553,6 @@ namespace ObneTec.MTEnum
         ComplexRatioUpdateAlreadyTakenThru,
         /// <summary>EnhancedCal.</summary>
         EnhancedCal,
-        /// <summary>ET.</summary>
-        ET,
         /// <summary>ForwardOnlyUpdateAlreadyTakenThru.</summary>
         ForwardOnlyUpdateAlreadyTakenThru,
         /// <summary>FULL3C2.</summary>
@@ -638,7 +634,11 @@ namespace ObneTec.MTEnum
         /// <summary>TwoPortsTwoStates.</summary>
         TwoPortsTwoStates,
         /// <summary>UnknownThru.</summary>
-        UnknownThru
+        UnknownThru,
+        /// <summary>AC, the AutoCal as the cal-parameter checks name it.</summary>
+        AC = AutoCal,
+        /// <summary>ET, the AutoCal as the calibrator's choice of its active cal names it.</summary>
+        ET = AutoCal
     }
 
     /// <summary>The cal mode values.</summary>
@@ -1768,24 +1768,24 @@ namespace ObneTec.MTEnum
         threePort = CalSetB,
         /// <summary>CAL_B.</summary>
         CAL_B,
-        /// <summary>CalA.</summary>
-        CalA,
         /// <summary>CalBoth.</summary>
         CalBoth,
         /// <summary>Config1.</summary>
         Config1,
         /// <summary>Config2.</summary>
         Config2,
-        /// <summary>NONE_NORMAL.</summary>
-        NONE_NORMAL,
-        /// <summary>PORT1.</summary>
-        PORT1,
-        /// <summary>PORT1PORT2.</summary>
-        PORT1PORT2,
-        /// <summary>Pri.</summary>
-        Pri,
-        /// <summary>THRU.</summary>
-        THRU
+        /// <summary>NONE_NORMAL, the set a normal (no true thru) AutoCal starts from: the first set (A).</summary>
+        NONE_NORMAL = CalSetA,
+        /// <summary>CalA, the first set (A).</summary>
+        CalA = CalSetA,
+        /// <summary>Pri, the primary set: the first set (A).</summary>
+        Pri = CalSetA,
+        /// <summary>PORT1, the set of a single-port AutoCal: the first set (A).</summary>
+        PORT1 = CalSetA,
+        /// <summary>PORT1PORT2, the set of a two-port AutoCal: the first set (A).</summary>
+        PORT1PORT2 = CalSetA,
+        /// <summary>THRU, the set of the thru that follows the first cal (its CalUsed says whether cal B is used): the second set (B).</summary>
+        THRU = CalSetB
     }
 
     /// <summary>The circuit type values.</summary>

@@ -24,6 +24,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets the characterization.</summary>
         ObneTec.Utilities.ICharacterization Characterization { get; }
+
+        /// <summary>Starts the AutoCal: checks the attached module against its characterization and runs the cal steps.</summary>
+        bool BeginCalibration();
     }
 
     /// <summary>Public contract of the AC cal port.</summary>
