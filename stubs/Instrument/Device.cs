@@ -386,7 +386,7 @@ namespace AC_Ham
         private const double SpeedOfLight = 299792458.0;
 
         /// <summary>True reflection at a port with the given termination at frequency f: the device shows its own, an offset short its line twice, a load, thru and line none.</summary>
-        private static Complex Termination(PortTermination termination, Complex dut, double f)
+        internal static Complex Termination(PortTermination termination, Complex dut, double f)
         {
             double offset = termination == PortTermination.OffsetShort1 ? SimulatedBench.OffsetShort1Length : SimulatedBench.OffsetShort2Length;
             return termination == PortTermination.Open ? Complex.One : termination == PortTermination.Short ? -Complex.One : termination == PortTermination.Device ? dut

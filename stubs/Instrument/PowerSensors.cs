@@ -1,8 +1,13 @@
 // Stand-in for the instrument's power sensor and AutoCal module access (Mobius_USB_Interface, AC_SerialIO): one simulated USB power
-// sensor is attached, at the simulated instrument's port, and one GPIB power meter reads the same port; no AutoCal module is attached.
+// sensor is attached, at the simulated instrument's port, and one GPIB power meter reads the same port; the AutoCal port has a plain
+// simulated AutoCal module (a 40 GHz top shelf module, side A at port 1 and side B at port 2) whose switch commands connect its standards
+// on the simulated bench.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Text;
+using AC_Ham;
 using ObneTec;
 
 namespace Mobius_USB_Interface
@@ -138,10 +143,11 @@ namespace Mobius_USB_Interface
 
 namespace AC_SerialIO
 {
-    /// <summary>Serial link to an AutoCal module.</summary>
+    /// <summary>Serial link to the AutoCal module.</summary>
     public class AutoCalSerialPort
     {
-        private readonly string portName;
+        /// <summary>Replies of the module not read yet.</summary>
+        private readonly Queue<char> replies = new Queue<char>();
 
         /// <summary>Link on the port the module enumerates on.</summary>
         public AutoCalSerialPort() : this(null)
@@ -151,16 +157,15 @@ namespace AC_SerialIO
         /// <summary>Link on the given port.</summary>
         public AutoCalSerialPort(string portName)
         {
-            this.portName = portName;
         }
 
         /// <summary>True while the link is open.</summary>
         public bool IsOpen { get; private set; }
 
-        /// <summary>Opens the link; throws when no module is attached.</summary>
+        /// <summary>Opens the link to the module.</summary>
         public void Open()
         {
-            throw new IOException("No AutoCal module is attached" + (string.IsNullOrEmpty(portName) ? "." : " on " + portName + "."));
+            IsOpen = true;
         }
 
         /// <summary>Closes the link.</summary>
@@ -169,16 +174,144 @@ namespace AC_SerialIO
             IsOpen = false;
         }
 
-        /// <summary>Writes characters to the module.</summary>
+        /// <summary>Writes characters to the module, which answers each of them.</summary>
         public void Write(char[] buffer, int offset, int count)
         {
-            throw new InvalidOperationException("The AutoCal port is not open.");
+            if (!IsOpen)
+            {
+                throw new InvalidOperationException("The AutoCal port is not open.");
+            }
+            for (int i = offset; i < offset + count; i++)
+            {
+                foreach (char c in SimulatedAutoCalModule.Receive(buffer[i]))
+                {
+                    replies.Enqueue(c);
+                }
+            }
         }
 
         /// <summary>Reads one character from the module.</summary>
         public int ReadChar()
         {
-            throw new InvalidOperationException("The AutoCal port is not open.");
+            if (!IsOpen)
+            {
+                throw new InvalidOperationException("The AutoCal port is not open.");
+            }
+            if (replies.Count == 0)
+            {
+                throw new TimeoutException("The AutoCal module sent nothing.");
+            }
+            return replies.Dequeue();
+        }
+    }
+
+    /// <summary>
+    /// The simulated AutoCal module: it answers every character with its handshake ('(', a 40 GHz top shelf module), the type query 't'
+    /// also with its switch type and '#' also with its serial number; a switch command ('s', then 'o' and a relay number per relay
+    /// operated) connects the standards of the relay state at its sides on the simulated bench.
+    /// </summary>
+    public static class SimulatedAutoCalModule
+    {
+        /// <summary>Handshake of a 40 GHz top shelf module.</summary>
+        private const char Handshake = '(';
+        /// <summary>Serial number the module reports.</summary>
+        public const string SerialNumber = "SIM00001";
+        /// <summary>The standards each relay state connects at side A (port 1) and side B (port 2); the thru states join the sides.</summary>
+        private static readonly Dictionary<string, PortTermination[]> States = new Dictionary<string, PortTermination[]>
+        {
+            { "so1o2o3o4", new[] { PortTermination.Short, PortTermination.Short } },
+            { "so2o3o4", new[] { PortTermination.Open, PortTermination.Short } },
+            { "so1o2o4", new[] { PortTermination.Short, PortTermination.Open } },
+            { "so3o4", new[] { PortTermination.Load, PortTermination.Short } },
+            { "so1o4", new[] { PortTermination.Short, PortTermination.Load } },
+            { "so2o3", new[] { PortTermination.Load, PortTermination.Short } },
+            { "so1o2", new[] { PortTermination.Short, PortTermination.Load } },
+            { "so3", new[] { PortTermination.Load, PortTermination.Short } },
+            { "so1", new[] { PortTermination.Short, PortTermination.Load } },
+            { "so2o4", new[] { PortTermination.Thru, PortTermination.Thru } },
+            { "so4", new[] { PortTermination.Thru, PortTermination.Thru } },
+            { "so2", new[] { PortTermination.Thru, PortTermination.Thru } },
+            { "s", new[] { PortTermination.Thru, PortTermination.Thru } }
+        };
+        private static readonly StringBuilder command = new StringBuilder();
+
+        /// <summary>Takes one character and returns the module's reply.</summary>
+        internal static string Receive(char c)
+        {
+            if (c == 's')
+            {
+                command.Length = 0;
+            }
+            if (c == 's' || (command.Length > 0 && (c == 'o' || char.IsDigit(c))))
+            {
+                command.Append(c);
+                PortTermination[] state;
+                if (States.TryGetValue(command.ToString(), out state))
+                {
+                    SimulatedBench.Port1 = state[0];
+                    SimulatedBench.Port2 = state[1];
+                }
+            }
+            else
+            {
+                command.Length = 0;
+            }
+            return Handshake + (c == 't' ? "0" : c == '#' ? SerialNumber : string.Empty);
+        }
+
+        /// <summary>
+        /// Writes the module's characterization file (the XML elements the characterization reader reads) for the given frequencies: the
+        /// reflections of its open, short and loads at both sides and the S-parameters of its thrus, from the standards it connects.
+        /// </summary>
+        public static void WriteCharacterization(string path, double start, double stop, int points)
+        {
+            StringBuilder freq = new StringBuilder();
+            for (int i = 0; i < points; i++)
+            {
+                freq.Append((i > 0 ? "\n" : string.Empty) + (start + (points > 1 ? i * (stop - start) / (points - 1) : 0)).ToString("R", CultureInfo.InvariantCulture));
+            }
+            StringBuilder xml = new StringBuilder("<AutoCal><Version>1</Version><Serial>" + SerialNumber + "</Serial><Module.Type>TopShelf40</Module.Type>");
+            xml.Append("<Assurance.True>False</Assurance.True><Start>" + start.ToString("R", CultureInfo.InvariantCulture) + "</Start><Stop>");
+            xml.Append(stop.ToString("R", CultureInfo.InvariantCulture) + "</Stop><Deltaf>" + (points > 1 ? (stop - start) / (points - 1) : 0).ToString("R", CultureInfo.InvariantCulture));
+            xml.Append("</Deltaf><NumberPts>" + points + "</NumberPts><FreqList>" + freq + "</FreqList>");
+            string[] loads = { "so3o4", "so2o3", "so3" };
+            for (int k = 0; k < 3; k++)
+            {
+                Element(xml, "Load" + (k + 1) + ".L", States[loads[k]][0], start, stop, points);
+                Element(xml, "Load" + (k + 1) + ".R", States[loads[k]][0], start, stop, points);
+                if (k == 0)
+                {
+                    foreach (string name in new[] { "Open", "Short" })
+                    {
+                        PortTermination standard = name == "Open" ? States["so2o3o4"][0] : States["so2o3o4"][1];
+                        Element(xml, name + ".L", standard, start, stop, points);
+                        Element(xml, name + ".R", standard, start, stop, points);
+                    }
+                }
+            }
+            string[] thrus = { "so2o4", "so4", "so2", "s" };
+            for (int k = 0; k < 4; k++)
+            {
+                // A thru reflects what both sides see and passes all.
+                Element(xml, "Thru" + (k + 1) + ".11", States[thrus[k]][0], start, stop, points);
+                Element(xml, "Thru" + (k + 1) + ".12", null, start, stop, points);
+                Element(xml, "Thru" + (k + 1) + ".21", null, start, stop, points);
+                Element(xml, "Thru" + (k + 1) + ".22", States[thrus[k]][0], start, stop, points);
+            }
+            File.WriteAllText(path, xml.Append("</AutoCal>").ToString());
+        }
+
+        /// <summary>Writes the reflection of a standard at each frequency (null: the transmission 1 of a thru).</summary>
+        private static void Element(StringBuilder xml, string name, PortTermination? standard, double start, double stop, int points)
+        {
+            xml.Append("<" + name + ">");
+            for (int i = 0; i < points; i++)
+            {
+                double f = start + (points > 1 ? i * (stop - start) / (points - 1) : 0);
+                System.Numerics.Complex value = standard.HasValue ? SimulatedDevice.Termination(standard.Value, 0, f) : 1;
+                xml.Append((i > 0 ? "\n" : string.Empty) + value.Real.ToString("R", CultureInfo.InvariantCulture) + ", " + value.Imaginary.ToString("R", CultureInfo.InvariantCulture));
+            }
+            xml.Append("</" + name + ">");
         }
     }
 }

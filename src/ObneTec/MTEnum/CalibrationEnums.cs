@@ -227,8 +227,8 @@ namespace ObneTec.MTEnum
         TRL,
         /// <summary>TRLTWOPORT.</summary>
         TRLTWOPORT,
-        /// <summary>TWOPORT.</summary>
-        TWOPORT
+        /// <summary>TWOPORT, the full two-port AutoCal (the set's Response) as the AutoCal names it.</summary>
+        TWOPORT = Response
     }
 
     /// <summary>The cal files error values.</summary>
@@ -545,10 +545,6 @@ namespace ObneTec.MTEnum
         CalKit,
         /// <summary>CMethod.</summary>
         CMethod,
-        /// <summary>cmSOLT.</summary>
-        cmSOLT,
-        /// <summary>cmTRL.</summary>
-        cmTRL,
         /// <summary>ComplexRatioUpdateAlreadyTakenThru.</summary>
         ComplexRatioUpdateAlreadyTakenThru,
         /// <summary>EnhancedCal.</summary>
@@ -638,7 +634,11 @@ namespace ObneTec.MTEnum
         /// <summary>AC, the AutoCal as the cal-parameter checks name it.</summary>
         AC = AutoCal,
         /// <summary>ET, the AutoCal as the calibrator's choice of its active cal names it.</summary>
-        ET = AutoCal
+        ET = AutoCal,
+        /// <summary>cmTRL, the AutoCal steps of a top shelf module as the cal's start names them.</summary>
+        cmTRL = TOPSHELF2DEG,
+        /// <summary>cmSOLT, the AutoCal steps of a sample adapter or airline as the cal's start names them (the traditional steps).</summary>
+        cmSOLT = FULL3C2
     }
 
     /// <summary>The cal mode values.</summary>
@@ -1312,8 +1312,6 @@ namespace ObneTec.MTEnum
         FullReflection2Port,
         /// <summary>FullTwoPort.</summary>
         FullTwoPort,
-        /// <summary>FULLTWOPORT.</summary>
-        FULLTWOPORT,
         /// <summary>FullTwoPortWithIsolation.</summary>
         FullTwoPortWithIsolation,
         /// <summary>FullTwoPortWithUnknownThru.</summary>
@@ -1524,8 +1522,6 @@ namespace ObneTec.MTEnum
         RRXX,
         /// <summary>SAME_CONFIG.</summary>
         SAME_CONFIG,
-        /// <summary>SINGLEPORT.</summary>
-        SINGLEPORT,
         /// <summary>Slt.</summary>
         Slt,
         /// <summary>SOLR.</summary>
@@ -1666,8 +1662,6 @@ namespace ObneTec.MTEnum
         TwoDomainS11openS12thru,
         /// <summary>TwoDomainS21forward.</summary>
         TwoDomainS21forward,
-        /// <summary>TwoPort.</summary>
-        TwoPort,
         /// <summary>TwoPortAllTNE.</summary>
         TwoPortAllTNE,
         /// <summary>Twoportcal.</summary>
@@ -1733,7 +1727,13 @@ namespace ObneTec.MTEnum
         /// <summary>TWO_PORT, the embedding and full-term-check name of the full two-port type.</summary>
         TWO_PORT = FullTwoPort,
         /// <summary>TransRefl, the flexible cal's name of the full two-port type (its terms on the cal's ports).</summary>
-        TransRefl = FullTwoPort
+        TransRefl = FullTwoPort,
+        /// <summary>FULLTWOPORT, the full two-port cal as the AutoCal names it.</summary>
+        FULLTWOPORT = FullTwoPort,
+        /// <summary>SINGLEPORT, the one-port cal as the AutoCal names it.</summary>
+        SINGLEPORT = FullPort1,
+        /// <summary>TwoPort, the full two-port cal as the AutoCal steps name it.</summary>
+        TwoPort = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>

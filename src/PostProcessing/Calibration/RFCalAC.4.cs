@@ -853,7 +853,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 ok = initialBoxCommunication(ref ACBoxType, out tmpstring);
                 if (ok)
                 {
-                    boxtype = ACBoxType.ToString().Trim().ToUpper();
+                    // The name the characterization gives this module type (StartCharacterization).
+                    boxtype = ACBoxType == ACType.TOPSHELF_20 ? "TOPSHELF" : ACBoxType == ACType.MULTIPORT_20 ? "LIGHTNING40"
+                        : ACBoxType == ACType.MULTIPORT_40 ? "LIGHTNING20" : ACBoxType.ToString().Trim().ToUpper().Replace("_", "");
                 }
             }
 
