@@ -605,8 +605,6 @@ namespace ObneTec.MTEnum
         SSST,
         /// <summary>SSSY.</summary>
         SSSY,
-        /// <summary>TET.</summary>
-        TET,
         /// <summary>ThruErrBox.</summary>
         ThruErrBox,
         /// <summary>TOPSHELF2DEG.</summary>
@@ -638,7 +636,9 @@ namespace ObneTec.MTEnum
         /// <summary>cmTRL, the AutoCal steps of a top shelf module as the cal's start names them.</summary>
         cmTRL = TOPSHELF2DEG,
         /// <summary>cmSOLT, the AutoCal steps of a sample adapter or airline as the cal's start names them (the traditional steps).</summary>
-        cmSOLT = FULL3C2
+        cmSOLT = FULL3C2,
+        /// <summary>TET, the top shelf AutoCal steps as the calibrator's choice of its active cal names them.</summary>
+        TET = TOPSHELF2DEG
     }
 
     /// <summary>The cal mode values.</summary>
