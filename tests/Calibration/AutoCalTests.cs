@@ -28,7 +28,7 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
-        public void FullTwoPortAutoCalCorrectsTheModulesStandardsToTheirCharacterizedValues()
+        public void FullTwoPortAutoCalWithTheModuleCorrectsItsShortAndThru()
         {
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
             ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
@@ -58,7 +58,7 @@ namespace VallaLio.Tests.Calibration
                     Assert.True(complete.Wait(TimeSpan.FromSeconds(60)), "AutoCal did not complete: " + string.Join(", ", reports));
                     Assert.True(cal.CalStatus);
 
-                    // The module's short at port 1 and its thru read their characterized -1 and 1.
+                    // The module's short at port 1 and its thru read the -1 and 1 its characterization gives them.
                     foreach (PortTermination standard in new[] { PortTermination.Short, PortTermination.Thru })
                     {
                         SimulatedBench.Port1 = SimulatedBench.Port2 = standard;

@@ -820,14 +820,10 @@ namespace ObneTec.MTEnum
         CD,
         /// <summary>D.</summary>
         D,
-        /// <summary>Four.</summary>
-        Four,
         /// <summary>FourPort.</summary>
         FourPort,
         /// <summary>none.</summary>
         none,
-        /// <summary>One.</summary>
-        One,
         /// <summary>OneFour.</summary>
         OneFour,
         /// <summary>OnePort1.</summary>
@@ -888,8 +884,6 @@ namespace ObneTec.MTEnum
         S34,
         /// <summary>THREADA_DOWNTHREADB.</summary>
         THREADA_DOWNTHREADB,
-        /// <summary>Three.</summary>
-        Three,
         /// <summary>ThreeFour.</summary>
         ThreeFour,
         /// <summary>ThreePort123.</summary>
@@ -912,8 +906,6 @@ namespace ObneTec.MTEnum
         Thru24Port2RefPort4,
         /// <summary>Thru34Port3RefPort4.</summary>
         Thru34Port3RefPort4,
-        /// <summary>Two.</summary>
-        Two,
         /// <summary>TwoFour.</summary>
         TwoFour,
         /// <summary>TwoThree.</summary>
@@ -1129,7 +1121,15 @@ namespace ObneTec.MTEnum
         /// <summary>S44, the reflection of port 4.</summary>
         S44 = Port4,
         /// <summary>S12, the transmission path between ports 1 and 2 that a thru is recorded on.</summary>
-        S12 = port12
+        S12 = port12,
+        /// <summary>One, port 1 as the AutoCal names it.</summary>
+        One = P1,
+        /// <summary>Two, port 2 as the AutoCal names it.</summary>
+        Two = P2,
+        /// <summary>Three, port 3 as the AutoCal names it.</summary>
+        Three = P3,
+        /// <summary>Four, port 4 as the AutoCal names it.</summary>
+        Four = P4
     }
 
     /// <summary>The cal standard model values.</summary>
