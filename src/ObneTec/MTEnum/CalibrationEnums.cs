@@ -1300,8 +1300,6 @@ namespace ObneTec.MTEnum
         FullA,
         /// <summary>FullEightTerm.</summary>
         FullEightTerm,
-        /// <summary>FullOnePort.</summary>
-        FullOnePort,
         /// <summary>FullOnePortWithAdapterRemoval.</summary>
         FullOnePortWithAdapterRemoval,
         /// <summary>FullPort1.</summary>
@@ -1426,8 +1424,6 @@ namespace ObneTec.MTEnum
         OnePathTwoPortForward,
         /// <summary>OnePathTwoPortReverse.</summary>
         OnePathTwoPortReverse,
-        /// <summary>OnePort.</summary>
-        OnePort,
         /// <summary>Oneportcal.</summary>
         Oneportcal,
         /// <summary>OnePortNormalization.</summary>
@@ -1733,7 +1729,11 @@ namespace ObneTec.MTEnum
         /// <summary>SINGLEPORT, the one-port cal as the AutoCal names it.</summary>
         SINGLEPORT = FullPort1,
         /// <summary>TwoPort, the full two-port cal as the AutoCal steps name it.</summary>
-        TwoPort = FullTwoPort
+        TwoPort = FullTwoPort,
+        /// <summary>OnePort, the one-port cal as the AutoCal settings name it.</summary>
+        OnePort = FullPort1,
+        /// <summary>FullOnePort, the one-port cal as the AutoCal steps name it.</summary>
+        FullOnePort = FullPort1
     }
 
     /// <summary>The cal type sub set values.</summary>

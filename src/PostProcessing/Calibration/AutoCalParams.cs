@@ -478,9 +478,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     case ObneTec.MTEnum.CalType.OnePort:
                     case ObneTec.MTEnum.CalType.MultiPort:
                     {                        
-                        // For one-port and multiport calibrations the calibrator enum is cast
-                        // straight across, so the two enums must share those values.
-                        return (AutoCalType)m_RFCalibrator.CalType;                        
+                        // A one-port cal is the single-port AutoCal; for multiport the calibrator enum is
+                        // cast straight across, so the two enums must share those values.
+                        return m_RFCalibrator.CalType == ObneTec.MTEnum.CalType.OnePort ? AutoCalType.SINGLEPORT : (AutoCalType)m_RFCalibrator.CalType;                        
                     }
                     
                     default:
