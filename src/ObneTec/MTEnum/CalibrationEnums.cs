@@ -1604,6 +1604,8 @@ namespace ObneTec.MTEnum
         TRANSMISSION_FREQUENCY_RESPONSE_FORWARD,
         /// <summary>TRANSMISSION_FREQUENCY_RESPONSE_REVERSE.</summary>
         TRANSMISSION_FREQUENCY_RESPONSE_REVERSE,
+        /// <summary>TransRefl.</summary>
+        TransRefl,
         /// <summary>Trl.</summary>
         Trl,
         /// <summary>TRL2.</summary>
@@ -1722,8 +1724,6 @@ namespace ObneTec.MTEnum
         eTwelveTerm = FullTwoPort,
         /// <summary>TWO_PORT, the embedding and full-term-check name of the full two-port type.</summary>
         TWO_PORT = FullTwoPort,
-        /// <summary>TransRefl, the flexible cal's name of the full two-port type (its terms on the cal's ports).</summary>
-        TransRefl = FullTwoPort,
         /// <summary>FULLTWOPORT, the full two-port cal as the AutoCal names it.</summary>
         FULLTWOPORT = FullTwoPort,
         /// <summary>SINGLEPORT, the one-port cal as the AutoCal names it.</summary>
