@@ -415,6 +415,10 @@ namespace VallaLio.Impl.PostProcessing
                         transMeasurementCompleteBitField[0].SetOn(DeterminIsolBitToSet());
                     }
                     else if (type == ObneTec.MTEnum.CalMeasurementType.Line ||
+                             type == ObneTec.MTEnum.CalMeasurementType.Device1Line ||
+                             type == ObneTec.MTEnum.CalMeasurementType.Device2Line ||
+                             type == ObneTec.MTEnum.CalMeasurementType.Device3Line ||
+                             type == ObneTec.MTEnum.CalMeasurementType.Device4Line ||
                              type == ObneTec.MTEnum.CalMeasurementType.LRXMatch ||
                              type == ObneTec.MTEnum.CalMeasurementType.LRXOpen ||
                              type == ObneTec.MTEnum.CalMeasurementType.LRXShort)

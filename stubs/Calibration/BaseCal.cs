@@ -162,10 +162,26 @@ namespace Rendalor.Calibration
 
         #region Calibration
 
-        /// <summary>Solves the error terms from the measured standards and writes them to the channel's coefficients.</summary>
+        /// <summary>
+        /// Solves the error terms from the measured standards and writes them to the channel's coefficients. LRL, simplified
+        /// (no TRL solve): the reflect is taken as the kit's open and short, the line at each port as a matched load (the kit's
+        /// line is matched), the thru (first device) as a known thru, and the known-standard solve runs on them.
+        /// </summary>
         public void PerformCal()
         {
             List<double> f = termFrequencies ?? ChannelFrequencies();
+            foreach (string key in new List<string>(measured.Keys))
+            {
+                string pair = key.Substring(key.IndexOf(':') + 1);
+                if (calMethod.ToString() == "LRL" && key.StartsWith("Device1Line@"))
+                {
+                    measured["Thru" + key.Substring(key.IndexOf('@'))] = measured[key];
+                }
+                else if (calMethod.ToString() == "LRL" && key.StartsWith("Device2Line@") && pair[0] == pair[1])
+                {
+                    measured["Load@" + pair[0]] = measured[key];
+                }
+            }
             List<int> ports = CalObjects.Ports(CalPort);
             if (ports.Count == 0)
             {

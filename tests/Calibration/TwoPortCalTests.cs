@@ -82,6 +82,14 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void LRLCalCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.LRL,
+                cal => cal.LRXParams.LRXSubSetCollections[MTEnum.CalNum.CalNumA].Band1ReflectionTypeToUse = MTEnum.LRXReflectionTypeUse.OpenShort,
+                cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort }, PortTermination.Open, PortTermination.Short);
+        }
+
+        [Fact]
         public void AdapterRemovalJoinsTwoFullCalsIntoOneThatCorrectsTheDevice()
         {
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
@@ -154,11 +162,32 @@ namespace VallaLio.Tests.Calibration
                 CalBench.Measure(system.Channel1, cal, standards[k], port => measure(MTEnum.PortNumberEnum.Port2));
             }
             Assert.False(cal.CompleteNeededMeasurement);
-            CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => cal.MeasureTransmission(MTEnum.TransmissionPort.twelve));
+            // LRL's thru and line are its first and second device.
+            CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => (method == MTEnum.CalMethod.LRL ? (Action<MTEnum.TransmissionPort>)cal.MeasureDevice1Line : cal.MeasureTransmission)(MTEnum.TransmissionPort.twelve));
+            if (method == MTEnum.CalMethod.LRL)
+            {
+                Assert.False(cal.CompleteNeededMeasurement);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Line, port => cal.MeasureDevice2Line(MTEnum.TransmissionPort.twelve));
+            }
             Assert.True(cal.CompleteNeededMeasurement, "cal incomplete");
+            ShowTheFourSParameters();
             cal.CalComplete = true;
             system.Channel1.CurrentApplication.Commit();
             Assert.True(cal.CalStatus, "cal off");
+        }
+
+        /// <summary>The caller's display after a step whose second stage left two ratio traces: S11, S12, S21 and S22.</summary>
+        private void ShowTheFourSParameters()
+        {
+            IApplication app = system.Channel1.CurrentApplication;
+            app.TraceCollection.NumberOfDisplayTrace = 4;
+            MTEnum.ResponseEnum[] s = { MTEnum.ResponseEnum.S11, MTEnum.ResponseEnum.S12, MTEnum.ResponseEnum.S21, MTEnum.ResponseEnum.S22 };
+            for (int k = 0; k < 4; k++)
+            {
+                ((Trace)app.TraceCollection[k]).SetResponse(s[k]);
+            }
+            app.Commit();
+            system.WaitForSweeps();
         }
 
         /// <summary>

@@ -1346,8 +1346,6 @@ namespace ObneTec.MTEnum
         kFSLRR8SR6RRR40TL,
         /// <summary>LINEAR5.</summary>
         LINEAR5,
-        /// <summary>LRLM.</summary>
-        LRLM,
         /// <summary>LRLR.</summary>
         LRLR,
         /// <summary>LRLX.</summary>
@@ -1733,7 +1731,9 @@ namespace ObneTec.MTEnum
         /// <summary>OnePort, the one-port cal as the AutoCal settings name it.</summary>
         OnePort = FullPort1,
         /// <summary>FullOnePort, the one-port cal as the AutoCal steps name it.</summary>
-        FullOnePort = FullPort1
+        FullOnePort = FullPort1,
+        /// <summary>LRLM, the needed-bits name of the full two-port type under an LRX method (line, reflect, line or match).</summary>
+        LRLM = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>
@@ -2177,8 +2177,6 @@ namespace ObneTec.MTEnum
     /// <summary>The lrxdevice type values.</summary>
     public enum LRXDeviceType
     {
-        /// <summary>CalibrationLine.</summary>
-        CalibrationLine,
         /// <summary>DUTLine.</summary>
         DUTLine,
         /// <summary>DUTLoad.</summary>
@@ -2205,12 +2203,14 @@ namespace ObneTec.MTEnum
         Reflect,
         /// <summary>ShortThru.</summary>
         ShortThru,
-        /// <summary>Standard.</summary>
-        Standard,
         /// <summary>Through.</summary>
         Through,
         /// <summary>ThruDevice.</summary>
-        ThruDevice
+        ThruDevice,
+        /// <summary>Standard, the name the needed-bits setup reads for a line device (a device starts as a Line).</summary>
+        Standard = Line,
+        /// <summary>CalibrationLine, the name the LRX kit setup reads for a line device.</summary>
+        CalibrationLine = Line
     }
 
     /// <summary>The lrxdevices num values.</summary>
@@ -2278,12 +2278,12 @@ namespace ObneTec.MTEnum
         Open,
         /// <summary>OpenMatch.</summary>
         OpenMatch,
-        /// <summary>OpenShort.</summary>
-        OpenShort,
         /// <summary>SAME_REFLECTION_TYPE.</summary>
         SAME_REFLECTION_TYPE,
         /// <summary>Short.</summary>
-        Short
+        Short,
+        /// <summary>OpenShort, the name the needed-bits setup reads for a reflect used as both open and short.</summary>
+        OpenShort = Both
     }
 
     /// <summary>The lrxsingleton reflect type values.</summary>

@@ -71,6 +71,10 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         case MTEnum.CalMeasurementType.OffsetShort1:
         case MTEnum.CalMeasurementType.OffsetShort2:
         case MTEnum.CalMeasurementType.OffsetShort3:
+        case MTEnum.CalMeasurementType.Device1Match:
+        case MTEnum.CalMeasurementType.Device2Match:
+        case MTEnum.CalMeasurementType.Device3Match:
+        case MTEnum.CalMeasurementType.Device4Match:
         case MTEnum.CalMeasurementType.Load:
         case MTEnum.CalMeasurementType.SlidingLoad1:
         case MTEnum.CalMeasurementType.SlidingLoad2:
@@ -90,6 +94,10 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         case MTEnum.CalMeasurementType.Isolation:
         case MTEnum.CalMeasurementType.Recip:
         case MTEnum.CalMeasurementType.Transmission:
+        case MTEnum.CalMeasurementType.Device1Line:
+        case MTEnum.CalMeasurementType.Device2Line:
+        case MTEnum.CalMeasurementType.Device3Line:
+        case MTEnum.CalMeasurementType.Device4Line:
           this.CreateTransmissionModel(maxPorts);
           break;
       }
