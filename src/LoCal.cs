@@ -912,7 +912,9 @@ namespace VallaLio.Impl
                                         break;
                                     case "Coefficients":
                                         {
-                                            ReadCoefficientElement(r, ref info);
+                                            // A band without points is written as an empty element, which has no end tag of its own.
+                                            if (!r.IsEmptyElement)
+                                                ReadCoefficientElement(r, ref info);
                                         }
                                         break;
                                     case "DacNum":

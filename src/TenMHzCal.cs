@@ -410,16 +410,10 @@ namespace VallaLio.Impl
                                         ReadTimeElement(r, ref loadedCal.time_stamp);
                                         break;
                                     case "DacNum":
-                                        // On other models DacNum and Temperature are left unread;
-                                        // the loop then meets their end tags and stops early.
-                                        if ((SysCtrl.NIVNAModel == NIVNAModel.ONEPORT) ||
-                                        (SysCtrl.NIVNAModel == NIVNAModel.TWOPORT))
-                                            loadedCal.dac = (ushort)r.ReadElementContentAsInt();
+                                        loadedCal.dac = (ushort)r.ReadElementContentAsInt();
                                         break;
                                     case "Temperature":
-                                        if ((SysCtrl.NIVNAModel == NIVNAModel.ONEPORT) ||
-                                        (SysCtrl.NIVNAModel == NIVNAModel.TWOPORT))
-                                            loadedCal.TemperatureSensor = (float)r.ReadElementContentAsDecimal();
+                                        loadedCal.TemperatureSensor = (float)r.ReadElementContentAsDecimal();
                                         break;
                                 }
                                 break;

@@ -665,8 +665,9 @@ namespace VallaLio.Impl.ActionClass
             if (!CommandPendingFlag && localAction.AnyOn(ActionBitField.Flag.SendLoadedHardwareCalConfig))
             {
                 HardwareCal hardwareCal = (HardwareCal)this.Diagnostics.HardwareCal;
-                // Only the 10 MHz, 100 MHz and pretune cals have loaded setups to send. Any other
-                // current cal name clears the bit without a hardware call.
+                // The reference, pretune, LO and ALC cals have loaded setups to send (the LO and ALC
+                // cals the table of the band and port being loaded). Any other current cal name
+                // clears the bit without a hardware call.
                 switch (hardwareCal.CurrentLoadCal.CurrentCalName)
                 {
                     case ObneTec.MTEnum.HardwareCalEnum.TenMHz:
@@ -677,6 +678,22 @@ namespace VallaLio.Impl.ActionClass
                         break;
                     case ObneTec.MTEnum.HardwareCalEnum.PretuneCal:
                         DspChannel.Execute.LoadedPretuneCal(((SourceCal)this.Diagnostics.HardwareCal.SourceCal).LoadedCalSetup);
+                        break;
+                    case ObneTec.MTEnum.HardwareCalEnum.LOCal:
+                    case ObneTec.MTEnum.HardwareCalEnum.ModularBbLO:
+                        LoCal loCal = (LoCal)hardwareCal.ActiveHardwareCal;
+                        DspChannel.Execute.LoadedLOCal(hardwareCal.CurrentLoadCal.FreqType == DspConst.FREQ_TYPE.LOW_BAND_FREQ ? loCal.LowLoadedCal : loCal.HighLoadedCal,
+                            hardwareCal.CurrentLoadCal.FreqType, loCal.ModuleType == LOCalModuleType.ModularBb ? DspConst.LO_CAL_MODULE_TYPE.MODULAR_BASEBAND : DspConst.LO_CAL_MODULE_TYPE.MICROWAVE);
+                        break;
+                    case ObneTec.MTEnum.HardwareCalEnum.ALCStandard:
+                    case ObneTec.MTEnum.HardwareCalEnum.ModularBBAlcCal:
+                        AlcCal alcCal = (AlcCal)hardwareCal.ActiveHardwareCal;
+                        AlcPort alcPort = (AlcPort)alcCal.AlcCalPorts[(PortNumberEnum)hardwareCal.CurrentLoadCal.Port];
+                        DspChannel.Execute.LoadedAlcCal(hardwareCal.CurrentLoadCal.FreqType == DspConst.FREQ_TYPE.LOW_FREQ ? alcPort.LowBandLoadedCal : alcPort.HighBandLoadedCal,
+                            hardwareCal.CurrentLoadCal.Port, hardwareCal.CurrentLoadCal.FreqType, alcCal.ModuleType);
+                        break;
+                    case ObneTec.MTEnum.HardwareCalEnum.ALCOffset:
+                        DspChannel.Execute.LoadedAlcOffsetCal(((AlcCal)hardwareCal.ActiveHardwareCal).AlcOffsetLoadedCalSetup);
                         break;
                     default:
                         break;

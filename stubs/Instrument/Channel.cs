@@ -168,6 +168,27 @@ namespace AC_Ham
             Device.AnswerLoadedCal();
         }
 
+        /// <summary>Loads a stored LO power cal of a band and module.</summary>
+        public void LoadedLOCal(DspConst.LO_CAL_STRUCT cal, DspConst.FREQ_TYPE freqType, DspConst.LO_CAL_MODULE_TYPE module)
+        {
+            Device.KeepLoadedTable(cal, DspConst.START_FUNCTION.LO_CAL, freqType, module);
+            Device.AnswerLoadedCal();
+        }
+
+        /// <summary>Loads a stored ALC cal of a port, band and module.</summary>
+        public void LoadedAlcCal(DspConst.ALC_CAL_COEFFICIENTS cal, DspConst.PORT_NUM_TYPE port, DspConst.FREQ_TYPE freqType, Enum module)
+        {
+            Device.KeepLoadedTable(cal, DspConst.START_FUNCTION.ALC_CAL, port, freqType, module);
+            Device.AnswerLoadedCal();
+        }
+
+        /// <summary>Loads a stored ALC offset cal.</summary>
+        public void LoadedAlcOffsetCal(DspConst.ALC_OFFSET_CAL_COEFF cal)
+        {
+            Device.KeepLoadedTable(cal, DspConst.START_FUNCTION.ALCOFFSET_CAL);
+            Device.AnswerLoadedCal();
+        }
+
         /// <summary>Called when a hardware cal has finished.</summary>
         internal virtual void OnCalFinished(DspConst.START_FUNCTION function, ObneTec.MTEnum.CalStatus status)
         {

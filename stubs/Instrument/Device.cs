@@ -592,6 +592,12 @@ namespace AC_IntCommonInterfaces
         void LoadedHundredMHzCal(DspConst.HWC_100MHZ_CAL_COEFF cal);
         /// <summary>Loads a stored pretune (source) cal.</summary>
         void LoadedPretuneCal(DspConst.PRETUNE_CAL_COEFFICIENTS cal);
+        /// <summary>Loads a stored LO power cal of a band and module.</summary>
+        void LoadedLOCal(DspConst.LO_CAL_STRUCT cal, DspConst.FREQ_TYPE freqType, DspConst.LO_CAL_MODULE_TYPE module);
+        /// <summary>Loads a stored ALC cal of a port, band and module.</summary>
+        void LoadedAlcCal(DspConst.ALC_CAL_COEFFICIENTS cal, DspConst.PORT_NUM_TYPE port, DspConst.FREQ_TYPE freqType, Enum module);
+        /// <summary>Loads a stored ALC offset cal.</summary>
+        void LoadedAlcOffsetCal(DspConst.ALC_OFFSET_CAL_COEFF cal);
     }
 
     /// <summary>Queries of a DSP channel.</summary>

@@ -15,6 +15,8 @@ namespace AC_Ham
         private volatile object runningCal;
         /// <summary>The pretune cal loaded last, until a source cal runs (its coefficients are null then).</summary>
         private DspConst.PRETUNE_CAL_COEFFICIENTS pretuneCal;
+        /// <summary>The LO and ALC cal tables loaded last, by cal function, band, port and module, until a cal of that function runs.</summary>
+        private readonly System.Collections.Generic.Dictionary<string, ValueType> loadedTables = new System.Collections.Generic.Dictionary<string, ValueType>();
 
         #region Hardware cals
         /// <summary>Runs a hardware cal in the background: progress, cal data transfer, completion. A step takes 0.1 s, so a stop sent after a progress report finds the cal still running.</summary>
@@ -44,6 +46,13 @@ namespace AC_Ham
                 if (function == DspConst.START_FUNCTION.PRETUNE_CAL)
                 {
                     pretuneCal = new DspConst.PRETUNE_CAL_COEFFICIENTS();
+                }
+                foreach (string key in new System.Collections.Generic.List<string>(loadedTables.Keys))
+                {
+                    if (key.StartsWith(function + " "))
+                    {
+                        loadedTables.Remove(key);
+                    }
                 }
                 if (function == DspConst.START_FUNCTION.TENMHZ_CAL_AUTO)
                 {
@@ -161,11 +170,13 @@ namespace AC_Ham
         public void GetAlcOffsetCal(ref DspConst.ALC_OFFSET_CAL_COEFF cal)
         {
             cal.time_stamp = CalTimeStamp();
+            GetLoadedTable(ref cal, DspConst.START_FUNCTION.ALCOFFSET_CAL);
         }
 
         public void GetAlcCal(ref DspConst.ALC_CAL_COEFFICIENTS cal, DspConst.PORT_NUM_TYPE port, DspConst.FREQ_TYPE freqType, Enum module)
         {
             cal.time_stamp = CalTimeStamp();
+            GetLoadedTable(ref cal, DspConst.START_FUNCTION.ALC_CAL, port, freqType, module);
         }
 
         public void GetAnalogInCal(ref DspConst.ANALOG_IN_CAL_CONFIG cal)
@@ -178,6 +189,23 @@ namespace AC_Ham
         public void GetLOPowerCal(ref DspConst.LO_CAL_STRUCT cal, DspConst.FREQ_TYPE freqType, DspConst.LO_CAL_MODULE_TYPE module)
         {
             cal.time_stamp = CalTimeStamp();
+            GetLoadedTable(ref cal, DspConst.START_FUNCTION.LO_CAL, freqType, module);
+        }
+
+        /// <summary>Keeps a loaded LO or ALC cal table under its cal function and the band, port and module it is for.</summary>
+        internal void KeepLoadedTable(ValueType table, DspConst.START_FUNCTION function, params object[] keys)
+        {
+            loadedTables[function + " " + string.Join(" ", keys)] = table;
+        }
+
+        /// <summary>Hands back the table kept for the cal function, band, port and module, if one was loaded.</summary>
+        private void GetLoadedTable<T>(ref T cal, DspConst.START_FUNCTION function, params object[] keys) where T : struct
+        {
+            ValueType table;
+            if (loadedTables.TryGetValue(function + " " + string.Join(" ", keys), out table))
+            {
+                cal = (T)table;
+            }
         }
 
         public void GetPretuneCal(ref DspConst.PRETUNE_CAL_COEFFICIENTS cal)

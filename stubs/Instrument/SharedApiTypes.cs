@@ -200,8 +200,6 @@ namespace ObneTec.MTEnum
         Idle,
         /// <summary>LoadCalFailed.</summary>
         LoadCalFailed,
-        /// <summary>LoadCalOperationSucceessful.</summary>
-        LoadCalOperationSucceessful,
         /// <summary>Loaded.</summary>
         Loaded,
         /// <summary>NotPerformed.</summary>
@@ -238,6 +236,8 @@ namespace ObneTec.MTEnum
         UNINITIALIZED = SUCCESS,
         /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the source cal's load reads it.</summary>
         COMPLETE = HW_CAL_STARTED,
+        /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the ALC cal's load reads it.</summary>
+        LoadCalOperationSucceessful = HW_CAL_STARTED,
         /// <summary>A finished power meter cal (reported as Complete) as the LO cal logs it.</summary>
         Completed = Complete,
         /// <summary>A finished power meter cal (reported as Complete) as the ALC cal logs it.</summary>

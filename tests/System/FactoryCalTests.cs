@@ -61,7 +61,9 @@ namespace VallaLio.Tests.SystemJobs
                 },
                 "//HardwareCal[@CalType='PretuneCal']/Coefficients/Source", "1.5;2;0;0;0",
                 "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Year", "2025", "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Month", "3",
-                "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Day", "3");
+                "//HardwareCal[@CalType='TenMHzCal']/TimeStamp/Day", "3", "//HardwareCal[@CalType='TenMHzCal']/DacNum", "1234",
+                "//HardwareCal[@CalType='LOCal']//TimeStamp/Year", "2025", "//HardwareCal[@CalType='AlcCal']//TimeStamp/Year", "2025",
+                "//HardwareCal[@CalType='AlcCal']/P1_AlcCal/LOW_FREQ/TimeStamp/Year", "2025");
         }
     }
 
