@@ -809,7 +809,8 @@ namespace VallaLio.Impl
                     CurrentPowerMeterAddressPerform = CurrentAlcSequence.PowerMeterAddress;
                 }
 
-                genericStart.Status = DspConst.START_FUNCTION.E_ALC_ALC_MODE_CMD;
+                genericStart.Status = PrevSequence != null && PrevSequence.Step == MTEnum.ALCSequenceType.CalALCOffset
+                    ? DspConst.START_FUNCTION.ALCOFFSET_CAL : DspConst.START_FUNCTION.E_ALC_ALC_MODE_CMD;
                 this.ActionClass.StartFunction.Port = (int)CurrentPortPerform;
                 this.ActionClass.StartFunction.ALCChannelNum = (int)CurrentChannelPerform;
                 this.ActionClass.StartFunction.PowerMeterAddress = Convert.ToInt32(
@@ -1304,7 +1305,7 @@ namespace VallaLio.Impl
                 if (this.PrevSequence.Step == MTEnum.ALCSequenceType.CalALCOffset)
                 {
                     InternalCalInfo.LastCalPerformStatus = status;
-                    if (status == MTEnum.CalStatus.OperationSucceessful)
+                    if (status == MTEnum.CalStatus.SUCCESS)
                     {
                         AssignTimeStampToDSPTimeStamp();
                         InternalCalInfo.CalExist = true;

@@ -1,6 +1,7 @@
 // Stand-in for the instrument itself: the hardware cals, self-test and cal-table queries of the simulated device.
 using System;
 using System.IO;
+using System.Numerics;
 using System.Threading;
 using AC_ManagedDspTypes;
 using ObneTec.MTEnum;
@@ -15,7 +16,7 @@ namespace AC_Ham
         private volatile object runningCal;
         /// <summary>The pretune cal loaded last, until a source cal runs (its coefficients are null then).</summary>
         private DspConst.PRETUNE_CAL_COEFFICIENTS pretuneCal;
-        /// <summary>The LO and ALC cal tables loaded last, by cal function, band, port and module, until a cal of that function runs.</summary>
+        /// <summary>The LO and ALC cal tables loaded last, by cal function, band, port and module, until a cal of that function runs (an ALC offset cal keeps the table it measured).</summary>
         private readonly System.Collections.Generic.Dictionary<string, ValueType> loadedTables = new System.Collections.Generic.Dictionary<string, ValueType>();
 
         #region Hardware cals
@@ -54,6 +55,10 @@ namespace AC_Ham
                         loadedTables.Remove(key);
                     }
                 }
+                if (function == DspConst.START_FUNCTION.ALCOFFSET_CAL)
+                {
+                    KeepLoadedTable(MeasureAlcOffset(timeStamp), function);
+                }
                 if (function == DspConst.START_FUNCTION.TENMHZ_CAL_AUTO)
                 {
                     mobius.KeepTenMHzCal(timeStamp, GetTemperatureSensor());
@@ -71,6 +76,23 @@ namespace AC_Ham
                 }
                 Resume();
             });
+        }
+
+        /// <summary>ALC offset cal of each port at the sweep's start frequency: the wave the source sends into the port's termination is
+        /// 1 / (1 - source match x reflection) per unit drive; the DAC (12 bits, mid-scale for a unit wave) levels it to the unit wave and the
+        /// square-law detector (0.5 V for a unit wave) reads it at mid-scale. The plainest leveling model, not the board's loop.</summary>
+        private DspConst.ALC_OFFSET_CAL_COEFF MeasureAlcOffset(DspConst.TIME_STAMP_STRUCT timeStamp)
+        {
+            DspConst.ALC_OFFSET_CAL_COEFF cal = new DspConst.ALC_OFFSET_CAL_COEFF { time_stamp = timeStamp, dac = new uint[2], voltage = new float[2] };
+            PortTermination[] ports = { SimulatedBench.Port1, SimulatedBench.Port2 };
+            for (int port = 0; port < 2; port++)
+            {
+                double f = FrequencyAt(0);
+                double wave = (1 / (1 - SourceMatch * Termination(ports[port], Complex.FromPolarCoordinates(0.05 * Math.Sqrt(f / 1e10), 0), f))).Magnitude;
+                cal.dac[port] = (uint)Math.Round(2048 / wave);
+                cal.voltage[port] = (float)(0.5 * wave * wave);
+            }
+            return cal;
         }
 
         /// <summary>Ends a running hardware cal, as a stop command does, and reports that the cal was aborted.</summary>

@@ -168,5 +168,36 @@ namespace VallaLio.Tests.SystemJobs
             }
             system.WaitForSweeps();
         }
+
+        [Fact]
+        public void AlcOffsetCalSavesTheDacAndVoltageTheInstrumentMeasuredAtEachPort()
+        {
+            AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
+            system.WaitForSweeps();
+            AC_Ham.SimulatedBench.Port2 = AC_Ham.PortTermination.Short;
+            string path = Path.Combine(Path.GetTempPath(), "AlcOffsetCal-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.AlcOffSetDetectorCalOnly, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+                    MTEnum.PowerMeterChannel.Channel1, 13);
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(SpinWait.SpinUntil(() => alcCal.AlcOffsetCalInfo.CalExist, TimeSpan.FromSeconds(30)), "the ALC offset cal did not complete");
+                Assert.True(alcCal.SaveAlcOffsetCal(path));
+                AC_ManagedDspTypes.DspConst.ALC_OFFSET_CAL_COEFF measured = new AC_ManagedDspTypes.DspConst.ALC_OFFSET_CAL_COEFF();
+                ((SystemControl)system.System).HamClass.DspChannelCollection.GetChannel(0).Query.GetAlcOffsetCal(ref measured);
+                // The port with a short sees another load than the device's port: its source is leveled at another DAC.
+                Assert.NotEqual(measured.dac[0], measured.dac[1]);
+                Assert.Equal(measured.dac, alcCal.AlcOffsetSavedCalSetup.dac);
+                Assert.Equal(measured.voltage, alcCal.AlcOffsetSavedCalSetup.voltage);
+                Assert.Contains("<Port_2>" + measured.dac[1] + "</Port_2>", File.ReadAllText(path));
+            }
+            finally
+            {
+                AC_Ham.SimulatedBench.Port2 = AC_Ham.PortTermination.Device;
+                FactoryCalFiles.Delete(path);
+            }
+            Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
+            system.WaitForSweeps();
+        }
     }
 }
