@@ -50,7 +50,7 @@ namespace AC_Ham
         /// <summary>Model name.</summary>
         public string Model { get; set; }
 
-        /// <summary>Lowest and highest frequency in Hz.</summary>
+        /// <summary>Lowest frequency in Hz.</summary>
         public double LowFreq { get; set; }
 
         /// <summary>Highest frequency in Hz.</summary>
