@@ -86,7 +86,7 @@ namespace Rendalor.Calibration
         public void CalDataIn(Enum measurement, Enum port)
         {
             List<int> ports = CalObjects.Ports(port);
-            string name = CalObjects.NameOf(measurement, "Open", "Short", "Load", "Thru", "TrueThru", "Isolation", "OffsetShort1", "OffsetShort2", "OffsetShort3");
+            string name = CalObjects.NameOf(measurement, "Open", "Short", "Load", "Thru", "TrueThru", "Recip", "Isolation", "OffsetShort1", "OffsetShort2", "OffsetShort3");
             if (ports.Count == 1)
             {
                 measured[name + "@" + ports[0]] = CalObjects.ToArray(RawTable(ports[0], ports[0]));
@@ -165,7 +165,8 @@ namespace Rendalor.Calibration
         /// <summary>
         /// Solves the error terms from the measured standards and writes them to the channel's coefficients. LRL, simplified
         /// (no TRL solve): the reflect is taken as the kit's open and short, the line at each port as a matched load (the kit's
-        /// line is matched), the thru (first device) as a known thru, and the known-standard solve runs on them.
+        /// line is matched), the thru (first device) as a known thru, and the known-standard solve runs on them. Unknown thru
+        /// (SOLR), plainest behaviour, marked (no unknown-thru solve): the reciprocal thru is taken as the kit's thru.
         /// </summary>
         public void PerformCal()
         {
@@ -474,7 +475,7 @@ namespace Rendalor.Calibration
         {
             Complex[] m11, m21, m12, m22;
             string k = "@" + a + b + ":";
-            string thru = measured.ContainsKey("Thru" + k + a + a) ? "Thru" : measured.ContainsKey("TrueThru" + k + a + a) ? "TrueThru" : null;
+            string thru = measured.ContainsKey("Thru" + k + a + a) ? "Thru" : measured.ContainsKey("TrueThru" + k + a + a) ? "TrueThru" : measured.ContainsKey("Recip" + k + a + a) ? "Recip" : null;
             if (thru == null)
             {
                 return;

@@ -36,11 +36,12 @@ namespace VallaLio.Tests.Calibration
             get { return system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency; }
         }
 
-        /// <summary>Gives the fixture back the device, the sweep it had and its cal off.</summary>
+        /// <summary>Gives the fixture back the device, the sweep it had, its cal off and its thru not reciprocal.</summary>
         public void Dispose()
         {
             SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
             system.Channel1.TransmisionReflection.RFCalibrator.CalStatus = false;
+            system.Channel1.TransmisionReflection.RFCalibrator.SolxParams.TransmissionPorts[MTEnum.TransmissionPort.twelve].UseReciprocal = false;
             Frequency.NumPoints = points;
             Frequency.ConfigureStartStopFreq(start, stop);
             system.Channel1.CurrentApplication.Commit();
@@ -79,6 +80,17 @@ namespace VallaLio.Tests.Calibration
                 }
             }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOffsetShort1, cal.MeasureOffsetShort2, cal.MeasureLoad },
                 PortTermination.Short, PortTermination.OffsetShort1, PortTermination.Load);
+        }
+
+        [Fact]
+        public void SOLRCalWithAReciprocalThruCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLR, cal =>
+            {
+                UseIdealKits(cal);
+                cal.SolxParams.TransmissionPorts[MTEnum.TransmissionPort.twelve].UseReciprocal = true;
+            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
+                PortTermination.Open, PortTermination.Short, PortTermination.Load);
         }
 
         [Fact]

@@ -404,8 +404,6 @@ namespace ObneTec.MTEnum
         Q3,
         /// <summary>R2.</summary>
         R2,
-        /// <summary>Recip.</summary>
-        Recip,
         /// <summary>Reciprocal.</summary>
         Reciprocal,
         /// <summary>REFL_IN.</summary>
@@ -478,8 +476,6 @@ namespace ObneTec.MTEnum
         Thru33Forward,
         /// <summary>Thru44Forward.</summary>
         Thru44Forward,
-        /// <summary>ThruRecipThruOnly.</summary>
-        ThruRecipThruOnly,
         /// <summary>ThruSmoothed.</summary>
         ThruSmoothed,
         /// <summary>TRANS2.</summary>
@@ -527,7 +523,11 @@ namespace ObneTec.MTEnum
         /// <summary>MeasTRaw, the name the SSLT completed table keeps the thru under.</summary>
         MeasTRaw = Through,
         /// <summary>MeasIsoRaw, the name the SSLT completed table keeps the isolation under.</summary>
-        MeasIsoRaw = Isolation
+        MeasIsoRaw = Isolation,
+        /// <summary>Recip, the name the SOLX completed table keeps the reciprocal (unknown) thru under, which MeasureRecip records as TransFwd.</summary>
+        Recip = TransFwd,
+        /// <summary>ThruRecipThruOnly, the name the completion bookkeeping reads for the reciprocal thru (it sets the thru's reciprocal bit).</summary>
+        ThruRecipThruOnly = TransFwd
     }
 
     /// <summary>The cal method values.</summary>
