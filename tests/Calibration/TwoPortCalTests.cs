@@ -180,6 +180,14 @@ namespace VallaLio.Tests.Calibration
             {
                 Assert.False(cal.CompleteNeededMeasurement);
                 CalBench.Measure(system.Channel1, cal, PortTermination.Line, port => cal.MeasureDevice2Line(MTEnum.TransmissionPort.twelve));
+                // The S21 the line step measured (its third trace) is the line's, not the thru's before it.
+                List<FloatComplex> s21 = system.Channel1.CurrentApplication.TraceCollection[2].Response.DataBuffer;
+                for (int i = 0; i < 11; i++)
+                {
+                    Complex line = Complex.FromPolarCoordinates(1, -2 * Math.PI * (1e9 + i * 1e8) * SimulatedBench.LineLength / 299792458.0);
+                    Assert.Equal(line.Real, s21[i].Real, 2e-3);
+                    Assert.Equal(line.Imaginary, s21[i].Imag, 2e-3);
+                }
             }
             Assert.True(cal.CompleteNeededMeasurement, "cal incomplete");
             ShowTheFourSParameters();

@@ -554,8 +554,6 @@ namespace ObneTec.MTEnum
         NiVNA2002,
         /// <summary>NiVNA2003.</summary>
         NiVNA2003,
-        /// <summary>NIVNA_2PORT.</summary>
-        NIVNA_2PORT,
         /// <summary>NIVNA_3_Port.</summary>
         NIVNA_3_Port,
         /// <summary>NIVNA_4PORT.</summary>
@@ -727,7 +725,9 @@ namespace ObneTec.MTEnum
         /// <summary>NIVNA_5H: the Krakatoa hardware as the marker search range names it.</summary>
         NIVNA_5H = Krakatoa,
         /// <summary>na7k: the Krakatoa hardware, the model whose power cals save their files on completion.</summary>
-        na7k = Krakatoa
+        na7k = Krakatoa,
+        /// <summary>NIVNA_2PORT: the Krakatoa hardware, the two-port model whose trace count change resends what the instrument measures.</summary>
+        NIVNA_2PORT = Krakatoa
     }
 
     /// <summary>The power cal type values.</summary>
