@@ -178,19 +178,19 @@ namespace Rendalor.Calibration
             CopyCoefficients(first, result);
         }
 
-        /// <summary>Loads a saved cal's terms for a hybrid cal.</summary>
+        /// <summary>Loads a port's Ed, Es and Er from a saved cal's terms (OC1..3 for port 1, OC7..9 for port 2) for a hybrid cal.</summary>
         public void LoadHybridCal(object collection, Enum calType, Enum port)
         {
             IList list = CalObjects.Get(collection, "Coefficients") as IList;
             List<int> ports = CalObjects.Ports(port);
             int b = ports.Count > 0 && ports[0] == 2 ? 6 : 0;
-            for (int k = 0; list != null && k < list.Count && k < 3; k++)
+            for (int k = 0; list != null && b + k < list.Count && k < 3; k++)
             {
-                terms["OC" + (b + k + 1)] = CalObjects.ToArray(CalObjects.Buffer(list[k]));
+                terms["OC" + (b + k + 1)] = CalObjects.ToArray(CalObjects.Buffer(list[b + k]));
             }
         }
 
-        /// <summary>Not computed by this stand-in (hybrid cal): solves what the loaded terms and thru data allow.</summary>
+        /// <summary>Hybrid cal: the loaded port terms and the measured thru give the full two-port terms (the known-thru solve).</summary>
         public void PerformHybridCal()
         {
             PerformCal();

@@ -136,6 +136,54 @@ namespace VallaLio.Tests.Calibration
             }
         }
 
+        [Fact]
+        public void HybridCalJoinsTheOnePortCalsOfBothPortsAndAThruIntoAFullCalThatCorrectsTheDevice()
+        {
+            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-hybrid-1.zip"), Path.Combine(Path.GetTempPath(), "tcal-hybrid-2.zip") };
+            PortTermination[] standards = { PortTermination.Open, PortTermination.Short, PortTermination.Load };
+            Frequency.ConfigureStartStopFreq(1e9, 2e9);
+            Frequency.NumPoints = 11;
+            try
+            {
+                // A one-port cal of each port, saved with its setup; a cal that is on would change the sweep under the next.
+                for (int k = 0; k < 2; k++)
+                {
+                    MTEnum.PortNumberEnum port = k == 0 ? MTEnum.PortNumberEnum.Port1 : MTEnum.PortNumberEnum.Port2;
+                    cal.CalStatus = false;
+                    system.Channel1.CurrentApplication.Commit();
+                    system.WaitForSweeps();
+                    cal.CalMethod = MTEnum.CalMethod.SOLT;
+                    cal.PortSelection = k == 0 ? MTEnum.CalPort.Port1 : MTEnum.CalPort.Port2;
+                    cal.CalType = MTEnum.CalType.FullPort1;
+                    UseIdealKits(cal);
+                    Action<MTEnum.PortNumberEnum>[] steps = { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad };
+                    for (int s = 0; s < 3; s++)
+                    {
+                        SimulatedBench.Port2 = standards[s];
+                        CalBench.Measure(system.Channel1, cal, standards[s], p => steps[s](port));
+                    }
+                    cal.CalComplete = true;
+                    ((Channel)system.Channel1).SaveChannelSetupAndCal(files[k]);
+                }
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+
+                Assert.Equal(MTEnum.HybridCalInputStatus.Valid, cal.InputHybridCalSetup(MTEnum.HybridCalTypes.Standard, MTEnum.HybridCalResultantCalPorts.AB, 2, files[0], files[1], null, null));
+                CalBench.Measure(system.Channel1, cal, PortTermination.Thru, p => cal.MeasureHybridCalTransmission(MTEnum.TransmissionPort.twelve));
+                ShowTheFourSParameters();
+                cal.CalComplete = true;
+
+                Assert.Equal(MTEnum.CalType.FullTwoPort, cal.ExistingCal.CalType);
+                Assert.True(cal.CalStatus, "cal off");
+                AssertTheDeviceIsCorrected();
+            }
+            finally
+            {
+                Array.ForEach(files, File.Delete);
+            }
+        }
+
         private static void UseIdealKits(RFCalibrator cal)
         {
             CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);

@@ -1422,8 +1422,6 @@ namespace ObneTec.MTEnum
         OnePathTwoPortForward,
         /// <summary>OnePathTwoPortReverse.</summary>
         OnePathTwoPortReverse,
-        /// <summary>Oneportcal.</summary>
-        Oneportcal,
         /// <summary>OnePortNormalization.</summary>
         OnePortNormalization,
         /// <summary>OnePortS11.</summary>
@@ -1660,8 +1658,6 @@ namespace ObneTec.MTEnum
         TwoDomainS21forward,
         /// <summary>TwoPortAllTNE.</summary>
         TwoPortAllTNE,
-        /// <summary>Twoportcal.</summary>
-        Twoportcal,
         /// <summary>TwoPortCalibration.</summary>
         TwoPortCalibration,
         /// <summary>TwoPortEightTermWithIsolation.</summary>
@@ -1733,7 +1729,11 @@ namespace ObneTec.MTEnum
         /// <summary>FullOnePort, the one-port cal as the AutoCal steps name it.</summary>
         FullOnePort = FullPort1,
         /// <summary>LRLM, the needed-bits name of the full two-port type under an LRX method (line, reflect, line or match).</summary>
-        LRLM = FullTwoPort
+        LRLM = FullTwoPort,
+        /// <summary>Oneportcal, the one-port cal as the hybrid cal names it.</summary>
+        Oneportcal = FullPort1,
+        /// <summary>Twoportcal, the full two-port cal as the hybrid cal names it.</summary>
+        Twoportcal = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>
