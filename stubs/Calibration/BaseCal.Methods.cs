@@ -2,6 +2,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Numerics;
+using CenterSpace.NMath.Core;
 
 namespace Rendalor.Calibration
 {
@@ -210,9 +212,43 @@ namespace Rendalor.Calibration
 
         #region Network extraction
 
-        /// <summary>Not computed by this stand-in (network extraction): leaves the output files as they are.</summary>
+        /// <summary>
+        /// Network extraction, plainest (marked): the network between the outer cal's plane (calA) and the inner cal's (calB)
+        /// at port 1 goes to xFile, at port 2 to yFile, its port 1 on the outer side; only points both cals hold (no
+        /// interpolation). From each cal's reflection terms of the port as M = [[Er - Ed Es, Ed], [-Es, 1]], the network is
+        /// Mouter^-1 Minner; S21 = S12, the root of S21 S12 that is the principal one at the first point and continuous after
+        /// it (no electrical length is given).
+        /// </summary>
         public void NetworkExtraction(object calA, object calB, object xFile, object yFile)
         {
+            IList a = CalObjects.Get(calA, "Coefficients") as IList, b = CalObjects.Get(calB, "Coefficients") as IList;
+            List<double> fa = CalObjects.Get(calA, "FrequencyList") as List<double>, fb = CalObjects.Get(calB, "FrequencyList") as List<double>;
+            Func<IList, int, int, Complex> term = (list, k, i) => CalObjects.ToComplex(CalObjects.Buffer(list[k])[i]);
+            object[] files = { xFile, yFile };
+            for (int p = 0; p < 2; p++)
+            {
+                List<double> f = (List<double>)CalObjects.Get(files[p], "FreqList");
+                Complex root = Complex.Zero;
+                for (int i = 0; i < f.Count; i++)
+                {
+                    int ia = fa.IndexOf(f[i]), ib = fb.IndexOf(f[i]), k = 6 * p;
+                    if (ia < 0 || ib < 0)
+                    {
+                        continue;
+                    }
+                    Complex ed = term(a, k, ia), es = term(a, k + 1, ia), m = term(a, k + 2, ia) - ed * es;
+                    Complex ed2 = term(b, k, ib), es2 = term(b, k + 1, ib), n = term(b, k + 2, ib) - ed2 * es2;
+                    Complex d = es * ed2 + m, s11 = (ed2 - ed) / d, s22 = (m * es2 - es * n) / d;
+                    Complex t = Complex.Sqrt((n + ed * es2) / d + s11 * s22);
+                    root = (t - root).Magnitude > (t + root).Magnitude ? -t : t;
+                    Complex[] s = { s11, root, root, s22 };
+                    string[] names = { "S11", "S21", "S12", "S22" };
+                    for (int j = 0; j < 4; j++)
+                    {
+                        ((List<FloatComplex>)CalObjects.Get(files[p], names[j]))[i] = CalObjects.ToFloat(s[j]);
+                    }
+                }
+            }
         }
 
         /// <summary>Not computed by this stand-in (network extraction type A).</summary>

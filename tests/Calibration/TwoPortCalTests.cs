@@ -8,6 +8,7 @@ using ObneTec;
 using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl;
 using VallaLio.Impl.PostProcessing;
+using VallaLio.Impl.PostProcessing.Calibration;
 using VallaLio.Tests.SystemJobs;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -177,6 +178,60 @@ namespace VallaLio.Tests.Calibration
                 Assert.Equal(MTEnum.CalType.FullTwoPort, cal.ExistingCal.CalType);
                 Assert.True(cal.CalStatus, "cal off");
                 AssertTheDeviceIsCorrected();
+            }
+            finally
+            {
+                Array.ForEach(files, File.Delete);
+            }
+        }
+
+        [Fact]
+        public void NetworkExtractionFindsTheAirLineBetweenTwoCalsReferencePlanes()
+        {
+            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            string[] files = Array.ConvertAll(new[] { "inner.zip", "outer.zip", "x.s2p", "y.s2p" }, name => Path.Combine(Path.GetTempPath(), "tnet-" + name));
+            try
+            {
+                // The inner cal's plane is the far end of the first offset short's air line: that short is flush there, the
+                // second is offset by the rest of its line (the extraction reads the ports' reflection terms only).
+                Calibrate(MTEnum.CalMethod.SSLT, cal2 =>
+                {
+                    foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                    {
+                        ISSLTRefModel kit = cal2.SSLTParams.PortConnectors[port].Connector.ConnectorInfo;
+                        CalBench.UseBenchShorts(kit, 2);
+                        kit.ShortsModel[1].Length = SimulatedBench.OffsetShort2Length - SimulatedBench.OffsetShort1Length;
+                        CalBench.UseIdealLoads(kit.LoadModel1, kit.LoadModel2);
+                    }
+                }, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOffsetShort1, cal2.MeasureOffsetShort2, cal2.MeasureLoad },
+                    PortTermination.OffsetShort1, PortTermination.OffsetShort2, PortTermination.Load);
+                ((Channel)system.Channel1).SaveChannelSetupAndCal(files[0]);
+                // With the cal on, the method change's frequency list update would restart the next cal after its first standard.
+                cal.CalStatus = false;
+                Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
+                    PortTermination.Open, PortTermination.Short, PortTermination.Load);
+                ((Channel)system.Channel1).SaveChannelSetupAndCal(files[1]);
+
+                Assert.Equal(MTEnum.NtwkExtractionStatus.CAL_VALID_PROCEED,
+                    cal.NtwkExtraction.PerformNtwkExtraction(files[0], files[1], files[2], files[3]));
+
+                // Each port's network is the air line: matched, passing exp(-jwl/c).
+                foreach (string file in new[] { files[2], files[3] })
+                {
+                    MTS2PData s = new MTS2PData(file);
+                    Assert.Equal(11, s.NumPoints);
+                    for (int i = 0; i < 11; i++)
+                    {
+                        Complex t = Complex.Exp(new Complex(0, -2 * Math.PI * s.FreqList[i] * SimulatedBench.OffsetShort1Length / 299792458.0));
+                        Complex[] expected = { 0, t, t, 0 };
+                        FloatComplex[] read = { s.S11[i], s.S21[i], s.S12[i], s.S22[i] };
+                        for (int k = 0; k < 4; k++)
+                        {
+                            Assert.Equal(expected[k].Real, read[k].Real, 3);
+                            Assert.Equal(expected[k].Imaginary, read[k].Imag, 3);
+                        }
+                    }
+                }
             }
             finally
             {

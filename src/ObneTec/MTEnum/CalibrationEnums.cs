@@ -1406,8 +1406,6 @@ namespace ObneTec.MTEnum
         ONE_PORT_ONLY,
         /// <summary>ONE_PORT_POW_SWEPT.</summary>
         ONE_PORT_POW_SWEPT,
-        /// <summary>ONE_PORT_S22.</summary>
-        ONE_PORT_S22,
         /// <summary>OneDomain.</summary>
         OneDomain,
         /// <summary>OneDomainS11openS21thru.</summary>
@@ -1733,7 +1731,9 @@ namespace ObneTec.MTEnum
         /// <summary>Oneportcal, the one-port cal as the hybrid cal names it.</summary>
         Oneportcal = FullPort1,
         /// <summary>Twoportcal, the full two-port cal as the hybrid cal names it.</summary>
-        Twoportcal = FullTwoPort
+        Twoportcal = FullTwoPort,
+        /// <summary>ONE_PORT_S22, the full two-port cal network extraction takes as input (both cals, or the active cal for type D).</summary>
+        ONE_PORT_S22 = FullTwoPort
     }
 
     /// <summary>The cal type sub set values.</summary>

@@ -80,6 +80,8 @@ namespace ObneTec.PostProcessing
     /// <summary>Public contract of the network extraction.</summary>
     public interface INetworkExtraction
     {
+        /// <summary>Extracts the networks between the outer cal's and the inner cal's reference planes (two saved setup-and-cal files) into an S2P file each.</summary>
+        NtwkExtractionStatus PerformNtwkExtraction(string innerFile, string outerFile, string pXS2PFilePath, string pYS2PFilePath);
     }
 
     /// <summary>Public contract of the post processing.</summary>

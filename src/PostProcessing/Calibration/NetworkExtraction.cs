@@ -516,7 +516,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 
                 CopyFile("ntwkExtractPX", portXFilePath, ".s2p");
                 CopyFile("ntwkExtractPY", portYFilePath, ".s2p");
-                
+                ret = NtwkExtractionStatus.CAL_VALID_PROCEED;
             }
             catch (VNAArgumentException vaex)
             {
