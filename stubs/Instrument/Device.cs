@@ -14,6 +14,7 @@ namespace AC_Ham
     internal partial class SimulatedDevice : IDif, IDspChannelCollection, IDspSystemChannel, IDspChannel, IDspQuery, ITbsQuery, ITbsConfig
     {
         private readonly object sync = new object();
+        private readonly object ticking = new object();
         private readonly MobiusDevice mobius;
         private readonly IDspExecute execute;
         private readonly IDspConfig config;
@@ -101,7 +102,7 @@ namespace AC_Ham
                 sweeping = true;
                 if (timer == null)
                 {
-                    timer = new Timer(Sweep, null, 0, 50);
+                    timer = new Timer(Tick, null, 0, 50);
                 }
             }
         }
@@ -255,6 +256,22 @@ namespace AC_Ham
             }
             double start = f[0], stop = f[f.Length - 1];
             return numPoints > 1 ? start + (stop - start) * index / (numPoints - 1) : start;
+        }
+
+        /// <summary>A timer tick: sweeps unless the last tick's sweep is still being reported (the instrument takes one sweep at a time).</summary>
+        private void Tick(object state)
+        {
+            if (Monitor.TryEnter(ticking))
+            {
+                try
+                {
+                    Sweep(state);
+                }
+                finally
+                {
+                    Monitor.Exit(ticking);
+                }
+            }
         }
 
         private void Sweep(object state)

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using AC_Ham;
+using AC_SerialIO;
+using CenterSpace.NMath.Core;
+using ObneTec;
+using VallaLio.Impl;
+using VallaLio.Impl.PostProcessing;
+using VallaLio.Impl.PostProcessing.Calibration;
+using VallaLio.Tests.SystemJobs;
+using Xunit;
+using MTEnum = ObneTec.MTEnum;
+
+namespace VallaLio.Tests.Calibration
+{
+    /// <summary>
+    /// AutoCal of channel 1 on the simulated Krakatoa instrument, with the simulated AutoCal module at its ports.
+    /// </summary>
+    public class AutoCalTests : IClassFixture<KrakatoaSystem>
+    {
+        private readonly KrakatoaSystem system;
+
+        public AutoCalTests(KrakatoaSystem system)
+        {
+            this.system = system;
+        }
+
+        [Fact]
+        public void FullTwoPortAutoCalWithTheModuleCorrectsItsShortAndThru()
+        {
+            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
+            double start = frequency.StartFreq, stop = frequency.StopFreq;
+            int points = frequency.NumPoints;
+            frequency.ConfigureStartStopFreq(1e9, 2e9);
+            frequency.NumPoints = 11;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            List<MTEnum.ACEnum> reports = new List<MTEnum.ACEnum>();
+            EventHandler<TwoParamEventArgs<MTEnum.ACEnum, int>> report = (sender, e) => { lock (reports) { reports.Add(e.Arg1); } };
+            using (ManualResetEventSlim complete = new ManualResetEventSlim())
+            {
+                EventHandler<ThreeParamEventArgs<bool>> done = (sender, e) => complete.Set();
+                cal.CalCompleteEvent += done;
+                ((RFCalAC)cal.ACParams).PercentCompleteChangeEvent += report;
+                try
+                {
+                    // The module's characterization is installed as a user installs the file that comes with it.
+                    SimulatedAutoCalModule.WriteCharacterization("SimulatedAutoCal.acd", 1e9, 2e9, 11);
+                    Assert.True(((Characterization)system.System.Characterization).LoadCharacterizationFile("SimulatedAutoCal.acd"));
+                    cal.CalMethod = MTEnum.CalMethod.AutoCal;
+                    cal.PortSelection = MTEnum.CalPort.port12;
+                    cal.CalType = MTEnum.CalType.FullTwoPort;
+
+                    Assert.True(cal.ACParams.BeginCalibration());
+                    Assert.True(complete.Wait(TimeSpan.FromSeconds(60)), "AutoCal did not complete: " + string.Join(", ", reports));
+                    Assert.True(cal.CalStatus);
+
+                    // The module's short at port 1 and its thru read the -1 and 1 its characterization gives them.
+                    foreach (PortTermination standard in new[] { PortTermination.Short, PortTermination.Thru })
+                    {
+                        SimulatedBench.Port1 = SimulatedBench.Port2 = standard;
+                        system.WaitForSweeps();
+                        IApplication app = system.Channel1.CurrentApplication;
+                        // Traces 1 and 3 show S11 and S21.
+                        FloatComplex corrected = ((Trace)app.TraceCollection[standard == PortTermination.Short ? 0 : 2]).InOutData[5];
+                        Assert.Equal(standard == PortTermination.Short ? -1.0 : 1.0, corrected.Real, 3);
+                        Assert.Equal(0.0, corrected.Imag, 3);
+                    }
+                }
+                finally
+                {
+                    cal.CalCompleteEvent -= done;
+                    ((RFCalAC)cal.ACParams).PercentCompleteChangeEvent -= report;
+                    File.Delete("SimulatedAutoCal.acd");
+                    SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
+                    cal.CalStatus = false;
+                    frequency.NumPoints = points;
+                    frequency.ConfigureStartStopFreq(start, stop);
+                    system.Channel1.CurrentApplication.Commit();
+                }
+            }
+        }
+    }
+}
