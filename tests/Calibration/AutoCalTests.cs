@@ -30,6 +30,15 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void FullTwoPortAutoCalWithTheModuleCorrectsItsShortAndThru()
         {
+            Run(system, MTEnum.CalType.FullTwoPort, MTEnum.CalPort.port12, PortTermination.Short, PortTermination.Thru);
+        }
+
+        /// <summary>
+        /// Runs the AutoCal of the given type and ports over 1 to 2 GHz; the module's given standards, connected in turn, then read the
+        /// -1 (short) and 1 (thru) its characterization gives them.
+        /// </summary>
+        internal static void Run(StartedSystem system, MTEnum.CalType type, MTEnum.CalPort ports, params PortTermination[] standards)
+        {
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
             ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = frequency.StartFreq, stop = frequency.StopFreq;
@@ -51,15 +60,14 @@ namespace VallaLio.Tests.Calibration
                     SimulatedAutoCalModule.WriteCharacterization("SimulatedAutoCal.acd", 1e9, 2e9, 11);
                     Assert.True(((Characterization)system.System.Characterization).LoadCharacterizationFile("SimulatedAutoCal.acd"));
                     cal.CalMethod = MTEnum.CalMethod.AutoCal;
-                    cal.PortSelection = MTEnum.CalPort.port12;
-                    cal.CalType = MTEnum.CalType.FullTwoPort;
+                    cal.PortSelection = ports;
+                    cal.CalType = type;
 
                     Assert.True(cal.ACParams.BeginCalibration());
                     Assert.True(complete.Wait(TimeSpan.FromSeconds(60)), "AutoCal did not complete: " + string.Join(", ", reports));
                     Assert.True(cal.CalStatus);
 
-                    // The module's short at port 1 and its thru read the -1 and 1 its characterization gives them.
-                    foreach (PortTermination standard in new[] { PortTermination.Short, PortTermination.Thru })
+                    foreach (PortTermination standard in standards)
                     {
                         SimulatedBench.Port1 = SimulatedBench.Port2 = standard;
                         system.WaitForSweeps();
@@ -82,6 +90,26 @@ namespace VallaLio.Tests.Calibration
                     system.Channel1.CurrentApplication.Commit();
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// One-port AutoCal of channel 1's port 1 on the simulated Vesuvius instrument (the module's single-port steps).
+    /// </summary>
+    [Collection("System")]
+    public class VesuviusAutoCalTests
+    {
+        private readonly VesuviusSystem system;
+
+        public VesuviusAutoCalTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        [Fact]
+        public void OnePortAutoCalOfPort1WithTheModuleCorrectsItsShort()
+        {
+            AutoCalTests.Run(system, MTEnum.CalType.FullPort1, MTEnum.CalPort.Port1, PortTermination.Short);
         }
     }
 }
