@@ -2255,11 +2255,15 @@ namespace VallaLio.Impl.ActionClass
                         ActionHelper.CopyList(lastSendFreqList, frequencyList);
                     }
                     pass = GenerateFreqList();
-                    HelperFunctions.IsListItemDifferent(lastSendFreqList, frequencyList, frequencyList.Count, lastSendFreqList.Count);
+                    bool isListDifferent = HelperFunctions.IsListItemDifferent(lastSendFreqList, frequencyList, frequencyList.Count, lastSendFreqList.Count);
                     setApplicationNumPoints();
                     setDisplayNumPoints();
 
-                    cal.SetActionNeeded(8);
+                    // Only a changed list restarts a cal under way (the cal turned off at its first standard re-fits the same sweep).
+                    if (isListDifferent)
+                    {
+                        cal.SetActionNeeded(8);
+                    }
                 }
                 if (pass == true)
                 {

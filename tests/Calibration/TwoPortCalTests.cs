@@ -147,11 +147,10 @@ namespace VallaLio.Tests.Calibration
             Frequency.NumPoints = 11;
             try
             {
-                // A one-port cal of each port, saved with its setup; a cal that is on would change the sweep under the next.
+                // A one-port cal of each port, saved with its setup; port 2's starts while port 1's is on.
                 for (int k = 0; k < 2; k++)
                 {
                     MTEnum.PortNumberEnum port = k == 0 ? MTEnum.PortNumberEnum.Port1 : MTEnum.PortNumberEnum.Port2;
-                    cal.CalStatus = false;
                     system.Channel1.CurrentApplication.Commit();
                     system.WaitForSweeps();
                     cal.CalMethod = MTEnum.CalMethod.SOLT;
