@@ -205,8 +205,6 @@ namespace VallaLio.Tests.Calibration
                 }, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOffsetShort1, cal2.MeasureOffsetShort2, cal2.MeasureLoad },
                     PortTermination.OffsetShort1, PortTermination.OffsetShort2, PortTermination.Load);
                 ((Channel)system.Channel1).SaveChannelSetupAndCal(files[0]);
-                // With the cal on, the method change's frequency list update would restart the next cal after its first standard.
-                cal.CalStatus = false;
                 Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
                     PortTermination.Open, PortTermination.Short, PortTermination.Load);
                 ((Channel)system.Channel1).SaveChannelSetupAndCal(files[1]);
