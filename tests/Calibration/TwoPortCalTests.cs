@@ -103,6 +103,31 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void FlexibleCalCorrectsOnlyTheResponsesWhoseTermsAreOn()
+        {
+            Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
+                PortTermination.Open, PortTermination.Short, PortTermination.Load);
+            ObneTec.PostProcessing.IFlexCal flex = system.Channel1.TransmisionReflection.RFCalibrator.FlexibleCal;
+            try
+            {
+                // The selection takes the full two-port cal's four terms; S22's is then switched off. Each of these stops
+                // the sweep until the commit that sends the new measurement setup, so the commit comes last.
+                flex.FlexCalIsOn = true;
+                flex.ApplySelection();
+                flex.TermsApplied[MTEnum.ResponseEnum.Trans2Match] = false;
+                system.Channel1.CurrentApplication.Commit();
+                AssertTheDeviceIsCorrected(3);
+                flex.ApplySelection();
+                system.Channel1.CurrentApplication.Commit();
+                AssertTheDeviceIsCorrected();
+            }
+            finally
+            {
+                flex.FlexCalIsOn = false;
+            }
+        }
+
+        [Fact]
         public void AdapterRemovalJoinsTwoFullCalsIntoOneThatCorrectsTheDevice()
         {
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
@@ -312,9 +337,10 @@ namespace VallaLio.Tests.Calibration
 
         /// <summary>
         /// Connects the device, a 6 dB attenuator on a 10 cm line (velocity 0.7 c) whose ports reflect 0.05 sqrt(f / 10 GHz)
-        /// turned by the line twice, and checks that the corrected S-parameters of the 11 points from 1 to 2 GHz are its own.
+        /// turned by the line twice, and checks that the corrected S-parameters of the 11 points from 1 to 2 GHz are its own
+        /// (the trace given as raw, left uncorrected, is off them by its port's errors).
         /// </summary>
-        private void AssertTheDeviceIsCorrected()
+        private void AssertTheDeviceIsCorrected(int raw = -1)
         {
             SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
             // Once the sweeps that follow the cal's commit have settled, each end of sweep comes after the sweep's second
@@ -345,6 +371,11 @@ namespace VallaLio.Tests.Calibration
                 for (int k = 0; k < 4; k++)
                 {
                     Complex e = k == 0 || k == 3 ? expected[0] : expected[1];
+                    if (k == raw)
+                    {
+                        Assert.True(Complex.Abs(e - new Complex(s[k][i].Real, s[k][i].Imag)) > 0.025, "raw trace corrected");
+                        continue;
+                    }
                     Assert.Equal(e.Real, s[k][i].Real, 2e-3);
                     Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
                 }
