@@ -108,6 +108,9 @@ namespace VallaLio.Tests.Calibration
             Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
                 PortTermination.Open, PortTermination.Short, PortTermination.Load);
             ObneTec.PostProcessing.IFlexCal flex = system.Channel1.TransmisionReflection.RFCalibrator.FlexibleCal;
+            // The cal's commit is carried out first: a second commit right after it clears the sweep counts while the first
+            // sweep it restarted is still being processed, which leaves every end of sweep after port 1's half.
+            system.WaitForSweeps();
             try
             {
                 // The selection takes the full two-port cal's four terms; S22's is then switched off. Each of these stops
