@@ -718,8 +718,11 @@ namespace VallaLio.Impl.HardwareAbstraction
         /// </summary>
         protected void OnDspInfoEvent(object sender, DspInfoEventArgs eIn)
         {
-            // Enqueue is not under dspInfoSyn, while Dequeue in FlushDspInfoQueue is.
-            DspInfoEventQueue.Enqueue(eIn);
+            // Under dspInfoSyn, as the Dequeue in FlushDspInfoQueue is.
+            lock (dspInfoSyn)
+            {
+                DspInfoEventQueue.Enqueue(eIn);
+            }
             ChannelEventController.SignalDspInfoEvent();
         }
 
