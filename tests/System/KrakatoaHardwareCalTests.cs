@@ -95,13 +95,22 @@ namespace VallaLio.Tests.SystemJobs
                 .GetChannel((int)((SystemAction)alcCal.ActionClass).StartFunction.DSPChannel).Config;
             system.WaitForSweeps();
             config.ALCCalPowerDacList.Clear();
+            config.SetALCAvailable(0, false);
             alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
                 MTEnum.PowerMeterChannel.Channel1, 13);
             system.Channel1.CurrentApplication.Commit();
             Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[MTEnum.PortNumberEnum.Port1].HighBandCalInfo.CalExist
-                && config.AlcBandList.Count > 0, TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
+                && AlcAvailable(config), TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
             return config;
+        }
+
+        /// <summary>Whether the instrument holds an ALC cal of port 1 (set once the cal's tables are handed to it).</summary>
+        private static bool AlcAvailable(Mobius_USB_Interface_Krakatoa.DspConfig config)
+        {
+            bool available = false;
+            config.GetALCAvailable(0, ref available);
+            return available;
         }
 
         [Fact]
@@ -116,9 +125,6 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(metered, config.ALCCalPowerDacList[i].power);
                 Assert.Equal(-5 + i - metered, config.ALCCalFrequencyPowerOffsetList[i].powerOffset, 4);
             }
-            bool available = false;
-            config.GetALCAvailable(0, ref available);
-            Assert.True(available);
             system.WaitForSweeps();
         }
 
@@ -158,9 +164,7 @@ namespace VallaLio.Tests.SystemJobs
                 // Only port 1 was calibrated: the file holds port 1 alone.
                 Assert.True(cal.LoadALCCal(path));
                 Assert.Equal(measured, config.ALCCalPowerDacList);
-                bool available = false;
-                config.GetALCAvailable(0, ref available);
-                Assert.True(available);
+                Assert.True(AlcAvailable(config));
             }
             finally
             {
