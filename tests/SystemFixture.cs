@@ -47,8 +47,8 @@ namespace VallaLio.Tests
             get { return System.ChannelCollection[(int)MTEnum.ChannelEnum.Channel1]; }
         }
 
-        /// <summary>Waits until channel 1 has finished the sweep that is under way and the next one.</summary>
-        public void WaitForSweeps(int count = 2)
+        /// <summary>Waits until channel 1 has finished the sweep that is under way and the next one; atEnd runs as the last one ends, before another is processed.</summary>
+        public void WaitForSweeps(int count = 2, Action atEnd = null)
         {
             using (CountdownEvent swept = new CountdownEvent(1))
             {
@@ -56,6 +56,7 @@ namespace VallaLio.Tests
                 {
                     if (!swept.IsSet)
                     {
+                        atEnd?.Invoke();
                         swept.Signal();
                     }
                 };

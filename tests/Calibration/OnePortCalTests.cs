@@ -76,6 +76,9 @@ namespace VallaLio.Tests.Calibration
         /// </summary>
         internal static void RecallCorrectsTheShort(StartedSystem system, RFCalibrator calibrator, Action save, Action recall)
         {
+            // A setting change still pending (one updating the frequency list) would restart the cal at its first standard.
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps(1);
             CalibratePort1(system.Channel1, calibrator);
             save();
             calibrator.CalStatus = false;
@@ -86,9 +89,10 @@ namespace VallaLio.Tests.Calibration
 
             Assert.True(calibrator.CalStatus, "cal not recalled");
             SimulatedBench.Port1 = PortTermination.Short;
-            system.WaitForSweeps();
             IApplication app = system.Channel1.CurrentApplication;
-            FloatComplex corrected = ((Trace)app.TraceCollection[0]).InOutData[app.AppAccessPoint.FrequencySweep.NumPoints / 2];
+            FloatComplex corrected = default(FloatComplex);
+            // Read as the sweep ends: the next sweep's processing puts its raw data in the trace before correcting it.
+            system.WaitForSweeps(2, () => corrected = ((Trace)app.TraceCollection[0]).InOutData[app.AppAccessPoint.FrequencySweep.NumPoints / 2]);
             Assert.Equal(-1.0, corrected.Real, 3);
             Assert.Equal(0.0, corrected.Imag, 3);
         }
