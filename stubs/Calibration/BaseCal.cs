@@ -165,7 +165,8 @@ namespace Rendalor.Calibration
         /// <summary>
         /// Solves the error terms from the measured standards and writes them to the channel's coefficients. LRL, simplified
         /// (no TRL solve): the reflect is taken as the kit's open and short, the line at each port as a matched load (the kit's
-        /// line is matched), the thru (first device) as a known thru, and the known-standard solve runs on them. Unknown thru
+        /// line is matched), the thru (first device) as a known thru, and the known-standard solve runs on them; LRM likewise,
+        /// its match (second device) taken as the kit's load. Unknown thru
         /// (SOLR), plainest behaviour, marked (no unknown-thru solve): the reciprocal thru is taken as the kit's thru.
         /// </summary>
         public void PerformCal()
@@ -174,13 +175,17 @@ namespace Rendalor.Calibration
             foreach (string key in new List<string>(measured.Keys))
             {
                 string pair = key.Substring(key.IndexOf(':') + 1);
-                if (calMethod.ToString() == "LRL" && key.StartsWith("Device1Line@"))
+                if (key.StartsWith("Device1Line@"))
                 {
                     measured["Thru" + key.Substring(key.IndexOf('@'))] = measured[key];
                 }
                 else if (calMethod.ToString() == "LRL" && key.StartsWith("Device2Line@") && pair[0] == pair[1])
                 {
                     measured["Load@" + pair[0]] = measured[key];
+                }
+                else if (key.StartsWith("Match2@"))
+                {
+                    measured["Load" + key.Substring(key.IndexOf('@'))] = measured[key];
                 }
             }
             List<int> ports = CalObjects.Ports(CalPort);

@@ -37,12 +37,13 @@ namespace VallaLio.Tests.Calibration
             get { return system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency; }
         }
 
-        /// <summary>Gives the fixture back the device, the sweep it had, its cal off and its thru not reciprocal.</summary>
+        /// <summary>Gives the fixture back the device, the sweep it had, its cal off, its thru not reciprocal and its LRX second device a line.</summary>
         public void Dispose()
         {
             SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
             system.Channel1.TransmisionReflection.RFCalibrator.CalStatus = false;
             system.Channel1.TransmisionReflection.RFCalibrator.SolxParams.TransmissionPorts[MTEnum.TransmissionPort.twelve].UseReciprocal = false;
+            system.Channel1.TransmisionReflection.RFCalibrator.LRXParams.LRXSubSetCollections[MTEnum.CalNum.CalNumA].LRXDevice[MTEnum.LRXDevicesNum.LRXDevice2].Type = MTEnum.LRXDeviceType.Line;
             Frequency.NumPoints = points;
             Frequency.ConfigureStartStopFreq(start, stop);
             system.Channel1.CurrentApplication.Commit();
@@ -100,6 +101,17 @@ namespace VallaLio.Tests.Calibration
             CalibrateAndMeasureTheDevice(MTEnum.CalMethod.LRL,
                 cal => cal.LRXParams.LRXSubSetCollections[MTEnum.CalNum.CalNumA].Band1ReflectionTypeToUse = MTEnum.LRXReflectionTypeUse.OpenShort,
                 cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort }, PortTermination.Open, PortTermination.Short);
+        }
+
+        [Fact]
+        public void LRMCalCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.LRM, cal =>
+            {
+                cal.LRXParams.LRXSubSetCollections[MTEnum.CalNum.CalNumA].Band1ReflectionTypeToUse = MTEnum.LRXReflectionTypeUse.OpenShort;
+                cal.LRXParams.LRXSubSetCollections[MTEnum.CalNum.CalNumA].LRXDevice[MTEnum.LRXDevicesNum.LRXDevice2].Type = MTEnum.LRXDeviceType.Match;
+            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureDevice2Match },
+                PortTermination.Open, PortTermination.Short, PortTermination.Load);
         }
 
         [Fact]
@@ -302,8 +314,8 @@ namespace VallaLio.Tests.Calibration
                 CalBench.Measure(system.Channel1, cal, standards[k], port => measure(MTEnum.PortNumberEnum.Port2));
             }
             Assert.False(cal.CompleteNeededMeasurement);
-            // LRL's thru and line are its first and second device.
-            CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => (method == MTEnum.CalMethod.LRL ? (Action<MTEnum.TransmissionPort>)cal.MeasureDevice1Line : cal.MeasureTransmission)(MTEnum.TransmissionPort.twelve));
+            // LRL's thru and line are its first and second device (LRM's second is its match).
+            CalBench.Measure(system.Channel1, cal, PortTermination.Thru, port => (method == MTEnum.CalMethod.LRL || method == MTEnum.CalMethod.LRM ? (Action<MTEnum.TransmissionPort>)cal.MeasureDevice1Line : cal.MeasureTransmission)(MTEnum.TransmissionPort.twelve));
             if (method == MTEnum.CalMethod.LRL)
             {
                 Assert.False(cal.CompleteNeededMeasurement);

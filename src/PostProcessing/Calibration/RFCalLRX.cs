@@ -647,7 +647,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 {
                     //MatchX
                     CalPort currentCalPort = calPortX;
-                    ILoadModel currentLoad = curDevice.MatchModel.Matches[PortNumberEnum.PortX];
+                    ILoadModel currentLoad = curDevice.MatchModel.Matches[portX];
                     cal.CalKitDataIn(
                         (StdType)(StdType.LoadDevice1 + index),
                         StdParam.Length,
@@ -690,7 +690,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                         currentLoad.Resistance);
                     //MatchY
                     currentCalPort = calPortY;
-                    currentLoad = curDevice.MatchModel.Matches[PortNumberEnum.PortY];
+                    currentLoad = curDevice.MatchModel.Matches[portY];
                     cal.CalKitDataIn(
                         (StdType)(StdType.LoadDevice1 + index),
                         StdParam.Length,
