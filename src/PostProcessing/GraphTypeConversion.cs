@@ -287,6 +287,7 @@ namespace VallaLio.Impl.PostProcessing
 				case GraphTypeEnum.imaginary:
 					PerformImagConversion();
 					break;
+				case GraphTypeEnum.Smith:
 				case GraphTypeEnum.ReImag:
 					PerformRealAndImagConversion();
 					break;
@@ -377,6 +378,7 @@ namespace VallaLio.Impl.PostProcessing
 					case GraphTypeEnum.imaginary:
 						PerformMemoryImagConversion();
 						break;
+					case GraphTypeEnum.Smith:
 					case GraphTypeEnum.ReImag:
 						PerformMemoryRealAndImagConversion();
 						break;

@@ -254,6 +254,42 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         [Fact]
+        public void FormatsSetUnderTheCallersNamesConvertTheMeasuredData()
+        {
+            ITrace trace = App.TraceCollection[0];
+            int mid = trace.FinalData.NumPoints / 2;
+            FloatComplex z = default(FloatComplex);
+            float upper = 0, lower = 0;
+            // What the trace shows is cleared as the format is set, so what it shows as the sweeps end is that format's
+            // conversion of the data it converts (a format left unconverted kept the previous format's values).
+            Action<MTEnum.GraphTypeEnum> show = format =>
+            {
+                trace.GraphType = format;
+                trace.FinalData.RealValues[mid] = trace.FinalData.ImagValue[mid] = float.NaN;
+                App.Commit();
+                system.WaitForSweeps(2, () =>
+                {
+                    z = trace.InOutDataAfterMFGC[mid];
+                    upper = trace.FinalData.RealValues[mid];
+                    lower = trace.FinalData.ImagValue[mid];
+                });
+            };
+
+            show(MTEnum.GraphTypeEnum.LinearMag);
+            float mag = upper;
+            Assert.Equal(Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag), mag, 5);
+            show(MTEnum.GraphTypeEnum.VSWR);
+            Assert.Equal((1 + mag) / (1 - mag), upper, 4);
+            show(MTEnum.GraphTypeEnum.Real);
+            Assert.Equal(z.Real, upper, 5);
+            show(MTEnum.GraphTypeEnum.Imaginary);
+            Assert.Equal(z.Imag, lower, 5);
+            show(MTEnum.GraphTypeEnum.Smith);
+            Assert.Equal(z.Real, upper, 5);
+            Assert.Equal(z.Imag, lower, 5);
+        }
+
+        [Fact]
         public void AutoscaleFitsTheTraceIntoTheGraph()
         {
             Trace1.GraphType = MTEnum.GraphTypeEnum.DB;

@@ -418,8 +418,6 @@ namespace ObneTec.MTEnum
         Imag_Time_Real_Time,
         /// <summary>Imaginary.</summary>
         Imaginary,
-        /// <summary>imaginary.</summary>
-        imaginary,
         /// <summary>IMAGINARY.</summary>
         IMAGINARY,
         /// <summary>ImaginaryImp.</summary>
@@ -464,8 +462,6 @@ namespace ObneTec.MTEnum
         Lin_LinearPhase,
         /// <summary>LIN_MAG.</summary>
         LIN_MAG,
-        /// <summary>lin_mag.</summary>
-        lin_mag,
         /// <summary>Lin_Mag.</summary>
         Lin_Mag,
         /// <summary>Lin_Mag_Phase.</summary>
@@ -666,8 +662,6 @@ namespace ObneTec.MTEnum
         REAL,
         /// <summary>Real.</summary>
         Real,
-        /// <summary>real.</summary>
-        real,
         /// <summary>Real_Imag_Imag_Time.</summary>
         Real_Imag_Imag_Time,
         /// <summary>Real_Imag_Real_Time.</summary>
@@ -794,8 +788,6 @@ namespace ObneTec.MTEnum
         Susceptance,
         /// <summary>SWR.</summary>
         SWR,
-        /// <summary>swr.</summary>
-        swr,
         /// <summary>Swr.</summary>
         Swr,
         /// <summary>transferFunc.</summary>
@@ -899,7 +891,15 @@ namespace ObneTec.MTEnum
         /// <summary>Log magnitude as the bandwidth/notch search buffer, the scale factors and the receiver cal name it.</summary>
         LogMagnitude = LogMag,
         /// <summary>Real and imaginary as the data file columns name it, the layout of raw data.</summary>
-        REAL_IMAG = GRAPH_IS_SMITH
+        REAL_IMAG = GRAPH_IS_SMITH,
+        /// <summary>Linear magnitude as the conversion names it.</summary>
+        lin_mag = LinearMag,
+        /// <summary>VSWR as the conversion names it.</summary>
+        swr = VSWR,
+        /// <summary>Real part as the conversion names it.</summary>
+        real = Real,
+        /// <summary>Imaginary part as the conversion names it.</summary>
+        imaginary = Imaginary
     }
 
     /// <summary>The graph type group values.</summary>
