@@ -801,6 +801,7 @@ namespace VallaLio.Impl
 
         public void Autoscale()
         {
+            ((Trace)ParentTrace).Autoscale();
         }
 
         public IDictionary<GraphTypeEnum, IScaleFactor> ScaleFactors

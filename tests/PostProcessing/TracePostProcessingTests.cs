@@ -300,7 +300,7 @@ namespace VallaLio.Tests.PostProcessing
             int line = scale.ReferenceLine;
             try
             {
-                Trace1.Autoscale();
+                scale.Autoscale();
                 List<float> shown = Formatted(MTEnum.FinalDataEnum.LogMag);
                 int divisions = system.Channel1.NumberOfDivision;
                 float bottom = scale.ReferenceValue - scale.ReferenceLine * scale.Resolution;
