@@ -224,6 +224,20 @@ namespace VallaLio.Impl
             // is what loading from a saved state reads back.
             string fileName = this.CurrentChannelPerform.ToString() + "_" + this.CurrentPortPerform.ToString() + this.fileType + ".xml";
             string file = this.setupdir + fileName;
+            PowerCalPowerSweep run = ((VallaLio.Impl.ActionClass.SystemAction)this.ActionClass).m_powerCalPowerSweep as PowerCalPowerSweep;
+            if (run != null)
+            {
+                // The run's offsets at its one CW frequency, one per power step.
+                DspConst.LINEAR_CAL_CONFIG linearPowerCal = new DspConst.LINEAR_CAL_CONFIG();
+                linearPowerCal.time_stamp = VallaLio.Impl.ActionClass.ActionHelper.GetTimeStamp(this.InternalCalInfo.DspTimeStamp);
+                linearPowerCal.numFreqPts = 1;
+                linearPowerCal.power_Pts = run.CWFrequencyPowerOffsetList.Count;
+                linearPowerCal.power_start = run.StartPower;
+                linearPowerCal.power_stop = run.StopPower;
+                linearPowerCal.datafreq = new double[] { run.CWFrequency };
+                linearPowerCal.pwr_offset_tbl = run.CWFrequencyPowerOffsetList.ConvertAll(offset => offset.powerOffset).ToArray();
+                saveSingleCalDataFile(file, linearPowerCal);
+            }
             if (File.Exists(file))
             {
                 string temp = this.SysCtrl.SystemPath.SerializationPath + fileName;
@@ -360,9 +374,8 @@ namespace VallaLio.Impl
             {
                 MakeSurePathExists(this.sp.DependenciesFolderPath);
                 MakeSurePathExists(this.setupdir);
-                // The stored linear cal file is always the Ch1 file for the current port, whatever
-                // the current channel. LoadCal writes to the same path.
-                string oldLinearCalFileDirectory = this.sp.DependenciesFolderPath + "\\LinearPowerCal\\Ch1_" + this.CurrentPortPerform.ToString() + "LinearCal.xml";
+                // The linear cal file the cal wrote for the current channel and port is copied out.
+                string oldLinearCalFileDirectory = this.setupdir + this.CurrentChannelPerform.ToString() + "_" + this.CurrentPortPerform.ToString() + this.fileType + ".xml";
                 if (File.Exists(oldLinearCalFileDirectory))
                 {
                     File.Copy(oldLinearCalFileDirectory, fileName, true);

@@ -218,8 +218,6 @@ namespace ObneTec.MTEnum
         ProcessCalData,
         /// <summary>RecalledWithTheSameCorrections.</summary>
         RecalledWithTheSameCorrections,
-        /// <summary>Success.</summary>
-        Success,
         /// <summary>SUCCESS.</summary>
         SUCCESS,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the 10 MHz reference cal logs it.</summary>
@@ -232,6 +230,8 @@ namespace ObneTec.MTEnum
         BoardMisMatched = HW_CAL_STARTED,
         /// <summary>A finished power meter cal (reported as Complete) as the flat test port cal logs it.</summary>
         Successful = Complete,
+        /// <summary>A finished power meter cal (reported as Complete) as the linear power cal logs it.</summary>
+        Success = Complete,
         /// <summary>A finished hardware cal (reported as SUCCESS) as the source (pretune) cal logs it.</summary>
         UNINITIALIZED = SUCCESS,
         /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the source cal's load reads it.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Xml;
 using Mobius_USB_Interface;
 using ObneTec;
 using VallaLio.Impl;
@@ -78,6 +79,7 @@ namespace VallaLio.Tests.SystemJobs
             MTEnum.SweepTypeEnum sweepType = app.SweepType;
             float start = port.StartPower, stop = port.StopPower, target = cal.TargetStartPower;
             bool calOn = port.IsLinearCalOn;
+            string path = Path.Combine(Path.GetTempPath(), "LinearCal-" + Guid.NewGuid() + ".xml");
             // The steps stay within what the cal accepts from the meter (-5 dBm to 30 dBm).
             app.SweepType = MTEnum.SweepTypeEnum.Power_sweep;
             port.StartPower = 0;
@@ -95,14 +97,23 @@ namespace VallaLio.Tests.SystemJobs
                 List<FREQ_POWER_POWEROFFSET> offsets = sweep.CWFrequencyPowerOffsetList;
                 Assert.Equal(port.PowerList.Count - 1, offsets.Count);
                 IPowerMeterControl meter = new USBPowerSensorManager().GetPowerMeterForCalibration();
+                // The cal saved to a file holds the offset of each step; the run's time stamp is logged.
+                Assert.True(cal.SaveCal(path));
+                XmlDocument saved = new XmlDocument();
+                saved.Load(path);
+                XmlNodeList savedOffsets = saved.SelectNodes("//PowerOffsetTable/*");
+                Assert.Equal(offsets.Count, savedOffsets.Count);
                 for (int i = 0; i < offsets.Count; i++)
                 {
                     Assert.Equal(-3 + 20f * i / (port.PowerList.Count - 2), sweep.TargetPowerList[i], 3);
                     Assert.Equal(sweep.TargetPowerList[i] - meter.ReadPower(sweep.CWFrequency), offsets[i].powerOffset, 4);
+                    Assert.Equal(sweep.TargetPowerList[i] - meter.ReadPower(sweep.CWFrequency), float.Parse(savedOffsets[i].InnerText), 3);
                 }
+                Assert.NotEqual(DateTime.MinValue, cal.CalInfo.TimeStamp);
             }
             finally
             {
+                File.Delete(path);
                 cal.TargetStartPower = target;
                 port.StartPower = start;
                 port.StopPower = stop;
