@@ -431,20 +431,11 @@ namespace VallaLio.Impl
                                             break;
                                         }
                                     case "DacNum":
-                                        // On other models DacNum and Temperature are not read; the
-                                        // reader then moves into their content, which this loop
-                                        // ignores.
-                                        if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Mauritius || SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Madagascar)
-                                        {
-                                            // Narrowed to ushort; values above 65535 wrap.
-                                            loadedCal.dac = (ushort)r.ReadElementContentAsInt();
-                                        }                                        
+                                        // Narrowed to ushort; values above 65535 wrap.
+                                        loadedCal.dac = (ushort)r.ReadElementContentAsInt();
                                         break;
                                     case "Temperature":
-                                        if (SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Mauritius || SysCtrl.RENROTIXModel == MTEnum.RENROTIXModel.Madagascar)
-                                        {
-                                            loadedCal.TemperatureSensor = (float)r.ReadElementContentAsDecimal();
-                                        }
+                                        loadedCal.TemperatureSensor = (float)r.ReadElementContentAsDecimal();
                                         break;
                                 }
                                 

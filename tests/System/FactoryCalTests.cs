@@ -119,7 +119,7 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         /// <summary>Writes a copy of a file with the elements found by each path/value pair set to the value.</summary>
-        private static void Edit(string from, string to, params string[] pathsAndValues)
+        internal static void Edit(string from, string to, params string[] pathsAndValues)
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(from);

@@ -145,8 +145,8 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         /// <summary>
-        /// Runs a reference cal's automatic cal, saves it to a file and loads the file back: the loaded cal's status carries
-        /// the time stamp of the run that was saved.
+        /// Runs a reference cal's automatic cal, saves it to a file and loads the file back with another DAC number: the
+        /// loaded cal's status carries the time stamp of the run that was saved and the instrument holds the loaded DAC.
         /// </summary>
         internal static void SavedCalLoadsBack(StartedSystem system, ISystemReferenceCal cal)
         {
@@ -156,27 +156,26 @@ namespace VallaLio.Tests.SystemJobs
             system.Channel1.CurrentApplication.Commit();
             Assert.True(cal.AutoCal.CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "reference cal did not finish");
             // The run's status and time stamp are logged just after the completion event is set.
-            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress && cal.CalInfo.TimeStamp != DateTime.MinValue, TimeSpan.FromSeconds(5)));
+            Assert.True(SpinWait.SpinUntil(() => !hardwareCal.CalInProgress && cal.CalInfo.TimeStamp != DateTime.MinValue && cal.CalInfo.CalExist, TimeSpan.FromSeconds(5)));
             DateTime calTime = cal.CalInfo.TimeStamp;
-            string path = Path.Combine(Path.GetTempPath(), "ReferenceCal-" + Guid.NewGuid() + ".xml");
+            string path = Path.Combine(Path.GetTempPath(), "ReferenceCal-" + Guid.NewGuid() + ".xml"), edited = path + ".xml";
             try
             {
                 Assert.True(cal.SaveCal(path));
                 cal.CalInfo.TimeStamp = DateTime.MinValue;
+                uint dac = cal.ManualCal.QueryDACNum() + 1234;
+                FactoryCalFiles.Edit(path, edited, "//DacNum", dac.ToString());
 
-                Task<bool> load = Task.Run(() => cal.LoadCal(path));
+                Task<bool> load = Task.Run(() => cal.LoadCal(edited));
                 Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the instrument did not answer the loaded cal");
                 Assert.True(load.Result);
                 Assert.Equal(calTime, cal.CalInfo.TimeStamp);
+                Assert.Equal(dac, cal.ManualCal.QueryDACNum());
                 system.WaitForSweeps();
             }
             finally
             {
-                if (File.Exists(path))
-                {
-                    File.SetAttributes(path, FileAttributes.Normal);
-                    File.Delete(path);
-                }
+                FactoryCalFiles.Delete(path, edited);
             }
         }
 
