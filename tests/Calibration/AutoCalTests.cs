@@ -6,9 +6,8 @@ using AC_Ham;
 using AC_SerialIO;
 using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing;
 using VallaLio.Impl;
-using VallaLio.Impl.PostProcessing;
-using VallaLio.Impl.PostProcessing.Calibration;
 using VallaLio.Tests.SystemJobs;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -39,7 +38,7 @@ namespace VallaLio.Tests.Calibration
         /// </summary>
         internal static void Run(StartedSystem system, MTEnum.CalType type, MTEnum.CalPort ports, params PortTermination[] standards)
         {
-            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
             ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = frequency.StartFreq, stop = frequency.StopFreq;
             int points = frequency.NumPoints;
@@ -53,12 +52,12 @@ namespace VallaLio.Tests.Calibration
             {
                 EventHandler<ThreeParamEventArgs<bool>> done = (sender, e) => complete.Set();
                 cal.CalCompleteEvent += done;
-                ((RFCalAC)cal.ACParams).PercentCompleteChangeEvent += report;
+                cal.ACParams.PercentCompleteChangeEvent += report;
                 try
                 {
                     // The module's characterization is installed as a user installs the file that comes with it.
                     SimulatedAutoCalModule.WriteCharacterization("SimulatedAutoCal.acd", 1e9, 2e9, 11);
-                    Assert.True(((Characterization)system.System.Characterization).LoadCharacterizationFile("SimulatedAutoCal.acd"));
+                    Assert.True(system.System.Characterization.LoadCharacterizationFile("SimulatedAutoCal.acd"));
                     cal.CalMethod = MTEnum.CalMethod.AutoCal;
                     cal.PortSelection = ports;
                     cal.CalType = type;
@@ -81,7 +80,7 @@ namespace VallaLio.Tests.Calibration
                 finally
                 {
                     cal.CalCompleteEvent -= done;
-                    ((RFCalAC)cal.ACParams).PercentCompleteChangeEvent -= report;
+                    cal.ACParams.PercentCompleteChangeEvent -= report;
                     File.Delete("SimulatedAutoCal.acd");
                     SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
                     cal.CalStatus = false;

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing;
 using VallaLio.Impl;
 using MTEnum = ObneTec.MTEnum;
 using AC_Ham;
-using VallaLio.Impl.PostProcessing;
 using Xunit;
 
 namespace VallaLio.Tests.Calibration
@@ -27,7 +27,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void RecallCalBringsBackTheSavedOnePortCal()
         {
-            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
             string file = Path.Combine(Path.GetTempPath(), "tcal-file-recall.xml");
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps(1);
@@ -48,7 +48,7 @@ namespace VallaLio.Tests.Calibration
         public void CalMergeJoinsTheBandsOfTwoCalsAndCorrectsThemBoth()
         {
             Channel channel = (Channel)system.Channel1;
-            RFCalibrator cal = (RFCalibrator)channel.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = channel.TransmisionReflection.RFCalibrator;
             ObneTec.Sweep.IFrequencySweep frequency = channel.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = frequency.StartFreq, stop = frequency.StopFreq;
             int points = frequency.NumPoints;

@@ -4,6 +4,7 @@ using System.Threading;
 using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl;
 using VallaLio.Impl.PostProcessing;
@@ -18,7 +19,7 @@ namespace VallaLio.Tests.Calibration
     internal static class CalBench
     {
         /// <summary>Connects a standard at port 1, measures it and waits until the calibrator has taken the data and left the measurement state.</summary>
-        internal static void Measure(IChannel channel, RFCalibrator calibrator, PortTermination standard, Action<MTEnum.PortNumberEnum> measure)
+        internal static void Measure(IChannel channel, IRFCalibrator calibrator, PortTermination standard, Action<MTEnum.PortNumberEnum> measure)
         {
             SimulatedBench.Port1 = standard;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
@@ -39,8 +40,10 @@ namespace VallaLio.Tests.Calibration
                         ended.Set();
                     }
                 };
+                // The cal under way raises its measurement state on the calibrator's own params, which ObneTec does not hand
+                // out (ExistingCal holds the finished cal's): reached through the internal class.
                 calibrator.CalMeasureTableEvent += handler;
-                calibrator.CommonRFAccess.RFCalMeasurementStateEvent += stateHandler;
+                ((RFCalibrator)calibrator).CommonRFAccess.RFCalMeasurementStateEvent += stateHandler;
                 try
                 {
                     measure(MTEnum.PortNumberEnum.Port1);
@@ -51,13 +54,13 @@ namespace VallaLio.Tests.Calibration
                 finally
                 {
                     calibrator.CalMeasureTableEvent -= handler;
-                    calibrator.CommonRFAccess.RFCalMeasurementStateEvent -= stateHandler;
+                    ((RFCalibrator)calibrator).CommonRFAccess.RFCalMeasurementStateEvent -= stateHandler;
                 }
             }
         }
 
         /// <summary>Calibrates port 1 (one-port SOLT, ideal kit): measures open, short and load and completes the cal.</summary>
-        internal static void CalibratePort1(IChannel channel, RFCalibrator calibrator)
+        internal static void CalibratePort1(IChannel channel, IRFCalibrator calibrator)
         {
             calibrator.CalMethod = MTEnum.CalMethod.SOLT;
             calibrator.PortSelection = MTEnum.CalPort.Port1;
@@ -74,7 +77,7 @@ namespace VallaLio.Tests.Calibration
         /// Calibrates port 1, saves, turns the cal off and recalls: the recalled cal is on and corrects the re-measured short
         /// to the kit's -1.
         /// </summary>
-        internal static void RecallCorrectsTheShort(StartedSystem system, RFCalibrator calibrator, Action save, Action recall)
+        internal static void RecallCorrectsTheShort(StartedSystem system, IRFCalibrator calibrator, Action save, Action recall)
         {
             // A setting change still pending (one updating the frequency list) would restart the cal at its first standard.
             system.Channel1.CurrentApplication.Commit();
@@ -141,9 +144,9 @@ namespace VallaLio.Tests.Calibration
             this.system = system;
         }
 
-        private RFCalibrator Calibrator
+        private IRFCalibrator Calibrator
         {
-            get { return (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator; }
+            get { return system.Channel1.TransmisionReflection.RFCalibrator; }
         }
 
         /// <summary>Trace 1 of channel 1, which shows S11.</summary>
@@ -155,7 +158,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void InterpolatedCalCorrectsASpanInsideTheCalibratedOne()
         {
-            RFCalibrator cal = Calibrator;
+            IRFCalibrator cal = Calibrator;
             ObneTec.Sweep.IFrequencySweep sweep = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = sweep.StartFreq, stop = sweep.StopFreq;
             int points = sweep.NumPoints;
@@ -194,7 +197,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void AKitEditedThroughCalKitAccessIsTheOneThePortsCalUses()
         {
-            RFCalibrator cal = Calibrator;
+            IRFCalibrator cal = Calibrator;
             ISOLXConnector connector = cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector;
             CalKitConst.SOLXConnectorId previous = connector.ConnectorType;
             ISOLXRefModel kit = system.System.CalKitAccess.SOLXCoaxKits[CalKitConst.SOLXCoaxialConnectorId.SMA].MaleModel;
@@ -241,7 +244,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void OnePortCalOfPort1CorrectsTheRawReflectionToTheKitModel()
         {
-            RFCalibrator cal = Calibrator;
+            IRFCalibrator cal = Calibrator;
             // A setting change still pending (one updating the frequency list) would restart the cal at its first standard.
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps(1);
@@ -293,7 +296,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void ReflectionResponseCalOfPort1CorrectsTheStandardsThePortsResponseTypeNames()
         {
-            RFCalibrator cal = Calibrator;
+            IRFCalibrator cal = Calibrator;
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps(1);
             cal.CalMethod = MTEnum.CalMethod.SOLT;

@@ -4,8 +4,8 @@ using System.Numerics;
 using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing;
 using VallaLio.Impl;
-using VallaLio.Impl.PostProcessing;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -24,9 +24,9 @@ namespace VallaLio.Tests.Calibration
             this.system = system;
         }
 
-        private RFCalibrator Calibrator
+        private IRFCalibrator Calibrator
         {
-            get { return (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator; }
+            get { return system.Channel1.TransmisionReflection.RFCalibrator; }
         }
 
         private IApplication App
@@ -35,9 +35,9 @@ namespace VallaLio.Tests.Calibration
         }
 
         /// <summary>Sets up a SOLT-method cal of the port 1 to 2 path with the given type.</summary>
-        private RFCalibrator StartCal(MTEnum.CalType type)
+        private IRFCalibrator StartCal(MTEnum.CalType type)
         {
-            RFCalibrator cal = Calibrator;
+            IRFCalibrator cal = Calibrator;
             // A setting change still pending (one updating the frequency list) would restart the cal at its first standard.
             App.Commit();
             system.WaitForSweeps(1);
@@ -48,13 +48,13 @@ namespace VallaLio.Tests.Calibration
         }
 
         /// <summary>Measures the thru standard on the only path of the instrument.</summary>
-        private void MeasureThru(RFCalibrator cal, PortTermination standard)
+        private void MeasureThru(IRFCalibrator cal, PortTermination standard)
         {
             CalBench.Measure(system.Channel1, cal, standard, p => cal.MeasureTransmission(MTEnum.TransmissionPort.Matrix));
         }
 
         /// <summary>Completes the cal, shows S11 and S21 with the device connected and returns trace 2's raw and corrected S21.</summary>
-        private void CompleteAndMeasureDevice(RFCalibrator cal, out List<FloatComplex> raw, out List<FloatComplex> corrected)
+        private void CompleteAndMeasureDevice(IRFCalibrator cal, out List<FloatComplex> raw, out List<FloatComplex> corrected)
         {
             cal.CalComplete = true;
             App.Commit();
@@ -70,7 +70,7 @@ namespace VallaLio.Tests.Calibration
         }
 
         /// <summary>Gives the fixture back its one S11 trace, sweeping raw with the device connected.</summary>
-        private void Restore(RFCalibrator cal)
+        private void Restore(IRFCalibrator cal)
         {
             SimulatedBench.Port1 = PortTermination.Device;
             ((Trace)App.TraceCollection[1]).SetResponse(MTEnum.ResponseEnum.S11);
@@ -82,7 +82,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void ThruResponseCalNormalizesS21ToTheMeasuredThru()
         {
-            RFCalibrator cal = StartCal(MTEnum.CalType.Response);
+            IRFCalibrator cal = StartCal(MTEnum.CalType.Response);
             try
             {
                 // The device itself serves as the thru standard, so afterwards it reads S21 = 1.
@@ -106,7 +106,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void OnePathTwoPortCalGivesTheDevicesTransmission()
         {
-            RFCalibrator cal = StartCal(MTEnum.CalType.SOLT);
+            IRFCalibrator cal = StartCal(MTEnum.CalType.SOLT);
             CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
             try
             {

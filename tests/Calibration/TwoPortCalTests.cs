@@ -5,9 +5,9 @@ using System.Numerics;
 using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
+using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl;
-using VallaLio.Impl.PostProcessing;
 using VallaLio.Impl.PostProcessing.Calibration;
 using VallaLio.Tests.SystemJobs;
 using Xunit;
@@ -145,7 +145,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void AdapterRemovalJoinsTwoFullCalsIntoOneThatCorrectsTheDevice()
         {
-            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
             string[] files = { Path.Combine(Path.GetTempPath(), "tcal-adapter-x.zip"), Path.Combine(Path.GetTempPath(), "tcal-adapter-y.zip") };
             try
             {
@@ -180,7 +180,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void HybridCalJoinsTheOnePortCalsOfBothPortsAndAThruIntoAFullCalThatCorrectsTheDevice()
         {
-            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
             string[] files = { Path.Combine(Path.GetTempPath(), "tcal-hybrid-1.zip"), Path.Combine(Path.GetTempPath(), "tcal-hybrid-2.zip") };
             PortTermination[] standards = { PortTermination.Open, PortTermination.Short, PortTermination.Load };
             Frequency.ConfigureStartStopFreq(1e9, 2e9);
@@ -227,7 +227,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void NetworkExtractionFindsTheAirLineBetweenTwoCalsReferencePlanes()
         {
-            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
             string[] files = Array.ConvertAll(new[] { "inner.zip", "outer.zip", "x.s2p", "y.s2p" }, name => Path.Combine(Path.GetTempPath(), "tnet-" + name));
             try
             {
@@ -276,14 +276,14 @@ namespace VallaLio.Tests.Calibration
             }
         }
 
-        private static void UseIdealKits(RFCalibrator cal)
+        private static void UseIdealKits(IRFCalibrator cal)
         {
             CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);
             CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port2].Connector.ConnectorInfo);
         }
 
         /// <summary>Calibrates ports 1 and 2 with the method (see <see cref="Calibrate"/>); the corrected device reads its own S-parameters.</summary>
-        private void CalibrateAndMeasureTheDevice(MTEnum.CalMethod method, Action<RFCalibrator> kit, Func<RFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
+        private void CalibrateAndMeasureTheDevice(MTEnum.CalMethod method, Action<IRFCalibrator> kit, Func<IRFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
         {
             Calibrate(method, kit, steps, standards);
             AssertTheDeviceIsCorrected();
@@ -293,9 +293,9 @@ namespace VallaLio.Tests.Calibration
         /// Calibrates ports 1 and 2 with the method on 11 points from 1 to 2 GHz: the kit is set, each reflection standard is
         /// measured at both ports, then the thru.
         /// </summary>
-        private void Calibrate(MTEnum.CalMethod method, Action<RFCalibrator> kit, Func<RFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
+        private void Calibrate(MTEnum.CalMethod method, Action<IRFCalibrator> kit, Func<IRFCalibrator, Action<MTEnum.PortNumberEnum>[]> steps, params PortTermination[] standards)
         {
-            RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
             // Few points keep the cal short.
             Frequency.ConfigureStartStopFreq(1e9, 2e9);
             Frequency.NumPoints = 11;

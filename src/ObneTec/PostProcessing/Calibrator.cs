@@ -151,6 +151,12 @@ namespace ObneTec.PostProcessing
         /// <summary>Raised on complete needed measurement event.</summary>
         event EventHandler CompleteNeededMeasurementEvent;
 
+        /// <summary>Gets or sets whether every measurement the cal needs is done.</summary>
+        bool CompleteNeededMeasurement { get; set; }
+
+        /// <summary>Raised on cal complete event.</summary>
+        event EventHandler<ThreeParamEventArgs<bool>> CalCompleteEvent;
+
         /// <summary>Gets or sets the existing cal.</summary>
         ICommonRFCalParams ExistingCal { get; set; }
 
@@ -184,6 +190,66 @@ namespace ObneTec.PostProcessing
         /// <summary>Measure transmission.</summary>
         void MeasureTransmission(MTEnum.TransmissionPort port);
 
+        /// <summary>Measure offset short1.</summary>
+        void MeasureOffsetShort1(PortNumberEnum port);
+
+        /// <summary>Measure offset short2.</summary>
+        void MeasureOffsetShort2(PortNumberEnum port);
+
+        /// <summary>Measure offset short3.</summary>
+        void MeasureOffsetShort3(PortNumberEnum port);
+
+        /// <summary>Measure device1 line.</summary>
+        void MeasureDevice1Line(TransmissionPort port);
+
+        /// <summary>Measure device1 match.</summary>
+        void MeasureDevice1Match(PortNumberEnum port);
+
+        /// <summary>Measure device2 line.</summary>
+        void MeasureDevice2Line(TransmissionPort port);
+
+        /// <summary>Measure device2 match.</summary>
+        void MeasureDevice2Match(PortNumberEnum port);
+
+        /// <summary>Measure device3 line.</summary>
+        void MeasureDevice3Line(TransmissionPort port);
+
+        /// <summary>Measure device3 match.</summary>
+        void MeasureDevice3Match(PortNumberEnum port);
+
+        /// <summary>Measure device4 line.</summary>
+        void MeasureDevice4Line(TransmissionPort port);
+
+        /// <summary>Measure device4 match.</summary>
+        void MeasureDevice4Match(PortNumberEnum port);
+
+        /// <summary>Inputs the saved cal files a hybrid cal joins.</summary>
+        HybridCalInputStatus InputHybridCalSetup(HybridCalTypes calType, HybridCalResultantCalPorts calPort, int numFiles, string file1Path,
+            string file2Path, string file3Path, string file4Path);
+
+        /// <summary>Measures the hybrid cal's thru.</summary>
+        void MeasureHybridCalTransmission(TransmissionPort port);
+
+        /// <summary>Merges two saved cals into the channel's cal.</summary>
+        CalFilesErrorEnum PerformCalMerge(string firstFilePathName, string secondFilePathName);
+
+        /// <summary>Removes the adapter between two saved full cals, on the selected port.</summary>
+        IManualAdapterRemovalMsg PerformManualAdapterRemoval(string adapterOnPortXPathName,
+            string adaptorOnPortYPathName, double electricalLength, TransmissionPort portSelected);
+
+        /// <summary>Removes the adapter between two saved full cals.</summary>
+        IManualAdapterRemovalMsg PerformManualAdapterRemoval(string adapterPortXPathName,
+            string adaptorPortYPathName, double electricalLength);
+
+        /// <summary>Gets the manual adapter removal.</summary>
+        IManualAdapterRemoval ManualAdapterRemoval { get; }
+
+        /// <summary>Gets the cal merge.</summary>
+        ICalMerge CalMerge { get; }
+
+        /// <summary>Gets the network extraction.</summary>
+        INetworkExtraction NtwkExtraction { get; }
+
         /// <summary>Gets or sets the port selection.</summary>
         MTEnum.CalPort PortSelection { get; set; }
 
@@ -198,6 +264,12 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the solx params.</summary>
         ISolxCal SolxParams { get; set; }
+
+        /// <summary>Gets or sets the SSLT params.</summary>
+        ISSLTCal SSLTParams { get; set; }
+
+        /// <summary>Gets or sets the SSST params.</summary>
+        ISSSTCal SSSTParams { get; set; }
 
         /// <summary>Allow thru update.</summary>
         bool AllowThruUpdate();

@@ -5,5 +5,7 @@ namespace ObneTec.Utilities
     /// </summary>
     public interface ICharacterization
     {
+        /// <summary>Installs a characterization file and reads it.</summary>
+        bool LoadCharacterizationFile(string filename);
     }
 }

@@ -27,6 +27,9 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Starts the AutoCal: checks the attached module against its characterization and runs the cal steps.</summary>
         bool BeginCalibration();
+
+        /// <summary>Raised when the cal's percent complete changes.</summary>
+        event EventHandler<TwoParamEventArgs<ACEnum, int>> PercentCompleteChangeEvent;
     }
 
     /// <summary>Public contract of the AC cal port.</summary>

@@ -41,6 +41,9 @@ namespace ObneTec.PostProcessing.Calibration
     /// <summary>Public contract of the common RF cal params.</summary>
     public interface ICommonRFCalParams
     {
+        /// <summary>Raised when the cal's measurement state changes (a OneParamEventArg of bool: in a measurement).</summary>
+        event EventHandler RFCalMeasurementStateEvent;
+
         /// <summary>Gets or sets the BB wave setup.</summary>
         ObneTec.IBBWaveCalSetup BBWaveSetup { get; set; }
 

@@ -109,10 +109,15 @@ namespace ObneTec.PostProcessing.Calibration
 
         /// <summary>Gets the n conn75 kit.</summary>
         ISOLXCoaxRefModelKit NConn75Kit { get; }
+
+        /// <summary>Gets the cal kit file reader writer.</summary>
+        ICalKitFileReaderWriter CalKitFileReaderWriter { get; }
     }
 
     /// <summary>Public contract of the cal kit file reader writer.</summary>
     public interface ICalKitFileReaderWriter
     {
+        /// <summary>Writes a SOLX kit's coefficients to a CCF file.</summary>
+        void WriteSOLXKitFileFromMT(CalKitConst.SOLXConnectorId SOLXId, string filename);
     }
 }
