@@ -45,11 +45,11 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void AllHardwareCalsTheInstrumentReportsAreSavedAndLoadedBack()
         {
-            HardwareCal hardwareCal = (HardwareCal)system.System.Diagnostics.HardwareCal;
+            ObneTec.IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
             ObneTec.ILoCal loCal = hardwareCal.LoCals[ObneTec.MTEnum.IntSrcEnum.INT_SOURCE_1];
             hardwareCal.TenMHzCal.CalInfo.TimeStamp = DateTime.MinValue;
             ((HardwareCalStatus)loCal.HighBandCalInfo).CalExist = false;
-            hardwareCal.QueryAllCalStatus();
+            ((HardwareCal)hardwareCal).QueryAllCalStatus();
             Assert.NotEqual(DateTime.MinValue, hardwareCal.TenMHzCal.CalInfo.TimeStamp);
             Assert.True(hardwareCal.SourceCal.CalInfo.CalExist && hardwareCal.TenMHzCal.CalInfo.CalExist && loCal.HighBandCalInfo.CalExist
                 && hardwareCal.AlcCal.AlcCalPorts[ObneTec.MTEnum.PortNumberEnum.Port1].HighBandCalInfo.CalExist);

@@ -99,7 +99,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void AbortingTheCurrentHardwareCalEndsTheRunningAutoTenMHzCal()
         {
-            AbortWhileRunning(autoCal => ((HardwareCal)system.System.Diagnostics.HardwareCal).AbortCurrentHardwareCal());
+            AbortWhileRunning(autoCal => system.System.Diagnostics.HardwareCal.AbortCurrentHardwareCal());
         }
 
         /// <summary>Starts the automatic 10 MHz cal and aborts it as given (the abort sent with a commit) once it runs: the abort is reported, the cal does not complete.</summary>

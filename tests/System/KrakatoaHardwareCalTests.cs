@@ -46,7 +46,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void FactoryReceiverCalStoresTheMeasuredReceiverResponseAndMeasuringResumes()
         {
-            FactoryRcvrCalModule rcvrCal = (FactoryRcvrCalModule)((SystemControl)system.System).FactoryCal.RcvrCalModule;
+            IFactoryRcvrCalModule rcvrCal = system.System.FactoryCal.RcvrCalModule;
             system.WaitForSweeps();
             using (ManualResetEventSlim measured = new ManualResetEventSlim())
             {
@@ -154,7 +154,7 @@ namespace VallaLio.Tests.SystemJobs
         public void AlcCalSavedToAFileLoadsBackIntoTheInstrument()
         {
             var config = RunAlcCal(system);
-            KrakatoaCal cal = (KrakatoaCal)system.System.Diagnostics.HardwareCal.KrakatoaCal;
+            IMsVesuviusCal cal = system.System.Diagnostics.HardwareCal.KrakatoaCal;
             List<POWER_DAC> measured = new List<POWER_DAC>(config.ALCCalPowerDacList);
             string path = Path.Combine(Path.GetTempPath(), "AlcCal-" + Guid.NewGuid() + ".xml");
             try

@@ -29,8 +29,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void FlatTestPortCalStoresTheOffsetOfTheMeteredPowerFromTheTarget()
         {
-            FlatTestPortCalibration cal = (FlatTestPortCalibration)system.Channel1.CurrentApplication.LinearFrequencySweep
-                .PortPowerCollection[MTEnum.PortNumberEnum.Port1].FlatTestPort;
+            IFlatTestPortCalibration cal = system.Channel1.CurrentApplication.LinearFrequencySweep.PortPowerCollection[MTEnum.PortNumberEnum.Port1].FlatTestPort;
             system.WaitForSweeps();
             cal.Perform();
             system.Channel1.CurrentApplication.Commit();
@@ -39,7 +38,7 @@ namespace VallaLio.Tests.SystemJobs
             Assert.True(SpinWait.SpinUntil(() => cal.CalInfo.LastCalPerformStatus == MTEnum.CalStatus.Complete, TimeSpan.FromSeconds(30)), "the flat power cal did not complete");
             Assert.True(cal.CalInfo.CalExist);
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
-            List<FREQ_POWER_POWEROFFSET> offsets = ((PowerCalFrequencySweep)((SystemAction)cal.ActionClass).m_powerCalFrequencySweep).FrequencyPowerOffsetList;
+            List<FREQ_POWER_POWEROFFSET> offsets = ((PowerCalFrequencySweep)((SystemAction)((FlatTestPortCalibration)cal).ActionClass).m_powerCalFrequencySweep).FrequencyPowerOffsetList;
             double[] frequencies = system.Channel1.CurrentApplication.LinearFrequencySweep.FrequencyList;
             Assert.Equal(frequencies.Length - 1, offsets.Count);
             IPowerMeterControl meter = new USBPowerSensorManager().GetPowerMeterForCalibration();

@@ -138,6 +138,18 @@ namespace ObneTec
 
         /// <summary>Gets ports.</summary>
         IFactoryRcvrCalPortCollection Ports { get; }
+
+        /// <summary>Perform cal.</summary>
+        void PerformCal();
+
+        /// <summary>Set cal complete.</summary>
+        void SetCalComplete();
+
+        /// <summary>Raised for step change event.</summary>
+        event EventHandler<TwoParamEventArgs<string, bool>> StepChangeEvent;
+
+        /// <summary>Gets cal started.</summary>
+        bool CalStarted { get; }
     }
 
     /// <summary>The factory rcvr cal port collection interface.</summary>

@@ -57,6 +57,15 @@ namespace ObneTec
 
         /// <summary>Gets apply setup.</summary>
         IApplyHardwareCalSetup ApplySetup { get; }
+
+        /// <summary>Save all HW cal.</summary>
+        bool SaveAllHWCal(string fileName);
+
+        /// <summary>Load all HW cal.</summary>
+        bool LoadAllHWCal(string pathName);
+
+        /// <summary>Abort current hardware cal.</summary>
+        void AbortCurrentHardwareCal();
     }
 
     /// <summary>The hardware cal status interface.</summary>
@@ -216,6 +225,9 @@ namespace ObneTec
 
         /// <summary>Save cal.</summary>
         bool SaveCal(string fileName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string pathName);
     }
 
     /// <summary>The alc cal port collection interface.</summary>
@@ -288,6 +300,12 @@ namespace ObneTec
 
         /// <summary>Gets high band cal info.</summary>
         IHardwareCalStatus HighBandCalInfo { get; }
+
+        /// <summary>Save cal.</summary>
+        bool SaveCal(string fileName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string pathName);
     }
 
     /// <summary>The lo cal collection interface.</summary>
@@ -346,6 +364,12 @@ namespace ObneTec
 
         /// <summary>Perform.</summary>
         void Perform();
+
+        /// <summary>Save cal.</summary>
+        bool SaveCal(string fileName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string pathName);
     }
 
     /// <summary>The SQM Power Cal interface.</summary>
@@ -399,6 +423,15 @@ namespace ObneTec
 
         /// <summary>Perform.</summary>
         void Perform();
+
+        /// <summary>Save cal.</summary>
+        bool SaveCal(string fileName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string fileName);
+
+        /// <summary>Check power meter connection.</summary>
+        bool CheckPowerMeterConnection();
     }
 
     /// <summary>The flat test port cal control interface.</summary>
@@ -423,6 +456,27 @@ namespace ObneTec
 
         /// <summary>Perform.</summary>
         void Perform();
+
+        /// <summary>Save cal.</summary>
+        bool SaveCal(string fileName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string fileName);
+
+        /// <summary>Enumerated power meters.</summary>
+        void EnumeratedPowerMeters(out int numPowerMeters);
+
+        /// <summary>Set power meter using ID.</summary>
+        Boolean SetPowerMeterUsingID(int sensorID);
+
+        /// <summary>Set power meter using com port.</summary>
+        Boolean SetPowerMeterUsingComPort(int comPort);
+
+        /// <summary>Check power meter connection.</summary>
+        Boolean CheckPowerMeterConnection();
+
+        /// <summary>Check power meter connection.</summary>
+        Boolean CheckPowerMeterConnection(int sensorID);
     }
 
     /// <summary>The ms vesuvius cal interface.</summary>
@@ -433,6 +487,27 @@ namespace ObneTec
 
         /// <summary>Load all hardware cal.</summary>
         bool LoadAllHardwareCal(string pathName);
+
+        /// <summary>Perform kfactor cal.</summary>
+        bool PerformKfactorCal();
+
+        /// <summary>Save k factor cal.</summary>
+        bool SaveKFactorCal(string pathName);
+
+        /// <summary>Load k factor cal.</summary>
+        bool LoadKFactorCal(string pathName);
+
+        /// <summary>Save ALC cal.</summary>
+        bool SaveALCCal(string pathName);
+
+        /// <summary>Load ALC cal.</summary>
+        bool LoadALCCal(string pathName);
+
+        /// <summary>Save LO cal.</summary>
+        bool SaveLOCal(string pathName);
+
+        /// <summary>Load LO cal.</summary>
+        bool LoadLOCal(string pathName);
     }
 
     /// <summary>The ms cal setup interface.</summary>

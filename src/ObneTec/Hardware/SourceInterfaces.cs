@@ -245,6 +245,15 @@ namespace ObneTec
 
         /// <summary>Gets or sets invert phase.</summary>
         bool InvertPhase { get; set; }
+
+        /// <summary>Set in define mode.</summary>
+        void SetInDefineMode();
+
+        /// <summary>Add band.</summary>
+        void AddBand();
+
+        /// <summary>Done editing.</summary>
+        void DoneEditing();
     }
 
     /// <summary>The multiple src band interface.</summary>
