@@ -74,7 +74,7 @@ namespace VallaLio.Tests.SystemJobs
         {
             IApplication app = system.Channel1.CurrentApplication;
             IPowerSweepPortPower port = system.Channel1.TransmisionReflection.LinearPowerSweep.PowerSweepPortPowerCollection[MTEnum.PortNumberEnum.Port1];
-            LinearPowerCal cal = (LinearPowerCal)port.LinearPowerCal;
+            ILinearPowerCalibration cal = port.LinearPowerCal;
             MTEnum.SweepTypeEnum sweepType = app.SweepType;
             float start = port.StartPower, stop = port.StopPower, target = cal.TargetStartPower;
             bool calOn = port.IsLinearCalOn;
@@ -92,7 +92,7 @@ namespace VallaLio.Tests.SystemJobs
                 app.Commit();
                 Assert.True(SpinWait.SpinUntil(() => cal.CalInfo.LastCalPerformStatus == MTEnum.CalStatus.Complete, TimeSpan.FromSeconds(30)), "the linear power cal did not complete");
                 Assert.True(cal.CalInfo.CalExist);
-                PowerCalPowerSweep sweep = (PowerCalPowerSweep)((SystemAction)cal.ActionClass).m_powerCalPowerSweep;
+                PowerCalPowerSweep sweep = (PowerCalPowerSweep)((SystemAction)((LinearPowerCal)cal).ActionClass).m_powerCalPowerSweep;
                 List<FREQ_POWER_POWEROFFSET> offsets = sweep.CWFrequencyPowerOffsetList;
                 Assert.Equal(port.PowerList.Count - 1, offsets.Count);
                 IPowerMeterControl meter = new USBPowerSensorManager().GetPowerMeterForCalibration();
