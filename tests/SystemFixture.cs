@@ -34,7 +34,7 @@ namespace VallaLio.Tests
             // The power-up self-test the start begins holds back every other system action until it is sent, and its final
             // result, which comes later, ends whatever hardware cal is active then.
             Assert.True(SpinWait.SpinUntil(() => !((VallaLio.Impl.ActionClass.SystemAction)((VallaLio.Impl.SystemControl)System).ActionClass).InPwrUpSelfTest
-                && ((VallaLio.Impl.SelfTest)System.Diagnostics.SelfTest).PercentageComplete == 100f, TimeSpan.FromSeconds(30)), "power-up self-test did not finish");
+                && System.Diagnostics.SelfTest.PercentageComplete == 100f, TimeSpan.FromSeconds(30)), "power-up self-test did not finish");
         }
 
         public IObjectFactory Factory { get; private set; }

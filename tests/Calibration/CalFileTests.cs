@@ -47,7 +47,7 @@ namespace VallaLio.Tests.Calibration
         [Fact]
         public void CalMergeJoinsTheBandsOfTwoCalsAndCorrectsThemBoth()
         {
-            Channel channel = (Channel)system.Channel1;
+            IChannel channel = system.Channel1;
             RFCalibrator cal = (RFCalibrator)channel.TransmisionReflection.RFCalibrator;
             ObneTec.Sweep.IFrequencySweep frequency = channel.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = frequency.StartFreq, stop = frequency.StopFreq;

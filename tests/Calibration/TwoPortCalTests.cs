@@ -153,7 +153,7 @@ namespace VallaLio.Tests.Calibration
                 {
                     Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
                         PortTermination.Open, PortTermination.Short, PortTermination.Load);
-                    ((Channel)system.Channel1).SaveChannelSetupAndCal(file);
+                    system.Channel1.SaveChannelSetupAndCal(file);
                 }
                 // The channel's own cal is then one whose kit misstates the loads: the right one must come from the removal.
                 Calibrate(MTEnum.CalMethod.SOLT, cal2 =>
@@ -204,7 +204,7 @@ namespace VallaLio.Tests.Calibration
                         CalBench.Measure(system.Channel1, cal, standards[s], p => steps[s](port));
                     }
                     cal.CalComplete = true;
-                    ((Channel)system.Channel1).SaveChannelSetupAndCal(files[k]);
+                    system.Channel1.SaveChannelSetupAndCal(files[k]);
                 }
                 cal.CalStatus = false;
                 system.Channel1.CurrentApplication.Commit();
@@ -244,10 +244,10 @@ namespace VallaLio.Tests.Calibration
                     }
                 }, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOffsetShort1, cal2.MeasureOffsetShort2, cal2.MeasureLoad },
                     PortTermination.OffsetShort1, PortTermination.OffsetShort2, PortTermination.Load);
-                ((Channel)system.Channel1).SaveChannelSetupAndCal(files[0]);
+                system.Channel1.SaveChannelSetupAndCal(files[0]);
                 Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
                     PortTermination.Open, PortTermination.Short, PortTermination.Load);
-                ((Channel)system.Channel1).SaveChannelSetupAndCal(files[1]);
+                system.Channel1.SaveChannelSetupAndCal(files[1]);
 
                 Assert.Equal(MTEnum.NtwkExtractionStatus.CAL_VALID_PROCEED,
                     cal.NtwkExtraction.PerformNtwkExtraction(files[0], files[1], files[2], files[3]));

@@ -216,7 +216,7 @@ namespace VallaLio.Tests.Markers
         public void BandwidthAndNotchSearchFindTheThreeDbPoints()
         {
             trace.MarkerCollection.IsDiscreteMode = false;
-            MarkerCollection markers = (MarkerCollection)trace.MarkerCollection;
+            IMarkerCollection markers = trace.MarkerCollection;
             List<float> v = Values;
             Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Max;
             int top = (int)Marker1.MarkerDataPointValue;
@@ -295,16 +295,17 @@ namespace VallaLio.Tests.Markers
         public void TableRowAndStatisticsReadoutShowTheValues()
         {
             Marker1.MarkerDataPointValue = 30;
-            MarkerDisplayInfo info = (MarkerDisplayInfo)((Marker)Marker1).MarkerDisplayInfo;
-            Assert.Equal(Marker1.UpperMarkerValue, double.Parse(info.UpperReadoutString.Split(' ')[0]), 3);
-            Assert.EndsWith(info.UpperReadoutString, info.TableReadoutString);
+            IMarkerDisplayInfo info = Marker1.MarkerDisplayInfo;
+            string upper = ((MarkerDisplayInfo)info).UpperReadoutString;
+            Assert.Equal(Marker1.UpperMarkerValue, double.Parse(upper.Split(' ')[0]), 3);
+            Assert.EndsWith(upper, info.TableReadoutString);
 
-            Statistics stats = (Statistics)trace.MarkerCollection.StatisticInfo;
+            IStatistic stats = trace.MarkerCollection.StatisticInfo;
             stats.IsStatisticDisplay = true;
             try
             {
                 stats.UpdateStatistic();
-                string readout = ((StatisticDisplayInfo)stats.StatisticReadout).TableReadout;
+                string readout = stats.StatisticReadout.TableReadout;
                 Assert.Equal(stats.UpperMeanValue, double.Parse(Regex.Match(readout, "Mean: (\\S+) dB").Groups[1].Value), 3);
                 Assert.Equal(stats.UpperPeakToPeakValue, double.Parse(Regex.Match(readout, "P-P: (\\S+) dB").Groups[1].Value), 3);
             }

@@ -48,9 +48,9 @@ namespace VallaLio.Tests.PostProcessing
             return new List<float>(Trace1.FinalData[part]);
         }
 
-        private ImpedanceTransformation Transformation
+        private ObneTec.PostProcessing.IImpedanceTransformation Transformation
         {
-            get { return (ImpedanceTransformation)((TransmisionReflection)App).ImpedanceTransformation; }
+            get { return system.Channel1.TransmisionReflection.ImpedanceTransformation; }
         }
 
         private FloatComplex Show(MTEnum.GraphTypeEnum format, int point)
@@ -81,7 +81,7 @@ namespace VallaLio.Tests.PostProcessing
             Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
             ((TraceMathOperation)Trace1.TraceMath).DataMemOperationType = MTEnum.MathOperationEnum.DIV;
             Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
-            ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = 0;
+            App.ReferencePlane.ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = 0;
             Transformation.ImpedancePorts[MTEnum.PortNumberEnum.P1].Resistive = 50;
             App.Commit();
         }
@@ -151,7 +151,7 @@ namespace VallaLio.Tests.PostProcessing
             List<FloatComplex> raw = Sweep();
             double[] f = App.LinearFrequencySweep.FrequencyList;
             const double time = 50e-12;
-            ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = time;
+            App.ReferencePlane.ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = time;
             Settle();
             List<float> phase = Formatted(MTEnum.FinalDataEnum.Phase);
             for (int i = 0; i < raw.Count; i += 40)
@@ -165,7 +165,7 @@ namespace VallaLio.Tests.PostProcessing
         {
             Trace1.GraphType = MTEnum.GraphTypeEnum.Phase;
             List<FloatComplex> raw = Sweep();
-            ReferencePort port1 = (ReferencePort)((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1];
+            ObneTec.PostProcessing.IReferencePort port1 = App.ReferencePlane.ReferencePortCollection[MTEnum.PortNumberEnum.PORT1];
             port1.AutoFunc();
             Settle();
             List<float> phase = Formatted(MTEnum.FinalDataEnum.Phase);
@@ -199,7 +199,7 @@ namespace VallaLio.Tests.PostProcessing
 
             // The reference plane turns the new data by 2*pi*f*2t against the stored sweep.
             const double time = 20e-12;
-            ((ReferencePlane)App.ReferencePlane).ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = time;
+            App.ReferencePlane.ReferencePortCollection[MTEnum.PortNumberEnum.PORT1].Time = time;
             ((TraceMathOperation)Trace1.TraceMath).DataMemOperationType = MTEnum.MathOperationEnum.SUB;
             Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.DataMathMemory;
             Settle();

@@ -290,7 +290,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void ASetupSavedFromTheStartWithItsReceiverCalIsRecalled()
         {
-            Channel channel = (Channel)system.Channel1;
+            IChannel channel = system.Channel1;
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tsys-krakatoa-setup.zip");
             channel.SaveChannelSetup(file);
             try

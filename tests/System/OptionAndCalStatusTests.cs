@@ -1,5 +1,4 @@
 using ObneTec;
-using VallaLio.Impl;
 using Xunit;
 
 namespace VallaLio.Tests.SystemJobs
@@ -10,11 +9,11 @@ namespace VallaLio.Tests.SystemJobs
     [Collection("System")]
     public class OptionAndCalStatusTests
     {
-        private readonly SystemControl control;
+        private readonly ISystemControl control;
 
         public OptionAndCalStatusTests(VesuviusSystem system)
         {
-            control = (SystemControl)system.System;
+            control = system.System;
         }
 
         [Fact]

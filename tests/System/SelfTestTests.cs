@@ -26,7 +26,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void PowerUpTestEndsAtStartThenUserTestReportsEachModuleAndPasses()
         {
-            SelfTest selfTest = (SelfTest)system.System.Diagnostics.SelfTest;
+            ISelfTest selfTest = system.System.Diagnostics.SelfTest;
             Assert.True(selfTest.SelfTestCompleteEvent.WaitOne(TimeSpan.FromSeconds(10)), "power-up self-test did not finish");
             Assert.False(((SystemAction)((SystemControl)system.System).ActionClass).InPwrUpSelfTest);
 
@@ -71,7 +71,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void ATestWithTheReceiverOffRecordsTheOtherModulesOnly()
         {
-            SelfTest selfTest = (SelfTest)system.System.Diagnostics.SelfTest;
+            ISelfTest selfTest = system.System.Diagnostics.SelfTest;
             selfTest.HardwareModuleTable[MTEnum.HardwareModuleTypeEnum.Receiver] = false;
             try
             {

@@ -1,4 +1,5 @@
 using System.IO;
+using ObneTec;
 using VallaLio.Impl;
 using Xunit;
 
@@ -10,11 +11,11 @@ namespace VallaLio.Tests.SystemJobs
     [Collection("System")]
     public class ServiceLogTests
     {
-        private readonly SystemControl control;
+        private readonly ISystemControl control;
 
         public ServiceLogTests(VesuviusSystem system)
         {
-            control = (SystemControl)system.System;
+            control = system.System;
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void RecallBringsBackTheSavedPointsAndTheChannelSweeps()
         {
-            Channel channel = (Channel)system.Channel1;
+            IChannel channel = system.Channel1;
             string file = Path.Combine(Path.GetTempPath(), "tsys-setup-recall.zip");
             int points = Sweep.NumPoints;
             IMarker marker = system.Channel1.CurrentApplication.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker4];
@@ -68,7 +68,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void RecallOfSetupAndCalBringsBackTheOnePortCal()
         {
-            Channel channel = (Channel)system.Channel1;
+            IChannel channel = system.Channel1;
             RFCalibrator cal = (RFCalibrator)system.Channel1.TransmisionReflection.RFCalibrator;
             string file = Path.Combine(Path.GetTempPath(), "tsys-setup-cal-recall.zip");
             try
@@ -92,7 +92,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void RecallOfSetupAndCalBringsBackTheSsltKit()
         {
-            Channel channel = (Channel)system.Channel1;
+            IChannel channel = system.Channel1;
             ISSLTRefModel model = system.System.CalKitAccess.SSLTCoaxKits[CalKitConst.SSLTCoaxialConnectorId._2pt4_mm].FemaleModel;
             string file = Path.Combine(Path.GetTempPath(), "tsys-setup-kit-recall.zip");
             double resistance = model.LoadModel1.Resistance;
@@ -121,7 +121,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void BadNamesAreRefusedAndTheSetupStays()
         {
-            Channel channel = (Channel)system.Channel1;
+            IChannel channel = system.Channel1;
             int points = Sweep.NumPoints;
             VNAException.VNASystemException missing = Assert.Throws<VNAException.VNASystemException>(
                 () => channel.RecallChannelSetup(Path.Combine(Path.GetTempPath(), "tsys-no-such-setup.zip")));

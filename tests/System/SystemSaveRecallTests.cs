@@ -2,7 +2,6 @@ using System.Drawing;
 using System.IO;
 using ObneTec;
 using ObneTec.Sweep;
-using VallaLio.Impl;
 using VNAException = ObneTec.VNAException;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -30,7 +29,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void RecallBringsBackPointsFormatAndSystemSettingsAndTheChannelSweeps()
         {
-            SystemControl sysCtrl = (SystemControl)system.System;
+            ISystemControl sysCtrl = system.System;
             string file = Path.Combine(Path.GetTempPath(), "tsys-system-recall.zip");
             int points = Sweep.NumPoints;
             MTEnum.GraphTypeEnum format = system.Channel1.CurrentApplication.TraceCollection[0].GraphType;

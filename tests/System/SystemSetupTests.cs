@@ -19,9 +19,9 @@ namespace VallaLio.Tests.SystemJobs
             this.system = system;
         }
 
-        private SystemControl Control
+        private ISystemControl Control
         {
-            get { return (SystemControl)system.System; }
+            get { return system.System; }
         }
 
         [Fact]
@@ -36,7 +36,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void FirstUseStampReadsBackTheStampSet()
         {
-            ITimeStamp stamp = Control.GetTimeStampStruct();
+            ITimeStamp stamp = ((SystemControl)system.System).GetTimeStampStruct();
             stamp.Year = 2024;
             stamp.Month = 5;
             stamp.Date = 17;

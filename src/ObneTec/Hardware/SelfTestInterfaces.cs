@@ -16,6 +16,30 @@ namespace ObneTec
 
         /// <summary>Gets self tests results k.</summary>
         ISelfTestConfig SelfTestsResultsK { get; }
+
+        /// <summary>Perform.</summary>
+        void Perform(SelfTestType type);
+
+        /// <summary>Perform all mod.</summary>
+        void PerformAllMod();
+
+        /// <summary>Gets hardware module table.</summary>
+        IDictionary<HardwareModuleTypeEnum, bool> HardwareModuleTable { get; }
+
+        /// <summary>Gets test result.</summary>
+        CalStatus TestResult { get; }
+
+        /// <summary>Gets or sets percentage complete.</summary>
+        float PercentageComplete { get; set; }
+
+        /// <summary>Gets self test complete event.</summary>
+        System.Threading.AutoResetEvent SelfTestCompleteEvent { get; }
+
+        /// <summary>Raised for individual test status event.</summary>
+        event EventHandler<SelfTestEventArgs> IndividualTestStatusEvent;
+
+        /// <summary>Raised for final self test result event.</summary>
+        event EventHandler<OneParamEventArg<CalStatus>> FinalSelfTestResultEvent;
     }
 
     /// <summary>The self test config interface.</summary>

@@ -128,6 +128,18 @@ namespace ObneTec
 
         /// <summary>Gets the imd application.</summary>
         IThirdOrderModulation ImdApplication { get; }
+
+        /// <summary>Save channel setup and cal.</summary>
+        void SaveChannelSetupAndCal(string pathName);
+
+        /// <summary>Recall channel setup and cal.</summary>
+        void RecallChannelSetupAndCal(string pathName);
+
+        /// <summary>Save channel setup.</summary>
+        void SaveChannelSetup(string pathName);
+
+        /// <summary>Recall channel setup.</summary>
+        void RecallChannelSetup(string pathName);
     }
 
     /// <summary>The channel collection interface.</summary>

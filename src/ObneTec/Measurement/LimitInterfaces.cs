@@ -85,6 +85,9 @@ namespace ObneTec
 
         /// <summary>Recall limit.</summary>
         void RecallLimit(string path);
+
+        /// <summary>Delete limit segment at.</summary>
+        void DeleteLimitSegmentAt(int segNum);
     }
 
     /// <summary>The channel limit controller interface.</summary>

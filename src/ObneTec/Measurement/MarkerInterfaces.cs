@@ -150,6 +150,15 @@ namespace ObneTec
 
         /// <summary>Gets the multi target.</summary>
         IMarkerMultiTarget MultiTarget { get; }
+
+        /// <summary>Gets or sets the marker type.</summary>
+        MarkerTypeEnum MarkerType { get; set; }
+
+        /// <summary>Gets or sets the apply bandwidth search.</summary>
+        bool ApplyBandwidthSearch { get; set; }
+
+        /// <summary>Gets or sets the apply notch search.</summary>
+        bool ApplyNotchSearch { get; set; }
     }
 
     /// <summary>The marker search interface.</summary>
@@ -279,6 +288,11 @@ namespace ObneTec
     /// <summary>The marker display info interface.</summary>
     public interface IMarkerDisplayInfo
     {
+        /// <summary>Gets the marker readout string.</summary>
+        string MarkerReadoutString { get; }
+
+        /// <summary>Gets the table readout string.</summary>
+        string TableReadoutString { get; }
     }
 
     /// <summary>The marker table interface.</summary>
@@ -408,10 +422,15 @@ namespace ObneTec
 
         /// <summary>Gets the upper std deviation value.</summary>
         float UpperStdDeviationValue { get; }
+
+        /// <summary>Gets the statistic readout.</summary>
+        IStatisticDisplayInfo StatisticReadout { get; }
     }
 
     /// <summary>The statistic display info interface.</summary>
     public interface IStatisticDisplayInfo
     {
+        /// <summary>Gets the table readout.</summary>
+        string TableReadout { get; }
     }
 }

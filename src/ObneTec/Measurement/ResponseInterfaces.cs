@@ -265,6 +265,9 @@ namespace ObneTec
 
         /// <summary>Gets or sets the trace collection.</summary>
         ITraceCollection TraceCollection { get; set; }
+
+        /// <summary>Gets the impedance transformation.</summary>
+        IImpedanceTransformation ImpedanceTransformation { get; }
     }
 
     /// <summary>The true balanced differential interface.</summary>

@@ -180,6 +180,69 @@ namespace ObneTec
 
         /// <summary>Gets or sets the suppress status message.</summary>
         bool SuppressStatusMessage { get; set; }
+
+        /// <summary>Save all channel setup and cal.</summary>
+        void SaveAllChannelSetupAndCal(string pathName);
+
+        /// <summary>Save all channel setup.</summary>
+        void SaveAllChannelSetup(string pathName);
+
+        /// <summary>Recall all channel setup and cal.</summary>
+        void RecallAllChannelSetupAndCal(string pathName);
+
+        /// <summary>Recall all channel setup.</summary>
+        void RecallAllChannelSetup(string pathName);
+
+        /// <summary>Gets the elapsed seconds.</summary>
+        ulong ElapsedSeconds { get; }
+
+        /// <summary>Gets the last turnon time.</summary>
+        DateTime LastTurnonTime { get; }
+
+        /// <summary>Gets the first use time stamp.</summary>
+        ITimeStamp FirstUseTimeStamp { get; }
+
+        /// <summary>Set first use time stamp.</summary>
+        void SetFirstUseTimeStamp(ITimeStamp tS);
+
+        /// <summary>Gets or sets the network setup.</summary>
+        INetworkConfiguration NetworkSetup { get; set; }
+
+        /// <summary>Gets or sets the usb setup.</summary>
+        IUSBConfiguration USBSetup { get; set; }
+
+        /// <summary>Clear service log.</summary>
+        void ClearServiceLog();
+
+        /// <summary>Get error count from service log.</summary>
+        uint GetErrorCountFromServiceLog();
+
+        /// <summary>Save service log to file.</summary>
+        void SaveServiceLogToFile(string path);
+
+        /// <summary>Read temperatur in celcius.</summary>
+        void ReadTemperaturInCelcius();
+
+        /// <summary>Get last read temperature in celcius.</summary>
+        float GetLastReadTemperatureInCelcius();
+
+        /// <summary>Write serial number.</summary>
+        void WriteSerialNumber(string serialNum);
+
+        /// <summary>Update firmware.</summary>
+        void UpdateFirmware(string pathname, FirmwareType type);
+
+        /// <summary>Get last update firmware status.</summary>
+        UpdateFirmwareStatus GetLastUpdateFirmwareStatus();
+
+        /// <summary>Gets the front panel locked out.</summary>
+        bool FrontPanelLockedOut { get; }
+
+        /// <summary>Set td option key.</summary>
+        bool SetTDOptionKey(string key);
+
+        /// <summary>Get last read td option enabled.</summary>
+        bool GetLastReadTDOptionEnabled();
     }
 
     /// <summary>The system path interface.</summary>

@@ -306,6 +306,9 @@ namespace ObneTec
 
         /// <summary>Save trace un formatted data.</summary>
         void SaveTraceUnFormattedData(string fileName, MTEnum.TXTformat txtformat, bool useMemoryTrace);
+
+        /// <summary>Gets the trace conversion.</summary>
+        ObneTec.PostProcessing.ITraceConversion TraceConversion { get; }
     }
 
     /// <summary>The trace collection interface.</summary>

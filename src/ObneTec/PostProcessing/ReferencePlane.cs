@@ -16,6 +16,9 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the line type.</summary>
         MTEnum.LineType LineType { get; set; }
+
+        /// <summary>Gets or sets the reference port collection.</summary>
+        IReferencePortCollection ReferencePortCollection { get; set; }
     }
 
     /// <summary>Public contract of the reference port.</summary>
@@ -32,6 +35,9 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the time.</summary>
         double Time { get; set; }
+
+        /// <summary>Auto func.</summary>
+        void AutoFunc();
     }
 
     /// <summary>Public contract of the reference port collection.</summary>
