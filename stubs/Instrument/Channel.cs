@@ -317,7 +317,7 @@ namespace AC_Ham
         public DspConst.STATUS_TYPE UpdateFirmware(List<string> paths, uint firmwareType)
         {
             bool found = paths != null && paths.Count > 0 && paths.TrueForAll(System.IO.File.Exists);
-            Device.Mobius.FirmwareUpgradeStatus = ObneTec.MTEnum.UpdateFirmwareStatus.Passed;
+            Device.Mobius.FirmwareUpgradeStatus = found ? ObneTec.MTEnum.UpdateFirmwareStatus.Passed : ObneTec.MTEnum.UpdateFirmwareStatus.Failed;
             return found ? DspConst.STATUS_TYPE.OK : DspConst.STATUS_TYPE.NotInstalled;
         }
     }

@@ -152,7 +152,9 @@ namespace ObneTec.MTEnum
         /// <summary>Passed.</summary>
         Passed,
         /// <summary>Pending.</summary>
-        Pending
+        Pending,
+        /// <summary>Failed.</summary>
+        Failed
     }
 
     /// <summary>The cal status values.</summary>

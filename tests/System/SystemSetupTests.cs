@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using ObneTec;
 using VallaLio.Impl;
 using Xunit;
+using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.SystemJobs
 {
@@ -67,6 +70,32 @@ namespace VallaLio.Tests.SystemJobs
                 network.TcpPort = port;
             }
             Assert.Equal(Control.Configuration.SerialNum, Control.USBSetup.SerialNum);
+        }
+
+        [Fact]
+        public void FirmwareUpdatePassesWithItsFileAndFailsWhenTheFileIsGoneBeforeTheInstrumentTakesIt()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                foreach (bool gone in new[] { false, true })
+                {
+                    Control.UpdateFirmware(file, MTEnum.FirmwareType.NIOS);
+                    if (gone)
+                    {
+                        File.Delete(file);
+                    }
+                    // The update is sent to the instrument at the commit; the status is read once the instrument has answered.
+                    system.Channel1.CurrentApplication.Commit();
+                    Task<MTEnum.UpdateFirmwareStatus> status = Task.Run(() => Control.GetLastUpdateFirmwareStatus());
+                    Assert.True(status.Wait(TimeSpan.FromSeconds(10)), "firmware update not answered");
+                    Assert.Equal(gone ? MTEnum.UpdateFirmwareStatus.Failed : MTEnum.UpdateFirmwareStatus.Passed, status.Result);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
