@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using ObneTec;
 using VallaLio.Impl;
 using Xunit;
+using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.SystemJobs
 {
@@ -19,9 +22,9 @@ namespace VallaLio.Tests.SystemJobs
             this.system = system;
         }
 
-        private SystemControl Control
+        private ISystemControl Control
         {
-            get { return (SystemControl)system.System; }
+            get { return system.System; }
         }
 
         [Fact]
@@ -36,7 +39,7 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void FirstUseStampReadsBackTheStampSet()
         {
-            ITimeStamp stamp = Control.GetTimeStampStruct();
+            ITimeStamp stamp = ((SystemControl)system.System).GetTimeStampStruct();
             stamp.Year = 2024;
             stamp.Month = 5;
             stamp.Date = 17;
@@ -67,6 +70,32 @@ namespace VallaLio.Tests.SystemJobs
                 network.TcpPort = port;
             }
             Assert.Equal(Control.Configuration.SerialNum, Control.USBSetup.SerialNum);
+        }
+
+        [Fact]
+        public void FirmwareUpdatePassesWithItsFileAndFailsWhenTheFileIsGoneBeforeTheInstrumentTakesIt()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                foreach (bool gone in new[] { false, true })
+                {
+                    Control.UpdateFirmware(file, MTEnum.FirmwareType.NIOS);
+                    if (gone)
+                    {
+                        File.Delete(file);
+                    }
+                    // The update is sent to the instrument at the commit; the status is read once the instrument has answered.
+                    system.Channel1.CurrentApplication.Commit();
+                    Task<MTEnum.UpdateFirmwareStatus> status = Task.Run(() => Control.GetLastUpdateFirmwareStatus());
+                    Assert.True(status.Wait(TimeSpan.FromSeconds(10)), "firmware update not answered");
+                    Assert.Equal(gone ? MTEnum.UpdateFirmwareStatus.Failed : MTEnum.UpdateFirmwareStatus.Passed, status.Result);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
