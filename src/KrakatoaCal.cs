@@ -629,6 +629,7 @@ namespace VallaLio.Impl
                     }
 
                     tw.WriteEndElement();
+                    tw.WriteEndElement();
                 }
             }
             catch (Exception ex)
@@ -926,9 +927,8 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// This reads an ALC cal body into DspConfig and closes the reader when it is done. Both
-        /// ALC tables are cleared first, so the file fully replaces them. On failure the current
-        /// port is marked unavailable.
+        /// This reads an ALC cal body into DspConfig. Both ALC tables are cleared first, so the file
+        /// fully replaces them. On failure the current port is marked unavailable.
         /// </summary>
         private bool ReadALCCalDetail(XmlTextReader r, Mobius_USB_Interface_Krakatoa.DspConfig dspConfig, ref bool writetoFlash)
         {
@@ -996,9 +996,6 @@ namespace VallaLio.Impl
                             break;
                     }
                 }
-                // The reader is closed here, so nothing after this cal can be read from the same
-                // reader.
-                r.Close();
             }
             catch (Exception ex)
             {
@@ -1161,6 +1158,7 @@ namespace VallaLio.Impl
                 }
 
                 tw.WriteEndElement();
+                tw.WriteEndElement();
 
 
 
@@ -1292,7 +1290,7 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// This reads an LO cal body and closes the reader when it is done.
+        /// This reads an LO cal body.
         /// </summary>
         private bool ReadLOCalDetail(XmlTextReader r, Mobius_USB_Interface_Krakatoa.DspConfig dspConfig, ref bool writetoFlash)
         {
@@ -1331,7 +1329,9 @@ namespace VallaLio.Impl
                                     break;
 
                                 case "LOCalTable":
-                                    readContentAsStringList(r, dspConfig);
+                                    // A table without points is written as an empty element, which has no end tag of its own.
+                                    if (!r.IsEmptyElement)
+                                        readContentAsStringList(r, dspConfig);
                                     break;
 
                             }
@@ -1341,7 +1341,6 @@ namespace VallaLio.Impl
                             break;
                     }
                 }
-                r.Close();
 
             }
             catch (Exception ex)
@@ -3848,7 +3847,6 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// This walks the children of AllHardwareCal and loads each known cal type in file order.
-        /// ALC and LO blocks in the file have no case here and are skipped.
         /// </summary>
         private bool ReadAllHwCalDetail(XmlTextReader r)
         {
@@ -3893,6 +3891,12 @@ namespace VallaLio.Impl
                                         break;
                                     case "VCO":
                                         LoadVCOCal(r);
+                                        break;
+                                    case "LO":
+                                        LoadLOCal(r);
+                                        break;
+                                    case "ALC":
+                                        LoadALCCal(r);
                                         break;
                                 }
                             }

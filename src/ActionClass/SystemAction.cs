@@ -2136,10 +2136,10 @@ namespace VallaLio.Impl.ActionClass
                                         if (SysCtrl.HamClass.DspChannelCollection.GetChannel((int)StartFunction.DSPChannel).Config is Mobius_USB_Interface_Krakatoa.DspConfig)
                                         {
                                             Mobius_USB_Interface_Krakatoa.DspConfig tmpConfig = (Mobius_USB_Interface_Krakatoa.DspConfig)SysCtrl.HamClass.DspChannelCollection.GetChannel((int)StartFunction.DSPChannel).Config;
-                                            // The Krakatoa lists are cleared and then refilled, so
-                                            // only the latest ALC cal is kept and compiled.
-                                            tmpConfig.ALCCalPowerDacList.Clear();
-                                            tmpConfig.ALCCalFrequencyPowerOffsetList.Clear();
+                                            // The calibrated port's rows of the Krakatoa lists are
+                                            // replaced; the other port keeps its ALC cal.
+                                            tmpConfig.ALCCalPowerDacList.RemoveAll(p => p.port == (int)this.startFunction.DSPPort);
+                                            tmpConfig.ALCCalFrequencyPowerOffsetList.RemoveAll(p => p.port == (int)this.startFunction.DSPPort);
                                             tmpConfig.AlcBandList.Clear();
                                             foreach (HardwareConfiguration.FREQ_POWER_POWEROFFSET tmpFreqPowerOffset in alcCal.FrequencyPowerOffsetList)
                                             {

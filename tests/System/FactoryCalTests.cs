@@ -80,10 +80,15 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void AllFactoryHardwareCalsLoadedFromAFileAreHeldByTheInstrument()
         {
-            KrakatoaCal cal = (KrakatoaCal)system.System.Diagnostics.HardwareCal.KrakatoaCal;
+            KrakatoaHardwareCalTests.RunAlcCal(system, ObneTec.MTEnum.PortNumberEnum.Port1);
+            KrakatoaHardwareCalTests.RunAlcCal(system, ObneTec.MTEnum.PortNumberEnum.Port2);
+            ObneTec.IMsVesuviusCal cal = system.System.Diagnostics.HardwareCal.KrakatoaCal;
             FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveAllHardwareCal, cal.LoadAllHardwareCal,
                 "//HardwareCal[@CalType='IFFilterCal']/B2", "9",
-                "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "4321");
+                "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "4321",
+                "/AllHardwareCal/HardwareCal[@CalType='LO']/Temperature", "31.5",
+                "/AllHardwareCal/HardwareCal[@CalType='ALC']/PowerAndDacTable[1]/Index3", "-1.5, 3, 0, 1",
+                "/AllHardwareCal/HardwareCal[@CalType='ALC']/PowerAndDacTable[2]/Index3", "-2.5, 3, 0, 2");
         }
     }
 

@@ -86,30 +86,30 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         /// <summary>
-        /// Runs the ALC cal of port 1's high band with the GPIB power meter; the instrument's configuration holds what it measured.
+        /// Runs the ALC cal of a port's high band (port 1's by default) with the GPIB power meter; the instrument's configuration holds what it measured.
         /// </summary>
-        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system)
+        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system, MTEnum.PortNumberEnum port = MTEnum.PortNumberEnum.Port1)
         {
             AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
             var config = (Mobius_USB_Interface_Krakatoa.DspConfig)((SystemControl)system.System).HamClass.DspChannelCollection
                 .GetChannel((int)((SystemAction)alcCal.ActionClass).StartFunction.DSPChannel).Config;
             system.WaitForSweeps();
-            config.ALCCalPowerDacList.Clear();
-            config.SetALCAvailable(0, false);
-            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+            config.ALCCalPowerDacList.RemoveAll(p => p.port == (int)port);
+            config.SetALCAvailable((int)port, false);
+            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, port, MTEnum.LowHighCalBand.High,
                 MTEnum.PowerMeterChannel.Channel1, 13);
             system.Channel1.CurrentApplication.Commit();
-            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[MTEnum.PortNumberEnum.Port1].HighBandCalInfo.CalExist
-                && AlcAvailable(config), TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
+            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[port].HighBandCalInfo.CalExist
+                && AlcAvailable(config, (int)port), TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
             return config;
         }
 
-        /// <summary>Whether the instrument holds an ALC cal of port 1 (set once the cal's tables are handed to it).</summary>
-        private static bool AlcAvailable(Mobius_USB_Interface_Krakatoa.DspConfig config)
+        /// <summary>Whether the instrument holds an ALC cal of a port (set once the cal's tables are handed to it).</summary>
+        private static bool AlcAvailable(Mobius_USB_Interface_Krakatoa.DspConfig config, int port = 0)
         {
             bool available = false;
-            config.GetALCAvailable(0, ref available);
+            config.GetALCAvailable(port, ref available);
             return available;
         }
 
