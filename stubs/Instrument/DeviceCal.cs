@@ -5,6 +5,7 @@ using System.Numerics;
 using System.Threading;
 using AC_ManagedDspTypes;
 using ObneTec.MTEnum;
+using static Mobius_USB_Interface.HardwareConfiguration;
 
 namespace AC_Ham
 {
@@ -16,8 +17,11 @@ namespace AC_Ham
         private volatile object runningCal;
         /// <summary>The pretune cal loaded last, until a source cal runs (its coefficients are null then).</summary>
         private DspConst.PRETUNE_CAL_COEFFICIENTS pretuneCal;
-        /// <summary>The LO and ALC cal tables loaded last, by cal function, band, port and module, until a cal of that function runs (an ALC offset cal keeps the table it measured).</summary>
+        /// <summary>The LO and ALC cal tables loaded last, by cal function, band, port and module, until a cal of that function runs (an ALC offset cal keeps the table it measured; an ALC cal written for a port drops that port's).</summary>
         private readonly System.Collections.Generic.Dictionary<string, ValueType> loadedTables = new System.Collections.Generic.Dictionary<string, ValueType>();
+        /// <summary>The ALC cal of each port written to the instrument last (by an ALC cal or a load of its tables): power at each DAC step and level offset at each frequency, by band.</summary>
+        private readonly System.Collections.Generic.List<POWER_DAC>[] alcPowerDac = new System.Collections.Generic.List<POWER_DAC>[2];
+        private readonly System.Collections.Generic.List<FREQ_POWER_POWEROFFSET>[] alcLevelOffset = new System.Collections.Generic.List<FREQ_POWER_POWEROFFSET>[2];
 
         #region Hardware cals
         /// <summary>Runs a hardware cal in the background: progress, cal data transfer, completion. A step takes 0.1 s, so a stop sent after a progress report finds the cal still running.</summary>
@@ -48,13 +52,7 @@ namespace AC_Ham
                 {
                     pretuneCal = new DspConst.PRETUNE_CAL_COEFFICIENTS();
                 }
-                foreach (string key in new System.Collections.Generic.List<string>(loadedTables.Keys))
-                {
-                    if (key.StartsWith(function + " "))
-                    {
-                        loadedTables.Remove(key);
-                    }
-                }
+                DropLoadedTables(function + " ");
                 if (function == DspConst.START_FUNCTION.ALCOFFSET_CAL)
                 {
                     KeepLoadedTable(MeasureAlcOffset(timeStamp), function);
@@ -195,10 +193,46 @@ namespace AC_Ham
             GetLoadedTable(ref cal, DspConst.START_FUNCTION.ALCOFFSET_CAL);
         }
 
+        /// <summary>Fills the bands of the caller's ALC cal with the port's ALC cal (one table of the port's ALC bands, whichever band type is asked), or hands back a table loaded for the port, band type and module since.</summary>
         public void GetAlcCal(ref DspConst.ALC_CAL_COEFFICIENTS cal, DspConst.PORT_NUM_TYPE port, DspConst.FREQ_TYPE freqType, Enum module)
         {
             cal.time_stamp = CalTimeStamp();
+            if (alcPowerDac[(int)port] != null)
+            {
+                foreach (POWER_DAC point in alcPowerDac[(int)port])
+                {
+                    uint n = cal.Alc_Cal[point.band].PwrCalDataPnts++;
+                    cal.Alc_Cal[point.band].Dac[n] = (uint)point.dac;
+                    cal.Alc_Cal[point.band].Pwr[n] = point.power;
+                }
+                foreach (FREQ_POWER_POWEROFFSET point in alcLevelOffset[(int)port])
+                {
+                    uint n = cal.Alc_Cal[point.band].LvlCalDataPnts++;
+                    cal.Alc_Cal[point.band].Freq[n] = point.frequency;
+                    cal.Alc_Cal[point.band].LvlPwrOfst[n] = point.powerOffset;
+                }
+            }
             GetLoadedTable(ref cal, DspConst.START_FUNCTION.ALC_CAL, port, freqType, module);
+        }
+
+        /// <summary>Keeps the ALC cal a port's tables compile into the instrument; it replaces the port's loaded ALC tables.</summary>
+        internal void KeepAlcCal(int port, System.Collections.Generic.List<POWER_DAC> powerDac, System.Collections.Generic.List<FREQ_POWER_POWEROFFSET> levelOffset)
+        {
+            alcPowerDac[port] = powerDac;
+            alcLevelOffset[port] = levelOffset;
+            DropLoadedTables(DspConst.START_FUNCTION.ALC_CAL + " " + (DspConst.PORT_NUM_TYPE)port + " ");
+        }
+
+        /// <summary>Drops the loaded tables whose key starts with the given cal function (and port).</summary>
+        private void DropLoadedTables(string keyStart)
+        {
+            foreach (string key in new System.Collections.Generic.List<string>(loadedTables.Keys))
+            {
+                if (key.StartsWith(keyStart))
+                {
+                    loadedTables.Remove(key);
+                }
+            }
         }
 
         public void GetAnalogInCal(ref DspConst.ANALOG_IN_CAL_CONFIG cal)

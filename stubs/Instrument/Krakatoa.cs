@@ -86,6 +86,7 @@ namespace Mobius_USB_Interface_Krakatoa
         public void CompileALCCalibrationInformation(int port)
         {
             alcAvailable[port] = ALCCalPowerDacList.Exists(p => p.port == port);
+            Device.KeepAlcCal(port, ALCCalPowerDacList.FindAll(p => p.port == port), ALCCalFrequencyPowerOffsetList.FindAll(p => p.port == port));
         }
 
         /// <summary>Writes the LO cal to the instrument.</summary>

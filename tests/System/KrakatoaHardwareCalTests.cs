@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Xml;
 using Mobius_USB_Interface;
 using ObneTec;
 using VallaLio.Impl;
@@ -165,6 +166,38 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.True(cal.LoadALCCal(path));
                 Assert.Equal(measured, config.ALCCalPowerDacList);
                 Assert.True(AlcAvailable(config));
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path);
+            }
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void AlcCalFileHoldsTheTableTheInstrumentMeasured()
+        {
+            IAlcCal alcCal = system.System.Diagnostics.HardwareCal.AlcCal;
+            system.WaitForSweeps();
+            // The ALC cal's file is saved over an ALC offset cal.
+            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.AlcOffSetDetectorCalOnly, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+                MTEnum.PowerMeterChannel.Channel1, 13);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcOffsetCalInfo.CalExist && system.System.SystemState == MTEnum.SystemStateEnum.MEAS,
+                TimeSpan.FromSeconds(30)), "the ALC offset cal did not complete");
+            List<POWER_DAC> measured = RunAlcCal(system).ALCCalPowerDacList.FindAll(p => p.port == 0);
+            string path = Path.Combine(Path.GetTempPath(), "AlcCalFile-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                Assert.True(alcCal.SaveCal(path));
+                XmlDocument doc = new XmlDocument();
+                doc.Load(path);
+                XmlNode powerCal = doc.SelectSingleNode("//P1_AlcCal/HIGH_FREQ/AlcCalData/*[1]/PowerCal");
+                Assert.Equal(measured.Count.ToString(), powerCal["PwrCalDataPoints"].InnerText);
+                for (int i = 0; i < measured.Count; i++)
+                {
+                    Assert.Equal(measured[i].dac + ";" + measured[i].power, powerCal["Point_" + i].InnerText);
+                }
             }
             finally
             {
