@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Xml;
 using Mobius_USB_Interface;
 using ObneTec;
 using VallaLio.Impl;
@@ -86,30 +87,30 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         /// <summary>
-        /// Runs the ALC cal of port 1's high band with the GPIB power meter; the instrument's configuration holds what it measured.
+        /// Runs the ALC cal of a port's high band (port 1's by default) with the GPIB power meter; the instrument's configuration holds what it measured.
         /// </summary>
-        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system)
+        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system, MTEnum.PortNumberEnum port = MTEnum.PortNumberEnum.Port1)
         {
             AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
             var config = (Mobius_USB_Interface_Krakatoa.DspConfig)((SystemControl)system.System).HamClass.DspChannelCollection
                 .GetChannel((int)((SystemAction)alcCal.ActionClass).StartFunction.DSPChannel).Config;
             system.WaitForSweeps();
-            config.ALCCalPowerDacList.Clear();
-            config.SetALCAvailable(0, false);
-            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+            config.ALCCalPowerDacList.RemoveAll(p => p.port == (int)port);
+            config.SetALCAvailable((int)port, false);
+            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, port, MTEnum.LowHighCalBand.High,
                 MTEnum.PowerMeterChannel.Channel1, 13);
             system.Channel1.CurrentApplication.Commit();
-            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[MTEnum.PortNumberEnum.Port1].HighBandCalInfo.CalExist
-                && AlcAvailable(config), TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
+            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[port].HighBandCalInfo.CalExist
+                && AlcAvailable(config, (int)port), TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
             return config;
         }
 
-        /// <summary>Whether the instrument holds an ALC cal of port 1 (set once the cal's tables are handed to it).</summary>
-        private static bool AlcAvailable(Mobius_USB_Interface_Krakatoa.DspConfig config)
+        /// <summary>Whether the instrument holds an ALC cal of a port (set once the cal's tables are handed to it).</summary>
+        private static bool AlcAvailable(Mobius_USB_Interface_Krakatoa.DspConfig config, int port = 0)
         {
             bool available = false;
-            config.GetALCAvailable(0, ref available);
+            config.GetALCAvailable(port, ref available);
             return available;
         }
 
@@ -165,6 +166,38 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.True(cal.LoadALCCal(path));
                 Assert.Equal(measured, config.ALCCalPowerDacList);
                 Assert.True(AlcAvailable(config));
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path);
+            }
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void AlcCalFileHoldsTheTableTheInstrumentMeasured()
+        {
+            IAlcCal alcCal = system.System.Diagnostics.HardwareCal.AlcCal;
+            system.WaitForSweeps();
+            // The ALC cal's file is saved over an ALC offset cal.
+            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.AlcOffSetDetectorCalOnly, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
+                MTEnum.PowerMeterChannel.Channel1, 13);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcOffsetCalInfo.CalExist && system.System.SystemState == MTEnum.SystemStateEnum.MEAS,
+                TimeSpan.FromSeconds(30)), "the ALC offset cal did not complete");
+            List<POWER_DAC> measured = RunAlcCal(system).ALCCalPowerDacList.FindAll(p => p.port == 0);
+            string path = Path.Combine(Path.GetTempPath(), "AlcCalFile-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                Assert.True(alcCal.SaveCal(path));
+                XmlDocument doc = new XmlDocument();
+                doc.Load(path);
+                XmlNode powerCal = doc.SelectSingleNode("//P1_AlcCal/HIGH_FREQ/AlcCalData/*[1]/PowerCal");
+                Assert.Equal(measured.Count.ToString(), powerCal["PwrCalDataPoints"].InnerText);
+                for (int i = 0; i < measured.Count; i++)
+                {
+                    Assert.Equal(measured[i].dac + ";" + measured[i].power, powerCal["Point_" + i].InnerText);
+                }
             }
             finally
             {
