@@ -455,9 +455,9 @@ namespace VallaLio.Impl
                 MTEnum.ConvMode currentConvMode = SysCtrl.SparamConvMode;
                 bool IncludeHeader = SysCtrl.IncludeOptionalHeaderForDataFile;
 
-                // Keys 0..3 fix the column order: reflection at the first port, the reverse term,
-                // the forward term, then reflection at the second port. For Port_13 that gives
-                // S11, S13, S31, S33.
+                // Keys 0..3 fix the column order, Touchstone's two-port order: reflection at the
+                // first port, the forward term, the reverse term, then reflection at the second
+                // port. For Port_13 that gives S11, S31, S13, S33.
                 IDictionary<int, MTEnum.SparamSXPEnum> portSelection = new Dictionary<int, MTEnum.SparamSXPEnum>();
 
                 // If S2PPort matches none of the cases, portSelection stays empty. Then
@@ -470,43 +470,43 @@ namespace VallaLio.Impl
                         case MTEnum.S2PPortEnum.Port_12:
                             portSelectionString = "Port_12";
                             portSelection.Add(0, MTEnum.SparamSXPEnum.Device11_Term1_1);
-                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term2_1);
-                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term1_2);
+                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term1_2);
+                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term2_1);
                             portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term2_2);
                             break;
                         case MTEnum.S2PPortEnum.Port_13:
                             portSelectionString = "Port_13";
                             portSelection.Add(0, MTEnum.SparamSXPEnum.Device11_Term1_1);
-                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term3_1);
-                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term1_3);
+                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term1_3);
+                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term3_1);
                             portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term3_3);
                             break;
                         case MTEnum.S2PPortEnum.Port_14:
                             portSelectionString = "Port_14";
                             portSelection.Add(0, MTEnum.SparamSXPEnum.Device11_Term1_1);
-                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term4_1);
-                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term1_4);
+                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term1_4);
+                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term4_1);
                             portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term4_4);
                             break;
                         case MTEnum.S2PPortEnum.Port_23:
                             portSelectionString = "Port_23";
                             portSelection.Add(0, MTEnum.SparamSXPEnum.Device22_Term2_2);
-                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term3_2);
-                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term2_3);
+                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term2_3);
+                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term3_2);
                             portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term3_3);
                             break;
                         case MTEnum.S2PPortEnum.Port_24:
                             portSelectionString = "Port_24";
                             portSelection.Add(0, MTEnum.SparamSXPEnum.Device22_Term2_2);
-                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term4_2);
-                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term2_4);
+                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term2_4);
+                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term4_2);
                             portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term4_4);
                             break;
                         case MTEnum.S2PPortEnum.Port_34:
                             portSelectionString = "Port_34";
                             portSelection.Add(0, MTEnum.SparamSXPEnum.Device22_Term3_3);
-                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term4_3);
-                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term3_4);
+                            portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term3_4);
+                            portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term4_3);
                             portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term4_4);
                             break;
                     }
@@ -515,8 +515,8 @@ namespace VallaLio.Impl
                 {
                     portSelectionString = "Port_12";
                     portSelection.Add(0, MTEnum.SparamSXPEnum.Device11_Term1_1);
-                    portSelection.Add(1, MTEnum.SparamSXPEnum.Device12_Term2_1);
-                    portSelection.Add(2, MTEnum.SparamSXPEnum.Device21_Term1_2);
+                    portSelection.Add(1, MTEnum.SparamSXPEnum.Device21_Term1_2);
+                    portSelection.Add(2, MTEnum.SparamSXPEnum.Device12_Term2_1);
                     portSelection.Add(3, MTEnum.SparamSXPEnum.Device22_Term2_2);
                 }
 

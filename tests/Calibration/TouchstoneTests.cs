@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CenterSpace.NMath.Core;
+using ObneTec;
 using VallaLio.Impl.PostProcessing.Calibration;
 using Xunit;
+using MTEnum = ObneTec.MTEnum;
 
 namespace VallaLio.Tests.Calibration
 {
@@ -60,9 +62,64 @@ namespace VallaLio.Tests.Calibration
             AssertClose(new FloatComplex(0, -1), read.S22[0]);
         }
 
-        private static void AssertClose(FloatComplex expected, FloatComplex actual)
+        internal static void AssertClose(FloatComplex expected, FloatComplex actual)
         {
             Assert.True(Math.Abs(expected.Real - actual.Real) < 1e-5 && Math.Abs(expected.Imag - actual.Imag) < 1e-5, "expected " + expected.Real + "," + expected.Imag + " got " + actual.Real + "," + actual.Imag);
+        }
+    }
+
+    /// <summary>
+    /// The Touchstone two-port file the system saves of channel 1 on the simulated Vesuvius, read back by the library's reader.
+    /// </summary>
+    [Collection("System")]
+    public sealed class SavedTouchstoneTests : IDisposable
+    {
+        private readonly VesuviusSystem system;
+        private readonly string path = Path.Combine(Path.GetTempPath(), "saved-" + Guid.NewGuid().ToString("N") + ".s2p");
+
+        public SavedTouchstoneTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        public void Dispose()
+        {
+            File.Delete(path);
+            ITraceCollection traces = system.Channel1.CurrentApplication.TraceCollection;
+            traces.NumberOfDisplayTrace = 1;
+            traces[1].SetResponse(MTEnum.ResponseEnum.S11);
+            system.Channel1.CurrentApplication.Commit();
+        }
+
+        [Fact]
+        public void SavedFileHoldsTheParametersInTouchstoneOrder()
+        {
+            IApplication app = system.Channel1.CurrentApplication;
+            ITraceCollection traces = app.TraceCollection;
+            // Traces 1 and 2 show S11 and S21; Vesuvius does not measure S12, so the file's S21 and S12 differ.
+            traces.NumberOfDisplayTrace = 2;
+            traces[0].SetResponse(MTEnum.ResponseEnum.S11);
+            traces[1].SetResponse(MTEnum.ResponseEnum.S21);
+            app.Commit();
+            system.WaitForSweeps();
+            system.WaitForSweeps();
+            List<FloatComplex> s11, s21;
+            lock (app.AppAccessPoint.PostProcessingParam.SynchObject)
+            {
+                app.SaveSXPFile(path, MTEnum.SXPFileType.S2P);
+                s11 = new List<FloatComplex>(traces[0].InOutData);
+                s21 = new List<FloatComplex>(traces[1].InOutData);
+            }
+
+            // The reader takes the pairs in Touchstone's order S11, S21, S12, S22.
+            MTS2PData read = new MTS2PData(path);
+            Assert.Equal(s21.Count, read.NumPoints);
+            for (int i = 0; i < read.NumPoints; i++)
+            {
+                TouchstoneTests.AssertClose(s11[i], read.S11[i]);
+                TouchstoneTests.AssertClose(s21[i], read.S21[i]);
+            }
+            Assert.NotEqual(read.S21[0].Real, read.S12[0].Real, 3);
         }
     }
 }
