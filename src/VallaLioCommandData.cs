@@ -385,7 +385,7 @@ namespace VallaLio.Impl
     {
         private float excursion;
         private float threshold;
-        private MTEnum.TransitionEnum polarity;
+        private MTEnum.TransitionEnum polarity = MTEnum.TransitionEnum.Positive;
         private IIMarker parentMarker;
         private MTEnum.MarkerPeakSearchType lastSearchType;
         private bool lastSearchFound;

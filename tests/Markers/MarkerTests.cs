@@ -193,6 +193,31 @@ namespace VallaLio.Tests.Markers
         }
 
         [Fact]
+        public void PeakSearchLeftWithTheStartSettingsFindsThePeakBeforeTheMarker()
+        {
+            // Marker 3 keeps the peak settings the system starts with; only the threshold is set, below the trace.
+            IMarker marker = trace.MarkerCollection[MTEnum.MarkerEnum.Marker3];
+            marker.IsOn = true;
+            try
+            {
+                List<float> v = Values;
+                marker.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Peak;
+                marker.MarkerPeak.Threshold = -200f;
+                marker.MarkerDataPointValue = 100;
+                marker.MarkerPeak.Search(MTEnum.MarkerPeakSearchType.FIRST_PREV_PEAK_BEFORE);
+
+                // The nearest local maximum left of the marker.
+                int peak = Enumerable.Range(1, 99).Reverse().First(i => v[i] > v[i - 1] && v[i] >= v[i + 1]);
+                Assert.True(marker.MarkerPeak.LastSearchFound);
+                Assert.Equal(peak, (int)marker.MarkerDataPointValue);
+            }
+            finally
+            {
+                marker.IsOn = false;
+            }
+        }
+
+        [Fact]
         public void TargetSearchFindsTheNextCrossing()
         {
             trace.MarkerCollection.IsDiscreteMode = false;
