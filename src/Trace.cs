@@ -3635,6 +3635,7 @@ namespace VallaLio.Impl
                     case MTEnum.GraphTypeEnum.Linear:
                     case MTEnum.GraphTypeEnum.LinearMag:
                     case MTEnum.GraphTypeEnum.LinearPhase:
+                    case MTEnum.GraphTypeEnum.Phase:
                     case MTEnum.GraphTypeEnum.Real:
                     case MTEnum.GraphTypeEnum.StepBand:
                     case MTEnum.GraphTypeEnum.StepLow:
@@ -3643,8 +3644,8 @@ namespace VallaLio.Impl
                         info = Trace.FinalDataEnum.upper;
                         break;
 
-                    //Types of data: 'Lower' (i.e., Phase)
-                    case MTEnum.GraphTypeEnum.Phase:
+                    //Types of data: 'Lower' (i.e., Imaginary)
+                    case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.PhaseContinuous:
                     case MTEnum.GraphTypeEnum.GroupDelayContinuous:
@@ -3680,7 +3681,7 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// The main worker reads RealValues, or ImagValue for phase and group delay formats. For
+        /// The main worker reads RealValues, or ImagValue for imaginary and group delay formats. For
         /// formats with two parts, a second worker then scales the lower axis. Only GroupDelay
         /// itself, not GroupDelayContinuous, gets the group delay worker.
         /// </summary>
@@ -4111,6 +4112,7 @@ namespace VallaLio.Impl
                         case MTEnum.GraphTypeEnum.Linear:
                         case MTEnum.GraphTypeEnum.LinearMag:
                         case MTEnum.GraphTypeEnum.LinearPhase:
+                        case MTEnum.GraphTypeEnum.Phase:
                         case MTEnum.GraphTypeEnum.Real:
                         case MTEnum.GraphTypeEnum.StepBand:
                         case MTEnum.GraphTypeEnum.StepLow:
@@ -4119,8 +4121,8 @@ namespace VallaLio.Impl
                             info = FinalDataEnum.upper;
                             break;
 
-                        //Types of data: 'Lower' (i.e., Phase)
-                        case MTEnum.GraphTypeEnum.Phase:
+                        //Types of data: 'Lower' (i.e., Imaginary)
+                        case MTEnum.GraphTypeEnum.Imaginary:
                         case MTEnum.GraphTypeEnum.GroupDelay:
                         case MTEnum.GraphTypeEnum.PhaseContinuous:
                         case MTEnum.GraphTypeEnum.GroupDelayContinuous:

@@ -292,28 +292,36 @@ namespace VallaLio.Tests.PostProcessing
         [Fact]
         public void AutoscaleFitsTheTraceIntoTheGraph()
         {
-            Trace1.GraphType = MTEnum.GraphTypeEnum.DB;
-            Settle();
-            IScaling scale = Trace1.Scaling;
-            float resolution = scale.Resolution;
-            float reference = scale.ReferenceValue;
-            int line = scale.ReferenceLine;
-            try
+            // Phase is kept in the real (upper) list, the imaginary part in the imaginary (lower) list.
+            Dictionary<MTEnum.GraphTypeEnum, MTEnum.FinalDataEnum> lists = new Dictionary<MTEnum.GraphTypeEnum, MTEnum.FinalDataEnum>
             {
-                scale.Autoscale();
-                List<float> shown = Formatted(MTEnum.FinalDataEnum.LogMag);
-                int divisions = system.Channel1.NumberOfDivision;
-                float bottom = scale.ReferenceValue - scale.ReferenceLine * scale.Resolution;
-                float top = bottom + divisions * scale.Resolution;
-                Assert.InRange(shown.Min(), bottom, top);
-                Assert.InRange(shown.Max(), bottom, top);
-                Assert.True(shown.Max() - shown.Min() > 0.25f * divisions * scale.Resolution, scale.Resolution + " per division");
-            }
-            finally
+                { MTEnum.GraphTypeEnum.Phase, MTEnum.FinalDataEnum.Phase },
+                { MTEnum.GraphTypeEnum.Imaginary, MTEnum.FinalDataEnum.ImaginaryEnum }
+            };
+            ITrace trace = App.TraceCollection[0];
+            IScaling scale = trace.Scaling;
+            foreach (KeyValuePair<MTEnum.GraphTypeEnum, MTEnum.FinalDataEnum> format in lists)
             {
-                scale.ReferenceLine = line;
-                scale.Resolution = resolution;
-                scale.ReferenceValue = reference;
+                trace.GraphType = format.Key;
+                Settle();
+                float resolution = scale.Resolution;
+                float reference = scale.ReferenceValue;
+                int line = scale.ReferenceLine;
+                try
+                {
+                    scale.Autoscale();
+                    List<float> shown = trace.FinalData[format.Value];
+                    float bottom = scale.ReferenceValue - scale.ReferenceLine * scale.Resolution;
+                    float top = bottom + system.Channel1.NumberOfDivision * scale.Resolution;
+                    Assert.True(bottom <= shown.Min() && shown.Max() <= top && shown.Max() - shown.Min() > 0.25f * (top - bottom),
+                        format.Key + ": " + shown.Min() + ".." + shown.Max() + " shown on " + bottom + ".." + top);
+                }
+                finally
+                {
+                    scale.ReferenceLine = line;
+                    scale.Resolution = resolution;
+                    scale.ReferenceValue = reference;
+                }
             }
         }
     }
