@@ -28,14 +28,14 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
-        public void FullTwoPortAutoCalWithTheModuleCorrectsItsShortAndThru()
+        public void FullTwoPortAutoCalWithTheModuleCorrectsItsShortLoadAndThru()
         {
-            Run(system, MTEnum.CalType.FullTwoPort, MTEnum.CalPort.port12, PortTermination.Short, PortTermination.Thru);
+            Run(system, MTEnum.CalType.FullTwoPort, MTEnum.CalPort.port12, PortTermination.Short, PortTermination.Load, PortTermination.Thru);
         }
 
         /// <summary>
         /// Runs the AutoCal of the given type and ports over 1 to 2 GHz; the module's given standards, connected in turn, then read the
-        /// -1 (short) and 1 (thru) its characterization gives them.
+        /// -1 (short), 0 (load, measured by the first step) and 1 (thru) its characterization gives them.
         /// </summary>
         internal static void Run(StartedSystem system, MTEnum.CalType type, MTEnum.CalPort ports, params PortTermination[] standards)
         {
@@ -70,11 +70,11 @@ namespace VallaLio.Tests.Calibration
                     foreach (PortTermination standard in standards)
                     {
                         SimulatedBench.Port1 = SimulatedBench.Port2 = standard;
-                        system.WaitForSweeps();
                         IApplication app = system.Channel1.CurrentApplication;
-                        // Traces 1 and 3 show S11 and S21.
-                        FloatComplex corrected = ((Trace)app.TraceCollection[standard == PortTermination.Short ? 0 : 2]).InOutData[5];
-                        Assert.Equal(standard == PortTermination.Short ? -1.0 : 1.0, corrected.Real, 3);
+                        // Traces 1 and 3 show S11 and S21; read as the sweep ends (the next sweep's processing puts its raw data in the trace first).
+                        FloatComplex corrected = default(FloatComplex);
+                        system.WaitForSweeps(2, () => corrected = ((Trace)app.TraceCollection[standard == PortTermination.Thru ? 2 : 0]).InOutData[5]);
+                        Assert.Equal(standard == PortTermination.Short ? -1.0 : standard == PortTermination.Thru ? 1.0 : 0.0, corrected.Real, 3);
                         Assert.Equal(0.0, corrected.Imag, 3);
                     }
                 }

@@ -385,7 +385,6 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 					}
 
                     HoldStateBeforeCal = SysCtrl.HoldSetup[ChannelComponents.ChanNum].Function;
-                    CalInit();
 					  
 					// Powers are saved before being lowered so RecoverSourcePwr can put them back
 					// after calibration.
