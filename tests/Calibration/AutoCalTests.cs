@@ -92,4 +92,24 @@ namespace VallaLio.Tests.Calibration
             }
         }
     }
+
+    /// <summary>
+    /// One-port AutoCal of channel 1's port 1 on the simulated Vesuvius instrument (the module's single-port steps).
+    /// </summary>
+    [Collection("System")]
+    public class VesuviusAutoCalTests
+    {
+        private readonly VesuviusSystem system;
+
+        public VesuviusAutoCalTests(VesuviusSystem system)
+        {
+            this.system = system;
+        }
+
+        [Fact]
+        public void OnePortAutoCalOfPort1WithTheModuleCorrectsItsShortAndLoad()
+        {
+            AutoCalTests.Run(system, MTEnum.CalType.FullPort1, MTEnum.CalPort.Port1, PortTermination.Short, PortTermination.Load);
+        }
+    }
 }
