@@ -156,7 +156,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = inputData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = inputData[MTEnum.FinalDataEnum.Phase];
                 if (!ApplyPhaseUnWrapping)
                 {
                     for (int i = start; i <= stop; i++)
@@ -248,7 +248,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.Phase];
 
                 List<FloatComplex> dataIn = MemoryInOutBuf;
 
