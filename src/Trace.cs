@@ -3636,6 +3636,7 @@ namespace VallaLio.Impl
                     case MTEnum.GraphTypeEnum.LinearMag:
                     case MTEnum.GraphTypeEnum.LinearPhase:
                     case MTEnum.GraphTypeEnum.Phase:
+                    case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Real:
                     case MTEnum.GraphTypeEnum.StepBand:
                     case MTEnum.GraphTypeEnum.StepLow:
@@ -3644,9 +3645,7 @@ namespace VallaLio.Impl
                         info = Trace.FinalDataEnum.upper;
                         break;
 
-                    //Types of data: 'Lower' (i.e., Imaginary)
-                    case MTEnum.GraphTypeEnum.Imaginary:
-                    case MTEnum.GraphTypeEnum.GroupDelay:
+                    //Types of data: 'Lower' (i.e., PhaseContinuous)
                     case MTEnum.GraphTypeEnum.PhaseContinuous:
                     case MTEnum.GraphTypeEnum.GroupDelayContinuous:
                         info = Trace.FinalDataEnum.lower;
@@ -3681,9 +3680,9 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// The main worker reads RealValues, or ImagValue for imaginary and group delay formats. For
-        /// formats with two parts, a second worker then scales the lower axis. Only GroupDelay
-        /// itself, not GroupDelayContinuous, gets the group delay worker.
+        /// The main worker reads RealValues, or ImagValue for the continuous phase and group delay
+        /// formats. For formats with two parts, a second worker then scales the lower axis. Only
+        /// GroupDelay itself, not GroupDelayContinuous, gets the group delay worker.
         /// </summary>
         public void Autoscale()
         {
@@ -4113,6 +4112,7 @@ namespace VallaLio.Impl
                         case MTEnum.GraphTypeEnum.LinearMag:
                         case MTEnum.GraphTypeEnum.LinearPhase:
                         case MTEnum.GraphTypeEnum.Phase:
+                        case MTEnum.GraphTypeEnum.GroupDelay:
                         case MTEnum.GraphTypeEnum.Real:
                         case MTEnum.GraphTypeEnum.StepBand:
                         case MTEnum.GraphTypeEnum.StepLow:
@@ -4121,9 +4121,7 @@ namespace VallaLio.Impl
                             info = FinalDataEnum.upper;
                             break;
 
-                        //Types of data: 'Lower' (i.e., Imaginary)
-                        case MTEnum.GraphTypeEnum.Imaginary:
-                        case MTEnum.GraphTypeEnum.GroupDelay:
+                        //Types of data: 'Lower' (i.e., PhaseContinuous)
                         case MTEnum.GraphTypeEnum.PhaseContinuous:
                         case MTEnum.GraphTypeEnum.GroupDelayContinuous:
                             info = FinalDataEnum.lower;

@@ -308,11 +308,12 @@ namespace VallaLio.Impl.PostProcessing {
 
 
         /// <summary>
-        /// Writes only the imaginary slot (dataB), leaving dataA as it is.
+        /// Writes the imaginary parts to the upper slot (dataA), where the single-part formats keep
+        /// their values.
         /// </summary>
         private void PerformImagConversion() {
             try { 
-                List<float> imagData = FinalData[MTEnum.FinalDataEnum.dataB];
+                List<float> imagData = FinalData[MTEnum.FinalDataEnum.dataA];
                 ITrace parentTraceObj = ChannelComponents.TraceCollection[(int) TraceNum];
                 List<FloatComplex> tOutData = parentTraceObj.InOutDataAfterMFGC;
 
@@ -351,7 +352,7 @@ namespace VallaLio.Impl.PostProcessing {
         /// </summary>
         private void PerformImagGateConversion(int start, int stop, IFinalData inputData, List<FloatComplex> rawData) {
             try { 
-                List<float> imagData = inputData[MTEnum.FinalDataEnum.dataB];
+                List<float> imagData = inputData[MTEnum.FinalDataEnum.dataA];
 
                 for (int i = start; i <= stop; i++) {
                     imagData[i] = rawData[i].Imag;
@@ -406,7 +407,7 @@ namespace VallaLio.Impl.PostProcessing {
         /// </summary>
         private void PerformMemoryImagConversion() {
             try { 
-                List<float> imagData = MemoryData[MTEnum.FinalDataEnum.dataB];
+                List<float> imagData = MemoryData[MTEnum.FinalDataEnum.dataA];
                 List<FloatComplex> tOutData = MemoryInOutBuf;
 
                 int startIndex = 0;

@@ -683,16 +683,16 @@ namespace VallaLio.Impl.PostProcessing
                             thisDataBufferToSearch = realData;
                             break;
                         case MTEnum.GraphTypeEnum.Polar:
-                        case MTEnum.GraphTypeEnum.GroupDelay:
                         case MTEnum.GraphTypeEnum.Swr:
                         case MTEnum.GraphTypeEnum.Reactance:
-                            // For Polar and GroupDelay the lower buffer is searched, even though
-                            // the existing note says it is zero for those types.
-                            thisDataBufferToSearch = imagData; // imaginary data is set to 0 for the first two and equals to imag component of Z for the last two
+                            // For Polar the lower buffer is searched, even though the existing
+                            // note says it is zero for that type.
+                            thisDataBufferToSearch = imagData; // imaginary data is set to 0 for the first and equals to imag component of Z for the last two
                             break;
 
                         case MTEnum.GraphTypeEnum.LogMagnitude:
                         case MTEnum.GraphTypeEnum.Phase:
+                        case MTEnum.GraphTypeEnum.GroupDelay:
                         case MTEnum.GraphTypeEnum.Linear:
                         case MTEnum.GraphTypeEnum.SmithReflectionCoefficient:
                         case MTEnum.GraphTypeEnum.RealAndImaginary:

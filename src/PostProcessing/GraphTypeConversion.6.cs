@@ -427,6 +427,7 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.LogMag:
                     case MTEnum.GraphTypeEnum.Phase:
                     case MTEnum.GraphTypeEnum.GroupDelay:
+                    case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
                     case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
@@ -542,6 +543,7 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.LogMag:
                     case MTEnum.GraphTypeEnum.Phase:
                     case MTEnum.GraphTypeEnum.GroupDelay:
+                    case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
                     case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
@@ -661,6 +663,7 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.LogMag:
                     case MTEnum.GraphTypeEnum.Phase:
                     case MTEnum.GraphTypeEnum.GroupDelay:
+                    case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
                     case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
@@ -805,6 +808,7 @@ namespace VallaLio.Impl.PostProcessing
                                 case MTEnum.GraphTypeEnum.LogMag:
                                 case MTEnum.GraphTypeEnum.Phase:
                                 case MTEnum.GraphTypeEnum.GroupDelay:
+                                case MTEnum.GraphTypeEnum.Imaginary:
                                 case MTEnum.GraphTypeEnum.LinearMag:
                                 case MTEnum.GraphTypeEnum.Smith:
                                 case MTEnum.GraphTypeEnum.LinMagPhase:
@@ -929,6 +933,7 @@ namespace VallaLio.Impl.PostProcessing
                             case MTEnum.GraphTypeEnum.LogMag:
                             case MTEnum.GraphTypeEnum.Phase:
                             case MTEnum.GraphTypeEnum.GroupDelay:
+                            case MTEnum.GraphTypeEnum.Imaginary:
                             case MTEnum.GraphTypeEnum.LinearMag:
                             case MTEnum.GraphTypeEnum.Smith:
                             case MTEnum.GraphTypeEnum.LinMagPhase:

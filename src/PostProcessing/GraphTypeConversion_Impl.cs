@@ -32,7 +32,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = FinalData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = FinalData[MTEnum.FinalDataEnum.YData];
                 ITrace traceData = ChannelComponents.TraceCollection[(int)TraceNum];
                 // Start Modification 4/29/04, to correct the N/A problem
                 List<FloatComplex> rawData = GetAppropriateGroupDelayBuffToUse(traceData);
@@ -81,7 +81,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.YData];
 
                 ITrace traceData = ChannelComponents.TraceCollection[(int)TraceNum];
 

@@ -133,7 +133,7 @@ namespace VallaLio.Tests.PostProcessing
             Trace1.GraphType = MTEnum.GraphTypeEnum.GroupDelay;
             Trace1.GroupDelay.SmoothingAperturePercentage = 10;
             Settle();
-            List<float> delay = Formatted(MTEnum.FinalDataEnum.YData1);
+            List<float> delay = Formatted(MTEnum.FinalDataEnum.YData);
             int mid = raw.Count / 2, half = Trace1.GroupDelay.GroupDelayPoints / 2;
             double turn = 0;
             for (int k = mid - half; k < mid + half; k++)
@@ -283,7 +283,7 @@ namespace VallaLio.Tests.PostProcessing
             show(MTEnum.GraphTypeEnum.Real);
             Assert.Equal(z.Real, upper, 5);
             show(MTEnum.GraphTypeEnum.Imaginary);
-            Assert.Equal(z.Imag, lower, 5);
+            Assert.Equal(z.Imag, upper, 5);
             show(MTEnum.GraphTypeEnum.Smith);
             Assert.Equal(z.Real, upper, 5);
             Assert.Equal(z.Imag, lower, 5);
@@ -292,36 +292,80 @@ namespace VallaLio.Tests.PostProcessing
         [Fact]
         public void AutoscaleFitsTheTraceIntoTheGraph()
         {
-            // Phase is kept in the real (upper) list, the imaginary part in the imaginary (lower) list.
-            Dictionary<MTEnum.GraphTypeEnum, MTEnum.FinalDataEnum> lists = new Dictionary<MTEnum.GraphTypeEnum, MTEnum.FinalDataEnum>
-            {
-                { MTEnum.GraphTypeEnum.Phase, MTEnum.FinalDataEnum.Phase },
-                { MTEnum.GraphTypeEnum.Imaginary, MTEnum.FinalDataEnum.ImaginaryEnum }
-            };
+            // Single-part formats are kept in the real (upper) list, group delay scaled by its own worker; the second
+            // part of a two-part format (ReImag's imaginary part) in the imaginary (lower) list, scaled on the lower axis.
             ITrace trace = App.TraceCollection[0];
             IScaling scale = trace.Scaling;
-            foreach (KeyValuePair<MTEnum.GraphTypeEnum, MTEnum.FinalDataEnum> format in lists)
+            Action<string, List<float>, float, int, float> fits = (part, shown, reference, line, resolution) =>
             {
-                trace.GraphType = format.Key;
+                float bottom = reference - line * resolution;
+                float top = bottom + system.Channel1.NumberOfDivision * resolution;
+                Assert.True(bottom <= shown.Min() && shown.Max() <= top && shown.Max() - shown.Min() > 0.25f * (top - bottom),
+                    part + ": " + shown.Min() + ".." + shown.Max() + " shown on " + bottom + ".." + top);
+            };
+            foreach (MTEnum.GraphTypeEnum format in new[] { MTEnum.GraphTypeEnum.Phase, MTEnum.GraphTypeEnum.GroupDelay, MTEnum.GraphTypeEnum.Imaginary, MTEnum.GraphTypeEnum.ReImag })
+            {
+                trace.GraphType = format;
                 Settle();
-                float resolution = scale.Resolution;
-                float reference = scale.ReferenceValue;
-                int line = scale.ReferenceLine;
+                float resolution = scale.Resolution, reference = scale.ReferenceValue;
+                float lowerResolution = scale.LowerResolution, lowerReference = scale.LowerReferenceValue;
+                int line = scale.ReferenceLine, lowerLine = scale.LowerReferenceLine;
                 try
                 {
                     scale.Autoscale();
-                    List<float> shown = trace.FinalData[format.Value];
-                    float bottom = scale.ReferenceValue - scale.ReferenceLine * scale.Resolution;
-                    float top = bottom + system.Channel1.NumberOfDivision * scale.Resolution;
-                    Assert.True(bottom <= shown.Min() && shown.Max() <= top && shown.Max() - shown.Min() > 0.25f * (top - bottom),
-                        format.Key + ": " + shown.Min() + ".." + shown.Max() + " shown on " + bottom + ".." + top);
+                    fits(format + " upper", trace.FinalData.RealValues, scale.ReferenceValue, scale.ReferenceLine, scale.Resolution);
+                    if (format == MTEnum.GraphTypeEnum.ReImag)
+                    {
+                        fits(format + " lower", trace.FinalData.ImagValue, scale.LowerReferenceValue, scale.LowerReferenceLine, scale.LowerResolution);
+                    }
                 }
                 finally
                 {
                     scale.ReferenceLine = line;
                     scale.Resolution = resolution;
                     scale.ReferenceValue = reference;
+                    scale.LowerReferenceLine = lowerLine;
+                    scale.LowerResolution = lowerResolution;
+                    scale.LowerReferenceValue = lowerReference;
                 }
+            }
+        }
+
+        [Fact]
+        public void MarkerReadsTheValueTheTraceShows()
+        {
+            ITrace trace = App.TraceCollection[0];
+            IMarker marker = trace.MarkerCollection[MTEnum.MarkerEnum.Marker1];
+            int mid = trace.FinalData.NumPoints / 2;
+            bool wasOn = marker.IsOn;
+            marker.IsOn = true;
+            marker.MarkerDataPointValue = mid;
+            // Group delay is the real part of the processed point, the imaginary format its imaginary part.
+            Dictionary<MTEnum.GraphTypeEnum, Func<FloatComplex, float>> formats = new Dictionary<MTEnum.GraphTypeEnum, Func<FloatComplex, float>>
+            {
+                { MTEnum.GraphTypeEnum.GroupDelay, z => z.Real },
+                { MTEnum.GraphTypeEnum.Imaginary, z => z.Imag }
+            };
+            try
+            {
+                foreach (KeyValuePair<MTEnum.GraphTypeEnum, Func<FloatComplex, float>> format in formats)
+                {
+                    trace.GraphType = format.Key;
+                    App.Commit();
+                    float value = 0, shown = 0, read = 0;
+                    system.WaitForSweeps(2, () =>
+                    {
+                        value = format.Value(trace.InOutDataAfterMFGC[mid]);
+                        shown = trace.FinalData.RealValues[mid];
+                        read = marker.UpperMarkerValue;
+                    });
+                    Assert.True(Math.Abs(shown - value) <= 1e-5 * Math.Abs(value) && Math.Abs(read - value) <= 1e-5 * Math.Abs(value),
+                        format.Key + ": " + value + " shown as " + shown + ", marker reads " + read);
+                }
+            }
+            finally
+            {
+                marker.IsOn = wasOn;
             }
         }
     }
