@@ -32,7 +32,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = FinalData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = FinalData[MTEnum.FinalDataEnum.YData];
                 ITrace traceData = ChannelComponents.TraceCollection[(int)TraceNum];
                 // Start Modification 4/29/04, to correct the N/A problem
                 List<FloatComplex> rawData = GetAppropriateGroupDelayBuffToUse(traceData);
@@ -81,7 +81,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.YData];
 
                 ITrace traceData = ChannelComponents.TraceCollection[(int)TraceNum];
 
@@ -156,7 +156,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = inputData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = inputData[MTEnum.FinalDataEnum.Phase];
                 if (!ApplyPhaseUnWrapping)
                 {
                     for (int i = start; i <= stop; i++)
@@ -248,7 +248,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             try
             {
-                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.YData1];
+                List<float> dataBuf = MemoryData[MTEnum.FinalDataEnum.Phase];
 
                 List<FloatComplex> dataIn = MemoryInOutBuf;
 
