@@ -340,11 +340,12 @@ namespace VallaLio.Tests.PostProcessing
             bool wasOn = marker.IsOn;
             marker.IsOn = true;
             marker.MarkerDataPointValue = mid;
-            // Group delay is the real part of the processed point, the imaginary format its imaginary part.
+            // Group delay is the real part of the processed point, the imaginary and real formats its parts.
             Dictionary<MTEnum.GraphTypeEnum, Func<FloatComplex, float>> formats = new Dictionary<MTEnum.GraphTypeEnum, Func<FloatComplex, float>>
             {
                 { MTEnum.GraphTypeEnum.GroupDelay, z => z.Real },
-                { MTEnum.GraphTypeEnum.Imaginary, z => z.Imag }
+                { MTEnum.GraphTypeEnum.Imaginary, z => z.Imag },
+                { MTEnum.GraphTypeEnum.Real, z => z.Real }
             };
             try
             {

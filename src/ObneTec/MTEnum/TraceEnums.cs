@@ -684,8 +684,6 @@ namespace ObneTec.MTEnum
         REALIMAGSI,
         /// <summary>RealImp.</summary>
         RealImp,
-        /// <summary>RealValue.</summary>
-        RealValue,
         /// <summary>RectLogMagnitude.</summary>
         RectLogMagnitude,
         /// <summary>RectLogMagnitudeWPhase.</summary>
@@ -899,7 +897,9 @@ namespace ObneTec.MTEnum
         /// <summary>Real part as the conversion names it.</summary>
         real = Real,
         /// <summary>Imaginary part as the conversion names it.</summary>
-        imaginary = Imaginary
+        imaginary = Imaginary,
+        /// <summary>Real part as the marker readouts name it.</summary>
+        RealValue = Real
     }
 
     /// <summary>The graph type group values.</summary>
