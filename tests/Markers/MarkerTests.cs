@@ -61,6 +61,16 @@ namespace VallaLio.Tests.Markers
             range.ApplySearchRange = true;
         }
 
+        /// <summary>Sets the trace's format and waits until the sweeps show it; returns the format it had.</summary>
+        private MTEnum.GraphTypeEnum Show(MTEnum.GraphTypeEnum format)
+        {
+            MTEnum.GraphTypeEnum was = trace.GraphType;
+            trace.GraphType = format;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            return was;
+        }
+
         [Fact]
         public void MarkerAtPointFrequencyReadsThatPoint()
         {
@@ -81,6 +91,22 @@ namespace VallaLio.Tests.Markers
             List<float> v = trace.FinalData.RealValues;
             Assert.Equal(60.25f, Marker1.MarkerDataPointValue, 3);
             Assert.Equal(v[60] + 0.25f * (v[61] - v[60]), Marker1.UpperMarkerValue, 3);
+        }
+
+        [Fact]
+        public void MarkerOnAReImagTraceReadsBothParts()
+        {
+            MTEnum.GraphTypeEnum format = Show(MTEnum.GraphTypeEnum.ReImag);
+            try
+            {
+                Marker1.MarkerDataPointValue = 50;
+                Assert.Equal(trace.FinalData.RealValues[50], Marker1.UpperMarkerValue, 5);
+                Assert.Equal(trace.FinalData.ImagValue[50], Marker1.LowerMarkerValue, 5);
+            }
+            finally
+            {
+                Show(format);
+            }
         }
 
         [Fact]

@@ -674,10 +674,6 @@ namespace ObneTec.MTEnum
         Real_Time_Mag,
         /// <summary>RealAndImaginary.</summary>
         RealAndImaginary,
-        /// <summary>RealImag.</summary>
-        RealImag,
-        /// <summary>RealImaginary.</summary>
-        RealImaginary,
         /// <summary>REALIMAGSA.</summary>
         REALIMAGSA,
         /// <summary>REALIMAGSI.</summary>
@@ -899,7 +895,11 @@ namespace ObneTec.MTEnum
         /// <summary>Imaginary part as the conversion names it.</summary>
         imaginary = Imaginary,
         /// <summary>Real part as the marker readouts name it.</summary>
-        RealValue = Real
+        RealValue = Real,
+        /// <summary>Real and imaginary as the marker readouts name it.</summary>
+        RealImag = ReImag,
+        /// <summary>Real and imaginary as the scaling names it.</summary>
+        RealImaginary = ReImag
     }
 
     /// <summary>The graph type group values.</summary>
