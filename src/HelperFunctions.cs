@@ -619,7 +619,6 @@ namespace VallaLio.Impl
                 case ObneTec.MTEnum.GraphTypeEnum.Phase:
                 case ObneTec.MTEnum.GraphTypeEnum.Unwrapped_Phase:
                     ret = ObneTec.Utilities.Terminator.TerminatorType.DegSign_v180;
-                    useUpper = false;
                     break;
                 case ObneTec.MTEnum.GraphTypeEnum.Group_Delay:
                 case ObneTec.MTEnum.GraphTypeEnum.Imaginary:
@@ -627,7 +626,6 @@ namespace VallaLio.Impl
                     break;
                 case ObneTec.MTEnum.GraphTypeEnum.Real:
                     ret = ObneTec.Utilities.Terminator.TerminatorType.Linear_v21;
-                    useUpper = false;
                     break;
                 default: break;
             }
@@ -635,17 +633,15 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// Mirrors the useUpper flag set in GetYAxisUnitPerRectGraphType for Phase, Impedance
-        /// and Real; any change to one must be made in the other.
+        /// Mirrors the useUpper flag set in GetYAxisUnitPerRectGraphType for Impedance; any
+        /// change to one must be made in the other.
         /// </summary>
         public static bool CheckIfUseUpperPerRectGraphType(ObneTec.MTEnum.GraphTypeEnum type)
         {
             bool ret = true;
             switch (type)
             {
-                case ObneTec.MTEnum.GraphTypeEnum.Phase:
                 case ObneTec.MTEnum.GraphTypeEnum.Impedance:
-                case ObneTec.MTEnum.GraphTypeEnum.Real:
                     ret = false;
                     break;
                 default: break;

@@ -365,5 +365,29 @@ namespace VallaLio.Tests.Markers
                 stats.IsStatisticDisplay = false;
             }
         }
+
+        [Fact]
+        public void TableRowOfAPhaseOrRealTraceShowsTheMarkersValue()
+        {
+            MTEnum.GraphTypeEnum format = trace.GraphType;
+            try
+            {
+                foreach (MTEnum.GraphTypeEnum shown in new[] { MTEnum.GraphTypeEnum.Phase, MTEnum.GraphTypeEnum.Real })
+                {
+                    Show(shown);
+                    Marker1.MarkerDataPointValue = 50;
+                    IMarkerDisplayInfo info = Marker1.MarkerDisplayInfo;
+                    string row = info.TableReadoutString;
+                    string value = row.Substring(row.IndexOf(info.MarkerReadoutString) + info.MarkerReadoutString.Length).Trim().Split(' ')[0];
+                    // The row shows the marker's value, or its difference to the delta reference marker while that is on.
+                    float shownValue = trace.MarkerCollection.DeltaRefMarker.IsOn ? Marker1.DeltaRefUpperMarkerValue : Marker1.UpperMarkerValue;
+                    Assert.Equal(shownValue, double.Parse(value), 3);
+                }
+            }
+            finally
+            {
+                Show(format);
+            }
+        }
     }
 }
