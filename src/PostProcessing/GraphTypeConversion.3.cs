@@ -694,6 +694,7 @@ namespace VallaLio.Impl.PostProcessing
                         case MTEnum.GraphTypeEnum.Phase:
                         case MTEnum.GraphTypeEnum.GroupDelay:
                         case MTEnum.GraphTypeEnum.Linear:
+                        case MTEnum.GraphTypeEnum.LinearMag:
                         case MTEnum.GraphTypeEnum.SmithReflectionCoefficient:
                         case MTEnum.GraphTypeEnum.RealAndImaginary:
                         case MTEnum.GraphTypeEnum.ExpandedPhase:
@@ -731,6 +732,8 @@ namespace VallaLio.Impl.PostProcessing
                         case MTEnum.GraphTypeEnum.InputPower:
                         case MTEnum.GraphTypeEnum.LnMagnitude:
                         case MTEnum.GraphTypeEnum.SqrtPowerOut:
+                        case MTEnum.GraphTypeEnum.VSWR:
+                        case MTEnum.GraphTypeEnum.Real:
                             thisDataBufferToSearch = realData; // only the upper data are used
                             break;
                     }

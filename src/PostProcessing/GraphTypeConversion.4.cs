@@ -221,6 +221,9 @@ namespace VallaLio.Impl.PostProcessing
                         case MTEnum.GraphTypeEnum.Data_ResponseLinSplitLogScale:
                         case MTEnum.GraphTypeEnum.Data_ResponseLogSplitLog:
                         case MTEnum.GraphTypeEnum.Data_ResponseLogSplitLogScale:
+                        case MTEnum.GraphTypeEnum.LinearMag:
+                        case MTEnum.GraphTypeEnum.VSWR:
+                        case MTEnum.GraphTypeEnum.Real:
                             FindPeakIndex(MagData, targetPeak, start, stop, ref items, ref foundIt);
                             break;
                         case MTEnum.GraphTypeEnum.Data_Phase:

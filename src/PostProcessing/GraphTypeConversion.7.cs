@@ -57,6 +57,9 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.pwrInWatts:
                     case MTEnum.GraphTypeEnum.position:
                     case MTEnum.GraphTypeEnum.positionNorm:
+                    case MTEnum.GraphTypeEnum.LinearMag:
+                    case MTEnum.GraphTypeEnum.VSWR:
+                    case MTEnum.GraphTypeEnum.Real:
                         {
                             this.FindMinMaxIndex(upper, ref maxIndex, ref minIndex, start, stop);
                         }

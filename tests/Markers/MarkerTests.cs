@@ -301,6 +301,54 @@ namespace VallaLio.Tests.Markers
         }
 
         [Fact]
+        public void SearchesOnLinearMagVswrAndRealTracesFindThePointsOfTheTrace()
+        {
+            trace.MarkerCollection.IsDiscreteMode = false;
+            IMarkerCollection markers = trace.MarkerCollection;
+            MTEnum.GraphTypeEnum format = trace.GraphType;
+            // Turned on anew, marker 1 is the active marker, the one whose bandwidth is shown.
+            Marker1.IsOn = false;
+            Marker1.IsOn = true;
+            try
+            {
+                foreach (MTEnum.GraphTypeEnum shown in new[] { MTEnum.GraphTypeEnum.LinearMag, MTEnum.GraphTypeEnum.VSWR, MTEnum.GraphTypeEnum.Real })
+                {
+                    Show(shown);
+                    List<float> v = Values;
+                    Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Min;
+                    Assert.Equal(v.IndexOf(v.Min()), (int)Marker1.MarkerDataPointValue);
+
+                    Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Peak;
+                    Marker1.MarkerPeak.Threshold = v.Min() - 1f;
+                    Marker1.MarkerPeak.Excursion = (v.Max() - v.Min()) / 10f;
+                    Marker1.MarkerPeak.Polarity = MTEnum.TransitionEnum.Positive;
+                    Marker1.MarkerPeak.Search(MTEnum.MarkerPeakSearchType.Peak);
+                    Assert.True(Marker1.MarkerPeak.LastSearchFound, shown + " peak");
+                    Assert.Equal(v.IndexOf(v.Max()), (int)Marker1.MarkerDataPointValue);
+
+                    // Bandwidth from the maximum down to halfway to the minimum.
+                    Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Max;
+                    int top = (int)Marker1.MarkerDataPointValue;
+                    Assert.Equal(v.IndexOf(v.Max()), top);
+                    float depth = (v.Max() - v.Min()) / 2f;
+                    markers.ApplyBandwidthSearch = true;
+                    Marker1.BandwidthParameters.DefinedValue = depth;
+                    IBandwidthNotchParameters bw = Marker1.BandwidthParameters;
+                    Assert.True(bw.FoundVal, shown + " bandwidth");
+                    Assert.InRange(top, bw.LowerCutOffPositionPointValue, bw.HigherCutOffPositionPointValue);
+                    Assert.Equal(v[top] - depth, At(v, bw.LowerCutOffPositionPointValue), 4);
+                    Assert.Equal(v[top] - depth, At(v, bw.HigherCutOffPositionPointValue), 4);
+                    markers.ApplyBandwidthSearch = false;
+                }
+            }
+            finally
+            {
+                markers.ApplyBandwidthSearch = false;
+                Show(format);
+            }
+        }
+
+        [Fact]
         public void TrackingMinFollowsTheMinimumEachSweep()
         {
             Marker1.MarkerSearch.SearchType = MTEnum.MarkerSearchType.Min;
