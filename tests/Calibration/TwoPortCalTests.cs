@@ -178,6 +178,26 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void AdapterRemovalWithoutAPortTakesTheFilesPort()
+        {
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-noport-x.zip"), Path.Combine(Path.GetTempPath(), "tcal-noport-y.zip") };
+            try
+            {
+                Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
+                    PortTermination.Open, PortTermination.Short, PortTermination.Load);
+                system.Channel1.SaveChannelSetupAndCal(files[0]);
+                File.Copy(files[0], files[1], true);
+
+                Assert.Equal(MTEnum.CalFilesErrorEnum.NoError, cal.PerformManualAdapterRemoval(files[0], files[1], 0).ErrorCode);
+            }
+            finally
+            {
+                Array.ForEach(files, File.Delete);
+            }
+        }
+
+        [Fact]
         public void HybridCalJoinsTheOnePortCalsOfBothPortsAndAThruIntoAFullCalThatCorrectsTheDevice()
         {
             IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;

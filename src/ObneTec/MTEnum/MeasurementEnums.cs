@@ -1982,8 +1982,6 @@ namespace ObneTec.MTEnum
         TRANS_UNKOWN,
         /// <summary>TrPat.</summary>
         TrPat,
-        /// <summary>UNDEFINED.</summary>
-        UNDEFINED,
         /// <summary>Unused.</summary>
         Unused,
         /// <summary>P12.</summary>
@@ -2143,7 +2141,9 @@ namespace ObneTec.MTEnum
         /// <summary>XMTN34.</summary>
         XMTN34 = thirtyfour,
         /// <summary>Matrix, the name the transmission-port check reads for the only path (1 to 2) of an instrument without the multiport test set.</summary>
-        Matrix = twelve
+        Matrix = twelve,
+        /// <summary>No port chosen, the name the adapter removal passes for the port the check finds in the files.</summary>
+        UNDEFINED = TRANS_MULTI_PORT
     }
 
     #endregion
