@@ -4180,11 +4180,10 @@ namespace VallaLio.Impl
             StreamWriter file = null;
             AC_EventLog.ManagedServiceLog msl = AC_EventLog.ManagedServiceLog.GetInstance();
 
-            // The log is paused while it is copied. An exception before RestoreLog leaves it
-            // paused.
-            msl.SuspendLog();
             // open file
             fileSt = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+            // The log is paused while it is copied, once the file is open: a refused name leaves it running.
+            msl.SuspendLog();
             if (fileSt != null)
             {
                 file = new StreamWriter(fileSt, System.Text.Encoding.ASCII);

@@ -31,6 +31,16 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void AFileNameRefusedLeavesTheLogCounting()
+        {
+            control.ClearServiceLog();
+            Assert.ThrowsAny<System.ArgumentException>(() => control.SaveServiceLogToFile(""));
+            MtELWrapper.WriteErrorToServiceLog("tsys after a refused name");
+            Assert.Equal(1u, control.GetErrorCountFromServiceLog());
+            control.ClearServiceLog();
+        }
+
+        [Fact]
         public void SavedFileHoldsEveryEntryOrNoErrors()
         {
             string file = Path.Combine(Path.GetTempPath(), "tsys-service.log");
