@@ -415,7 +415,7 @@ namespace VallaLio.Impl
                 string filetemp = "";
 
 
-                if (calType.Contains("PowerCalPowerSweep"))
+                if (calType.Contains("LinearPowerCal"))
                 {
                     powertemp = new PowerCalPowerSweep();
                     if (File.Exists(fileName))
@@ -505,12 +505,12 @@ namespace VallaLio.Impl
             // The front panel stays disabled for the whole send and recall and is re-enabled
             // before return. An exception here would leave it disabled.
             this.SysCtrl.DisableFrontPanel(true);
-            // The coefficient send is flagged on Chan1's action object, but the commit below is
-            // forced on Chan2. The result is read from RecallSucceed right after the commit, so it
+            // The coefficient send is flagged on Chan1's action object and the commit below is
+            // forced on Chan1. The result is read from RecallSucceed right after the commit, so it
             // relies on the commit finishing the recall synchronously.
             this.SysCtrl.ActionCollectionInstance[MTEnum.ChannelEnum.Chan1].TrActionObj.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.DSPSendLinearCalCoefficient);
             LoadedCalCompleteEvent.Reset();
-            SysCtrl.ForceCommit(MTEnum.ChannelEnum.Chan2);
+            SysCtrl.ForceCommit(MTEnum.ChannelEnum.Chan1);
 
             returnValue = ((LinearPowerCalControl)SysCtrl.Diagnostics.HardwareCal.LinearPowerCalCtrl).RecallSucceed;
             this.ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.SendStartSweep);

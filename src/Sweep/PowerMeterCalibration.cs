@@ -171,13 +171,14 @@ namespace VallaLio.Impl.Sweep
             return info;
         }
 
-        /// <summary>Reads the port and the "frequency, offset" rows of a power cal file into list.</summary>
+        /// <summary>Reads the port and the "frequency, offset" rows of a power cal file (or the linear power cal's offset rows at its table's frequency) into list.</summary>
         protected static bool LoadOffsets(string fileName, List<FREQ_POWER_POWEROFFSET> list)
         {
             try
             {
                 List<FREQ_POWER_POWEROFFSET> rows = new List<FREQ_POWER_POWEROFFSET>();
                 int port = 0;
+                double frequency = 0;
                 using (XmlTextReader reader = new XmlTextReader(fileName))
                 {
                     reader.XmlResolver = null;
@@ -190,6 +191,19 @@ namespace VallaLio.Impl.Sweep
                         if (reader.Name == "PortNum")
                         {
                             port = reader.ReadElementContentAsInt() - 1;
+                        }
+                        else if (reader.Name == "PowerOffsetTable" && reader.GetAttribute("Freq") != null)
+                        {
+                            // The linear power cal's table carries its frequency; its PowerIndexN rows hold one offset each.
+                            frequency = double.Parse(reader.GetAttribute("Freq"), CultureInfo.InvariantCulture);
+                        }
+                        else if (reader.Name.StartsWith("PowerIndex", StringComparison.Ordinal))
+                        {
+                            FREQ_POWER_POWEROFFSET row = new FREQ_POWER_POWEROFFSET();
+                            row.port = port;
+                            row.frequency = frequency;
+                            row.powerOffset = float.Parse(reader.ReadElementContentAsString().Trim(), CultureInfo.InvariantCulture);
+                            rows.Add(row);
                         }
                         else if (reader.Name.StartsWith("Index", StringComparison.Ordinal))
                         {

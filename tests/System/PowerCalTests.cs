@@ -109,6 +109,10 @@ namespace VallaLio.Tests.SystemJobs
                     Assert.Equal(sweep.TargetPowerList[i] - meter.ReadPower(sweep.CWFrequency), float.Parse(savedOffsets[i].InnerText), 3);
                 }
                 Assert.NotEqual(DateTime.MinValue, cal.CalInfo.TimeStamp);
+                // The cal loads its own file back: the instrument's channel gets the saved offsets.
+                Assert.True(cal.LoadCal(path));
+                PowerCalPowerSweep loaded = (PowerCalPowerSweep)Config(cal).PowerSweepPowerCalCoeffients[0];
+                Assert.Equal(offsets.ConvertAll(o => o.powerOffset.ToString()), loaded.CWFrequencyPowerOffsetList.ConvertAll(o => o.powerOffset.ToString()));
             }
             finally
             {
@@ -121,6 +125,13 @@ namespace VallaLio.Tests.SystemJobs
                 app.Commit();
             }
             system.WaitForSweeps();
+        }
+
+        /// <summary>The configuration of the instrument's channel a power cal runs on.</summary>
+        private Mobius_USB_Interface_Krakatoa.DspConfig Config(object cal)
+        {
+            return (Mobius_USB_Interface_Krakatoa.DspConfig)((SystemControl)system.System).HamClass.DspChannelCollection
+                .GetChannel((int)((SystemAction)((BaseHardwareCal)cal).ActionClass).StartFunction.DSPChannel).Config;
         }
     }
 }
