@@ -646,7 +646,7 @@ namespace VallaLio.Impl
 
                 // Only frequency-sweep power cals are accepted; any other CalType returns false
                 // before any file is written.
-                if (calType.Contains("PowerCalFrequencySweep"))
+                if (calType.Contains("FlatPowerCal"))
                 {
                     gs_pwrCalFreqSweep = new PowerCalFrequencySweep();
                     if (System.IO.File.Exists(fileName))

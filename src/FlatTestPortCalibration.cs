@@ -620,8 +620,8 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// The front panel is disabled while the DSP flatness coefficient flag is set and all
-        /// channels are committed. The commit is expected to set RecallSucceed, which is read right
+        /// The front panel is disabled while the DSP flatness coefficient flag is set and channel 1,
+        /// the instrument's one channel, is committed. The commit is expected to set RecallSucceed, which is read right
         /// after. A start-sweep flag then resumes measurement.
         /// </summary>
         protected override bool processLoadCal(int portNum)
@@ -631,11 +631,11 @@ namespace VallaLio.Impl
             ActionClass.StartFunction.Port = portNum;
 
             SysCtrl.DisableFrontPanel(true);
-            SysCtrl.ActionCollectionInstance[MTEnum.ChannelEnum.All].TrActionObj.ActionFlag.SetOn(ActionBitField.Flag.DSPSendFlatnessCalCoefficient);
+            SysCtrl.ActionCollectionInstance[MTEnum.ChannelEnum.Chan1].TrActionObj.ActionFlag.SetOn(ActionBitField.Flag.DSPSendFlatnessCalCoefficient);
             // The completion event is reset before the commit, so a signal from an earlier load is
             // not taken for this one.
             LoadedCalCompleteEvent.Reset();
-            SysCtrl.ForceCommit(MTEnum.ChannelEnum.CH_ALL);
+            SysCtrl.ForceCommit(MTEnum.ChannelEnum.Chan1);
             OK = ((FlatTestPortCalControl)SysCtrl.Diagnostics.HardwareCal.FlatTestPortCalCtrl).RecallSucceed;
             this.ActionClass.ActionFlag.SetOn(ActionBitField.Flag.SendStartSweep);
             ActionClass.SettingChanges();

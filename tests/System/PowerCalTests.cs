@@ -61,6 +61,10 @@ namespace VallaLio.Tests.SystemJobs
                 {
                     Assert.Equal(offsets[i].powerOffset, saved.FrequencyPowerOffsetList[i].powerOffset, 4);
                 }
+                // The cal loads its own file back: the instrument's channel gets the saved offsets.
+                Assert.True(cal.LoadCal(path));
+                PowerCalFrequencySweep loaded = (PowerCalFrequencySweep)Config(cal).FrequencySweepPowerCalCoeffients[0];
+                Assert.Equal(saved.FrequencyPowerOffsetList.ConvertAll(o => o.powerOffset), loaded.FrequencyPowerOffsetList.ConvertAll(o => o.powerOffset));
             }
             finally
             {
