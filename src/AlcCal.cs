@@ -2832,6 +2832,7 @@ namespace VallaLio.Impl
             }
             catch (Exception e)
             {
+                retVal = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", e);
             }
             return retVal;

@@ -207,6 +207,14 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void AlcCalLoadOfABlankOrMissingFileFails()
+        {
+            IAlcCal alcCal = system.System.Diagnostics.HardwareCal.AlcCal;
+            Assert.False(alcCal.LoadCal(""));
+            Assert.False(alcCal.LoadCal(Path.Combine(Path.GetTempPath(), "AlcCal-" + Guid.NewGuid() + ".xml")));
+        }
+
+        [Fact]
         public void AlcOffsetCalSavesTheDacAndVoltageTheInstrumentMeasuredAtEachPort()
         {
             AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
