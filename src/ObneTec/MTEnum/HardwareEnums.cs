@@ -414,8 +414,6 @@ namespace ObneTec.MTEnum
     /// <summary>The local module type values.</summary>
     public enum LOCalModuleType
     {
-        /// <summary>ExternalModule.</summary>
-        ExternalModule,
         /// <summary>Microwave.</summary>
         Microwave,
         /// <summary>ModularBaseband.</summary>
@@ -423,7 +421,9 @@ namespace ObneTec.MTEnum
         /// <summary>ModularBb.</summary>
         ModularBb,
         /// <summary>SOURCE.</summary>
-        SOURCE
+        SOURCE,
+        /// <summary>The microwave LO module (the name the hardware cals' LO cal is built with).</summary>
+        ExternalModule = Microwave
     }
 
     /// <summary>The mtdc type values.</summary>
