@@ -208,8 +208,6 @@ namespace ObneTec.MTEnum
         NotPerformed,
         /// <summary>Ok.</summary>
         Ok,
-        /// <summary>OutOfBoundsWarning.</summary>
-        OutOfBoundsWarning,
         /// <summary>PASS.</summary>
         PASS,
         /// <summary>Pass.</summary>
@@ -240,6 +238,8 @@ namespace ObneTec.MTEnum
         COMPLETE = HW_CAL_STARTED,
         /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the ALC cal's load reads it.</summary>
         LoadCalOperationSucceessful = HW_CAL_STARTED,
+        /// <summary>The instrument's answer to a loaded cal (reported as HW_CAL_STARTED) as the LO cal's load reads it.</summary>
+        OutOfBoundsWarning = HW_CAL_STARTED,
         /// <summary>A finished power meter cal (reported as Complete) as the LO cal logs it.</summary>
         Completed = Complete,
         /// <summary>A finished power meter cal (reported as Complete) as the ALC cal logs it.</summary>

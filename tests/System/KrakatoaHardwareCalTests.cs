@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using Mobius_USB_Interface;
 using ObneTec;
@@ -148,6 +149,21 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(metered, config.LOFreqAndDACTable[i].Power);
             }
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
+            // The cal saved to a file loads back: the load waits for the instrument's answer to the band it hands on.
+            string path = Path.Combine(Path.GetTempPath(), "LoCal-" + Guid.NewGuid() + ".xml"), edited = path + ".xml";
+            try
+            {
+                Assert.True(((ILoCal)loCal).SaveCal(path));
+                FactoryCalFiles.Edit(path, edited, "//HighBand/TimeStamp/Year", "2025");
+                Task<bool> load = Task.Run(() => ((ILoCal)loCal).LoadCal(edited));
+                Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the instrument did not answer the loaded cal");
+                Assert.True(load.Result, "the loaded LO cal was reported as failed");
+                Assert.Equal(2025, loCal.HighBandCalInfo.TimeStamp.Year);
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path, edited);
+            }
             system.WaitForSweeps();
         }
 
