@@ -1026,7 +1026,17 @@ namespace VallaLio.Impl
                     //save this out the fact that we succesfully read the ALC.
                     GetAndSeparateALCCalInfoPerPort(dspConfig);
                     HardwareController.CurrentLoadCal.CurrentCalName = MTEnum.HardwareCalEnum.ALC;
-                    ConnectToMobiusToLoadAllHWCal(MTEnum.HardwareCalEnum.ALC);
+                    // Each port read is written to the instrument, as LoadALCCal(string) does.
+                    for (int port = 0; port < 2; port++)
+                    {
+                        bool available = false;
+                        dspConfig.GetALCAvailable(port, ref available);
+                        if (available && writeToFlash)
+                        {
+                            Mobius2.SendALCCalVersionInfo(1000);
+                            dspConfig.CompileALCCalibrationInformation(port);
+                        }
+                    }
                 }
 
                 return (ret);
@@ -1365,7 +1375,10 @@ namespace VallaLio.Impl
                 if (ret)
                 {
                     HardwareController.CurrentLoadCal.CurrentCalName = MTEnum.HardwareCalEnum.ALC;
-                    ConnectToMobiusToLoadAllHWCal(MTEnum.HardwareCalEnum.LO);
+                    // The table read is written to the instrument, as LoadLOCal(string) does.
+                    dspConfig.SetLOAvailable(true);
+                    Mobius2.SendLOCalVersionInfo(1000);
+                    dspConfig.CompileLOCalibrationInformation();
                 }
 
                 return (ret);

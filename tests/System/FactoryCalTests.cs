@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using VallaLio.Impl;
@@ -80,15 +82,36 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void AllFactoryHardwareCalsLoadedFromAFileAreHeldByTheInstrument()
         {
+            ObneTec.IAlcCal alcCal = system.System.Diagnostics.HardwareCal.AlcCal;
+            // The ALC cal's own file is saved over an ALC offset cal.
+            system.WaitForSweeps();
+            alcCal.PerformOnePortLowOrHighBand(ObneTec.MTEnum.ALCPartialType.AlcOffSetDetectorCalOnly, ObneTec.MTEnum.PortNumberEnum.Port1,
+                ObneTec.MTEnum.LowHighCalBand.High, ObneTec.MTEnum.PowerMeterChannel.Channel1, 13);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(SpinWait.SpinUntil(() => alcCal.AlcOffsetCalInfo.CalExist && system.System.SystemState == ObneTec.MTEnum.SystemStateEnum.MEAS,
+                TimeSpan.FromSeconds(30)), "the ALC offset cal did not complete");
             KrakatoaHardwareCalTests.RunAlcCal(system, ObneTec.MTEnum.PortNumberEnum.Port1);
             KrakatoaHardwareCalTests.RunAlcCal(system, ObneTec.MTEnum.PortNumberEnum.Port2);
             ObneTec.IMsVesuviusCal cal = system.System.Diagnostics.HardwareCal.KrakatoaCal;
-            FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveAllHardwareCal, cal.LoadAllHardwareCal,
+            string held = Path.Combine(Path.GetTempPath(), "AlcCal-" + Guid.NewGuid() + ".xml");
+            List<string> heldPoints = new List<string>();
+            FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveAllHardwareCal, path =>
+                {
+                    bool loaded = cal.LoadAllHardwareCal(path);
+                    // Port 1's ALC table in the instrument after the load, as the ALC cal's own file saves it: the DAC;power of its fourth point.
+                    Assert.True(alcCal.SaveCal(held));
+                    XmlDocument doc = new XmlDocument();
+                    doc.Load(held);
+                    heldPoints.Add(doc.SelectSingleNode("//P1_AlcCal/HIGH_FREQ/AlcCalData/*[1]/PowerCal/Point_3").InnerText);
+                    FactoryCalFiles.Delete(held);
+                    return loaded;
+                },
                 "//HardwareCal[@CalType='IFFilterCal']/B2", "9",
                 "//HardwareCal[@CalType='TimeBaseCal']/DacNum", "4321",
                 "/AllHardwareCal/HardwareCal[@CalType='LO']/Temperature", "31.5",
                 "/AllHardwareCal/HardwareCal[@CalType='ALC']/PowerAndDacTable[1]/Index3", "-1.5, 3, 0, 1",
                 "/AllHardwareCal/HardwareCal[@CalType='ALC']/PowerAndDacTable[2]/Index3", "-2.5, 3, 0, 2");
+            Assert.Equal("3;-1.5", heldPoints[0]);
         }
     }
 
