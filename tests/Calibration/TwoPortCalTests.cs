@@ -57,13 +57,20 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void FullTwoPortCalWithTheIsolationStepCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad,
+                port => cal.MeasureIsolation(MTEnum.TransmissionPort.twelve) }, PortTermination.Open, PortTermination.Short, PortTermination.Load, PortTermination.Load);
+        }
+
+        [Fact]
         public void SSSTCalCorrectsTheDevice()
         {
             CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SSST, cal =>
             {
                 foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
                 {
-                    CalBench.UseBenchShorts(((VallaLio.Impl.PostProcessing.Calibration.RFCalSSST)cal.SSSTParams).PortConnectors[port].Connector.ConnectorInfo, 3);
+                    CalBench.UseBenchShorts(cal.SSSTParams.PortConnectors[port].Connector.ConnectorInfo, 3);
                 }
             }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOffsetShort1, cal.MeasureOffsetShort2, cal.MeasureOffsetShort3 },
                 PortTermination.Short, PortTermination.OffsetShort1, PortTermination.OffsetShort2);

@@ -97,5 +97,29 @@ namespace VallaLio.Tests.SystemJobs
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void TenMHzReferenceChoiceIsSentToTheInstrument()
+        {
+            ISystemReferenceCal tenMHzCal = Control.Diagnostics.HardwareCal.TenMHzCal;
+            MTEnum.TenMHzReference previous = Control.TenMHzRefConnection;
+            try
+            {
+                Control.SetTenMHzReference(MTEnum.TenMHzReference.External);
+                Assert.Equal(MTEnum.TenMHzReference.External, Control.TenMHzRefConnection);
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                // The simulated instrument tunes its time base to the reference code it is sent (External: 1, in the DAC's upper
+                // bits); its automatic 10 MHz cal keeps the DAC it runs at.
+                HardwareCalTests.RunAutoCal(system, tenMHzCal.AutoCal, MTEnum.CalStatus.DONE, () => { });
+                Assert.Equal(1u << 4, tenMHzCal.ManualCal.QueryDACNum());
+            }
+            finally
+            {
+                Control.SetTenMHzReference(previous);
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+            }
+        }
     }
 }

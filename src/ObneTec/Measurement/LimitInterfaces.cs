@@ -120,6 +120,9 @@ namespace ObneTec
 
         /// <summary>Gets the rear panel output.</summary>
         ILimitResultRearPanelOutput RearPanelOutput { get; }
+
+        /// <summary>Gets the channels that failed the limit test.</summary>
+        List<ChannelEnum> GetLimitTestFailedChannels();
     }
 
     /// <summary>The limit point interface.</summary>

@@ -243,6 +243,12 @@ namespace ObneTec
 
         /// <summary>Get last read td option enabled.</summary>
         bool GetLastReadTDOptionEnabled();
+
+        /// <summary>Sets the 10 MHz reference connection and sends it to the instrument.</summary>
+        void SetTenMHzReference(TenMHzReference type);
+
+        /// <summary>Sets the 100 MHz reference connection and sends it to the instrument.</summary>
+        void SetHundredMHzReference(HundredMHzReference type);
     }
 
     /// <summary>The system path interface.</summary>

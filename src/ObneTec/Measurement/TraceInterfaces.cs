@@ -301,6 +301,9 @@ namespace ObneTec
         /// <summary>Store trace to memory.</summary>
         void StoreTraceToMemory();
 
+        /// <summary>Stores the math-applied data to memory (DataMathMemory view, memory present).</summary>
+        void StoreDataMemMathToMemory();
+
         /// <summary>Save trace formatted data.</summary>
         void SaveTraceFormattedData(string fileName, MTEnum.TXTformat txtformat, bool useMemoryData);
 

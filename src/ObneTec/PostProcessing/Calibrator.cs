@@ -276,6 +276,33 @@ namespace ObneTec.PostProcessing
 
         /// <summary>Gets or sets the cal complete.</summary>
         bool CalComplete { get; set; }
+
+        /// <summary>Measure isolation.</summary>
+        void MeasureIsolation(TransmissionPort port);
+
+        /// <summary>Gets or sets the load type.</summary>
+        LoadType LoadType { get; set; }
+
+        /// <summary>Measure sliding load1.</summary>
+        void MeasureSlidingLoad1(PortNumberEnum port);
+
+        /// <summary>Measure sliding load2.</summary>
+        void MeasureSlidingLoad2(PortNumberEnum port);
+
+        /// <summary>Measure sliding load3.</summary>
+        void MeasureSlidingLoad3(PortNumberEnum port);
+
+        /// <summary>Measure sliding load4.</summary>
+        void MeasureSlidingLoad4(PortNumberEnum port);
+
+        /// <summary>Measure sliding load5.</summary>
+        void MeasureSlidingLoad5(PortNumberEnum port);
+
+        /// <summary>Measure sliding load6.</summary>
+        void MeasureSlidingLoad6(PortNumberEnum port);
+
+        /// <summary>Measures the AutoCal's true thru.</summary>
+        void MeasureTrueThru();
     }
 
     /// <summary>Public contract of the trace math operations.</summary>

@@ -119,5 +119,20 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Writes a SOLX kit's coefficients to a CCF file.</summary>
         void WriteSOLXKitFileFromMT(CalKitConst.SOLXConnectorId SOLXId, string filename);
+
+        /// <summary>Writes an SSLT kit's coefficients to a CCF file.</summary>
+        void WriteSSLTKitFileFromMT(CalKitConst.SSLTConnectorId SSLTId, string filename);
+
+        /// <summary>Writes an SSST kit's coefficients to a CCF file.</summary>
+        void WriteSSSTKitFileFromMT(CalKitConst.SSSTConnectorId SSSTId, string filename);
+
+        /// <summary>Reads a SOLX kit's CCF file into the kit, both sexes.</summary>
+        void ReadXMLFileSOLXToUD(string filename, CalKitConst.SOLXConnectorId SOLXId);
+
+        /// <summary>Reads an SSLT kit's CCF file into the kit, both sexes.</summary>
+        void ReadXMLFileSSLTToUD(string filename, CalKitConst.SSLTConnectorId SSLTId);
+
+        /// <summary>Reads an SSST kit's CCF file into the kit, both sexes.</summary>
+        void ReadXMLFileSSSTToUD(string filename, CalKitConst.SSSTConnectorId SSSTId);
     }
 }

@@ -12,6 +12,9 @@ namespace ObneTec.PostProcessing.Calibration
     {
         /// <summary>Gets the wave guide params.</summary>
         ISSSTWaveGuideKit WaveGuideParams { get; }
+
+        /// <summary>Gets or sets the port connectors.</summary>
+        ISSSTCalPortCollection PortConnectors { get; set; }
     }
 
     /// <summary>Public contract of the SSST cal port.</summary>
