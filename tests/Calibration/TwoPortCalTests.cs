@@ -42,6 +42,7 @@ namespace VallaLio.Tests.Calibration
         {
             SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
             system.Channel1.TransmisionReflection.RFCalibrator.CalStatus = false;
+            system.Channel1.TransmisionReflection.RFCalibrator.LoadType = MTEnum.LoadType.Fixed;
             system.Channel1.TransmisionReflection.RFCalibrator.SolxParams.TransmissionPorts[MTEnum.TransmissionPort.twelve].UseReciprocal = false;
             system.Channel1.TransmisionReflection.RFCalibrator.LRXParams.LRXSubSetCollections[MTEnum.CalNum.CalNumA].LRXDevice[MTEnum.LRXDevicesNum.LRXDevice2].Type = MTEnum.LRXDeviceType.Line;
             Frequency.NumPoints = points;
@@ -61,6 +62,20 @@ namespace VallaLio.Tests.Calibration
         {
             CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad,
                 port => cal.MeasureIsolation(MTEnum.TransmissionPort.twelve) }, PortTermination.Open, PortTermination.Short, PortTermination.Load, PortTermination.Load);
+        }
+
+        [Fact]
+        public void FullTwoPortCalWithSlidingLoadsCorrectsTheDevice()
+        {
+            CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SOLT, cal =>
+                {
+                    UseIdealKits(cal);
+                    cal.LoadType = MTEnum.LoadType.SlidingLoad;
+                },
+                cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad, cal.MeasureSlidingLoad1, cal.MeasureSlidingLoad2,
+                    cal.MeasureSlidingLoad3, cal.MeasureSlidingLoad4, cal.MeasureSlidingLoad5, cal.MeasureSlidingLoad6 },
+                PortTermination.Open, PortTermination.Short, PortTermination.Load, PortTermination.Load, PortTermination.Load, PortTermination.Load,
+                PortTermination.Load, PortTermination.Load, PortTermination.Load);
         }
 
         [Fact]

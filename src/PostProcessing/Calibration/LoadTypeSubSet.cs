@@ -83,10 +83,11 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             set
             {
                 loadType = value;
-                // Without a parent, for example during loading, the change raises no notification.
+                // Without a parent, for example during loading, the change raises no notification. With one, the
+                // calibrator sets the measurements the cal needs again (fixed or sliding loads).
                 if (commonStruct != null)
                 {
-                    commonStruct.SetActionNeeded((int)ObneTec.MTEnum.ActionNeededBits.CalChanged);
+                    commonStruct.SetActionNeeded((ushort)CalActionBitField.ActionFlag.ConfigureBitsNeeded);
                 }
             }
         }
