@@ -4,6 +4,7 @@ using System.IO;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using ObneTec.PostProcessing;
+using ObneTec.PostProcessing.Calibration;
 using VallaLio.Impl;
 using MTEnum = ObneTec.MTEnum;
 using AC_Ham;
@@ -94,6 +95,28 @@ namespace VallaLio.Tests.Calibration
                 frequency.StopFreq = stop;
                 channel.CurrentApplication.Commit();
                 Array.ForEach(files, File.Delete);
+            }
+        }
+
+        [Fact]
+        public void SavedSOLXKitLoadsBackItsEditedValue()
+        {
+            ICalKitAccessPoint kits = system.System.CalKitAccess;
+            ISOLXRefModel male = kits.SOLXCoaxKits[CalKitConst.SOLXConnectorId.N].MaleModel;
+            double resistance = male.LoadModel1.Resistance;
+            string path = Path.Combine(Path.GetTempPath(), "SOLXKit-" + Guid.NewGuid() + ".ccf");
+            try
+            {
+                male.LoadModel1.Resistance = 51.5;
+                kits.CalKitFileReaderWriter.WriteSOLXKitFileFromMT(CalKitConst.SOLXConnectorId.N, path);
+                male.LoadModel1.Resistance = resistance;
+                kits.CalKitFileReaderWriter.ReadXMLFileSOLXToUD(path, CalKitConst.SOLXConnectorId.N);
+                Assert.Equal(51.5, kits.SOLXCoaxKits[CalKitConst.SOLXConnectorId.N].MaleModel.LoadModel1.Resistance);
+            }
+            finally
+            {
+                male.LoadModel1.Resistance = resistance;
+                File.Delete(path);
             }
         }
     }
