@@ -115,8 +115,8 @@ namespace VallaLio.Impl
         /// </summary>
         public List<MTEnum.ChannelEnum> GetLimitTestFailedChannels()
         {
-            // Returns a copy, so callers can change it without touching the list that the next
-            // ProcessLimit clears.
+            // Returns a copy, so callers can change it without touching the list of the last
+            // ProcessLimit.
             List<MTEnum.ChannelEnum> chans = new List<MTEnum.ChannelEnum>(1);
             foreach (MTEnum.ChannelEnum ch in failedChannels)
             {
@@ -131,11 +131,10 @@ namespace VallaLio.Impl
         /// <param name="channels">channel collection</param>
         protected void GetherFailedChannels(IChannelCollection channels)
         {
-            if (failedChannels == null)
-                failedChannels = new List<MTEnum.ChannelEnum>(1);
-
-            // The list is rebuilt on every pass. Channels that now pass drop out.
-            failedChannels.Clear();
+            // The list is built anew on every pass and replaces the last one only when complete, so a
+            // caller copying it on its own thread never finds it cleared or half built. Channels that
+            // now pass drop out.
+            List<MTEnum.ChannelEnum> failed = new List<MTEnum.ChannelEnum>(1);
             foreach (IChannel chn in channels)
             {
                 if (chn.IsDisplay)
@@ -150,13 +149,14 @@ namespace VallaLio.Impl
                             // break.
                             if (!limit.LimitCollection.IsTestPass || !limit.LowerTraceLimitCollection.IsTestPass)
                             {
-                                failedChannels.Add(chn.ChannelNumber);
+                                failed.Add(chn.ChannelNumber);
                                 break;
                             }
                         }
                     }
                 }
             }
+            failedChannels = failed;
         }
 
         /// <summary>

@@ -11,11 +11,13 @@ namespace VallaLio.Tests.Limits
     [Collection("System")]
     public class LimitTests
     {
+        private readonly VesuviusSystem system;
         private readonly Trace trace;
         private readonly LimitController limits;
 
         public LimitTests(VesuviusSystem system)
         {
+            this.system = system;
             trace = (Trace)system.Channel1.TransmisionReflection.TraceCollection[MTEnum.TraceEnum.T1];
             limits = (LimitController)trace.LimitController;
             system.WaitForSweeps();
@@ -67,6 +69,28 @@ namespace VallaLio.Tests.Limits
             Assert.False(pass);
             Assert.NotEmpty(expected);
             Assert.Equal(expected, failed);
+        }
+
+        [Fact]
+        public void ChannelWhoseTraceFailsItsLimitIsListedAsFailed()
+        {
+            ILimitController limit = system.Channel1.TransmisionReflection.TraceCollection[MTEnum.TraceEnum.T1].LimitController;
+            List<double> f = Frequencies;
+            float level = trace.FinalData.RealValues.Take(f.Count).Max() + 1f;
+            limit.ClearAll();
+            limit.AddLimitSegment(f[0], level, f[f.Count - 1], level, MTEnum.LimitTestType.Lower);
+            limit.TestOn();
+            try
+            {
+                // The limit test of each pass gathers the channels whose traces fail; the trace lies below the lower limit.
+                system.WaitForSweeps();
+                Assert.Equal(MTEnum.ChannelEnum.Channel1, Assert.Single(system.System.SystemLimitController.GetLimitTestFailedChannels()));
+            }
+            finally
+            {
+                limit.TestOff();
+                limit.ClearAll();
+            }
         }
 
         [Fact]
