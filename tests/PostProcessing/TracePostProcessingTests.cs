@@ -218,6 +218,15 @@ namespace VallaLio.Tests.PostProcessing
             {
                 Assert.Equal(0, ratio[i], 3);
             }
+
+            // The ratio stored to memory (the turn of the reference plane) divides the data back to the sweep stored first.
+            App.TraceCollection[0].StoreDataMemMathToMemory();
+            Settle();
+            List<float> unturned = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.LogMag]);
+            for (int i = 0; i < stored.Count; i += 40)
+            {
+                Assert.Equal(Db(stored[i]), unturned[i], 2);
+            }
         }
 
         [Fact]
