@@ -88,6 +88,15 @@ namespace ObneTec
 
         /// <summary>Save SXP file.</summary>
         void SaveSXPFile(string fileName, MTEnum.SXPFileType type);
+
+        /// <summary>Recall SXP file into the traces.</summary>
+        void RecallSXPFile(string fileName, MTEnum.SXPFileType type);
+
+        /// <summary>Save TXT file (tab or comma separated).</summary>
+        void SaveTXTFile(string fileName, bool tabflag);
+
+        /// <summary>Save TXT file in the given format.</summary>
+        void SaveTXTFile(string fileName, MTEnum.TXTformat txtformat);
     }
 
     /// <summary>The harmonic interface.</summary>
