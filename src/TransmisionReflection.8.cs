@@ -59,7 +59,7 @@ namespace VallaLio.Impl
                                 = interpS2P.S12[i];
                             SparamBuffer[MTEnum.SparamTableEnum.sc_port2Thr1Corr].DataBuffer[i] = SparamBuffer[MTEnum.SparamTableEnum.sc_port3Uncorr].DataBuffer[i]
                                 = interpS2P.S21[i];
-                            SparamBuffer[MTEnum.SparamTableEnum.sc_port2Thr2Corr].DataBuffer[i] = SparamBuffer[MTEnum.SparamTableEnum.sc_port3Uncorr].DataBuffer[i]
+                            SparamBuffer[MTEnum.SparamTableEnum.sc_port2Thr2Corr].DataBuffer[i] = SparamBuffer[MTEnum.SparamTableEnum.sc_port4Uncorr].DataBuffer[i]
                                 = interpS2P.S22[i];
                         }
                     }
@@ -73,7 +73,7 @@ namespace VallaLio.Impl
                                 = interpS2P.S12[i];
                             SparamBuffer[MTEnum.SparamTableEnum.sc_port2Thr1Corr].DataBuffer[i] = SparamBuffer[MTEnum.SparamTableEnum.sc_testPort1].DataBuffer[i]
                                 = interpS2P.S21[i];
-                            SparamBuffer[MTEnum.SparamTableEnum.sc_port2Thr2Corr].DataBuffer[i] = SparamBuffer[MTEnum.SparamTableEnum.sc_testPort1].DataBuffer[i]
+                            SparamBuffer[MTEnum.SparamTableEnum.sc_port2Thr2Corr].DataBuffer[i] = SparamBuffer[MTEnum.SparamTableEnum.sc_testPort2].DataBuffer[i]
                                 = interpS2P.S22[i];
                         }
                     }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
+using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using VallaLio.Impl.PostProcessing.Calibration;
@@ -120,6 +122,43 @@ namespace VallaLio.Tests.Calibration
                 TouchstoneTests.AssertClose(s21[i], read.S21[i]);
             }
             Assert.NotEqual(read.S21[0].Real, read.S12[0].Real, 3);
+        }
+
+        [Fact]
+        public void RecalledOnePortFileIsShownByTheHeldTraceAfterTheBenchChanged()
+        {
+            IApplication app = system.Channel1.CurrentApplication;
+            ITrace trace = app.TraceCollection[0];
+            system.WaitForSweeps();
+            List<FloatComplex> saved;
+            lock (app.AppAccessPoint.PostProcessingParam.SynchObject)
+            {
+                app.SaveSXPFile(path, MTEnum.SXPFileType.S1P);
+                saved = new List<FloatComplex>(trace.InOutData);
+            }
+            SimulatedBench.Port1 = PortTermination.Short;
+            try
+            {
+                system.WaitForSweeps();
+                system.Channel1.Hold.HoldChannel();
+                app.Commit();
+                Thread.Sleep(500);
+                app.RecallSXPFile(path, MTEnum.SXPFileType.S1P);
+                app.Commit();
+                // The held trace shows the file's S11 again, the short's -1.6 dB gone.
+                float savedDb = (float)(20 * Math.Log10(Math.Sqrt(saved[1].Real * saved[1].Real + saved[1].Imag * saved[1].Imag)));
+                Assert.True(SpinWait.SpinUntil(() => Math.Abs(trace.FinalData[MTEnum.FinalDataEnum.LogMag][1] - savedDb) < 1e-3, TimeSpan.FromSeconds(10)), "the trace kept the short");
+                for (int i = 0; i < saved.Count; i++)
+                {
+                    TouchstoneTests.AssertClose(saved[i], trace.InOutData[i]);
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                system.Channel1.Hold.ContinueChannel();
+                app.Commit();
+            }
         }
     }
 }

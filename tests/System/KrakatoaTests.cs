@@ -142,6 +142,63 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void RecalledTwoPortFileIsShownByTheHeldTracesAfterTheBenchChanged()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kr-" + Guid.NewGuid().ToString("N") + ".s2p");
+            IApplication app = system.Channel1.CurrentApplication;
+            ITraceCollection traces = app.TraceCollection;
+            MTEnum.ResponseEnum[] shown = { MTEnum.ResponseEnum.S11, MTEnum.ResponseEnum.S21, MTEnum.ResponseEnum.S12, MTEnum.ResponseEnum.S22 };
+            traces.NumberOfDisplayTrace = 4;
+            for (int k = 0; k < 4; k++)
+            {
+                traces[k].SetResponse(shown[k]);
+            }
+            List<FloatComplex>[] saved = new List<FloatComplex>[4];
+            try
+            {
+                Sweep(1e9, 2e9, 11);
+                lock (app.AppAccessPoint.PostProcessingParam.SynchObject)
+                {
+                    app.SaveSXPFile(path, MTEnum.SXPFileType.S2P);
+                    for (int k = 0; k < 4; k++)
+                    {
+                        saved[k] = new List<FloatComplex>(traces[k].InOutData);
+                    }
+                }
+                SimulatedBench.Port2 = PortTermination.Short;
+                system.WaitForSweeps();
+                system.Channel1.Hold.HoldChannel();
+                app.Commit();
+                Thread.Sleep(500);
+                app.RecallSXPFile(path, MTEnum.SXPFileType.S2P);
+                app.Commit();
+                // The held S22 trace shows the file's S22 again, not the short.
+                float savedDb = (float)(20 * Math.Log10(Math.Sqrt(saved[3][1].Real * saved[3][1].Real + saved[3][1].Imag * saved[3][1].Imag)));
+                Assert.True(SpinWait.SpinUntil(() => Math.Abs(traces[3].FinalData[MTEnum.FinalDataEnum.LogMag][1] - savedDb) < 1e-3, TimeSpan.FromSeconds(10)), "S22 kept the short");
+                for (int k = 0; k < 4; k++)
+                {
+                    for (int i = 0; i < 11; i++)
+                    {
+                        TouchstoneTests.AssertClose(saved[k][i], traces[k].InOutData[i]);
+                        // With the cal off the file also stands in each parameter's own raw table, which a correction pass reads.
+                        TouchstoneTests.AssertClose(saved[k][i], ((SParameter)traces[k].Response).RawDataInterface.DataBuffer[i]);
+                    }
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+                SimulatedBench.Port2 = PortTermination.Device;
+                system.Channel1.Hold.ContinueChannel();
+                traces.NumberOfDisplayTrace = 1;
+                for (int k = 1; k < 4; k++)
+                {
+                    traces[k].SetResponse(MTEnum.ResponseEnum.S11);
+                }
+            }
+        }
+
+        [Fact]
         public void AUserRatioOfTheReceiversPort1DrivesReadsAsS21()
         {
             ITraceCollection traces = system.Channel1.CurrentApplication.TraceCollection;

@@ -1818,28 +1818,16 @@ namespace ObneTec.MTEnum
         sc_port1Port3RefCorr,
         /// <summary>sc_port1Port4RefCorr.</summary>
         sc_port1Port4RefCorr,
-        /// <summary>sc_port1RefCorr.</summary>
-        sc_port1RefCorr,
         /// <summary>sc_port1RefPort3RefCorr.</summary>
         sc_port1RefPort3RefCorr,
         /// <summary>sc_port1RefPort4RefCorr.</summary>
         sc_port1RefPort4RefCorr,
-        /// <summary>sc_port1ThrCorr.</summary>
-        sc_port1ThrCorr,
-        /// <summary>sc_port1Uncorr.</summary>
-        sc_port1Uncorr,
         /// <summary>sc_port2RefPort4RefCorr.</summary>
         sc_port2RefPort4RefCorr,
-        /// <summary>sc_port2Thr1Corr.</summary>
-        sc_port2Thr1Corr,
         /// <summary>sc_port2Thr1RefCorr.</summary>
         sc_port2Thr1RefCorr,
-        /// <summary>sc_port2Thr2Corr.</summary>
-        sc_port2Thr2Corr,
         /// <summary>sc_port2Thr2RefCorr.</summary>
         sc_port2Thr2RefCorr,
-        /// <summary>sc_port2Uncorr.</summary>
-        sc_port2Uncorr,
         /// <summary>sc_port3Port1RefCorr.</summary>
         sc_port3Port1RefCorr,
         /// <summary>sc_port3Port2Corr.</summary>
@@ -1862,8 +1850,6 @@ namespace ObneTec.MTEnum
         sc_port3ThrPort1RefCorr,
         /// <summary>sc_port3ThrPort2RefCorr.</summary>
         sc_port3ThrPort2RefCorr,
-        /// <summary>sc_port3Uncorr.</summary>
-        sc_port3Uncorr,
         /// <summary>sc_port4Port1Corr.</summary>
         sc_port4Port1Corr,
         /// <summary>sc_port4Port2Corr.</summary>
@@ -1876,8 +1862,6 @@ namespace ObneTec.MTEnum
         sc_port4ThrPort1RefCorr,
         /// <summary>sc_port4ThrPort3RefCorr.</summary>
         sc_port4ThrPort3RefCorr,
-        /// <summary>sc_ref1.</summary>
-        sc_ref1,
         /// <summary>sc_testP3_2.</summary>
         sc_testP3_2,
         /// <summary>sc_testP3_3.</summary>
@@ -1894,10 +1878,6 @@ namespace ObneTec.MTEnum
         sc_testP4_4,
         /// <summary>sc_testP4_5.</summary>
         sc_testP4_5,
-        /// <summary>sc_testPort1.</summary>
-        sc_testPort1,
-        /// <summary>sc_thr1.</summary>
-        sc_thr1,
         /// <summary>Table_0.</summary>
         Table_0 = 0,
         /// <summary>Table_1.</summary>
@@ -1939,7 +1919,31 @@ namespace ObneTec.MTEnum
         /// <summary>B12_Measurement, the calibrator's name of S21's post-processed table.</summary>
         B12_Measurement = Table_10,
         /// <summary>B22_Measurement, the calibrator's name of S22's post-processed table.</summary>
-        B22_Measurement = Table_11
+        B22_Measurement = Table_11,
+        /// <summary>sc_port1RefCorr, the Touchstone recall's name of S11's post-processed table.</summary>
+        sc_port1RefCorr = Table_8,
+        /// <summary>sc_port1ThrCorr, the Touchstone recall's name of S12's post-processed table.</summary>
+        sc_port1ThrCorr = Table_9,
+        /// <summary>sc_port2Thr1Corr, the Touchstone recall's name of S21's post-processed table.</summary>
+        sc_port2Thr1Corr = Table_10,
+        /// <summary>sc_port2Thr2Corr, the Touchstone recall's name of S22's post-processed table.</summary>
+        sc_port2Thr2Corr = Table_11,
+        /// <summary>sc_port1Uncorr, the Touchstone recall's name of S11's raw table with the cal on.</summary>
+        sc_port1Uncorr = Table_0,
+        /// <summary>sc_port2Uncorr, the Touchstone recall's name of S12's raw table with the cal on.</summary>
+        sc_port2Uncorr = Table_1,
+        /// <summary>sc_port3Uncorr, the Touchstone recall's name of S21's raw table with the cal on.</summary>
+        sc_port3Uncorr = Table_2,
+        /// <summary>sc_port4Uncorr, the Touchstone recall's name of S22's raw table with the cal on.</summary>
+        sc_port4Uncorr = Table_3,
+        /// <summary>sc_ref1, the Touchstone recall's name of S11's raw table with the cal off.</summary>
+        sc_ref1 = Table_0,
+        /// <summary>sc_thr1, the Touchstone recall's name of S12's raw table with the cal off.</summary>
+        sc_thr1 = Table_1,
+        /// <summary>sc_testPort1, the Touchstone recall's name of S21's raw table with the cal off.</summary>
+        sc_testPort1 = Table_2,
+        /// <summary>sc_testPort2, the Touchstone recall's name of S22's raw table with the cal off.</summary>
+        sc_testPort2 = Table_3
     }
 
     /// <summary>The special param combo values.</summary>

@@ -1484,8 +1484,6 @@ namespace ObneTec.MTEnum
         Displayed,
         /// <summary>FIRSTDELAY.</summary>
         FIRSTDELAY,
-        /// <summary>INOUT_DATA_BUFF.</summary>
-        INOUT_DATA_BUFF,
         /// <summary>Memory.</summary>
         Memory,
         /// <summary>PostGainProcessing.</summary>
@@ -1513,7 +1511,9 @@ namespace ObneTec.MTEnum
         /// <summary>Raw_HardwareScanned: the scanned data kept for hold and memory (same as Memory).</summary>
         Raw_HardwareScanned = Memory,
         /// <summary>TraceDataBuffEnumCalibratedData: the calibrated data the trace receives (same as Raw).</summary>
-        TraceDataBuffEnumCalibratedData = Raw
+        TraceDataBuffEnumCalibratedData = Raw,
+        /// <summary>INOUT_DATA_BUFF: the buffer the Touchstone recall refreshes beside InOutData (same as Raw).</summary>
+        INOUT_DATA_BUFF = Raw
     }
 
     /// <summary>The trace values.</summary>
