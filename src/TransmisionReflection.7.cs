@@ -474,9 +474,10 @@ namespace VallaLio.Impl
                     if (!tabflag) { sFirst = padsize(firstpad, sFirst); }
                     break;
                 case MTEnum.GraphDither.INPHASE:
-                    // In-phase output writes the imaginary part with the second format, matching
-                    // the header, which shows only the second name.
-                    sFirst = string.Format(secondformat, imag);
+                    // In-phase output writes the one value of a second-column format (phase, group
+                    // delay, imaginary), which the readout gives as its upper (real-list) value,
+                    // with the second format, matching the header, which shows only the second name.
+                    sFirst = string.Format(secondformat, real);
                     if (!tabflag)
                     {
                         sFirst = padsize(secondpad, sFirst);

@@ -70,6 +70,57 @@ namespace VallaLio.Tests.PostProcessing
             }
         }
 
+        [Theory]
+        [InlineData(MTEnum.TXTformat.CSV, ',')]
+        [InlineData(MTEnum.TXTformat.TAB, '\t')]
+        public void TextExportHoldsEachTracesValuesAtEachFrequency(MTEnum.TXTformat format, char separator)
+        {
+            ITraceCollection traces = App.TraceCollection;
+            MTEnum.GraphTypeEnum[] formats = { MTEnum.GraphTypeEnum.LogMag, MTEnum.GraphTypeEnum.Phase, MTEnum.GraphTypeEnum.LinearMag, MTEnum.GraphTypeEnum.ReImag };
+            traces.NumberOfDisplayTrace = 4;
+            try
+            {
+                for (int k = 0; k < 4; k++)
+                {
+                    traces[k].SetResponse(MTEnum.ResponseEnum.S11);
+                    traces[k].GraphType = formats[k];
+                }
+                App.Commit();
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                List<FloatComplex> s11;
+                lock (App.AppAccessPoint.PostProcessingParam.SynchObject)
+                {
+                    App.SaveTXTFile(file, format);
+                    s11 = new List<FloatComplex>(traces[0].InOutData);
+                }
+
+                // After the '!' header and the column names, one row per point: its number, then each trace's frequency and values.
+                List<string[]> rows = File.ReadAllLines(file).Where(l => l.Length > 0 && l[0] != '!').Skip(1).Select(l => l.Split(separator)).ToList();
+                Assert.Equal(s11.Count, rows.Count);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    FloatComplex z = s11[i];
+                    double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
+                    Assert.Equal(10, rows[i].Length);
+                    Assert.Equal(App.LinearFrequencySweep.FrequencyList[i] / 1e9, double.Parse(rows[i][7]), 1e-9);
+                    Assert.Equal(20 * Math.Log10(magnitude), double.Parse(rows[i][2]), 1e-3);
+                    Assert.Equal(Math.Atan2(z.Imag, z.Real) * 180 / Math.PI, double.Parse(rows[i][4]), 1e-3);
+                    Assert.Equal(magnitude, double.Parse(rows[i][6]), 1e-6);
+                    Assert.Equal(z.Real, double.Parse(rows[i][8]), 1e-6);
+                    Assert.Equal(z.Imag, double.Parse(rows[i][9]), 1e-6);
+                }
+            }
+            finally
+            {
+                traces.NumberOfDisplayTrace = 1;
+                for (int k = 1; k < 4; k++)
+                {
+                    traces[k].GraphType = MTEnum.GraphTypeEnum.LogMag;
+                }
+            }
+        }
+
         [Fact]
         public void UnformattedDataRecallsIntoMemory()
         {

@@ -181,26 +181,26 @@ namespace ObneTec.MTEnum
     {
         /// <summary>BOTH.</summary>
         BOTH,
-        /// <summary>DUAL_TRACE.</summary>
-        DUAL_TRACE,
         /// <summary>FIRST.</summary>
         FIRST,
-        /// <summary>INPHASE.</summary>
-        INPHASE,
         /// <summary>NONE.</summary>
         NONE,
-        /// <summary>QUAD.</summary>
-        QUAD,
         /// <summary>SECOND.</summary>
         SECOND,
-        /// <summary>SINGLE_TRACE.</summary>
-        SINGLE_TRACE,
         /// <summary>Only the first column, as the trace data file names it.</summary>
         GD_REGULAR = FIRST,
         /// <summary>Only the second column, as the trace data file names it.</summary>
         GD_DITHER_R = SECOND,
         /// <summary>Both columns, as the trace data file names it.</summary>
-        GD_DITHER_IQ = BOTH
+        GD_DITHER_IQ = BOTH,
+        /// <summary>Only the first column, as the text export names it.</summary>
+        DUAL_TRACE = FIRST,
+        /// <summary>Only the second column, as the text export names it.</summary>
+        INPHASE = SECOND,
+        /// <summary>Both columns, as the text export names it.</summary>
+        QUAD = BOTH,
+        /// <summary>No column, as the text export names it.</summary>
+        SINGLE_TRACE = NONE
     }
 
     /// <summary>The graph type values.</summary>
@@ -498,8 +498,6 @@ namespace ObneTec.MTEnum
         LinearPolarMag,
         /// <summary>LinearPolarPhase.</summary>
         LinearPolarPhase,
-        /// <summary>LINMAG.</summary>
-        LINMAG,
         /// <summary>LinMag.</summary>
         LinMag,
         /// <summary>LinMag_PaPhase.</summary>
@@ -568,8 +566,6 @@ namespace ObneTec.MTEnum
         Normalized_Mag,
         /// <summary>Off.</summary>
         Off,
-        /// <summary>PHASE.</summary>
-        PHASE,
         /// <summary>Phase.</summary>
         Phase,
         /// <summary>PHASE_DEG.</summary>
@@ -658,8 +654,6 @@ namespace ObneTec.MTEnum
         Reactance_one_path,
         /// <summary>Reactance_two_path.</summary>
         Reactance_two_path,
-        /// <summary>REAL.</summary>
-        REAL,
         /// <summary>Real.</summary>
         Real,
         /// <summary>Real_Imag_Imag_Time.</summary>
@@ -674,8 +668,6 @@ namespace ObneTec.MTEnum
         Real_Time_Mag,
         /// <summary>RealAndImaginary.</summary>
         RealAndImaginary,
-        /// <summary>RealImag.</summary>
-        RealImag,
         /// <summary>RealImaginary.</summary>
         RealImaginary,
         /// <summary>REALIMAGSA.</summary>
@@ -688,8 +680,6 @@ namespace ObneTec.MTEnum
         RectLogMagnitude,
         /// <summary>RectLogMagnitudeWPhase.</summary>
         RectLogMagnitudeWPhase,
-        /// <summary>ReImag.</summary>
-        ReImag,
         /// <summary>ReImped__ImImped.</summary>
         ReImped__ImImped,
         /// <summary>Relative_CompressionPoint.</summary>
@@ -899,7 +889,17 @@ namespace ObneTec.MTEnum
         /// <summary>Imaginary part as the conversion names it.</summary>
         imaginary = Imaginary,
         /// <summary>Real part as the marker readouts name it.</summary>
-        RealValue = Real
+        RealValue = Real,
+        /// <summary>Phase as the text export's columns name it.</summary>
+        PHASE = Phase,
+        /// <summary>Linear magnitude as the text export's columns name it.</summary>
+        LINMAG = LinearMag,
+        /// <summary>Real part as the text export's columns name it.</summary>
+        REAL = Real,
+        /// <summary>The real and imaginary format, the layout the data file and text export name REAL_IMAG.</summary>
+        ReImag = REAL_IMAG,
+        /// <summary>The real and imaginary format as the marker readouts name it.</summary>
+        RealImag = ReImag
     }
 
     /// <summary>The graph type group values.</summary>
