@@ -1010,7 +1010,9 @@ namespace VallaLio.Impl
                         returnValueString = String.Format(firstformat, real);                    
                     break;
                 case GraphDither.GD_DITHER_R:
-                        returnValueString = String.Format(secondformat, imag);                    
+                        // The one value of a second-column format (phase, group delay, imaginary) is the
+                        // readout's upper (real-list) value.
+                        returnValueString = String.Format(secondformat, real);
                     break;
                 case GraphDither.GD_DITHER_IQ:
                         returnValueString = String.Format(firstformat, real);

@@ -47,15 +47,21 @@ namespace VallaLio.Tests.PostProcessing
         public void Dispose()
         {
             File.Delete(file);
+            Trace1.GraphType = MTEnum.GraphTypeEnum.LogMag;
             Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
             App.Commit();
         }
 
-        [Fact]
-        public void FormattedDataRecallsIntoMemory()
+        [Theory]
+        [InlineData(MTEnum.GraphTypeEnum.LogMag)]
+        [InlineData(MTEnum.GraphTypeEnum.Phase)]
+        public void FormattedDataRecallsIntoMemory(MTEnum.GraphTypeEnum format)
         {
+            ITrace trace = App.TraceCollection[0];
+            trace.GraphType = format;
+            App.Commit();
             system.WaitForSweeps();
-            List<float> shown = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.LogMag]);
+            List<float> shown = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.RealEnum]);
             Trace1.SaveTraceFormattedData(file, MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false);
             List<string[]> points = SavedPoints();
             Assert.Equal(App.LinearFrequencySweep.FrequencyList[1] / 1e9, double.Parse(points[1][0]), 6);
