@@ -79,6 +79,39 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void FullTwoPortCalReadsThePortKitsLoadAndOpen()
+        {
+            Calibrate(MTEnum.CalMethod.SOLT, cal =>
+            {
+                UseIdealKits(cal);
+                foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                {
+                    ISOLXRefModel kit = cal.SolxParams.PortConnectors[port].Connector.ConnectorInfo;
+                    kit.LoadModel1.Resistance = kit.LoadModel2.Resistance = 60;
+                    kit.OpenModel.Capacitance0 = 12.5e-15;
+                }
+            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
+                PortTermination.Open, PortTermination.Short, PortTermination.Load);
+            // The bench's load and flush open read (S11 and S22, traces 1 and 4) as the kit's: 60 ohm, (60 - 50) / (60 + 50),
+            // and a 12.5 fF capacitor, (1 - jwCZ0) / (1 + jwCZ0).
+            foreach (PortTermination standard in new[] { PortTermination.Load, PortTermination.Open })
+            {
+                SimulatedBench.Port1 = SimulatedBench.Port2 = standard;
+                List<FloatComplex>[] s = ReadTheFourTraces();
+                for (int i = 0; i < 11; i++)
+                {
+                    Complex x = new Complex(0, 2 * Math.PI * (1e9 + i * 1e8) * 12.5e-15 * 50);
+                    Complex e = standard == PortTermination.Load ? new Complex(10.0 / 110, 0) : (1 - x) / (1 + x);
+                    foreach (int k in new[] { 0, 3 })
+                    {
+                        Assert.Equal(e.Real, s[k][i].Real, 2e-3);
+                        Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void SSSTCalCorrectsTheDevice()
         {
             CalibrateAndMeasureTheDevice(MTEnum.CalMethod.SSST, cal =>
@@ -400,6 +433,29 @@ namespace VallaLio.Tests.Calibration
         private void AssertTheDeviceIsCorrected(int raw = -1)
         {
             SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Device;
+            List<FloatComplex>[] s = ReadTheFourTraces();
+            for (int i = 0; i < 11; i++)
+            {
+                double f = 1e9 + i * 1e8, phase = -2 * Math.PI * f * 0.1 / 3e8 / 0.7;
+                Complex[] expected = { Complex.FromPolarCoordinates(0.05 * Math.Sqrt(f / 1e10), 2 * phase), Complex.FromPolarCoordinates(0.5, phase) };
+                // Traces 1 to 4 show S11, S12, S21 and S22.
+                for (int k = 0; k < 4; k++)
+                {
+                    Complex e = k == 0 || k == 3 ? expected[0] : expected[1];
+                    if (k == raw)
+                    {
+                        Assert.True(Complex.Abs(e - new Complex(s[k][i].Real, s[k][i].Imag)) > 0.025, "raw trace corrected");
+                        continue;
+                    }
+                    Assert.Equal(e.Real, s[k][i].Real, 2e-3);
+                    Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
+                }
+            }
+        }
+
+        /// <summary>Reads the four traces (S11, S12, S21, S22) of sweeps that end on port 2's direction.</summary>
+        private List<FloatComplex>[] ReadTheFourTraces()
+        {
             // Once the sweeps that follow the cal's commit have settled, each end of sweep comes after the sweep's second
             // direction, the one port 2 drives.
             system.WaitForSweeps();
@@ -420,23 +476,7 @@ namespace VallaLio.Tests.Calibration
                     s[k] = new List<FloatComplex>(((Trace)system.Channel1.CurrentApplication.TraceCollection[k]).InOutData);
                 }
             }
-            for (int i = 0; i < 11; i++)
-            {
-                double f = 1e9 + i * 1e8, phase = -2 * Math.PI * f * 0.1 / 3e8 / 0.7;
-                Complex[] expected = { Complex.FromPolarCoordinates(0.05 * Math.Sqrt(f / 1e10), 2 * phase), Complex.FromPolarCoordinates(0.5, phase) };
-                // Traces 1 to 4 show S11, S12, S21 and S22.
-                for (int k = 0; k < 4; k++)
-                {
-                    Complex e = k == 0 || k == 3 ? expected[0] : expected[1];
-                    if (k == raw)
-                    {
-                        Assert.True(Complex.Abs(e - new Complex(s[k][i].Real, s[k][i].Imag)) > 0.025, "raw trace corrected");
-                        continue;
-                    }
-                    Assert.Equal(e.Real, s[k][i].Real, 2e-3);
-                    Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);
-                }
-            }
+            return s;
         }
     }
 }
