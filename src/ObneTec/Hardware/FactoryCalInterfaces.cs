@@ -249,6 +249,18 @@ namespace ObneTec
 
         /// <summary>Gets in rcvr cal state.</summary>
         bool InRcvrCalState { get; }
+
+        /// <summary>Perform rcvr cal of the selected receiver type, receiver port and driving port.</summary>
+        void PerformRcvrCal();
+
+        /// <summary>Perform rcvr cal of the given receiver type, receiver port and driving port.</summary>
+        void PerformRcvrCal(MeasChannelEnum rvrType, MTEnum.PortNumberEnum rcvrPort, MTEnum.PortNumberEnum srcPort);
+
+        /// <summary>Save cal.</summary>
+        bool SaveCal(string pathName);
+
+        /// <summary>Load cal.</summary>
+        bool LoadCal(string pathName);
     }
 
     /// <summary>The rcvr cal port interface.</summary>

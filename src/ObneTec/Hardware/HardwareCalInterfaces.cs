@@ -508,6 +508,24 @@ namespace ObneTec
 
         /// <summary>Load LO cal.</summary>
         bool LoadLOCal(string pathName);
+
+        /// <summary>Save VCO cal.</summary>
+        bool SaveVCOCal(string pathName);
+
+        /// <summary>Load VCO cal.</summary>
+        bool LoadVCOCal(string pathName);
+
+        /// <summary>Save IF normalization cal.</summary>
+        bool SaveIFNormalizationCal(string pathName);
+
+        /// <summary>Load IF normalization cal.</summary>
+        bool LoadIFNormalizationCal(string pathName);
+
+        /// <summary>Save flatness power cal.</summary>
+        bool SaveFlatnessPowerCal(string pathName);
+
+        /// <summary>Load flatness power cal.</summary>
+        bool LoadFlatnessPowerCal(string pathName);
     }
 
     /// <summary>The ms cal setup interface.</summary>

@@ -82,6 +82,12 @@ namespace ObneTec.PostProcessing
     {
         /// <summary>Extracts the networks between the outer cal's and the inner cal's reference planes (two saved setup-and-cal files) into an S2P file each.</summary>
         NtwkExtractionStatus PerformNtwkExtraction(string innerFile, string outerFile, string pXS2PFilePath, string pYS2PFilePath);
+
+        /// <summary>Extracts the network at calBPort between the outer cal's and the inner cal's reference planes (two saved setup-and-cal files) into an S2P file.</summary>
+        NtwkExtractionStatus PerformTypeAExtraction(string innerFile, string outerFile, PortNumberEnum calAPort, PortNumberEnum calBPort, double length, string pXS2PFilePath);
+
+        /// <summary>Extracts the two networks of the selected ports from their data measured under the active cal into an S2P file each.</summary>
+        NtwkExtractionStatus PerformTypeDExtraction(bool zeroMatch, double length, TransmissionPort selectedPort, string s2pFile1, string s2pFile2);
     }
 
     /// <summary>Public contract of the post processing.</summary>

@@ -99,6 +99,12 @@ namespace ObneTec.PostProcessing
         /// <summary>Save new cal.</summary>
         void SaveNewCal();
 
+        /// <summary>Saves the circuit list to a file.</summary>
+        void SaveCircuits(string path);
+
+        /// <summary>Recalls the circuit list from a file and turns embedding on.</summary>
+        void RecallCircuits(string path);
+
         /// <summary>Gets or sets the saved coef col.</summary>
         IRFCalCoefficientCollection SavedCoefCol { get; set; }
     }
