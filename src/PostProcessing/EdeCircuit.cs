@@ -126,8 +126,9 @@ namespace VallaLio.Impl.PostProcessing
 			calport = ckt.CalPort;
 
 			// Only the fields that belong to the chosen circuit kind are copied; every other field
-			// keeps its default (0, null string, false). The S2P and S4P file specs are not set to
-			// "" here, so they stay null unless the kind copies them.
+			// keeps its default (0, null string, false). A kind not named below (the embedding's
+			// modelled circuits) copies every value of the line group. The S2P and S4P file specs
+			// are not set to "" here, so they stay null unless the kind copies them.
 			switch (circuittype)
 			{
 				case MM.MTEnum.CircuitType.eBiasTeeHighVoltage:
@@ -149,6 +150,7 @@ namespace VallaLio.Impl.PostProcessing
 				case MM.MTEnum.CircuitType.eIsoDual:
 				case MM.MTEnum.CircuitType.eSOLThru:
 				case MM.MTEnum.CircuitType.eLineSeries:
+				default:
 				{
 					cap1 = ckt.Cap1;
 					ind1 = ckt.Ind1;

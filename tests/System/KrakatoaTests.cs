@@ -288,6 +288,41 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void EmbeddingCircuitsSavedToAFileAreRecalledAndApplied()
+        {
+            ITransmissionReflection tr = system.Channel1.TransmisionReflection;
+            IEmbeddingDeembedding ede = tr.EmbeddingDeembedding;
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tsys-krakatoa-circuits.xml");
+            EdeCircuit line = new EdeCircuit();
+            line.CircuitType = MTEnum.CircuitType.TRANSMISSION_LINE;
+            line.CalPort = MTEnum.CalPort.P1;
+            line.Length = 0.05;
+            ede.EmbedList = new List<IEdeCircuit> { line };
+            // Few points keep the cal short; embedding is turned on over a cal.
+            Sweep(1e9, 2e9, 11);
+            try
+            {
+                CalBench.CalibratePort1(system.Channel1, tr.RFCalibrator);
+                ede.SaveCircuits(file);
+                ede.EmbedList = new List<IEdeCircuit>();
+                ede.RecallCircuits(file);
+                Assert.True(ede.IsOn);
+                IEdeCircuit recalled = Assert.Single(ede.EmbedList);
+                Assert.Equal(MTEnum.CircuitType.TRANSMISSION_LINE, recalled.CircuitType);
+                Assert.Equal(MTEnum.CalPort.P1, recalled.CalPort);
+                Assert.Equal(0.05, recalled.Length);
+            }
+            finally
+            {
+                ede.IsOn = false;
+                ede.EmbedList = new List<IEdeCircuit>();
+                tr.RFCalibrator.CalStatus = false;
+                System.IO.File.Delete(file);
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+
+        [Fact]
         public void ASetupSavedFromTheStartWithItsReceiverCalIsRecalled()
         {
             IChannel channel = system.Channel1;
