@@ -90,6 +90,15 @@ namespace VallaLio.Tests.SystemJobs
                 "/AllHardwareCal/HardwareCal[@CalType='ALC']/PowerAndDacTable[1]/Index3", "-1.5, 3, 0, 1",
                 "/AllHardwareCal/HardwareCal[@CalType='ALC']/PowerAndDacTable[2]/Index3", "-2.5, 3, 0, 2");
         }
+
+        [Fact]
+        public void VcoCalLoadedFromItsFileIsHeldByTheInstrument()
+        {
+            ObneTec.IMsVesuviusCal cal = system.System.Diagnostics.HardwareCal.KrakatoaCal;
+            FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveVCOCal, cal.LoadVCOCal,
+                "//HardwareCal[@CalType='VCO']/SrcVoltageTuning/Point_6", "3000000000;66",
+                "//HardwareCal[@CalType='VCO']/LOVoltageTuning/Point_4", "4000000000;77");
+        }
     }
 
     /// <summary>Factory cal files of the tests: values set in and read from their XML.</summary>
