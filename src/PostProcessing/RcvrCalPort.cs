@@ -27,8 +27,8 @@ namespace VallaLio.Impl.PostProcessing
             this.ctrller = controller;
             this.m_NIVNAModel = enumNIVNAModel;
             this.portNum = port;
-            this.test = new RcvrCal(ObneTec.MTEnum.MeasChannelEnum.TestChannel, port, controller, (ObneTec.MTEnum.RENROTIXModel)this.m_NIVNAModel);
-            this.refChan = new RcvrCal(ObneTec.MTEnum.MeasChannelEnum.RefChannel, port, controller, (ObneTec.MTEnum.RENROTIXModel)this.m_NIVNAModel);
+            this.test = new RcvrCal(ObneTec.MTEnum.MeasChannelEnum.Test, port, controller, (ObneTec.MTEnum.RENROTIXModel)this.m_NIVNAModel);
+            this.refChan = new RcvrCal(ObneTec.MTEnum.MeasChannelEnum.Reference, port, controller, (ObneTec.MTEnum.RENROTIXModel)this.m_NIVNAModel);
         }
 
         /// <summary>

@@ -86,6 +86,47 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
         }
 
+        [Fact]
+        public void ReceiverCalRunIsSavedAndLoadedBack()
+        {
+            IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
+            IRcvrCal test2 = rcvrCal.RcvrCalCoeffPorts[MTEnum.PortNumberEnum.Port2].TestRcvrCal;
+            string path = Path.Combine(Path.GetTempPath(), "RcvrCal-" + Guid.NewGuid() + ".xml"), edited = path + ".edited.xml";
+            ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
+            int points = frequency.NumPoints;
+            // Few points keep the files short.
+            frequency.NumPoints = 11;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            try
+            {
+                rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port2, MTEnum.PortNumberEnum.Port1);
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState && test2.IsCalExist, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
+                Assert.Equal(11, test2.CalNumFreq);
+                // The device's attenuator between the ports is what the test receiver of port 2 sees over port 1's reference.
+                List<float> measured = test2.CalCoeffList.GetRange(0, test2.CalNumFreq);
+                Assert.All(measured, c => Assert.True(c > 1e-6f && c < 1f));
+                Assert.True(rcvrCal.SaveCal(path));
+                FactoryCalFiles.Edit(path, edited, "//RcvrPort_2/Test/CalData/Point_0", test2.CalFreqList[0] + ";0.5;0");
+                Assert.True(rcvrCal.LoadCal(edited));
+                Assert.Equal(0.5f, test2.CalCoeffList[0]);
+                // The file holds each coefficient to the digits the text of a float shows.
+                for (int i = 1; i < measured.Count; i++)
+                {
+                    Assert.InRange(test2.CalCoeffList[i], measured[i] - 1e-6f, measured[i] + 1e-6f);
+                }
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path, edited);
+                frequency.NumPoints = points;
+                system.Channel1.CurrentApplication.Commit();
+            }
+            // The sweeping channel sweeps on after the cal.
+            system.WaitForSweeps();
+        }
+
         /// <summary>
         /// Runs the ALC cal of a port's high band (port 1's by default) with the GPIB power meter; the instrument's configuration holds what it measured.
         /// </summary>

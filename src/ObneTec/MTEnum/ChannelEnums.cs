@@ -253,8 +253,6 @@ namespace ObneTec.MTEnum
         CONT,
         /// <summary>ContContinue.</summary>
         ContContinue,
-        /// <summary>ContinueChannel.</summary>
-        ContinueChannel,
         /// <summary>Continuous.</summary>
         Continuous,
         /// <summary>GetNextSweep.</summary>
@@ -306,7 +304,9 @@ namespace ObneTec.MTEnum
         /// <summary>Off: the channel sweeps on, as Continue.</summary>
         Off = Continue,
         /// <summary>Channel: the channel sweeps on, as Continue (a sweeping channel is held before a factory receiver cal).</summary>
-        Channel = Continue
+        Channel = Continue,
+        /// <summary>ContinueChannel: the channel sweeps on, as Continue (the receiver cal compares the hold with it and restores it).</summary>
+        ContinueChannel = Continue
     }
 
     /// <summary>The ifbw values.</summary>
@@ -959,6 +959,10 @@ namespace ObneTec.MTEnum
         ST_LINEAR = LinearFrequency,
         /// <summary>Frequency (same as LinearFrequency).</summary>
         Frequency = LinearFrequency,
+        /// <summary>The linear frequency sweep as the receiver cal module names it (auto sweep time).</summary>
+        AutoSweep = LinearFrequency,
+        /// <summary>The linear frequency sweep as the receiver cal names it.</summary>
+        Normal = LinearFrequency,
         /// <summary>The log frequency sweep.</summary>
         LogFrequency = 1,
         /// <summary>FREQ_LOG (same as LogFrequency).</summary>
@@ -1023,8 +1027,6 @@ namespace ObneTec.MTEnum
         POWER_LOG = LogPower,
         /// <summary>AmpSegment.</summary>
         AmpSegment = 6,
-        /// <summary>AutoSweep.</summary>
-        AutoSweep,
         /// <summary>Barely.</summary>
         Barely,
         /// <summary>CATALOG.</summary>
@@ -1093,8 +1095,6 @@ namespace ObneTec.MTEnum
         ManualFrequencySweep,
         /// <summary>MultiPort.</summary>
         MultiPort,
-        /// <summary>Normal.</summary>
-        Normal,
         /// <summary>OFFSET.</summary>
         OFFSET,
         /// <summary>PhaseLockedAlignment.</summary>

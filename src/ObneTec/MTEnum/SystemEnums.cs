@@ -324,8 +324,6 @@ namespace ObneTec.MTEnum
         FrequencyListCalInProgress,
         /// <summary>HardwareCalibration.</summary>
         HardwareCalibration,
-        /// <summary>Idle.</summary>
-        Idle,
         /// <summary>IF_ALIGNING.</summary>
         IF_ALIGNING,
         /// <summary>IFABORTING.</summary>
@@ -396,6 +394,8 @@ namespace ObneTec.MTEnum
         Running = Measurement,
         /// <summary>The measurement state as the factory receiver cal's entry and exit name it.</summary>
         Standby = Measurement,
+        /// <summary>Idle, the state the system measures in between other activities (the cals return to it).</summary>
+        Idle = Measurement,
         /// <summary>The idle state under another name.</summary>
         IDLE = Idle,
         /// <summary>The idle state under another name.</summary>
