@@ -221,39 +221,53 @@ namespace Rendalor.Calibration
         /// </summary>
         public void NetworkExtraction(object calA, object calB, object xFile, object yFile)
         {
-            IList a = CalObjects.Get(calA, "Coefficients") as IList, b = CalObjects.Get(calB, "Coefficients") as IList;
-            List<double> fa = CalObjects.Get(calA, "FrequencyList") as List<double>, fb = CalObjects.Get(calB, "FrequencyList") as List<double>;
-            Func<IList, int, int, Complex> term = (list, k, i) => CalObjects.ToComplex(CalObjects.Buffer(list[k])[i]);
-            object[] files = { xFile, yFile };
-            for (int p = 0; p < 2; p++)
-            {
-                List<double> f = (List<double>)CalObjects.Get(files[p], "FreqList");
-                Complex root = Complex.Zero;
-                for (int i = 0; i < f.Count; i++)
-                {
-                    int ia = fa.IndexOf(f[i]), ib = fb.IndexOf(f[i]), k = 6 * p;
-                    if (ia < 0 || ib < 0)
-                    {
-                        continue;
-                    }
-                    Complex ed = term(a, k, ia), es = term(a, k + 1, ia), m = term(a, k + 2, ia) - ed * es;
-                    Complex ed2 = term(b, k, ib), es2 = term(b, k + 1, ib), n = term(b, k + 2, ib) - ed2 * es2;
-                    Complex d = es * ed2 + m, s11 = (ed2 - ed) / d, s22 = (m * es2 - es * n) / d;
-                    Complex t = Complex.Sqrt((n + ed * es2) / d + s11 * s22);
-                    root = (t - root).Magnitude > (t + root).Magnitude ? -t : t;
-                    Complex[] s = { s11, root, root, s22 };
-                    string[] names = { "S11", "S21", "S12", "S22" };
-                    for (int j = 0; j < 4; j++)
-                    {
-                        ((List<FloatComplex>)CalObjects.Get(files[p], names[j]))[i] = CalObjects.ToFloat(s[j]);
-                    }
-                }
-            }
+            ExtractPortNetwork(calA, calB, xFile, 0, 0);
+            ExtractPortNetwork(calA, calB, yFile, 6, 0);
         }
 
-        /// <summary>Not computed by this stand-in (network extraction type A).</summary>
+        /// <summary>
+        /// Network extraction type A, plainest (marked): the network at portB between the outer cal's plane (calA) and the
+        /// inner cal's (calB) goes to xFile, as the network extraction computes it for that port (reflection terms only);
+        /// S21 = S12 is the root of S21 S12 nearer exp(-j 2 pi f length / c) at the first point (length: the network's
+        /// electrical length in metres) and continuous after it. portA, the other port of the inner cal, is not read.
+        /// </summary>
         public void NetworkExtraction_TypeA(object calA, object calB, object xFile, double length, Enum portA, Enum portB)
         {
+            List<double> f = (List<double>)CalObjects.Get(xFile, "FreqList");
+            Complex hint = f.Count > 0 ? Complex.Exp(new Complex(0, -2 * Math.PI * f[0] * length / 299792458.0)) : Complex.One;
+            ExtractPortNetwork(calA, calB, xFile, 6 * Convert.ToInt32(portB), hint);
+        }
+
+        /// <summary>
+        /// The network between two cals' planes at the port whose reflection terms start at term k, into file: S21 = S12 is
+        /// the root of S21 S12 nearer hint at the first point (the principal one for a hint of 0) and continuous after it.
+        /// </summary>
+        private static void ExtractPortNetwork(object calA, object calB, object file, int k, Complex hint)
+        {
+            IList a = CalObjects.Get(calA, "Coefficients") as IList, b = CalObjects.Get(calB, "Coefficients") as IList;
+            List<double> fa = CalObjects.Get(calA, "FrequencyList") as List<double>, fb = CalObjects.Get(calB, "FrequencyList") as List<double>;
+            Func<IList, int, int, Complex> term = (list, n, i) => CalObjects.ToComplex(CalObjects.Buffer(list[n])[i]);
+            List<double> f = (List<double>)CalObjects.Get(file, "FreqList");
+            Complex root = hint;
+            for (int i = 0; i < f.Count; i++)
+            {
+                int ia = fa.IndexOf(f[i]), ib = fb.IndexOf(f[i]);
+                if (ia < 0 || ib < 0)
+                {
+                    continue;
+                }
+                Complex ed = term(a, k, ia), es = term(a, k + 1, ia), m = term(a, k + 2, ia) - ed * es;
+                Complex ed2 = term(b, k, ib), es2 = term(b, k + 1, ib), n = term(b, k + 2, ib) - ed2 * es2;
+                Complex d = es * ed2 + m, s11 = (ed2 - ed) / d, s22 = (m * es2 - es * n) / d;
+                Complex t = Complex.Sqrt((n + ed * es2) / d + s11 * s22);
+                root = (t - root).Magnitude > (t + root).Magnitude ? -t : t;
+                Complex[] s = { s11, root, root, s22 };
+                string[] names = { "S11", "S21", "S12", "S22" };
+                for (int j = 0; j < 4; j++)
+                {
+                    ((List<FloatComplex>)CalObjects.Get(file, names[j]))[i] = CalObjects.ToFloat(s[j]);
+                }
+            }
         }
 
         /// <summary>Not computed by this stand-in (network extraction type B).</summary>
@@ -266,9 +280,31 @@ namespace Rendalor.Calibration
         {
         }
 
-        /// <summary>Not computed by this stand-in (network extraction type D).</summary>
+        /// <summary>
+        /// Not computed by this stand-in (network extraction type D, the split of the two-port measured in xFile into its
+        /// halves): both halves are taken matched and alike, yFile the one at the first port and zFile the other; each passes
+        /// the root of the measured S21 (S21 = S12) nearer exp(-j 2 pi f length / c) at the first point (length: a half's
+        /// electrical length in metres) and continuous after it.
+        /// </summary>
         public void NetworkExtraction_TypeD(object xFile, object yFile, object zFile, double length)
         {
+            List<double> f = (List<double>)CalObjects.Get(xFile, "FreqList");
+            List<FloatComplex> s21 = (List<FloatComplex>)CalObjects.Get(xFile, "S21");
+            Complex root = f.Count > 0 ? Complex.Exp(new Complex(0, -2 * Math.PI * f[0] * length / 299792458.0)) : Complex.One;
+            string[] names = { "S11", "S21", "S12", "S22" };
+            for (int i = 0; i < f.Count && i < s21.Count; i++)
+            {
+                Complex t = Complex.Sqrt(CalObjects.ToComplex(s21[i]));
+                root = (t - root).Magnitude > (t + root).Magnitude ? -t : t;
+                Complex[] s = { Complex.Zero, root, root, Complex.Zero };
+                foreach (object half in new[] { yFile, zFile })
+                {
+                    for (int j = 0; j < 4; j++)
+                    {
+                        ((List<FloatComplex>)CalObjects.Get(half, names[j]))[i] = CalObjects.ToFloat(s[j]);
+                    }
+                }
+            }
         }
 
         /// <summary>Not computed by this stand-in (network extraction type E).</summary>

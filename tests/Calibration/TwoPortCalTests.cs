@@ -228,7 +228,7 @@ namespace VallaLio.Tests.Calibration
         public void NetworkExtractionFindsTheAirLineBetweenTwoCalsReferencePlanes()
         {
             IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
-            string[] files = Array.ConvertAll(new[] { "inner.zip", "outer.zip", "x.s2p", "y.s2p" }, name => Path.Combine(Path.GetTempPath(), "tnet-" + name));
+            string[] files = Array.ConvertAll(new[] { "inner.zip", "outer.zip", "x.s2p", "y.s2p", "a.s2p" }, name => Path.Combine(Path.GetTempPath(), "tnet-" + name));
             try
             {
                 // The inner cal's plane is the far end of the first offset short's air line: that short is flush there, the
@@ -251,9 +251,12 @@ namespace VallaLio.Tests.Calibration
 
                 Assert.Equal(MTEnum.NtwkExtractionStatus.CAL_VALID_PROCEED,
                     cal.NtwkExtraction.PerformNtwkExtraction(files[0], files[1], files[2], files[3]));
+                // Type A: the network at port 2 alone, of the line's electrical length.
+                Assert.Equal(MTEnum.NtwkExtractionStatus.CAL_VALID_PROCEED, cal.NtwkExtraction.PerformTypeAExtraction(files[0], files[1],
+                    MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2, SimulatedBench.OffsetShort1Length, files[4]));
 
                 // Each port's network is the air line: matched, passing exp(-jwl/c).
-                foreach (string file in new[] { files[2], files[3] })
+                foreach (string file in new[] { files[2], files[3], files[4] })
                 {
                     MTS2PData s = new MTS2PData(file);
                     Assert.Equal(11, s.NumPoints);

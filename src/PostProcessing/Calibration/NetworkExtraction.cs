@@ -576,7 +576,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 }
 
                 CopyFile("ntwkExtractPX", portXFilePath, ".s2p");
-
+                ret = NtwkExtractionStatus.CAL_VALID_PROCEED;
             }
             catch (VNAArgumentException vaex)
             {
