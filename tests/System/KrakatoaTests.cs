@@ -314,6 +314,7 @@ namespace VallaLio.Tests.SystemJobs
             }
             finally
             {
+                SimulatedBench.Port1 = PortTermination.Device;
                 ede.IsOn = false;
                 ede.EmbedList = new List<IEdeCircuit>();
                 tr.RFCalibrator.CalStatus = false;
