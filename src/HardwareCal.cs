@@ -1138,8 +1138,6 @@ namespace VallaLio.Impl
         /// </summary>
         private void m_loCal_LOCalStatusEvent(object sender, OneParamEventArg<MTEnum.CalStatus> e)
         {
-            this.ActiveHardwareCal.SetCalCompletStatus(e);
-            this.SetMeasureState();
             this.SetActionFlag(ActionBitField.Flag.SendStartSweep);
             SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.Commit();
             if (this.ActiveHardwareCal.ActionClass is SystemAction)
@@ -1155,12 +1153,11 @@ namespace VallaLio.Impl
                     sysAction.m_powerMeter = null;
                 }
             }
+            this.ActiveHardwareCal.SetCalCompletStatus(e);
         }
 
         private void m_alcCal_ALCCalStatusEvent(object sender, OneParamEventArg<MTEnum.CalStatus> e)
         {
-            this.ActiveHardwareCal.SetCalCompletStatus(e);
-            this.SetMeasureState();
             this.SetActionFlag(ActionBitField.Flag.SendStartSweep);
             SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.Commit();
 
@@ -1177,6 +1174,7 @@ namespace VallaLio.Impl
                     sysAction.m_powerMeter = null;
                 }
             }
+            this.ActiveHardwareCal.SetCalCompletStatus(e);
         }
         #region event handlers
         private void DisplayInfoUtil_CalStatusChangedEvent(object sender, OneParamEventArg<MTEnum.CalStatus> e)

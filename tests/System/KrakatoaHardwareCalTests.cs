@@ -152,6 +152,25 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void LoCalOfBothBandsRunsTheLowBandThenTheHighBand()
+        {
+            ILoCal loCal = system.System.Diagnostics.HardwareCal.LoCals[MTEnum.IntSrcEnum.INT_SOURCE_1];
+            system.WaitForSweeps();
+            // The cal's time stamps hold whole seconds.
+            DateTime started = DateTime.Now.AddTicks(-(DateTime.Now.Ticks % TimeSpan.TicksPerSecond));
+            loCal.Perform(MTEnum.HardwareCalBand.BothBands);
+            system.Channel1.CurrentApplication.Commit();
+            Assert.True(((LoCal)loCal).CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "the high band did not run");
+            foreach (IHardwareCalStatus band in new[] { loCal.LowBandCalInfo, loCal.HighBandCalInfo })
+            {
+                Assert.Equal(MTEnum.CalStatus.Completed, band.LastCalPerformStatus);
+                Assert.True(band.TimeStamp >= started);
+            }
+            Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
+            system.WaitForSweeps();
+        }
+
+        [Fact]
         public void AlcCalSavedToAFileLoadsBackIntoTheInstrument()
         {
             var config = RunAlcCal(system);
