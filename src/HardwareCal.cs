@@ -558,10 +558,10 @@ namespace VallaLio.Impl
                     this.PercentageComplete = 0f;
                     this.ActiveHardwareCal.ActionClass.StartFunction.HardwareCalType = calType;
                     this.ActiveHardwareCal.ActionClass.StartFunction.Function = function;
-                    this.SetActionFlag(StartFlag);
-                    // Set last, so a rejected request or a failure above leaves CalInProgress
-                    // unchanged.
+                    // Set after the checks above, so a rejected request leaves CalInProgress unchanged,
+                    // and before the flag, so the action class never takes the start for a sweep.
                     this.CalInProgress = true;
+                    this.SetActionFlag(StartFlag);
 
                 }
                 catch (VNASystemException ex)
