@@ -242,6 +242,52 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void AFemalePortsCalUsesTheKitsFemaleModel()
+        {
+            IRFCalibrator cal = Calibrator;
+            ISOLXConnector connector = cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector;
+            CalKitConst.SOLXConnectorId previous = connector.ConnectorType;
+            MTEnum.ConnectorSex previousSex = connector.ConnectorSex;
+            ISOLXRefModel kit = system.System.CalKitAccess.SOLXCoaxKits[CalKitConst.SOLXCoaxialConnectorId.N].FemaleModel;
+            CalBench.UseIdealKit(kit);
+            kit.LoadModel1.Resistance = kit.LoadModel2.Resistance = 60;
+            connector.ConnectorType = CalKitConst.SOLXConnectorId.N;
+            connector.ConnectorSex = MTEnum.ConnectorSex.FEMALE;
+            try
+            {
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps(1);
+                cal.CalMethod = MTEnum.CalMethod.SOLT;
+                cal.PortSelection = MTEnum.CalPort.Port1;
+                cal.CalType = MTEnum.CalType.FullPort1;
+                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
+                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
+                cal.CalComplete = true;
+                system.Channel1.CurrentApplication.Commit();
+                SimulatedBench.Port1 = PortTermination.Load;
+                system.WaitForSweeps();
+
+                // The load reads as the female model's 60 ohm: (60 - 50) / (60 + 50).
+                List<FloatComplex> corrected = new List<FloatComplex>(Trace1.InOutData);
+                for (int i = 0; i < corrected.Count; i += 40)
+                {
+                    Assert.Equal(10.0 / 110, corrected[i].Real, 3);
+                    Assert.Equal(0.0, corrected[i].Imag, 3);
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                CalBench.UseIdealLoads(kit.LoadModel1, kit.LoadModel2);
+                connector.ConnectorType = previous;
+                connector.ConnectorSex = previousSex;
+                cal.CalStatus = false;
+                system.Channel1.CurrentApplication.Commit();
+            }
+        }
+
+        [Fact]
         public void OnePortCalOfPort1CorrectsTheRawReflectionToTheKitModel()
         {
             IRFCalibrator cal = Calibrator;

@@ -1885,15 +1885,15 @@ namespace ObneTec.MTEnum
         /// <summary>CONNECTOR_SEX_MALE.</summary>
         CONNECTOR_SEX_MALE,
         /// <summary>Female.</summary>
-        Female,
+        Female = CONNECTOR_SEX_FEMALE,
         /// <summary>FEMALE.</summary>
-        FEMALE,
+        FEMALE = CONNECTOR_SEX_FEMALE,
         /// <summary>Male.</summary>
-        Male,
+        Male = CONNECTOR_SEX_MALE,
         /// <summary>MALE.</summary>
-        MALE,
+        MALE = CONNECTOR_SEX_MALE,
         /// <summary>NEUTRAL.</summary>
-        NEUTRAL,
+        NEUTRAL = 6,
         /// <summary>None.</summary>
         None,
         /// <summary>NONE.</summary>
