@@ -105,6 +105,9 @@ namespace ObneTec.PostProcessing
         /// <summary>Recalls the circuit list from a file and turns embedding on.</summary>
         void RecallCircuits(string path);
 
+        /// <summary>Gets a blank circuit to fill in and add to the embed list.</summary>
+        IEdeCircuit GetBlankCircuit();
+
         /// <summary>Gets or sets the saved coef col.</summary>
         IRFCalCoefficientCollection SavedCoefCol { get; set; }
     }
