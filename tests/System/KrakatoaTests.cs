@@ -350,11 +350,16 @@ namespace VallaLio.Tests.SystemJobs
             ITransmissionReflection tr = system.Channel1.TransmisionReflection;
             IEmbeddingDeembedding ede = tr.EmbeddingDeembedding;
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tsys-krakatoa-circuits.xml");
-            EdeCircuit line = new EdeCircuit();
+            IEdeCircuit line = ede.GetBlankCircuit();
             line.CircuitType = MTEnum.CircuitType.TRANSMISSION_LINE;
             line.CalPort = MTEnum.CalPort.P1;
-            line.Length = 0.05;
-            ede.EmbedList = new List<IEdeCircuit> { line };
+            line.Length = 0.03;
+            line.LineImpedance = 75;
+            IEdeCircuit resistor = ede.GetBlankCircuit();
+            resistor.CircuitType = MTEnum.CircuitType.SERIES_RESISTANCE;
+            resistor.CalPort = MTEnum.CalPort.P1;
+            resistor.Resistance = 20;
+            ede.EmbedList = new List<IEdeCircuit> { line, resistor };
             // Few points keep the cal short; embedding is turned on over a cal.
             Sweep(1e9, 2e9, 11);
             try
@@ -364,10 +369,14 @@ namespace VallaLio.Tests.SystemJobs
                 ede.EmbedList = new List<IEdeCircuit>();
                 ede.RecallCircuits(file);
                 Assert.True(ede.IsOn);
-                IEdeCircuit recalled = Assert.Single(ede.EmbedList);
-                Assert.Equal(MTEnum.CircuitType.TRANSMISSION_LINE, recalled.CircuitType);
-                Assert.Equal(MTEnum.CalPort.P1, recalled.CalPort);
-                Assert.Equal(0.05, recalled.Length);
+                List<IEdeCircuit> recalled = ede.EmbedList;
+                Assert.Equal(2, recalled.Count);
+                Assert.Equal(MTEnum.CircuitType.TRANSMISSION_LINE, recalled[0].CircuitType);
+                Assert.Equal(MTEnum.CalPort.P1, recalled[0].CalPort);
+                Assert.Equal(0.03, recalled[0].Length);
+                Assert.Equal(75, recalled[0].LineImpedance);
+                Assert.Equal(MTEnum.CircuitType.SERIES_RESISTANCE, recalled[1].CircuitType);
+                Assert.Equal(20, recalled[1].Resistance);
             }
             finally
             {

@@ -1863,10 +1863,6 @@ namespace ObneTec.MTEnum
         eInductorSeries,
         /// <summary>eModTestModulus.</summary>
         eModTestModulus,
-        /// <summary>eS2PFile, the S2P file circuit.</summary>
-        eS2PFile = S2P_FILE,
-        /// <summary>eS4PFile, the S4P file circuit.</summary>
-        eS4PFile = S4P_FILE,
         /// <summary>eMicrostrip.</summary>
         eMicrostrip,
         /// <summary>eILCoupler.</summary>
@@ -1874,7 +1870,11 @@ namespace ObneTec.MTEnum
         /// <summary>eStripline.</summary>
         eStripline,
         /// <summary>eGenCoupler.</summary>
-        eGenCoupler
+        eGenCoupler,
+        /// <summary>eS2PFile, the S2P file circuit.</summary>
+        eS2PFile = S2P_FILE,
+        /// <summary>eS4PFile, the S4P file circuit.</summary>
+        eS4PFile = S4P_FILE
     }
 
     /// <summary>The connector sex values.</summary>
