@@ -354,6 +354,47 @@ namespace VallaLio.Tests.Calibration
             }
         }
 
+        [Fact]
+        public void TypeDExtractionSplitsTheMatchedLineIntoItsHalves()
+        {
+            IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
+            string[] files = Array.ConvertAll(new[] { "d1.s2p", "d2.s2p" }, name => Path.Combine(Path.GetTempPath(), "tnet-" + name));
+            try
+            {
+                Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal2 => new Action<MTEnum.PortNumberEnum>[] { cal2.MeasureOpen, cal2.MeasureShort, cal2.MeasureLoad },
+                    PortTermination.Open, PortTermination.Short, PortTermination.Load);
+                SimulatedBench.Port1 = PortTermination.Line;
+                system.WaitForSweeps();
+                system.WaitForSweeps();
+                lock (system.Channel1.CurrentApplication.AppAccessPoint.PostProcessingParam.SynchObject)
+                {
+                    Assert.Equal(MTEnum.NtwkExtractionStatus.CAL_VALID_PROCEED, cal.NtwkExtraction.PerformTypeDExtraction(false, SimulatedBench.LineLength / 2,
+                        MTEnum.TransmissionPort.twelve, files[0], files[1]));
+                }
+                // Each half is matched and passes the root of the line's S21: exp(-jwl/2c).
+                foreach (string file in files)
+                {
+                    MTS2PData s = new MTS2PData(file);
+                    Assert.Equal(11, s.NumPoints);
+                    for (int i = 0; i < 11; i++)
+                    {
+                        Complex t = Complex.Exp(new Complex(0, -Math.PI * s.FreqList[i] * SimulatedBench.LineLength / 299792458.0));
+                        Complex[] expected = { 0, t, t, 0 };
+                        FloatComplex[] read = { s.S11[i], s.S21[i], s.S12[i], s.S22[i] };
+                        for (int k = 0; k < 4; k++)
+                        {
+                            Assert.Equal(expected[k].Real, read[k].Real, 2e-3);
+                            Assert.Equal(expected[k].Imaginary, read[k].Imag, 2e-3);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                Array.ForEach(files, File.Delete);
+            }
+        }
+
         private static void UseIdealKits(IRFCalibrator cal)
         {
             CalBench.UseIdealKit(cal.SolxParams.PortConnectors[MTEnum.PortNumberEnum.Port1].Connector.ConnectorInfo);

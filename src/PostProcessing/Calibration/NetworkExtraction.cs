@@ -1065,8 +1065,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         }
 
         /// <summary>
-        /// This is a one-to-one translation between the two enum families. An unmatched value
-        /// defaults to S12.
+        /// This is a one-to-one translation between the two enum families, except that S11, S21,
+        /// S12 and S22 are the post-processed tables of the S11, S21, S12 and S22 traces (the
+        /// two-port layout). An unmatched value defaults to S12.
         /// </summary>
         private SparamTableEnum GetAppropriatePostProcessParam(SparamSXPEnum val)
         {
@@ -1074,10 +1075,10 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             switch(val)
             {
                 case SparamSXPEnum.S11:
-                    returnVal = SparamTableEnum.S11;
+                    returnVal = SparamTableEnum.Table_8;
                     break;
                 case SparamSXPEnum.S12:
-                    returnVal = SparamTableEnum.S12;
+                    returnVal = SparamTableEnum.Table_9;
                     break;
                 case SparamSXPEnum.S13:
                     returnVal = SparamTableEnum.S13;
@@ -1087,10 +1088,10 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     break;
 
                 case SparamSXPEnum.S21:
-                    returnVal = SparamTableEnum.S21;
+                    returnVal = SparamTableEnum.Table_10;
                     break;
                 case SparamSXPEnum.S22:
-                    returnVal = SparamTableEnum.S22;
+                    returnVal = SparamTableEnum.Table_11;
                     break;
                 case SparamSXPEnum.S23:
                     returnVal = SparamTableEnum.S23;
