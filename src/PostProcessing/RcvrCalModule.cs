@@ -2029,6 +2029,7 @@ namespace VallaLio.Impl.PostProcessing
             }
             catch (Exception e)
             {
+                retVal = false;
                 MtELWrapper.WriteErrorToEventLog("Error in LoadCal of RcvrCal.cs", e);
             }
             return retVal;

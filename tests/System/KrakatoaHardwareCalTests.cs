@@ -128,6 +128,14 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
         }
 
+        [Fact]
+        public void ReceiverCalLoadOfABlankOrMissingFileFails()
+        {
+            IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
+            Assert.False(rcvrCal.LoadCal(""));
+            Assert.False(rcvrCal.LoadCal(Path.Combine(Path.GetTempPath(), "RcvrCal-" + Guid.NewGuid() + ".xml")));
+        }
+
         /// <summary>
         /// Runs the ALC cal of a port's high band (port 1's by default) with the GPIB power meter; the instrument's configuration holds what it measured.
         /// </summary>
