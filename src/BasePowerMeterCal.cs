@@ -673,7 +673,7 @@ namespace VallaLio.Impl
                     DspCfg.FrequencySweepPowerCalCoeffients.Remove(portNum);
                     DspCfg.FrequencySweepPowerCalCoeffients.Add(portNum, gs_pwrCalFreqSweep);
 
-                    dstFileName = sp.DependenciesFolderPath + @"\FlatPowerCal\" + @"Ch1_" + ((MTEnum.PortNumberEnum)portNum).ToString() + "FlatnessCal" + @".xml";
+                    dstFileName = setupdir + CurrentChannelPerform.ToString() + "_" + ((MTEnum.PortNumberEnum)portNum).ToString() + fileType + ".xml";
 
                     if (System.IO.File.Exists(dstFileName))
                     {

@@ -788,6 +788,7 @@ namespace VallaLio.Impl
                                 break;
                         }
                     }
+                    reader.Close();
                 }
             }
             catch (Exception ex)

@@ -437,7 +437,7 @@ namespace VallaLio.Impl
                     config.PowerSweepPowerCalCoeffients.Remove(port);
                     config.PowerSweepPowerCalCoeffients.Add(port, powertemp);
 
-                    filetemp = this.sp.DependenciesFolderPath + "\\LinearPowerCal\\Ch1_" + ((MTEnum.PortNumberEnum)port).ToString() + "LinearCal.xml";
+                    filetemp = this.setupdir + this.CurrentChannelPerform.ToString() + "_" + ((MTEnum.PortNumberEnum)port).ToString() + this.fileType + ".xml";
                      //  avoid DSP receive ReadOnly file.
                      if (File.Exists(filetemp))
                      {

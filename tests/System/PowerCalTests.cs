@@ -65,6 +65,8 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.True(cal.LoadCal(path));
                 PowerCalFrequencySweep loaded = (PowerCalFrequencySweep)Config(cal).FrequencySweepPowerCalCoeffients[0];
                 Assert.Equal(saved.FrequencyPowerOffsetList.ConvertAll(o => o.powerOffset), loaded.FrequencyPowerOffsetList.ConvertAll(o => o.powerOffset));
+                // A loaded file is the channel's current cal: the cal saved after it holds the loaded offsets, not the run's.
+                FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveCal, cal.LoadCal, "//PowerOffsetTable/Index0", frequencies[0] + ", 7.5");
             }
             finally
             {
@@ -117,6 +119,8 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.True(cal.LoadCal(path));
                 PowerCalPowerSweep loaded = (PowerCalPowerSweep)Config(cal).PowerSweepPowerCalCoeffients[0];
                 Assert.Equal(offsets.ConvertAll(o => o.powerOffset.ToString()), loaded.CWFrequencyPowerOffsetList.ConvertAll(o => o.powerOffset.ToString()));
+                // A loaded file is the channel's current cal: the cal saved after it holds the loaded offsets, not the run's.
+                FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveCal, cal.LoadCal, "//PowerOffsetTable/PowerIndex0", "7.5");
             }
             finally
             {
