@@ -2117,6 +2117,15 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     AssignAutocalThrusIfNeedTo();
                 }
                 calType = value;
+                // A full two-port cal corrects both directions of its pairs: the S-parameters
+                // computed under the cal follow from this subset type.
+                if (calType == IntMTE.CalType.FullTwoPort)
+                {
+                    foreach (IntMTPP.Calibration.ITwoPortCalSubSet subSet in TwoPortSubSets)
+                    {
+                        subSet.CalType = IntMTE.TwoPortCalType.Both;
+                    }
+                }
                 IntMTE.CalMethod newMethod = calMethod;
                 // An LRX method paired with a type LRX does not allow falls back to SOLT. The base
                 // cal is then reinitialized if a cal session is already under way.
