@@ -92,7 +92,12 @@ namespace VallaLio.Tests.Calibration
                 }
             }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
                 PortTermination.Open, PortTermination.Short, PortTermination.Load);
-            // The bench's load and flush open read (S11 and S22, traces 1 and 4) as the kit's: 60 ohm, (60 - 50) / (60 + 50),
+            // Only S11 and S22 shown: the correction still takes the S21 and S12 it needs.
+            IApplication app = system.Channel1.CurrentApplication;
+            app.TraceCollection.NumberOfDisplayTrace = 2;
+            app.TraceCollection[1].SetResponse(MTEnum.ResponseEnum.S22);
+            app.Commit();
+            // The bench's load and flush open read (S11 and S22, traces 1 and 2) as the kit's: 60 ohm, (60 - 50) / (60 + 50),
             // and a 12.5 fF capacitor, (1 - jwCZ0) / (1 + jwCZ0).
             foreach (PortTermination standard in new[] { PortTermination.Load, PortTermination.Open })
             {
@@ -102,7 +107,7 @@ namespace VallaLio.Tests.Calibration
                 {
                     Complex x = new Complex(0, 2 * Math.PI * (1e9 + i * 1e8) * 12.5e-15 * 50);
                     Complex e = standard == PortTermination.Load ? new Complex(10.0 / 110, 0) : (1 - x) / (1 + x);
-                    foreach (int k in new[] { 0, 3 })
+                    foreach (int k in new[] { 0, 1 })
                     {
                         Assert.Equal(e.Real, s[k][i].Real, 2e-3);
                         Assert.Equal(e.Imaginary, s[k][i].Imag, 2e-3);

@@ -932,14 +932,14 @@ namespace ObneTec.MTEnum
         A,
         /// <summary>a.</summary>
         a,
-        /// <summary>A1: the port 1 reference, the receiver bit Dsrc1 under the name the user ratio sets.</summary>
-        A1 = Dsrc1,
+        /// <summary>A1: the port 1 reference, the receiver bit Rcv1 under the name the user ratio sets.</summary>
+        A1 = Rcv1,
         /// <summary>a1.</summary>
         a1,
         /// <summary>a1_b2.</summary>
         a1_b2,
-        /// <summary>A2: the port 2 reference, the receiver bit Dsrc2 under the name the user ratio sets.</summary>
-        A2 = Dsrc2,
+        /// <summary>A2: the port 2 reference, the receiver bit Rcv2 under the name the user ratio sets.</summary>
+        A2 = Rcv2,
         /// <summary>a2.</summary>
         a2,
         /// <summary>a2_b1.</summary>
@@ -954,12 +954,12 @@ namespace ObneTec.MTEnum
         a_aux,
         /// <summary>B.</summary>
         B,
-        /// <summary>B1: the port 1 test receiver, the receiver bit Rcv1 under the name the user ratio sets.</summary>
-        B1 = Rcv1,
+        /// <summary>B1: the port 1 test receiver, the receiver bit Dsrc1 under the name the user ratio sets.</summary>
+        B1 = Dsrc1,
         /// <summary>b1.</summary>
         b1,
-        /// <summary>B2: the port 2 test receiver, the receiver bit Rcv2 under the name the user ratio sets.</summary>
-        B2 = Rcv2,
+        /// <summary>B2: the port 2 test receiver, the receiver bit Dsrc2 under the name the user ratio sets.</summary>
+        B2 = Dsrc2,
         /// <summary>b2.</summary>
         b2,
         /// <summary>B2OverA2.</summary>
@@ -1065,13 +1065,13 @@ namespace ObneTec.MTEnum
         /// <summary>Undefined.</summary>
         Undefined,
         /// <summary>Dsrc1.</summary>
-        Dsrc1 = 1,
+        Dsrc1 = 16,
         /// <summary>Dsrc2.</summary>
-        Dsrc2 = 2,
+        Dsrc2 = 32,
         /// <summary>Rcv1.</summary>
-        Rcv1 = 16,
+        Rcv1 = 1,
         /// <summary>Rcv2.</summary>
-        Rcv2 = 32
+        Rcv2 = 2
     }
 
     /// <summary>The recip ortho table values.</summary>
