@@ -429,7 +429,6 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
-                    case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
                     case MTEnum.GraphTypeEnum.RealValue:
                     case MTEnum.GraphTypeEnum.GDelay:
@@ -545,7 +544,6 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
-                    case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
                     case MTEnum.GraphTypeEnum.RealValue:
                     case MTEnum.GraphTypeEnum.GDelay:
@@ -665,7 +663,6 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
-                    case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
                     case MTEnum.GraphTypeEnum.RealValue:
                     case MTEnum.GraphTypeEnum.GDelay:
@@ -810,7 +807,6 @@ namespace VallaLio.Impl.PostProcessing
                                 case MTEnum.GraphTypeEnum.GroupDelay:
                                 case MTEnum.GraphTypeEnum.Imaginary:
                                 case MTEnum.GraphTypeEnum.LinearMag:
-                                case MTEnum.GraphTypeEnum.Smith:
                                 case MTEnum.GraphTypeEnum.LinMagPhase:
                                 case MTEnum.GraphTypeEnum.RealValue:
                                 case MTEnum.GraphTypeEnum.GDelay:
@@ -935,7 +931,6 @@ namespace VallaLio.Impl.PostProcessing
                             case MTEnum.GraphTypeEnum.GroupDelay:
                             case MTEnum.GraphTypeEnum.Imaginary:
                             case MTEnum.GraphTypeEnum.LinearMag:
-                            case MTEnum.GraphTypeEnum.Smith:
                             case MTEnum.GraphTypeEnum.LinMagPhase:
                             case MTEnum.GraphTypeEnum.RealValue:
                             case MTEnum.GraphTypeEnum.GDelay:

@@ -76,13 +76,14 @@ namespace VallaLio.Tests.PostProcessing
             }
         }
 
-        [Theory]
-        [InlineData(MTEnum.TXTformat.CSV, ',')]
-        [InlineData(MTEnum.TXTformat.TAB, '\t')]
-        public void TextExportHoldsEachTracesValuesAtEachFrequency(MTEnum.TXTformat format, char separator)
+        /// <summary>
+        /// Shows S11 on four traces in the formats given, saves the text export with save (under the processing lock,
+        /// with S11 and the third trace's shown values at that moment) and gives back the rows after the '!' header and
+        /// the column names, split at separator: each point's number, then each trace's frequency and values.
+        /// </summary>
+        private List<string[]> ExportFourTraces(MTEnum.GraphTypeEnum[] formats, Action save, char separator, out List<FloatComplex> s11, out List<float> third)
         {
             ITraceCollection traces = App.TraceCollection;
-            MTEnum.GraphTypeEnum[] formats = { MTEnum.GraphTypeEnum.LogMag, MTEnum.GraphTypeEnum.Phase, MTEnum.GraphTypeEnum.LinearMag, MTEnum.GraphTypeEnum.ReImag };
             traces.NumberOfDisplayTrace = 4;
             try
             {
@@ -94,27 +95,11 @@ namespace VallaLio.Tests.PostProcessing
                 App.Commit();
                 system.WaitForSweeps();
                 system.WaitForSweeps();
-                List<FloatComplex> s11;
                 lock (App.AppAccessPoint.PostProcessingParam.SynchObject)
                 {
-                    App.SaveTXTFile(file, format);
+                    save();
                     s11 = new List<FloatComplex>(traces[0].InOutData);
-                }
-
-                // After the '!' header and the column names, one row per point: its number, then each trace's frequency and values.
-                List<string[]> rows = File.ReadAllLines(file).Where(l => l.Length > 0 && l[0] != '!').Skip(1).Select(l => l.Split(separator)).ToList();
-                Assert.Equal(s11.Count, rows.Count);
-                for (int i = 0; i < rows.Count; i++)
-                {
-                    FloatComplex z = s11[i];
-                    double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
-                    Assert.Equal(10, rows[i].Length);
-                    Assert.Equal(App.LinearFrequencySweep.FrequencyList[i] / 1e9, double.Parse(rows[i][7]), 1e-9);
-                    Assert.Equal(20 * Math.Log10(magnitude), double.Parse(rows[i][2]), 1e-3);
-                    Assert.Equal(Math.Atan2(z.Imag, z.Real) * 180 / Math.PI, double.Parse(rows[i][4]), 1e-3);
-                    Assert.Equal(magnitude, double.Parse(rows[i][6]), 1e-6);
-                    Assert.Equal(z.Real, double.Parse(rows[i][8]), 1e-6);
-                    Assert.Equal(z.Imag, double.Parse(rows[i][9]), 1e-6);
+                    third = new List<float>(traces[2].FinalData.RealValues);
                 }
             }
             finally
@@ -124,6 +109,68 @@ namespace VallaLio.Tests.PostProcessing
                 {
                     traces[k].GraphType = MTEnum.GraphTypeEnum.LogMag;
                 }
+            }
+            return File.ReadAllLines(file).Where(l => l.Length > 0 && l[0] != '!').Skip(1).Select(l => l.Split(separator)).ToList();
+        }
+
+        [Theory]
+        [InlineData(MTEnum.TXTformat.CSV, ',')]
+        [InlineData(MTEnum.TXTformat.TAB, '\t')]
+        public void TextExportHoldsEachTracesValuesAtEachFrequency(MTEnum.TXTformat format, char separator)
+        {
+            MTEnum.GraphTypeEnum[] formats = { MTEnum.GraphTypeEnum.LogMag, MTEnum.GraphTypeEnum.Phase, MTEnum.GraphTypeEnum.LinearMag, MTEnum.GraphTypeEnum.ReImag };
+            List<FloatComplex> s11;
+            List<float> third;
+            List<string[]> rows = ExportFourTraces(formats, () => App.SaveTXTFile(file, format), separator, out s11, out third);
+            Assert.Equal(s11.Count, rows.Count);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                FloatComplex z = s11[i];
+                double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
+                Assert.Equal(10, rows[i].Length);
+                Assert.Equal(App.LinearFrequencySweep.FrequencyList[i] / 1e9, double.Parse(rows[i][7]), 1e-9);
+                Assert.Equal(20 * Math.Log10(magnitude), double.Parse(rows[i][2]), 1e-3);
+                Assert.Equal(Math.Atan2(z.Imag, z.Real) * 180 / Math.PI, double.Parse(rows[i][4]), 1e-3);
+                Assert.Equal(magnitude, double.Parse(rows[i][6]), 1e-6);
+                Assert.Equal(z.Real, double.Parse(rows[i][8]), 1e-6);
+                Assert.Equal(z.Imag, double.Parse(rows[i][9]), 1e-6);
+            }
+        }
+
+        [Fact]
+        public void TextExportHoldsTheOtherFormatsAndTheIFBandwidth()
+        {
+            MTEnum.GraphTypeEnum[] formats = { MTEnum.GraphTypeEnum.VSWR, MTEnum.GraphTypeEnum.Imaginary, MTEnum.GraphTypeEnum.GroupDelay, MTEnum.GraphTypeEnum.Smith };
+            double ifbw = App.IFBWVal;
+            App.IFBWVal = 3000;
+            try
+            {
+                List<FloatComplex> s11;
+                List<float> delay;
+                List<string[]> rows = ExportFourTraces(formats, () => App.SaveTXTFile(file, false), ',', out s11, out delay);
+                string[] lines = File.ReadAllLines(file);
+                Assert.Contains("!IF.BANDWIDTH: 3KHZ", lines);
+                Assert.DoesNotContain(lines, l => l.Contains("NO.DISPLAY.TYPE"));
+                Assert.Equal(s11.Count, rows.Count);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    FloatComplex z = s11[i];
+                    double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
+                    double d = (1 - z.Real) * (1 - z.Real) + z.Imag * z.Imag;
+                    Assert.Equal(10, rows[i].Length);
+                    Assert.Equal(App.LinearFrequencySweep.FrequencyList[i] / 1e9, double.Parse(rows[i][7]), 1e-9);
+                    Assert.Equal((1 + magnitude) / (1 - magnitude), double.Parse(rows[i][2]), 1e-4);
+                    Assert.Equal(z.Imag, double.Parse(rows[i][4]), 1e-6);
+                    Assert.Equal(delay[i], double.Parse(rows[i][6]), Math.Abs(delay[i]) * 1e-5);
+                    // The Smith chart as resistance and reactance, Z = Z0 (1 + S) / (1 - S) with the trace's Z0 of 50 ohm.
+                    Assert.Equal(50 * (1 - magnitude * magnitude) / d, double.Parse(rows[i][8]), 1e-3);
+                    Assert.Equal(100 * z.Imag / d, double.Parse(rows[i][9]), 1e-3);
+                }
+            }
+            finally
+            {
+                App.IFBWVal = ifbw;
+                App.Commit();
             }
         }
 

@@ -312,56 +312,6 @@ namespace ObneTec.MTEnum
     /// <summary>The ifbw values.</summary>
     public enum IFBWEnum
     {
-        /// <summary>E_1HZ.</summary>
-        E_1HZ,
-        /// <summary>E_1KHZ.</summary>
-        E_1KHZ,
-        /// <summary>E_1MHZ.</summary>
-        E_1MHZ,
-        /// <summary>E_3HZ.</summary>
-        E_3HZ,
-        /// <summary>E_3KHZ.</summary>
-        E_3KHZ,
-        /// <summary>E_5HZ.</summary>
-        E_5HZ,
-        /// <summary>E_5KHZ.</summary>
-        E_5KHZ,
-        /// <summary>E_7HZ.</summary>
-        E_7HZ,
-        /// <summary>E_7KHZ.</summary>
-        E_7KHZ,
-        /// <summary>E_10HZ.</summary>
-        E_10HZ,
-        /// <summary>E_10KHZ.</summary>
-        E_10KHZ,
-        /// <summary>E_30HZ.</summary>
-        E_30HZ,
-        /// <summary>E_30KHZ.</summary>
-        E_30KHZ,
-        /// <summary>E_50HZ.</summary>
-        E_50HZ,
-        /// <summary>E_50KHZ.</summary>
-        E_50KHZ,
-        /// <summary>E_70HZ.</summary>
-        E_70HZ,
-        /// <summary>E_70KHZ.</summary>
-        E_70KHZ,
-        /// <summary>E_100HZ.</summary>
-        E_100HZ,
-        /// <summary>E_100KHZ.</summary>
-        E_100KHZ,
-        /// <summary>E_300HZ.</summary>
-        E_300HZ,
-        /// <summary>E_300KHZ.</summary>
-        E_300KHZ,
-        /// <summary>E_500HZ.</summary>
-        E_500HZ,
-        /// <summary>E_500KHZ.</summary>
-        E_500KHZ,
-        /// <summary>E_700HZ.</summary>
-        E_700HZ,
-        /// <summary>E_700KHZ.</summary>
-        E_700KHZ,
         /// <summary>FBW_1Khz.</summary>
         FBW_1Khz,
         /// <summary>Hz1.</summary>
@@ -585,7 +535,57 @@ namespace ObneTec.MTEnum
         /// <summary>IFBW_100000 (same as IFBW_ONE_HUNDRED_KHZ).</summary>
         IFBW_100000 = IFBW_ONE_HUNDRED_KHZ,
         /// <summary>IFBW_500000 (same as IFBW_FIVE_HUNDRED_KHZ).</summary>
-        IFBW_500000 = IFBW_FIVE_HUNDRED_KHZ
+        IFBW_500000 = IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>1 Hz, as the text export names it.</summary>
+        E_1HZ = IFBW_ONE,
+        /// <summary>3 Hz, as the text export names it.</summary>
+        E_3HZ = IFBW_THREE,
+        /// <summary>5 Hz, as the text export names it.</summary>
+        E_5HZ = IFBW_FIVE,
+        /// <summary>7 Hz, as the text export names it.</summary>
+        E_7HZ = IFBW_SEVEN,
+        /// <summary>10 Hz, as the text export names it.</summary>
+        E_10HZ = IFBW_TEN,
+        /// <summary>30 Hz, as the text export names it.</summary>
+        E_30HZ = IFBW_THIRTY,
+        /// <summary>50 Hz, as the text export names it.</summary>
+        E_50HZ = IFBW_FIFTY,
+        /// <summary>70 Hz, as the text export names it.</summary>
+        E_70HZ = IFBW_SEVENTY,
+        /// <summary>100 Hz, as the text export names it.</summary>
+        E_100HZ = IFBW_ONE_HUNDRED,
+        /// <summary>300 Hz, as the text export names it.</summary>
+        E_300HZ = IFBW_THREE_HUNDRED,
+        /// <summary>500 Hz, as the text export names it.</summary>
+        E_500HZ = IFBW_FIVE_HUNDRED,
+        /// <summary>700 Hz, as the text export names it.</summary>
+        E_700HZ = IFBW_SEVEN_HUNDRED,
+        /// <summary>1 kHz, as the text export names it.</summary>
+        E_1KHZ = IFBW_ONE_KHZ,
+        /// <summary>3 kHz, as the text export names it.</summary>
+        E_3KHZ = IFBW_THREE_KHZ,
+        /// <summary>5 kHz, as the text export names it.</summary>
+        E_5KHZ = IFBW_FIVE_KHZ,
+        /// <summary>7 kHz, as the text export names it.</summary>
+        E_7KHZ = IFBW_SEVEN_KHZ,
+        /// <summary>10 kHz, as the text export names it.</summary>
+        E_10KHZ = IFBW_TEN_KHZ,
+        /// <summary>30 kHz, as the text export names it.</summary>
+        E_30KHZ = IFBW_THIRTY_KHZ,
+        /// <summary>50 kHz, as the text export names it.</summary>
+        E_50KHZ = IFBW_FIFTY_KHZ,
+        /// <summary>70 kHz, as the text export names it.</summary>
+        E_70KHZ = IFBW_SEVENTY_KHZ,
+        /// <summary>100 kHz, as the text export names it.</summary>
+        E_100KHZ = IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>300 kHz, as the text export names it.</summary>
+        E_300KHZ = IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>500 kHz, as the text export names it.</summary>
+        E_500KHZ = IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>700 kHz, as the text export names it.</summary>
+        E_700KHZ = IFBW_SEVEN_HUNDRED_KHZ,
+        /// <summary>1 MHz, as the text export names it.</summary>
+        E_1MHZ = IFBW_ONE_MHZ
     }
 
     /// <summary>The measure sweep values.</summary>

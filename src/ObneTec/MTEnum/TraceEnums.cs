@@ -212,8 +212,6 @@ namespace ObneTec.MTEnum
         AdmitanceSmith,
         /// <summary>Admittance.</summary>
         Admittance,
-        /// <summary>ADMITTANCE_CHART.</summary>
-        ADMITTANCE_CHART,
         /// <summary>ALPHA_Rp_RpMinus1.</summary>
         ALPHA_Rp_RpMinus1,
         /// <summary>ALPHAplus1_Rp_RpMinus1.</summary>
@@ -312,14 +310,10 @@ namespace ObneTec.MTEnum
         FormattedPortZ0,
         /// <summary>FullSmith.</summary>
         FullSmith,
-        /// <summary>GAdmittance.</summary>
-        GAdmittance,
         /// <summary>GD.</summary>
         GD,
         /// <summary>GDelay.</summary>
         GDelay,
-        /// <summary>GImpedance.</summary>
-        GImpedance,
         /// <summary>GLinearMag.</summary>
         GLinearMag,
         /// <summary>GLogMag.</summary>
@@ -392,8 +386,6 @@ namespace ObneTec.MTEnum
         GReIm,
         /// <summary>Group_Delay_Phase.</summary>
         Group_Delay_Phase,
-        /// <summary>GROUPDELAY.</summary>
-        GROUPDELAY,
         /// <summary>GroupDelay.</summary>
         GroupDelay,
         /// <summary>GroupDelayContinuous.</summary>
@@ -406,8 +398,6 @@ namespace ObneTec.MTEnum
         Im_Time,
         /// <summary>Im_Time_Re_Time.</summary>
         Im_Time_Re_Time,
-        /// <summary>IMAG.</summary>
-        IMAG,
         /// <summary>Imag_Real_Imag_Time.</summary>
         Imag_Real_Imag_Time,
         /// <summary>Imag_Time_Real.</summary>
@@ -426,8 +416,6 @@ namespace ObneTec.MTEnum
         ImagValue,
         /// <summary>Impedance.</summary>
         Impedance,
-        /// <summary>IMPEDANCE_CHART.</summary>
-        IMPEDANCE_CHART,
         /// <summary>IMPEDANCE_IMAG.</summary>
         IMPEDANCE_IMAG,
         /// <summary>IMPEDANCE_MAG.</summary>
@@ -762,8 +750,6 @@ namespace ObneTec.MTEnum
         SmithReflectionCoefficient,
         /// <summary>SmithY.</summary>
         SmithY,
-        /// <summary>SmithZ.</summary>
-        SmithZ,
         /// <summary>SqrtPowerOut.</summary>
         SqrtPowerOut,
         /// <summary>StepBand.</summary>
@@ -772,8 +758,6 @@ namespace ObneTec.MTEnum
         StepLow,
         /// <summary>Susceptance.</summary>
         Susceptance,
-        /// <summary>SWR.</summary>
-        SWR,
         /// <summary>Swr.</summary>
         Swr,
         /// <summary>transferFunc.</summary>
@@ -899,7 +883,23 @@ namespace ObneTec.MTEnum
         /// <summary>The real and imaginary format as the marker readouts name it.</summary>
         RealImag = ReImag,
         /// <summary>Real and imaginary as the scaling names it.</summary>
-        RealImaginary = ReImag
+        RealImaginary = ReImag,
+        /// <summary>VSWR as the text export's columns name it.</summary>
+        SWR = VSWR,
+        /// <summary>Group delay as the text export's columns name it.</summary>
+        GROUPDELAY = GroupDelay,
+        /// <summary>Imaginary part as the text export's columns name it.</summary>
+        IMAG = Imaginary,
+        /// <summary>The Smith (impedance) chart as the text export names it.</summary>
+        IMPEDANCE_CHART = Smith,
+        /// <summary>The Smith (impedance) chart as the marker readouts name it (resistance and reactance).</summary>
+        GImpedance = Smith,
+        /// <summary>The Smith (impedance) chart as autoscale names it.</summary>
+        SmithZ = Smith,
+        /// <summary>The admittance Smith chart as the text export names it.</summary>
+        ADMITTANCE_CHART = SmithY,
+        /// <summary>The admittance Smith chart as the marker readouts name it (conductance and susceptance).</summary>
+        GAdmittance = SmithY
     }
 
     /// <summary>The graph type group values.</summary>
