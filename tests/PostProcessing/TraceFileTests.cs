@@ -77,17 +77,17 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         /// <summary>
-        /// Shows S11 on four traces in the formats given, saves the text export with save (under the processing lock,
-        /// with S11 and the third trace's shown values at that moment) and gives back the rows after the '!' header and
+        /// Shows S11 on a trace in each format given, saves the text export with save (under the processing lock,
+        /// with S11 and each trace's shown values at that moment, upper as real and lower as imaginary part) and gives back the rows after the '!' header and
         /// the column names, split at separator: each point's number, then each trace's frequency and values.
         /// </summary>
-        private List<string[]> ExportFourTraces(MTEnum.GraphTypeEnum[] formats, Action save, char separator, out List<FloatComplex> s11, out List<float> third)
+        private List<string[]> ExportTraces(MTEnum.GraphTypeEnum[] formats, Action save, char separator, out List<FloatComplex> s11, out List<FloatComplex>[] shown)
         {
             ITraceCollection traces = App.TraceCollection;
-            traces.NumberOfDisplayTrace = 4;
+            traces.NumberOfDisplayTrace = formats.Length;
             try
             {
-                for (int k = 0; k < 4; k++)
+                for (int k = 0; k < formats.Length; k++)
                 {
                     traces[k].SetResponse(MTEnum.ResponseEnum.S11);
                     traces[k].GraphType = formats[k];
@@ -99,13 +99,13 @@ namespace VallaLio.Tests.PostProcessing
                 {
                     save();
                     s11 = new List<FloatComplex>(traces[0].InOutData);
-                    third = new List<float>(traces[2].FinalData.RealValues);
+                    shown = Enumerable.Range(0, formats.Length).Select(k => traces[k].FinalData.RealValues.Zip(traces[k].FinalData.ImagValue, (re, im) => new FloatComplex(re, im)).ToList()).ToArray();
                 }
             }
             finally
             {
                 traces.NumberOfDisplayTrace = 1;
-                for (int k = 1; k < 4; k++)
+                for (int k = 1; k < formats.Length; k++)
                 {
                     traces[k].GraphType = MTEnum.GraphTypeEnum.LogMag;
                 }
@@ -120,8 +120,8 @@ namespace VallaLio.Tests.PostProcessing
         {
             MTEnum.GraphTypeEnum[] formats = { MTEnum.GraphTypeEnum.LogMag, MTEnum.GraphTypeEnum.Phase, MTEnum.GraphTypeEnum.LinearMag, MTEnum.GraphTypeEnum.ReImag };
             List<FloatComplex> s11;
-            List<float> third;
-            List<string[]> rows = ExportFourTraces(formats, () => App.SaveTXTFile(file, format), separator, out s11, out third);
+            List<FloatComplex>[] shown;
+            List<string[]> rows = ExportTraces(formats, () => App.SaveTXTFile(file, format), separator, out s11, out shown);
             Assert.Equal(s11.Count, rows.Count);
             for (int i = 0; i < rows.Count; i++)
             {
@@ -146,8 +146,8 @@ namespace VallaLio.Tests.PostProcessing
             try
             {
                 List<FloatComplex> s11;
-                List<float> delay;
-                List<string[]> rows = ExportFourTraces(formats, () => App.SaveTXTFile(file, false), ',', out s11, out delay);
+                List<FloatComplex>[] shown;
+                List<string[]> rows = ExportTraces(formats, () => App.SaveTXTFile(file, false), ',', out s11, out shown);
                 string[] lines = File.ReadAllLines(file);
                 Assert.Contains("!IF.BANDWIDTH: 3KHZ", lines);
                 Assert.DoesNotContain(lines, l => l.Contains("NO.DISPLAY.TYPE"));
@@ -161,10 +161,30 @@ namespace VallaLio.Tests.PostProcessing
                     Assert.Equal(App.LinearFrequencySweep.FrequencyList[i] / 1e9, double.Parse(rows[i][7]), 1e-9);
                     Assert.Equal((1 + magnitude) / (1 - magnitude), double.Parse(rows[i][2]), 1e-4);
                     Assert.Equal(z.Imag, double.Parse(rows[i][4]), 1e-6);
-                    Assert.Equal(delay[i], double.Parse(rows[i][6]), Math.Abs(delay[i]) * 1e-5);
+                    Assert.Equal(shown[2][i].Real, double.Parse(rows[i][6]), Math.Abs(shown[2][i].Real) * 1e-5);
                     // The Smith chart as resistance and reactance, Z = Z0 (1 + S) / (1 - S) with the trace's Z0 of 50 ohm.
                     Assert.Equal(50 * (1 - magnitude * magnitude) / d, double.Parse(rows[i][8]), 1e-3);
                     Assert.Equal(100 * z.Imag / d, double.Parse(rows[i][9]), 1e-3);
+                }
+
+                // Log and linear magnitude each with phase, as tab-separated text.
+                formats = new[] { MTEnum.GraphTypeEnum.LinearMagPhase, MTEnum.GraphTypeEnum.DBPhase };
+                rows = ExportTraces(formats, () => App.SaveTXTFile(file, true), '\t', out s11, out shown);
+                Assert.Equal(s11.Count, rows.Count);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    FloatComplex z = s11[i];
+                    double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
+                    double phase = Math.Atan2(z.Imag, z.Real) * 180 / Math.PI;
+                    Assert.Equal(7, rows[i].Length);
+                    Assert.Equal(magnitude, double.Parse(rows[i][2]), 1e-6);
+                    Assert.Equal(phase, double.Parse(rows[i][3]), 1e-3);
+                    Assert.Equal(20 * Math.Log10(magnitude), double.Parse(rows[i][5]), 1e-3);
+                    Assert.Equal(phase, double.Parse(rows[i][6]), 1e-3);
+                    // What the traces show is what they export.
+                    Assert.Equal(shown[0][i].Real, double.Parse(rows[i][2]), 1e-6);
+                    Assert.Equal(shown[1][i].Real, double.Parse(rows[i][5]), 1e-3);
+                    Assert.Equal(shown[1][i].Imag, double.Parse(rows[i][6]), 1e-3);
                 }
             }
             finally

@@ -454,8 +454,6 @@ namespace ObneTec.MTEnum
         Lin_Mag,
         /// <summary>Lin_Mag_Phase.</summary>
         Lin_Mag_Phase,
-        /// <summary>lin_MagPhase.</summary>
-        lin_MagPhase,
         /// <summary>lin_polar_dB.</summary>
         lin_polar_dB,
         /// <summary>lin_polar_lin.</summary>
@@ -488,10 +486,6 @@ namespace ObneTec.MTEnum
         LinearPolarPhase,
         /// <summary>LinMag.</summary>
         LinMag,
-        /// <summary>LinMag_PaPhase.</summary>
-        LinMag_PaPhase,
-        /// <summary>LINMAG_PHASE.</summary>
-        LINMAG_PHASE,
         /// <summary>LinMagPhase.</summary>
         LinMagPhase,
         /// <summary>linMagPhaseDeg.</summary>
@@ -518,12 +512,6 @@ namespace ObneTec.MTEnum
         log_polar_dB,
         /// <summary>log_polar_lin.</summary>
         log_polar_lin,
-        /// <summary>log_polar_MagPhase.</summary>
-        log_polar_MagPhase,
-        /// <summary>LogMag_PaPhase.</summary>
-        LogMag_PaPhase,
-        /// <summary>LOGMAG_PHASE.</summary>
-        LOGMAG_PHASE,
         /// <summary>logMagKel.</summary>
         logMagKel,
         /// <summary>LogMagnitudePhase.</summary>
@@ -899,7 +887,19 @@ namespace ObneTec.MTEnum
         /// <summary>The admittance Smith chart as the text export names it.</summary>
         ADMITTANCE_CHART = SmithY,
         /// <summary>The admittance Smith chart as the marker readouts name it (conductance and susceptance).</summary>
-        GAdmittance = SmithY
+        GAdmittance = SmithY,
+        /// <summary>Log magnitude and phase as the text export names it.</summary>
+        LOGMAG_PHASE = DBPhase,
+        /// <summary>Log magnitude and phase as the conversion names it.</summary>
+        log_polar_MagPhase = DBPhase,
+        /// <summary>Log magnitude and phase as the marker readouts name it.</summary>
+        LogMag_PaPhase = DBPhase,
+        /// <summary>Linear magnitude and phase as the text export names it.</summary>
+        LINMAG_PHASE = LinearMagPhase,
+        /// <summary>Linear magnitude and phase as the conversion names it.</summary>
+        lin_MagPhase = LinearMagPhase,
+        /// <summary>Linear magnitude and phase as the marker readouts name it.</summary>
+        LinMag_PaPhase = LinearMagPhase
     }
 
     /// <summary>The graph type group values.</summary>
