@@ -77,9 +77,10 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         /// <summary>
-        /// Shows S11 on a trace in each format given, saves the text export with save (under the processing lock,
-        /// with S11 and each trace's shown values at that moment, upper as real and lower as imaginary part) and gives back the rows after the '!' header and
-        /// the column names, split at separator: each point's number, then each trace's frequency and values.
+        /// Shows S11 on a trace in each format given, saves the text export with save (under the processing lock, with
+        /// S11 and each trace's shown values at that moment, upper as real and lower as imaginary part) and gives back
+        /// the rows after the '!' header and the column names, split at separator: each point's number, then each
+        /// trace's frequency and values.
         /// </summary>
         private List<string[]> ExportTraces(MTEnum.GraphTypeEnum[] formats, Action save, char separator, out List<FloatComplex> s11, out List<FloatComplex>[] shown)
         {
@@ -167,8 +168,8 @@ namespace VallaLio.Tests.PostProcessing
                     Assert.Equal(100 * z.Imag / d, double.Parse(rows[i][9]), 1e-3);
                 }
 
-                // Log and linear magnitude each with phase, as tab-separated text.
-                formats = new[] { MTEnum.GraphTypeEnum.LinearMagPhase, MTEnum.GraphTypeEnum.DBPhase };
+                // Linear and log magnitude each with phase, and the admittance and impedance Smith charts, as tab-separated text.
+                formats = new[] { MTEnum.GraphTypeEnum.LinearMagPhase, MTEnum.GraphTypeEnum.DBPhase, MTEnum.GraphTypeEnum.SmithY, MTEnum.GraphTypeEnum.SmithZ };
                 rows = ExportTraces(formats, () => App.SaveTXTFile(file, true), '\t', out s11, out shown);
                 Assert.Equal(s11.Count, rows.Count);
                 for (int i = 0; i < rows.Count; i++)
@@ -176,7 +177,9 @@ namespace VallaLio.Tests.PostProcessing
                     FloatComplex z = s11[i];
                     double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
                     double phase = Math.Atan2(z.Imag, z.Real) * 180 / Math.PI;
-                    Assert.Equal(7, rows[i].Length);
+                    double d = (1 - z.Real) * (1 - z.Real) + z.Imag * z.Imag;
+                    double r = 50 * (1 - magnitude * magnitude) / d, x = 100 * z.Imag / d;
+                    Assert.Equal(13, rows[i].Length);
                     Assert.Equal(magnitude, double.Parse(rows[i][2]), 1e-6);
                     Assert.Equal(phase, double.Parse(rows[i][3]), 1e-3);
                     Assert.Equal(20 * Math.Log10(magnitude), double.Parse(rows[i][5]), 1e-3);
@@ -185,6 +188,11 @@ namespace VallaLio.Tests.PostProcessing
                     Assert.Equal(shown[0][i].Real, double.Parse(rows[i][2]), 1e-6);
                     Assert.Equal(shown[1][i].Real, double.Parse(rows[i][5]), 1e-3);
                     Assert.Equal(shown[1][i].Imag, double.Parse(rows[i][6]), 1e-3);
+                    // Conductance and susceptance, Y = 1 / Z, then resistance and reactance.
+                    Assert.Equal(r / (r * r + x * x), double.Parse(rows[i][8]), 1e-6);
+                    Assert.Equal(-x / (r * r + x * x), double.Parse(rows[i][9]), 1e-6);
+                    Assert.Equal(r, double.Parse(rows[i][11]), 1e-3);
+                    Assert.Equal(x, double.Parse(rows[i][12]), 1e-3);
                 }
             }
             finally
