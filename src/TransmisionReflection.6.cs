@@ -781,7 +781,14 @@ namespace VallaLio.Impl
                                         bool delta = false;
                                         if (tc[displayindex].ViewTraceMode == ViewTraceEnum.Data_over_Memory) delta = true;
                                         x = p1;
-                                        ((Trace)tc[displayindex]).GraphTypeConversion.GetMrkrValue(ref x, ref mrkr1, ref mrkr2, delta);
+                                        PostProcessing.GraphTypeConversion gtc = ((Trace)tc[displayindex]).GraphTypeConversion;
+                                        gtc.GetMrkrValue(ref x, ref mrkr1, ref mrkr2, delta);
+                                        // The Smith charts' readout gives the reflection's real part only; their columns
+                                        // are the impedance (admittance) the marker code works out from the reflection.
+                                        if (tc[displayindex].GraphType == GraphTypeEnum.Smith)
+                                            gtc.GetSmithImpedanceMrkr(x, ref mrkr1, ref mrkr2, gtc.FinalData, delta);
+                                        else if (tc[displayindex].GraphType == GraphTypeEnum.SmithY)
+                                            gtc.GetSmithAdmittanceMrkr(x, ref mrkr1, ref mrkr2, gtc.FinalData, delta);
                                     }
                                     strOut = buildtracedata(indx, strOut, strPwr, tc[displayindex].GraphType, mrkr1, mrkr2, XLS, frormat);
                                     indx = "";

@@ -367,7 +367,7 @@ namespace VallaLio.Impl.PostProcessing
         /// <summary>
         /// Calculates marker values from raw data
         /// </summary>
-        private void GetSmithImpedanceMrkr(float index, ref float upperValue, ref float lowerValue, IFinalData data, bool useMem)
+        internal void GetSmithImpedanceMrkr(float index, ref float upperValue, ref float lowerValue, IFinalData data, bool useMem)
         {
             try
             {
@@ -533,7 +533,7 @@ namespace VallaLio.Impl.PostProcessing
         /// <summary>
         /// Calculates marker values from raw data
         /// </summary>
-        private void GetSmithAdmittanceMrkr(float index, ref float upperValue, ref float lowerValue, IFinalData data, bool useMem)
+        internal void GetSmithAdmittanceMrkr(float index, ref float upperValue, ref float lowerValue, IFinalData data, bool useMem)
         {
             try
             {

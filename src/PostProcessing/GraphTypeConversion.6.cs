@@ -429,6 +429,7 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
+                    case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
                     case MTEnum.GraphTypeEnum.RealValue:
                     case MTEnum.GraphTypeEnum.GDelay:
@@ -544,6 +545,7 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
+                    case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
                     case MTEnum.GraphTypeEnum.RealValue:
                     case MTEnum.GraphTypeEnum.GDelay:
@@ -663,6 +665,7 @@ namespace VallaLio.Impl.PostProcessing
                     case MTEnum.GraphTypeEnum.GroupDelay:
                     case MTEnum.GraphTypeEnum.Imaginary:
                     case MTEnum.GraphTypeEnum.LinearMag:
+                    case MTEnum.GraphTypeEnum.Smith:
                     case MTEnum.GraphTypeEnum.LinMagPhase:
                     case MTEnum.GraphTypeEnum.RealValue:
                     case MTEnum.GraphTypeEnum.GDelay:
@@ -807,6 +810,7 @@ namespace VallaLio.Impl.PostProcessing
                                 case MTEnum.GraphTypeEnum.GroupDelay:
                                 case MTEnum.GraphTypeEnum.Imaginary:
                                 case MTEnum.GraphTypeEnum.LinearMag:
+                                case MTEnum.GraphTypeEnum.Smith:
                                 case MTEnum.GraphTypeEnum.LinMagPhase:
                                 case MTEnum.GraphTypeEnum.RealValue:
                                 case MTEnum.GraphTypeEnum.GDelay:
@@ -931,6 +935,7 @@ namespace VallaLio.Impl.PostProcessing
                             case MTEnum.GraphTypeEnum.GroupDelay:
                             case MTEnum.GraphTypeEnum.Imaginary:
                             case MTEnum.GraphTypeEnum.LinearMag:
+                            case MTEnum.GraphTypeEnum.Smith:
                             case MTEnum.GraphTypeEnum.LinMagPhase:
                             case MTEnum.GraphTypeEnum.RealValue:
                             case MTEnum.GraphTypeEnum.GDelay:

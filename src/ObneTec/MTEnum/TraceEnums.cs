@@ -310,10 +310,14 @@ namespace ObneTec.MTEnum
         FormattedPortZ0,
         /// <summary>FullSmith.</summary>
         FullSmith,
+        /// <summary>GAdmittance.</summary>
+        GAdmittance,
         /// <summary>GD.</summary>
         GD,
         /// <summary>GDelay.</summary>
         GDelay,
+        /// <summary>GImpedance.</summary>
+        GImpedance,
         /// <summary>GLinearMag.</summary>
         GLinearMag,
         /// <summary>GLogMag.</summary>
@@ -880,14 +884,10 @@ namespace ObneTec.MTEnum
         IMAG = Imaginary,
         /// <summary>The Smith (impedance) chart as the text export names it.</summary>
         IMPEDANCE_CHART = Smith,
-        /// <summary>The Smith (impedance) chart as the marker readouts name it (resistance and reactance).</summary>
-        GImpedance = Smith,
         /// <summary>The Smith (impedance) chart as autoscale names it.</summary>
         SmithZ = Smith,
         /// <summary>The admittance Smith chart as the text export names it.</summary>
         ADMITTANCE_CHART = SmithY,
-        /// <summary>The admittance Smith chart as the marker readouts name it (conductance and susceptance).</summary>
-        GAdmittance = SmithY,
         /// <summary>Log magnitude and phase as the text export names it.</summary>
         LOGMAG_PHASE = DBPhase,
         /// <summary>Log magnitude and phase as the conversion names it.</summary>
