@@ -212,8 +212,6 @@ namespace ObneTec.MTEnum
         AdmitanceSmith,
         /// <summary>Admittance.</summary>
         Admittance,
-        /// <summary>ADMITTANCE_CHART.</summary>
-        ADMITTANCE_CHART,
         /// <summary>ALPHA_Rp_RpMinus1.</summary>
         ALPHA_Rp_RpMinus1,
         /// <summary>ALPHAplus1_Rp_RpMinus1.</summary>
@@ -392,8 +390,6 @@ namespace ObneTec.MTEnum
         GReIm,
         /// <summary>Group_Delay_Phase.</summary>
         Group_Delay_Phase,
-        /// <summary>GROUPDELAY.</summary>
-        GROUPDELAY,
         /// <summary>GroupDelay.</summary>
         GroupDelay,
         /// <summary>GroupDelayContinuous.</summary>
@@ -406,8 +402,6 @@ namespace ObneTec.MTEnum
         Im_Time,
         /// <summary>Im_Time_Re_Time.</summary>
         Im_Time_Re_Time,
-        /// <summary>IMAG.</summary>
-        IMAG,
         /// <summary>Imag_Real_Imag_Time.</summary>
         Imag_Real_Imag_Time,
         /// <summary>Imag_Time_Real.</summary>
@@ -426,8 +420,6 @@ namespace ObneTec.MTEnum
         ImagValue,
         /// <summary>Impedance.</summary>
         Impedance,
-        /// <summary>IMPEDANCE_CHART.</summary>
-        IMPEDANCE_CHART,
         /// <summary>IMPEDANCE_IMAG.</summary>
         IMPEDANCE_IMAG,
         /// <summary>IMPEDANCE_MAG.</summary>
@@ -466,8 +458,6 @@ namespace ObneTec.MTEnum
         Lin_Mag,
         /// <summary>Lin_Mag_Phase.</summary>
         Lin_Mag_Phase,
-        /// <summary>lin_MagPhase.</summary>
-        lin_MagPhase,
         /// <summary>lin_polar_dB.</summary>
         lin_polar_dB,
         /// <summary>lin_polar_lin.</summary>
@@ -500,10 +490,6 @@ namespace ObneTec.MTEnum
         LinearPolarPhase,
         /// <summary>LinMag.</summary>
         LinMag,
-        /// <summary>LinMag_PaPhase.</summary>
-        LinMag_PaPhase,
-        /// <summary>LINMAG_PHASE.</summary>
-        LINMAG_PHASE,
         /// <summary>LinMagPhase.</summary>
         LinMagPhase,
         /// <summary>linMagPhaseDeg.</summary>
@@ -530,12 +516,6 @@ namespace ObneTec.MTEnum
         log_polar_dB,
         /// <summary>log_polar_lin.</summary>
         log_polar_lin,
-        /// <summary>log_polar_MagPhase.</summary>
-        log_polar_MagPhase,
-        /// <summary>LogMag_PaPhase.</summary>
-        LogMag_PaPhase,
-        /// <summary>LOGMAG_PHASE.</summary>
-        LOGMAG_PHASE,
         /// <summary>logMagKel.</summary>
         logMagKel,
         /// <summary>LogMagnitudePhase.</summary>
@@ -762,8 +742,6 @@ namespace ObneTec.MTEnum
         SmithReflectionCoefficient,
         /// <summary>SmithY.</summary>
         SmithY,
-        /// <summary>SmithZ.</summary>
-        SmithZ,
         /// <summary>SqrtPowerOut.</summary>
         SqrtPowerOut,
         /// <summary>StepBand.</summary>
@@ -772,8 +750,6 @@ namespace ObneTec.MTEnum
         StepLow,
         /// <summary>Susceptance.</summary>
         Susceptance,
-        /// <summary>SWR.</summary>
-        SWR,
         /// <summary>Swr.</summary>
         Swr,
         /// <summary>transferFunc.</summary>
@@ -899,7 +875,31 @@ namespace ObneTec.MTEnum
         /// <summary>The real and imaginary format as the marker readouts name it.</summary>
         RealImag = ReImag,
         /// <summary>Real and imaginary as the scaling names it.</summary>
-        RealImaginary = ReImag
+        RealImaginary = ReImag,
+        /// <summary>VSWR as the text export's columns name it.</summary>
+        SWR = VSWR,
+        /// <summary>Group delay as the text export's columns name it.</summary>
+        GROUPDELAY = GroupDelay,
+        /// <summary>Imaginary part as the text export's columns name it.</summary>
+        IMAG = Imaginary,
+        /// <summary>The Smith (impedance) chart as the text export names it.</summary>
+        IMPEDANCE_CHART = Smith,
+        /// <summary>The Smith (impedance) chart as autoscale names it.</summary>
+        SmithZ = Smith,
+        /// <summary>The admittance Smith chart as the text export names it.</summary>
+        ADMITTANCE_CHART = SmithY,
+        /// <summary>Log magnitude and phase as the text export names it.</summary>
+        LOGMAG_PHASE = DBPhase,
+        /// <summary>Log magnitude and phase as the conversion names it.</summary>
+        log_polar_MagPhase = DBPhase,
+        /// <summary>Log magnitude and phase as the marker readouts name it.</summary>
+        LogMag_PaPhase = DBPhase,
+        /// <summary>Linear magnitude and phase as the text export names it.</summary>
+        LINMAG_PHASE = LinearMagPhase,
+        /// <summary>Linear magnitude and phase as the conversion names it.</summary>
+        lin_MagPhase = LinearMagPhase,
+        /// <summary>Linear magnitude and phase as the marker readouts name it.</summary>
+        LinMag_PaPhase = LinearMagPhase
     }
 
     /// <summary>The graph type group values.</summary>
