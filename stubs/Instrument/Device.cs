@@ -25,6 +25,7 @@ namespace AC_Ham
         private bool held;
         private bool holdAfterSweep;
         private bool waitForTrigger;
+        private bool released;
         private bool triggered;
         private uint singleSweepsLeft;
         private Timer timer;
@@ -79,6 +80,16 @@ namespace AC_Ham
             }
         }
 
+        /// <summary>Stops the device and releases it: a released board takes no more sweeps, whatever it is told after.</summary>
+        internal void Release()
+        {
+            lock (sync)
+            {
+                released = true;
+                Stop();
+            }
+        }
+
         /// <summary>Resumes the sweep if one was started and not stopped.</summary>
         internal void Resume()
         {
@@ -95,7 +106,7 @@ namespace AC_Ham
         {
             lock (sync)
             {
-                if (held || (waitForTrigger && !triggered))
+                if (released || held || (waitForTrigger && !triggered))
                 {
                     return;
                 }
