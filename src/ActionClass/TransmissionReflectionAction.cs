@@ -785,9 +785,18 @@ namespace VallaLio.Impl.ActionClass
 
                             if (!CommandPendingFlag && localAction.AnyOn(ActionBitField.Flag.RegeneratePCFromZero))
                             {
-                                lock (ChannelComponents.PostProcessingParam.SynchObject)
+                                // In immediate commit this runs without taking the post-processing
+                                // lock.
+                                if (SysCtrl.StateController.InImmediateCommit)
                                 {
                                     PerformRegeneratePCFromZero();
+                                }
+                                else
+                                {
+                                    lock (ChannelComponents.PostProcessingParam.SynchObject)
+                                    {
+                                        PerformRegeneratePCFromZero();
+                                    }
                                 }
                                 // Reset only after the reprocessing pass that used it.
                                 RegenerateWholeSweep = false;
