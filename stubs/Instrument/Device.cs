@@ -25,7 +25,6 @@ namespace AC_Ham
         private bool held;
         private bool holdAfterSweep;
         private bool waitForTrigger;
-        private bool released;
         private bool triggered;
         private uint singleSweepsLeft;
         private Timer timer;
@@ -80,16 +79,6 @@ namespace AC_Ham
             }
         }
 
-        /// <summary>Stops the device and releases it: a released board takes no more sweeps, whatever it is told after.</summary>
-        internal void Release()
-        {
-            lock (sync)
-            {
-                released = true;
-                Stop();
-            }
-        }
-
         /// <summary>Resumes the sweep if one was started and not stopped.</summary>
         internal void Resume()
         {
@@ -106,7 +95,7 @@ namespace AC_Ham
         {
             lock (sync)
             {
-                if (released || held || (waitForTrigger && !triggered))
+                if (held || (waitForTrigger && !triggered))
                 {
                     return;
                 }

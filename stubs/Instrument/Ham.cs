@@ -133,7 +133,7 @@ namespace AC_Ham
         /// <summary>Stops the device and releases it.</summary>
         public void Cleanup()
         {
-            device.Release();
+            device.Stop();
         }
     }
 
