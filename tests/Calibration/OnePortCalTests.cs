@@ -208,16 +208,7 @@ namespace VallaLio.Tests.Calibration
             try
             {
                 Assert.Equal(12.5e-15, connector.ConnectorInfo.OpenModel.Capacitance0);
-                system.Channel1.CurrentApplication.Commit();
-                system.WaitForSweeps(1);
-                cal.CalMethod = MTEnum.CalMethod.SOLT;
-                cal.PortSelection = MTEnum.CalPort.Port1;
-                cal.CalType = MTEnum.CalType.FullPort1;
-                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
-                cal.CalComplete = true;
-                system.Channel1.CurrentApplication.Commit();
+                CalibratePort1(cal);
                 SimulatedBench.Port1 = PortTermination.Open;
                 system.WaitForSweeps();
 
@@ -255,16 +246,7 @@ namespace VallaLio.Tests.Calibration
             connector.ConnectorSex = MTEnum.ConnectorSex.FEMALE;
             try
             {
-                system.Channel1.CurrentApplication.Commit();
-                system.WaitForSweeps(1);
-                cal.CalMethod = MTEnum.CalMethod.SOLT;
-                cal.PortSelection = MTEnum.CalPort.Port1;
-                cal.CalType = MTEnum.CalType.FullPort1;
-                CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
-                CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
-                cal.CalComplete = true;
-                system.Channel1.CurrentApplication.Commit();
+                CalibratePort1(cal);
                 SimulatedBench.Port1 = PortTermination.Load;
                 system.WaitForSweeps();
 
@@ -285,6 +267,21 @@ namespace VallaLio.Tests.Calibration
                 cal.CalStatus = false;
                 system.Channel1.CurrentApplication.Commit();
             }
+        }
+
+        /// <summary>Runs a one-port SOLT cal of port 1 with the port's kit: open, short and load on the bench.</summary>
+        private void CalibratePort1(IRFCalibrator cal)
+        {
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps(1);
+            cal.CalMethod = MTEnum.CalMethod.SOLT;
+            cal.PortSelection = MTEnum.CalPort.Port1;
+            cal.CalType = MTEnum.CalType.FullPort1;
+            CalBench.Measure(system.Channel1, cal, PortTermination.Open, cal.MeasureOpen);
+            CalBench.Measure(system.Channel1, cal, PortTermination.Short, cal.MeasureShort);
+            CalBench.Measure(system.Channel1, cal, PortTermination.Load, cal.MeasureLoad);
+            cal.CalComplete = true;
+            system.Channel1.CurrentApplication.Commit();
         }
 
         [Fact]
