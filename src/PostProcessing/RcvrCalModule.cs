@@ -419,12 +419,13 @@ namespace VallaLio.Impl.PostProcessing
             sweepCount = 0;
             sweepCountNeeded = 1;
 
-            // Trace1 is set up as the ratio of the calibrated receiver over A1. PerformProcessing
-            // and ProcessRcvrForMFGC read their magnitudes from this trace.
+            // Trace1 is set up as the ratio of the calibrated receiver over the driving port's
+            // reference (A1 or A2). PerformProcessing and ProcessRcvrForMFGC read their
+            // magnitudes from this trace.
             this.SetUserDefineTrace(TraceEnum.Trace1,
                                     this.drivingPort,
                                     this.GetAppropriateNumerator(rcvrPort, rcvrType),
-                                    ParamDefEnum.A1);
+                                    this.drivingPort == PortNumberEnum.Port2 ? ParamDefEnum.A2 : ParamDefEnum.A1);
 
             switch (ChannelComponents.ApplicationConfiguration.ActiveSweepType)
             {

@@ -105,9 +105,11 @@ namespace VallaLio.Tests.SystemJobs
                 system.Channel1.CurrentApplication.Commit();
                 Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState && test2.IsCalExist, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
                 Assert.Equal(11, test2.CalNumFreq);
-                // The device's attenuator between the ports is what the test receiver of port 2 sees over port 1's reference.
+                // The device's attenuator between the ports (0.5, off by its small mismatch) is what the test receiver of port 2 sees over
+                // port 1's reference; the cal takes port 1's level (its effective power as an amplitude) out of it.
                 List<float> measured = test2.CalCoeffList.GetRange(0, test2.CalNumFreq);
-                Assert.All(measured, c => Assert.True(c > 1e-6f && c < 1f));
+                double drive = Math.Pow(10, system.Channel1.TransmisionReflection.LinearFrequencySweep.PortPowerCollection[MTEnum.PortNumberEnum.Port1].EffectivePower / 20);
+                Assert.All(measured, c => Assert.InRange(c * drive, 0.49, 0.51));
                 Assert.True(rcvrCal.SaveCal(path));
                 FactoryCalFiles.Edit(path, edited, "//RcvrPort_2/Test/CalData/Point_0", test2.CalFreqList[0] + ";0.5;0");
                 Assert.True(rcvrCal.LoadCal(edited));
@@ -125,6 +127,40 @@ namespace VallaLio.Tests.SystemJobs
                 system.Channel1.CurrentApplication.Commit();
             }
             // The sweeping channel sweeps on after the cal.
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void ReceiverCalOfEachTestReceiverIsItsRatioOverTheDrivingPortsReference()
+        {
+            IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
+            ObneTec.Sweep.ILinearFrequencySweep sweep = system.Channel1.TransmisionReflection.LinearFrequencySweep;
+            int points = sweep.Frequency.NumPoints;
+            sweep.Frequency.NumPoints = 11;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            // The thru hands each port the other port's whole drive: the test receiver reads what the driving port's reference reads.
+            AC_Ham.SimulatedBench.Port1 = AC_Ham.PortTermination.Thru;
+            try
+            {
+                foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                {
+                    IRcvrCal test = rcvrCal.RcvrCalCoeffPorts[port].TestRcvrCal;
+                    MTEnum.PortNumberEnum source = port == MTEnum.PortNumberEnum.Port1 ? MTEnum.PortNumberEnum.Port2 : MTEnum.PortNumberEnum.Port1;
+                    rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, port, source);
+                    system.Channel1.CurrentApplication.Commit();
+                    Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState && test.IsCalExist, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
+                    // The cal takes the driving port's level (its effective power as an amplitude) out of the ratio.
+                    double drive = Math.Pow(10, sweep.PortPowerCollection[source].EffectivePower / 20);
+                    Assert.All(test.CalCoeffList.GetRange(0, 11), c => Assert.Equal(1, c * drive, 4));
+                }
+            }
+            finally
+            {
+                AC_Ham.SimulatedBench.Port1 = AC_Ham.PortTermination.Device;
+                sweep.Frequency.NumPoints = points;
+                system.Channel1.CurrentApplication.Commit();
+            }
             system.WaitForSweeps();
         }
 

@@ -944,8 +944,6 @@ namespace ObneTec.MTEnum
         a2,
         /// <summary>a2_b1.</summary>
         a2_b1,
-        /// <summary>A2OverB2.</summary>
-        A2OverB2,
         /// <summary>A3.</summary>
         A3,
         /// <summary>A4.</summary>
@@ -962,8 +960,6 @@ namespace ObneTec.MTEnum
         B2 = Dsrc2,
         /// <summary>b2.</summary>
         b2,
-        /// <summary>B2OverA2.</summary>
-        B2OverA2,
         /// <summary>B3.</summary>
         B3,
         /// <summary>B4.</summary>
@@ -1071,7 +1067,11 @@ namespace ObneTec.MTEnum
         /// <summary>Rcv1.</summary>
         Rcv1 = 1,
         /// <summary>Rcv2.</summary>
-        Rcv2 = 2
+        Rcv2 = 2,
+        /// <summary>A2OverB2: the port 1 test receiver as the receiver cal names it, the receiver bit Dsrc1 (B1).</summary>
+        A2OverB2 = Dsrc1,
+        /// <summary>B2OverA2: the port 2 test receiver as the receiver cal names it, the receiver bit Dsrc2 (B2).</summary>
+        B2OverA2 = Dsrc2
     }
 
     /// <summary>The recip ortho table values.</summary>
@@ -1292,8 +1292,6 @@ namespace ObneTec.MTEnum
         S43,
         /// <summary>S44.</summary>
         S44,
-        /// <summary>ScalarRatio.</summary>
-        ScalarRatio,
         /// <summary>SecondAnalogInImaginary.</summary>
         SecondAnalogInImaginary,
         /// <summary>SecondAnalogInReal.</summary>
@@ -1331,7 +1329,9 @@ namespace ObneTec.MTEnum
         /// <summary>B2r1, S21 as the cal's standard setups name it.</summary>
         B2r1 = S21,
         /// <summary>B2r2, S22 as the cal's standard setups name it.</summary>
-        B2r2 = S22
+        B2r2 = S22,
+        /// <summary>ScalarRatio, the user-defined receiver ratio as the receiver cal names it (same as UserDefine).</summary>
+        ScalarRatio = UserDefine
     }
 
     /// <summary>The s1 pport values.</summary>
