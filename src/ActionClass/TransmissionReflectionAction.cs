@@ -785,18 +785,9 @@ namespace VallaLio.Impl.ActionClass
 
                             if (!CommandPendingFlag && localAction.AnyOn(ActionBitField.Flag.RegeneratePCFromZero))
                             {
-                                // In immediate commit this runs without taking the post-processing
-                                // lock.
-                                if (SysCtrl.StateController.InImmediateCommit)
+                                lock (ChannelComponents.PostProcessingParam.SynchObject)
                                 {
                                     PerformRegeneratePCFromZero();
-                                }
-                                else
-                                {
-                                    lock (ChannelComponents.PostProcessingParam.SynchObject)
-                                    {
-                                        PerformRegeneratePCFromZero();
-                                    }
                                 }
                                 // Reset only after the reprocessing pass that used it.
                                 RegenerateWholeSweep = false;

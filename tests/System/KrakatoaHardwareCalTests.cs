@@ -139,20 +139,23 @@ namespace VallaLio.Tests.SystemJobs
             sweep.Frequency.NumPoints = 11;
             system.Channel1.CurrentApplication.Commit();
             system.WaitForSweeps();
-            // The thru hands each port the other port's whole drive: the test receiver reads what the driving port's reference reads.
-            AC_Ham.SimulatedBench.Port1 = AC_Ham.PortTermination.Thru;
             try
             {
-                foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                // The device's attenuator hands each test receiver half the driving port's wave (0.5, off by its small mismatch), the thru all of it.
+                foreach (Tuple<AC_Ham.PortTermination, double> bench in new[] { Tuple.Create(AC_Ham.PortTermination.Device, 0.5), Tuple.Create(AC_Ham.PortTermination.Thru, 1.0) })
                 {
-                    IRcvrCal test = rcvrCal.RcvrCalCoeffPorts[port].TestRcvrCal;
-                    MTEnum.PortNumberEnum source = port == MTEnum.PortNumberEnum.Port1 ? MTEnum.PortNumberEnum.Port2 : MTEnum.PortNumberEnum.Port1;
-                    rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, port, source);
-                    system.Channel1.CurrentApplication.Commit();
-                    Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState && test.IsCalExist, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
-                    // The cal takes the driving port's level (its effective power as an amplitude) out of the ratio.
-                    double drive = Math.Pow(10, sweep.PortPowerCollection[source].EffectivePower / 20);
-                    Assert.All(test.CalCoeffList.GetRange(0, 11), c => Assert.Equal(1, c * drive, 4));
+                    AC_Ham.SimulatedBench.Port1 = bench.Item1;
+                    foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+                    {
+                        IRcvrCal test = rcvrCal.RcvrCalCoeffPorts[port].TestRcvrCal;
+                        MTEnum.PortNumberEnum source = port == MTEnum.PortNumberEnum.Port1 ? MTEnum.PortNumberEnum.Port2 : MTEnum.PortNumberEnum.Port1;
+                        rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, port, source);
+                        system.Channel1.CurrentApplication.Commit();
+                        Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState && test.IsCalExist, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
+                        // The cal takes the driving port's level (its effective power as an amplitude) out of the ratio.
+                        double drive = Math.Pow(10, sweep.PortPowerCollection[source].EffectivePower / 20);
+                        Assert.All(test.CalCoeffList.GetRange(0, 11), c => Assert.InRange(c * drive, bench.Item2 - 0.01, bench.Item2 + 0.01));
+                    }
                 }
             }
             finally
