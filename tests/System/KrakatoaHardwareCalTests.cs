@@ -104,6 +104,8 @@ namespace VallaLio.Tests.SystemJobs
                 rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port2, MTEnum.PortNumberEnum.Port1);
                 system.Channel1.CurrentApplication.Commit();
                 Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState && test2.IsCalExist, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
+                // IsCalExist turns true before the cal's end sorts its lists and commits the setup it restores; a sweep after it has both done.
+                system.WaitForSweeps();
                 Assert.Equal(11, test2.CalNumFreq);
                 // The device's attenuator between the ports is what the test receiver of port 2 sees over port 1's reference.
                 List<float> measured = test2.CalCoeffList.GetRange(0, test2.CalNumFreq);
