@@ -1929,7 +1929,6 @@ namespace VallaLio.Impl
                 {
                     chan.TransmisionReflection.RFCalibrator.Cleanup();
                 }
-                SysScheduler.Stop();
                 if (mobius2 != null)
                 {
                     ListenToMobiusEvent(false);
@@ -1944,7 +1943,7 @@ namespace VallaLio.Impl
             {
                 // These references are dropped in finally, even if shutdown failed part way.
                 FactoryCal = null;
-                // Factory objects registered under this instance's key are shut down.
+                // Factory objects registered under this instance's key are shut down, the scheduler first.
                 ObjectFactory.Instance.Shutdown(key);
                 PostProcessingCollection = null;
                 diagnostic = null;

@@ -329,4 +329,20 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
         }
     }
+
+    /// <summary>
+    /// A Krakatoa system shut down by its caller, as right after a receiver cal whose restore of the caller's setup is still queued.
+    /// </summary>
+    public class KrakatoaShutdownTests
+    {
+        [Fact]
+        public void ShutdownEndsTheStateMachineThatStartsTheInstrument()
+        {
+            KrakatoaSystem system = new KrakatoaSystem();
+            Thread scheduler = ((SystemControl)system.System).SysScheduler.BackgroundThread;
+            system.Dispose();
+            // A state machine left running sends what is still queued after the instrument's cleanup and starts it again.
+            Assert.True(SpinWait.SpinUntil(() => !scheduler.IsAlive, TimeSpan.FromSeconds(5)), "the state machine still runs");
+        }
+    }
 }
