@@ -2318,8 +2318,13 @@ namespace VallaLio.Impl.ActionClass
 
         public override void ClearDataBuffers()
         {
-            ChannelComponents.PostProcessingParam.SweepCount = 0;
-            ChannelComponents.PostProcessingParam.FinalDataSweepCount = 0;
+            // Not while the channel's processing runs (ApplicationBase.Run holds this lock): a sweep end it counted after
+            // the reset would put the count of a two-direction sweep half a sweep ahead.
+            lock (ChannelComponents.PostProcessingParam.SynchObject)
+            {
+                ChannelComponents.PostProcessingParam.SweepCount = 0;
+                ChannelComponents.PostProcessingParam.FinalDataSweepCount = 0;
+            }
             SysCtrl.HamClass.ClearChannelQueue(ChannelNumber);
         }
 
