@@ -390,8 +390,8 @@ namespace VallaLio.Impl.PostProcessing
                     }
                 }
 
-                // On this path only S11 and S21 can be precomputed for calibration; any other bit
-                // in the required mask is ignored here.
+                // S11, S12, S21 and S22 are precomputed for calibration (S12 and S22 for Krakatoa's
+                // full two-port cals; Vesuvius's masks never hold them); any other bit is ignored here.
                 if (ChannelComponents.TrCalibrator.CalStatus)
                 {
                     UInt16 sParamRequired = ResponseHelper.DetermineSParamNeededInTR(ChannelComponents.TrCalibrator);
@@ -407,10 +407,22 @@ namespace VallaLio.Impl.PostProcessing
                             ResponseHelper.S11Calculated = true;
                         }
 
+                        if (responseField.AllOn(0x0012))
+                        {
+                            ((SParameter)trace.S12).Calculate();
+                            ResponseHelper.S12Calculated = true;
+                        }
+
                         if (responseField.AllOn(0x0021))
                         {
                             ((SParameter)trace.S21).Calculate();
                             ResponseHelper.S21Calculated = true;
+                        }
+
+                        if (responseField.AllOn(0x0022))
+                        {
+                            ((SParameter)trace.S22).Calculate();
+                            ResponseHelper.S22Calculated = true;
                         }
                     }
                 }
