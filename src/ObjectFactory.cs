@@ -2621,7 +2621,7 @@ namespace VallaLio.Impl
 
         }
         /// <summary>
-        /// Tears down a session. Its scheduler is stopped first, so no commit still queued starts the
+        /// Tears down a session. Its scheduler, if started, is stopped first, so no commit still queued starts the
         /// instrument again. Event listeners and the raw-data queue are detached before the
         /// hardware layer loses its SystemControl link, so no event arrives with a null control.
         /// The mutex is released before the entry is removed. An unknown key does nothing except
@@ -2632,7 +2632,10 @@ namespace VallaLio.Impl
 
             if (sessionList.ContainsKey(key))
             {
-                sessionList[key].SysScheduler.Stop();
+                if (sessionList[key].SysScheduler.StateController.IsSystemStart)
+                {
+                    sessionList[key].SysScheduler.Stop();
+                }
                 sessionList[key].HamClass.ClearRawDataQueueAndDetachEventListeners();
                 sessionList[key].HamClass.SetSysControl(null);
                 sessionList[key].ReleaseMutex();

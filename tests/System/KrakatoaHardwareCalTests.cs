@@ -381,6 +381,10 @@ namespace VallaLio.Tests.SystemJobs
         {
             KrakatoaSystem system = new KrakatoaSystem();
             Thread scheduler = ((SystemControl)system.System).SysScheduler.BackgroundThread;
+            // A second session, never started, shuts down without touching the first.
+            system.Factory.GetSystemControl("VallaLio.Tests.Krakatoa.Unstarted");
+            system.Factory.Shutdown("VallaLio.Tests.Krakatoa.Unstarted");
+            system.WaitForSweeps();
             system.Dispose();
             // A state machine left running sends what is still queued after the instrument's cleanup and starts it again.
             Assert.True(SpinWait.SpinUntil(() => !scheduler.IsAlive, TimeSpan.FromSeconds(5)), "the state machine still runs");
