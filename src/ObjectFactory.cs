@@ -480,7 +480,7 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Builds one channel: its transmission/reflection application with actions, limits, hold,
-        /// an application map, and on Krakatoa two internal source configurations. The
+        /// an application map, its polar chart setup, and on Krakatoa two internal source configurations. The
         /// initialization flag differs by model, so Krakatoa gets its own channel initialization
         /// action.
         /// </summary>
@@ -537,6 +537,9 @@ namespace VallaLio.Impl
                 appObjects.Add(MTEnum.ApplicationEnum.TransmissionReflection, channel.TransmisionReflection);
 
                 channel.ApplicationObjects = appObjects;
+
+                // The polar conversions read the chart type and angles from here.
+                channel.PolarSetup = new PolarSetup(chanNum);
 
                 if (m_RENROTIXModel == MTEnum.RENROTIXModel.Krakatoa)
                 {
