@@ -203,6 +203,69 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         [Fact]
+        public void LinearAndLogPolarTracesTheirMarkersAndTextExportHoldMagnitudeAndPhase()
+        {
+            IPolarSetup polar = system.Channel1.PolarSetup;
+            IMarker[] markers = { App.TraceCollection[0].MarkerCollection[MTEnum.MarkerEnum.Marker1], App.TraceCollection[1].MarkerCollection[MTEnum.MarkerEnum.Marker1] };
+            polar.ChartType = MTEnum.PolarChartMode.Polar_Deg;
+            try
+            {
+                MTEnum.GraphTypeEnum[] formats = { MTEnum.GraphTypeEnum.lin_polar_lin, MTEnum.GraphTypeEnum.POLAR_LOG_PHASE };
+                float[,] read = new float[2, 2];
+                List<FloatComplex> s11;
+                List<FloatComplex>[] shown;
+                List<string[]> rows = ExportTraces(formats, () =>
+                {
+                    App.SaveTXTFile(file, true);
+                    for (int k = 0; k < 2; k++)
+                    {
+                        markers[k].IsOn = true;
+                        markers[k].MarkerDataPointValue = 10;
+                        read[k, 0] = markers[k].UpperMarkerValue;
+                        read[k, 1] = markers[k].LowerMarkerValue;
+                    }
+                }, '\t', out s11, out shown);
+                Assert.Contains(File.ReadAllLines(file), l => l.StartsWith("!GRAPH:") && l.Contains("POLAR.LIN.PHASE") && l.Contains("POLAR.LOG.PHASE"));
+                Assert.Equal(s11.Count, rows.Count);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    FloatComplex z = s11[i];
+                    double magnitude = Math.Sqrt(z.Real * z.Real + z.Imag * z.Imag);
+                    double phase = Math.Atan2(z.Imag, z.Real) * 180 / Math.PI;
+                    double[] wanted = { magnitude, phase, 20 * Math.Log10(magnitude), phase };
+                    Assert.Equal(7, rows[i].Length);
+                    for (int k = 0; k < 4; k++)
+                    {
+                        Assert.Equal(wanted[k], double.Parse(rows[i][2 + k + k / 2]), 1e-3);
+                        Assert.Equal(wanted[k], k % 2 == 0 ? shown[k / 2][i].Real : shown[k / 2][i].Imag, 1e-3);
+                        if (i == 10)
+                        {
+                            Assert.Equal(wanted[k], read[k / 2, k % 2], 1e-3);
+                        }
+                    }
+                }
+
+                // In the other chart modes the angles spread evenly from the start angle to the stop angle.
+                polar.ChartType = MTEnum.PolarChartMode.DataPoints;
+                polar.StartAngle = -90;
+                polar.StopAngle = 90;
+                rows = ExportTraces(formats, () => App.SaveTXTFile(file, true), '\t', out s11, out shown);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    Assert.Equal(-90 + 180.0 * i / (rows.Count - 1), double.Parse(rows[i][3]), 1e-3);
+                    Assert.Equal(-90 + 180.0 * i / (rows.Count - 1), shown[1][i].Imag, 1e-3);
+                }
+            }
+            finally
+            {
+                polar.ChartType = MTEnum.PolarChartMode.DataPoints;
+                polar.StartAngle = 0;
+                polar.StopAngle = 360;
+                markers[1].IsOn = false;
+            }
+        }
+
+        [Fact]
         public void UnformattedDataRecallsIntoMemory()
         {
             system.WaitForSweeps();

@@ -460,8 +460,6 @@ namespace ObneTec.MTEnum
         Lin_Mag_Phase,
         /// <summary>lin_polar_dB.</summary>
         lin_polar_dB,
-        /// <summary>lin_polar_lin.</summary>
-        lin_polar_lin,
         /// <summary>Linear.</summary>
         Linear,
         /// <summary>Linear_Mag.</summary>
@@ -482,8 +480,6 @@ namespace ObneTec.MTEnum
         LinearMagPhase,
         /// <summary>LinearPhase.</summary>
         LinearPhase,
-        /// <summary>LinearPolar.</summary>
-        LinearPolar,
         /// <summary>LinearPolarMag.</summary>
         LinearPolarMag,
         /// <summary>LinearPolarPhase.</summary>
@@ -512,8 +508,6 @@ namespace ObneTec.MTEnum
         Log_Mag_and_Real,
         /// <summary>Log_Mag_Phase.</summary>
         Log_Mag_Phase,
-        /// <summary>log_polar_dB.</summary>
-        log_polar_dB,
         /// <summary>log_polar_lin.</summary>
         log_polar_lin,
         /// <summary>logMagKel.</summary>
@@ -526,8 +520,6 @@ namespace ObneTec.MTEnum
         LOGMAGSA,
         /// <summary>LOGMAGSI.</summary>
         LOGMAGSI,
-        /// <summary>LogPolar.</summary>
-        LogPolar,
         /// <summary>MFGC.</summary>
         MFGC,
         /// <summary>MinusDeltaAngle.</summary>
@@ -580,14 +572,10 @@ namespace ObneTec.MTEnum
         POLAR,
         /// <summary>POLAR_LIN_MLIN_PHASE.</summary>
         POLAR_LIN_MLIN_PHASE,
-        /// <summary>POLAR_LIN_PHASE.</summary>
-        POLAR_LIN_PHASE,
         /// <summary>POLAR_LINEAR.</summary>
         POLAR_LINEAR,
         /// <summary>POLAR_LOG_MLOG_PHASE.</summary>
         POLAR_LOG_MLOG_PHASE,
-        /// <summary>POLAR_LOG_PHASE.</summary>
-        POLAR_LOG_PHASE,
         /// <summary>polarPlot.</summary>
         polarPlot,
         /// <summary>poleResidueVsOmega.</summary>
@@ -796,7 +784,7 @@ namespace ObneTec.MTEnum
         Zreal_two_path,
         /// <summary>PolarL.</summary>
         PolarL,
-        /// <summary>Polar.</summary>
+        /// <summary>Linear polar chart: linear magnitude and phase.</summary>
         Polar,
         /// <summary>Polar_Imag.</summary>
         Polar_Imag,
@@ -812,7 +800,7 @@ namespace ObneTec.MTEnum
         PolarLOG,
         /// <summary>PolarMA.</summary>
         PolarMA,
-        /// <summary>PolarMag.</summary>
+        /// <summary>Log polar chart: magnitude in dB and phase.</summary>
         PolarMag,
         /// <summary>PolarPhase.</summary>
         PolarPhase,
@@ -899,7 +887,19 @@ namespace ObneTec.MTEnum
         /// <summary>Linear magnitude and phase as the conversion names it.</summary>
         lin_MagPhase = LinearMagPhase,
         /// <summary>Linear magnitude and phase as the marker readouts name it.</summary>
-        LinMag_PaPhase = LinearMagPhase
+        LinMag_PaPhase = LinearMagPhase,
+        /// <summary>Linear polar chart (magnitude and phase) as the conversion names it.</summary>
+        lin_polar_lin = Polar,
+        /// <summary>Linear polar chart as the text export names it.</summary>
+        POLAR_LIN_PHASE = Polar,
+        /// <summary>Linear polar chart as autoscale names it.</summary>
+        LinearPolar = Polar,
+        /// <summary>Log polar chart (magnitude in dB and phase) as the conversion names it.</summary>
+        log_polar_dB = PolarMag,
+        /// <summary>Log polar chart as the text export names it.</summary>
+        POLAR_LOG_PHASE = PolarMag,
+        /// <summary>Log polar chart as the marker search names it.</summary>
+        LogPolar = PolarMag
     }
 
     /// <summary>The graph type group values.</summary>
