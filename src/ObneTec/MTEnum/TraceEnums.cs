@@ -784,7 +784,7 @@ namespace ObneTec.MTEnum
         Zreal_two_path,
         /// <summary>PolarL.</summary>
         PolarL,
-        /// <summary>Linear polar chart: linear magnitude and phase.</summary>
+        /// <summary>Polar.</summary>
         Polar,
         /// <summary>Polar_Imag.</summary>
         Polar_Imag,
@@ -800,7 +800,7 @@ namespace ObneTec.MTEnum
         PolarLOG,
         /// <summary>PolarMA.</summary>
         PolarMA,
-        /// <summary>Log polar chart: magnitude in dB and phase.</summary>
+        /// <summary>PolarMag.</summary>
         PolarMag,
         /// <summary>PolarPhase.</summary>
         PolarPhase,
