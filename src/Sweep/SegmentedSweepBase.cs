@@ -1127,7 +1127,7 @@ namespace VallaLio.Impl.Sweep
             {
                 return false;
             }
-            if (ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.FrequencySweep ||
+            if (ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.FREQ_SEGMENTED ||
                 ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.FlexSweep)
             {
                 toReturn = true;
@@ -1160,8 +1160,8 @@ namespace VallaLio.Impl.Sweep
                     }
                 }
                 
-                // Hardware actions are raised only when the channel is in a frequency or flex
-                // sweep and the subclass accepts the type.
+                // Hardware actions are raised only when the channel is in a frequency-based segmented
+                // or flex sweep and the subclass accepts the type.
                 if (IsInSegmentedSweep() && IsAppropriateType())
                 {
                     ActionClass.ActionFlag.SetOn(flag);

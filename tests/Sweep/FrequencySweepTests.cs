@@ -136,6 +136,39 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>Segment 1's points (up, down), start, IF bandwidth and power changed while two segments sweep reach the list sent to the instrument, and the channel sweeps on.</summary>
+        [Fact]
+        public void SegmentChangedWhileTheSegmentedSweepRunsReachesTheInstrument()
+        {
+            IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
+            ((IApplication)Tr).SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+            try
+            {
+                SetSegment(segments.Segments[0], 1e9, 2e9, 11);
+                SetSegment(((SegmentedSweepBase)segments).AddSegment(), 3e9, 4e9, 5);
+                ((IApplication)Tr).Commit();
+                system.WaitForSweeps();
+
+                IFrequencySweepSegment first = segments.Segments[0];
+                foreach (Action change in new Action[] { () => first.NumPoints = 21, () => first.NumPoints = 6,
+                    () => { SetSegment(first, 1.5e9, 2e9, 11); first.SegmentIFBW = 1000; first.PowerCollections[MTEnum.PortNumberEnum.Port1].SrcPower = -5; } })
+                {
+                    change();
+                    ((IApplication)Tr).Commit();
+                    system.WaitForSweeps();
+
+                    double step = (2e9 - first.StartFreq) / (first.NumPoints - 1);
+                    IEnumerable<double> expected = Enumerable.Range(0, first.NumPoints).Select(i => first.StartFreq + i * step)
+                        .Concat(Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8));
+                    Assert.Equal(expected.Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
+                }
+            }
+            finally
+            {
+                segments.ClearAllSegments();
+            }
+        }
+
         private static void SetSegment(IFrequencySweepSegment segment, double segStart, double segStop, int segPoints)
         {
             segment.StopFreq = segStop;
