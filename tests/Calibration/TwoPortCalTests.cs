@@ -114,37 +114,18 @@ namespace VallaLio.Tests.Calibration
                     }
                 }
             }
-        }
-
-        [Fact]
-        public void FullTwoPortCalReadsTheThruAsOneWithOnlyS21AndS12Shown()
-        {
-            Calibrate(MTEnum.CalMethod.SOLT, cal =>
-            {
-                UseIdealKits(cal);
-                foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
-                {
-                    ISOLXRefModel kit = cal.SolxParams.PortConnectors[port].Connector.ConnectorInfo;
-                    kit.LoadModel1.Resistance = kit.LoadModel2.Resistance = 60;
-                    kit.OpenModel.Capacitance0 = 12.5e-15;
-                }
-            }, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },
-                PortTermination.Open, PortTermination.Short, PortTermination.Load);
-            // S22 last shown on a short, then only S21 and S12 (traces 1 and 2): the correction still takes the thru's S22.
-            SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Short;
-            system.WaitForSweeps();
-            IApplication app = system.Channel1.CurrentApplication;
-            app.TraceCollection.NumberOfDisplayTrace = 2;
+            // Then only S21 and S12 (traces 1 and 2): the correction takes the thru's S22, not the open's last shown.
             app.TraceCollection[0].SetResponse(MTEnum.ResponseEnum.S21);
+            app.TraceCollection[1].SetResponse(MTEnum.ResponseEnum.S12);
             app.Commit();
             SimulatedBench.Port1 = SimulatedBench.Port2 = PortTermination.Thru;
-            List<FloatComplex>[] s = ReadTheFourTraces();
+            List<FloatComplex>[] t = ReadTheFourTraces();
             for (int i = 0; i < 11; i++)
             {
                 foreach (int k in new[] { 0, 1 })
                 {
-                    Assert.Equal(1, s[k][i].Real, 2e-3);
-                    Assert.Equal(0, s[k][i].Imag, 2e-3);
+                    Assert.Equal(1, t[k][i].Real, 2e-3);
+                    Assert.Equal(0, t[k][i].Imag, 2e-3);
                 }
             }
         }
