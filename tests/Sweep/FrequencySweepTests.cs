@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using ObneTec.Sweep;
@@ -166,6 +168,48 @@ namespace VallaLio.Tests.Sweep
             finally
             {
                 segments.ClearAllSegments();
+            }
+        }
+
+        /// <summary>A segmented sweep with averaging on (OnePointSmoothing) takes each sweep's S11 as measured, without the running mean of the linear sweep.</summary>
+        [Fact]
+        public void SegmentedSweepWithAveragingOnTakesEachSweepAsMeasured()
+        {
+            IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
+            IAveraging averaging = Tr.Averaging;
+            IApplication app = (IApplication)Tr;
+            app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+            try
+            {
+                SetSegment(segments.Segments[0], 1e9, 2e9, 11);
+                averaging.Type = MTEnum.AveragingTypeEnum.OnePointSmoothing;
+                averaging.AveragingFactor = 4;
+                averaging.AveragingIsOn = true;
+                app.Commit();
+                system.Channel1.RestartSweep();
+                app.Commit();
+                Assert.True(SpinWait.SpinUntil(() => averaging.AveragingSweepCount == 4, 10000), "the averaging count did not reach the factor");
+
+                SimulatedBench.Port1 = PortTermination.Open;
+                system.WaitForSweeps();
+                List<FloatComplex> withAveraging = app.TraceCollection[0].Response.DataBuffer.Take(11).ToList();
+                averaging.AveragingIsOn = false;
+                app.Commit();
+                system.WaitForSweeps();
+                List<FloatComplex> open = app.TraceCollection[0].Response.DataBuffer.Take(11).ToList();
+                for (int i = 0; i < 11; i++)
+                {
+                    Assert.True(Math.Abs((withAveraging[i] - open[i]).Real) + Math.Abs((withAveraging[i] - open[i]).Imag) < 1e-6, "point " + i + " holds the running mean");
+                }
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                averaging.AveragingIsOn = false;
+                averaging.AveragingFactor = 1;
+                segments.ClearAllSegments();
+                app.Commit();
+                system.WaitForSweeps();
             }
         }
 

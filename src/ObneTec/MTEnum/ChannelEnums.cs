@@ -1141,8 +1141,6 @@ namespace ObneTec.MTEnum
         SegmentedByFrequency,
         /// <summary>SegmentedByIndex.</summary>
         SegmentedByIndex,
-        /// <summary>SegmentedFrequencySweep.</summary>
-        SegmentedFrequencySweep,
         /// <summary>SegmentedIndexBased.</summary>
         SegmentedIndexBased,
         /// <summary>SegmentedPowerSweep.</summary>
@@ -1194,7 +1192,9 @@ namespace ObneTec.MTEnum
         /// <summary>DwellSeg.</summary>
         DwellSeg,
         /// <summary>The linear power sweep as the power meter cals name it (same as POWER_LINEAR).</summary>
-        Power_sweep = POWER_LINEAR
+        Power_sweep = POWER_LINEAR,
+        /// <summary>The frequency-based segmented sweep as IsSegmentedSweepMode names it (same as FREQ_SEGMENTED).</summary>
+        SegmentedFrequencySweep = FREQ_SEGMENTED
     }
 
     /// <summary>The variable span type values.</summary>
