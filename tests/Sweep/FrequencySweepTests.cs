@@ -169,6 +169,39 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>Segment 1's start alone (default span type) spreads its points up to its stop; under StartStepSizeSpan its point count keeps the step and moves the stop.</summary>
+        [Fact]
+        public void SegmentStartAloneKeepsTheStopAndTheStepSpanTypeKeepsTheStep()
+        {
+            IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
+            ((IApplication)Tr).SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+            try
+            {
+                IFrequencySweepSegment first = segments.Segments[0];
+                SetSegment(first, 1e9, 2e9, 6);
+                SetSegment(((SegmentedSweepBase)segments).AddSegment(), 3e9, 4e9, 5);
+                ((IApplication)Tr).Commit();
+                system.WaitForSweeps();
+
+                foreach (Action change in new Action[] { () => first.StartFreq = 1.5e9,
+                    () => { first.VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan; first.NumPoints = 8; } })
+                {
+                    change();
+                    ((IApplication)Tr).Commit();
+                    system.WaitForSweeps();
+
+                    Assert.Equal(1.5e9 + (first.NumPoints - 1) * 1e8, first.StopFreq);
+                    IEnumerable<double> expected = Enumerable.Range(0, first.NumPoints).Select(i => 1.5e9 + i * 1e8)
+                        .Concat(Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8));
+                    Assert.Equal(expected.Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
+                }
+            }
+            finally
+            {
+                segments.ClearAllSegments();
+            }
+        }
+
         private static void SetSegment(IFrequencySweepSegment segment, double segStart, double segStop, int segPoints)
         {
             segment.StopFreq = segStop;

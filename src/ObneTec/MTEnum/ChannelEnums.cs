@@ -1208,10 +1208,10 @@ namespace ObneTec.MTEnum
         KeepStepSize,
         /// <summary>PointFreqSpan.</summary>
         PointFreqSpan,
-        /// <summary>StartStepSizeSpan.</summary>
-        StartStepSizeSpan,
-        /// <summary>StartStopSpan.</summary>
-        StartStopSpan
+        /// <summary>StartStepSizeSpan: start, step and points set the stop, as the segment's stop and step setters name it (same as KeepStepSize).</summary>
+        StartStepSizeSpan = KeepStepSize,
+        /// <summary>StartStopSpan: the points spread between start and stop, the segment's default as its constructors name it (same as KeepSpan).</summary>
+        StartStopSpan = KeepSpan
     }
 
     #endregion
