@@ -131,38 +131,24 @@ namespace VallaLio.Tests.Sweep
                 IEnumerable<double> first = Enumerable.Range(0, 11).Select(i => 1e9 + i * 1e8);
                 IEnumerable<double> second = Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8);
                 Assert.Equal(first.Concat(second), PointFrequencies);
-            }
-            finally
-            {
-                segments.ClearAllSegments();
-            }
-        }
 
-        /// <summary>Segment 1's points (up, down), start, IF bandwidth and power changed while two segments sweep reach the list sent to the instrument, and the channel sweeps on.</summary>
-        [Fact]
-        public void SegmentChangedWhileTheSegmentedSweepRunsReachesTheInstrument()
-        {
-            IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
-            ((IApplication)Tr).SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
-            try
-            {
-                SetSegment(segments.Segments[0], 1e9, 2e9, 11);
-                SetSegment(((SegmentedSweepBase)segments).AddSegment(), 3e9, 4e9, 5);
-                ((IApplication)Tr).Commit();
-                system.WaitForSweeps();
-
-                IFrequencySweepSegment first = segments.Segments[0];
-                foreach (Action change in new Action[] { () => first.NumPoints = 21, () => first.NumPoints = 6,
-                    () => { SetSegment(first, 1.5e9, 2e9, 11); first.SegmentIFBW = 1000; first.PowerCollections[MTEnum.PortNumberEnum.Port1].SrcPower = -5; } })
+                // Segment 1's points (up, down), its start alone (the stop stays), its IF bandwidth and power, then under
+                // StartStepSizeSpan its points (the step stays, the stop moves), changed while it sweeps, reach the instrument.
+                IFrequencySweepSegment segment = segments.Segments[0];
+                double[] stops = { 2e9, 2e9, 2e9, 2e9, 2.2e9 };
+                Action[] changes = { () => segment.NumPoints = 21, () => segment.NumPoints = 6, () => segment.StartFreq = 1.5e9,
+                    () => { segment.SegmentIFBW = 1000; segment.PowerCollections[MTEnum.PortNumberEnum.Port1].SrcPower = -5; },
+                    () => { segment.VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan; segment.NumPoints = 8; } };
+                for (int k = 0; k < changes.Length; k++)
                 {
-                    change();
+                    changes[k]();
                     ((IApplication)Tr).Commit();
                     system.WaitForSweeps();
 
-                    double step = (2e9 - first.StartFreq) / (first.NumPoints - 1);
-                    IEnumerable<double> expected = Enumerable.Range(0, first.NumPoints).Select(i => first.StartFreq + i * step)
-                        .Concat(Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8));
-                    Assert.Equal(expected.Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
+                    Assert.Equal(stops[k], segment.StopFreq, 0);
+                    double step = (stops[k] - segment.StartFreq) / (segment.NumPoints - 1);
+                    Assert.Equal(Enumerable.Range(0, segment.NumPoints).Select(i => Math.Round(segment.StartFreq + i * step)).Concat(second),
+                        PointFrequencies.Select(f => Math.Round(f)));
                 }
             }
             finally
