@@ -1154,7 +1154,7 @@ namespace VallaLio.Impl.Sweep
                     // it after SettingChanges sees the new frequencies.
                     GenerateSegFreqList();
                     if (ChannelComponents != null && ChannelComponents.ApplicationConfiguration != null &&
-                        ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.FrequencySweep)
+                        ChannelComponents.ApplicationConfiguration.ActiveSweepType == SweepTypeEnum.FREQ_SEGMENTED)
                     {
                         SetHarmonicSweep();
                     }

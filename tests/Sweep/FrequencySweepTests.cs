@@ -169,6 +169,30 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>A segment table changed while the segmented sweep runs is judged anew for a harmonic sweep (every point a multiple of the step).</summary>
+        [Fact]
+        public void SegmentChangedWhileTheSegmentedSweepRunsSetsTheHarmonicSweepAnew()
+        {
+            IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
+            ((IApplication)Tr).SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+            try
+            {
+                foreach (double segStart in new[] { 1e8, 1.5e8 })
+                {
+                    SetSegment(segments.Segments[0], segStart, 1e9, 10);
+                    ((IApplication)Tr).Commit();
+                    system.WaitForSweeps();
+
+                    Assert.Equal(segStart == 1e8, segments.IsHarmonicSweep);
+                    Assert.Equal(segStart == 1e8, Frequency.IsHarmonicSweep);
+                }
+            }
+            finally
+            {
+                segments.ClearAllSegments();
+            }
+        }
+
         private static void SetSegment(IFrequencySweepSegment segment, double segStart, double segStop, int segPoints)
         {
             segment.StopFreq = segStop;
