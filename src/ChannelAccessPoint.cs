@@ -189,6 +189,7 @@ namespace VallaLio.Impl
                     freqIdxList = FrequencySweepIndexes;
                     break;
                 case SweepTypeEnum.SegmentedLinearSweep:
+                case SweepTypeEnum.INDEX_SEGMENTED:
                     freqIdxList = FrequencySweepIndexes;
                     break;
                 case SweepTypeEnum.ManualFrequencySweep:
@@ -228,6 +229,7 @@ namespace VallaLio.Impl
                     freqList = FrequencySweepFreqList;
                     break;
                 case SweepTypeEnum.SegmentedLinearSweep:
+                case SweepTypeEnum.INDEX_SEGMENTED:
                     freqList = FrequencySweepFreqList;
                     break;
                 case SweepTypeEnum.ManualFrequencySweep:

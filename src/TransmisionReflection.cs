@@ -237,7 +237,7 @@ namespace VallaLio.Impl
                     // first. The flags then ask the action class to rebuild and resend the
                     // frequency list, restart the sweep, reset the data buffer and restart
                     // averaging.
-                    if (value == SweepTypeEnum.Segmented_RF_index || value == SweepTypeEnum.Segmented_RF_f)
+                    if (value == SweepTypeEnum.Segmented_RF_index || value == SweepTypeEnum.FREQ_SEGMENTED)
                     {
                         ((VallaLio.Impl.Sweep.LinearSegSweep)this.LinearSegmentedSweep).SweepType = value; //am I risking variable a lot?
                         this.AppActionClass.ActionFlag.SetOn(ActionClass.ActionBitField.Flag.UpdateFreqList | ActionClass.ActionBitField.Flag.SendFreqList
@@ -268,7 +268,7 @@ namespace VallaLio.Impl
                         // This undoes only the segmented-sweep mode and the action flags set
                         // above. The point-count clamp to 401 and any cleared CalStatus are not
                         // restored. The exception is then rethrown unchanged.
-                        if (value == SweepTypeEnum.Segmented_RF_index || value == SweepTypeEnum.Segmented_RF_f)
+                        if (value == SweepTypeEnum.Segmented_RF_index || value == SweepTypeEnum.FREQ_SEGMENTED)
                         {
                             ((VallaLio.Impl.Sweep.LinearSegSweep)this.LinearSegmentedSweep).SweepType = sweepType; //am I risking variable a lot?
                             this.AppActionClass.ActionFlag.SetOff(ActionClass.ActionBitField.Flag.UpdateFreqList | ActionClass.ActionBitField.Flag.SendFreqList

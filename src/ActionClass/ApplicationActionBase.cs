@@ -812,6 +812,7 @@ namespace VallaLio.Impl.ActionClass
             }
             else if (this.AppConfiguration.ActiveSweepType == MTEnum.SweepTypeEnum.CwTime
                 || this.AppConfiguration.ActiveSweepType == MTEnum.SweepTypeEnum.LinearSeg
+                || this.AppConfiguration.ActiveSweepType == MTEnum.SweepTypeEnum.INDEX_SEGMENTED
                 || this.ISysCtrl.gpibData.AllowDiscreteFill)
             {
                 LinearSegSweep linearSegSweep = (LinearSegSweep)this.ChannelComponents.LinearSegmentedSweep;

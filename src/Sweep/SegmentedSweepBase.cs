@@ -1161,7 +1161,7 @@ namespace VallaLio.Impl.Sweep
                 }
                 
                 // Hardware actions are raised only when the channel is in a frequency-based segmented
-                // or flex sweep and the subclass accepts the type.
+                // or flex (index-based segmented) sweep and the subclass accepts the type.
                 if (IsInSegmentedSweep() && IsAppropriateType())
                 {
                     ActionClass.ActionFlag.SetOn(flag);

@@ -157,6 +157,43 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>The index-based segmented sweep entered through ObneTec sends its segments one after the other, a segment changed while it runs
+        /// reaches the instrument, and the frequency-based sweep entered afterwards sends its own table again.</summary>
+        [Fact]
+        public void IndexBasedSegmentedSweepRunsTheSegmentsAndTakesAChange()
+        {
+            IIndexBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.IndexBased;
+            IApplication app = (IApplication)Tr;
+            app.SweepType = MTEnum.SweepTypeEnum.INDEX_SEGMENTED;
+            try
+            {
+                Assert.Equal(MTEnum.SweepTypeEnum.INDEX_SEGMENTED, app.SweepType);
+                SetSegment(segments.Segments[0], 1e9, 2e9, 11);
+                SetSegment(((SegmentedSweepBase)segments).AddSegment(), 3e9, 4e9, 5);
+                IEnumerable<double> second = Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8);
+                foreach (int segPoints in new[] { 11, 21 })
+                {
+                    segments.Segments[0].NumPoints = segPoints;
+                    app.Commit();
+                    system.WaitForSweeps();
+
+                    IEnumerable<double> first = Enumerable.Range(0, segPoints).Select(i => 1e9 + i * 1e9 / (segPoints - 1));
+                    Assert.Equal(first.Concat(second).Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
+                }
+
+                SetSegment(Tr.LinearSegmentedSweep.FreqBased.Segments[0], 1e9, 2e9, 6);
+                app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+                app.Commit();
+                system.WaitForSweeps();
+                Assert.Equal(Enumerable.Range(0, 6).Select(i => 1e9 + i * 2e8), PointFrequencies.Select(f => Math.Round(f)));
+            }
+            finally
+            {
+                segments.ClearAllSegments();
+                Tr.LinearSegmentedSweep.FreqBased.ClearAllSegments();
+            }
+        }
+
         /// <summary>A segmented sweep with averaging on (OnePointSmoothing) takes each sweep's S11 as measured, without the running mean of the linear sweep.</summary>
         [Fact]
         public void SegmentedSweepWithAveragingOnTakesEachSweepAsMeasured()

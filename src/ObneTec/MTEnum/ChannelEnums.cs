@@ -1047,8 +1047,6 @@ namespace ObneTec.MTEnum
         DAC_Swept,
         /// <summary>DCTkSweep.</summary>
         DCTkSweep,
-        /// <summary>FlexSweep.</summary>
-        FlexSweep,
         /// <summary>Frequency_Swept.</summary>
         Frequency_Swept,
         /// <summary>FrequencySweep.</summary>
@@ -1121,8 +1119,6 @@ namespace ObneTec.MTEnum
         S_XVERSUS_Y,
         /// <summary>SCW.</summary>
         SCW,
-        /// <summary>SegEach.</summary>
-        SegEach,
         /// <summary>SegIndexSweep.</summary>
         SegIndexSweep,
         /// <summary>Segment.</summary>
@@ -1135,8 +1131,6 @@ namespace ObneTec.MTEnum
         SEGMENTED_LOG_FREQ,
         /// <summary>Segmented_RF_f.</summary>
         Segmented_RF_f,
-        /// <summary>Segmented_RF_index.</summary>
-        Segmented_RF_index,
         /// <summary>SegmentedByFrequency.</summary>
         SegmentedByFrequency,
         /// <summary>SegmentedByIndex.</summary>
@@ -1194,7 +1188,13 @@ namespace ObneTec.MTEnum
         /// <summary>The linear power sweep as the power meter cals name it (same as POWER_LINEAR).</summary>
         Power_sweep = POWER_LINEAR,
         /// <summary>The frequency-based segmented sweep as IsSegmentedSweepMode names it (same as FREQ_SEGMENTED).</summary>
-        SegmentedFrequencySweep = FREQ_SEGMENTED
+        SegmentedFrequencySweep = FREQ_SEGMENTED,
+        /// <summary>The frequency-based segmented sweep as LinearSegSweep names its table (same as FREQ_SEGMENTED).</summary>
+        SegEach = FREQ_SEGMENTED,
+        /// <summary>The index-based segmented sweep as SegmentedSweepBase.IsInSegmentedSweep names it (same as INDEX_SEGMENTED).</summary>
+        FlexSweep = INDEX_SEGMENTED,
+        /// <summary>The index-based segmented sweep as TransmisionReflection names it (same as INDEX_SEGMENTED).</summary>
+        Segmented_RF_index = INDEX_SEGMENTED
     }
 
     /// <summary>The variable span type values.</summary>
