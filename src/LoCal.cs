@@ -1205,10 +1205,11 @@ namespace VallaLio.Impl
             {
                 // Reached on any failure and on the final pass, so CalInProgress is cleared and
                 // waiters are released even when the low pass of a BothBands cal fails and the
-                // high pass never starts.
+                // high pass never starts. The status is logged first: clearing CalInProgress
+                // already releases the waiters (HandleCalEnded).
+                LogStatus(arg.Arg1);
                 HardwareController.CalInProgress = false;
                 SetActionFlag(ActionBitField.Flag.SendStartSweep);
-                LogStatus(arg.Arg1);
                 this.CalCompleteAutoEvent.Set();
             }
         }

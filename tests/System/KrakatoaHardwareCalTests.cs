@@ -264,9 +264,22 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
             // The cal's time stamps hold whole seconds.
             DateTime started = DateTime.Now.AddTicks(-(DateTime.Now.Ticks % TimeSpan.TicksPerSecond));
+            // The cal's waiters are released as the system measures again: the high band is logged by then.
+            bool? loggedAtMeas = null;
+            EventHandler<OneParamEventArg<MTEnum.SystemStateEnum>> onState = (sender, e) =>
+            {
+                if (e.Arg1 == MTEnum.SystemStateEnum.MEAS && loggedAtMeas == null)
+                {
+                    loggedAtMeas = loCal.HighBandCalInfo.LastCalPerformStatus == MTEnum.CalStatus.Completed && loCal.HighBandCalInfo.TimeStamp >= started;
+                }
+            };
+            ((SystemControl)system.System).SystemStateChangeEvent += onState;
             loCal.Perform(MTEnum.HardwareCalBand.BothBands);
             system.Channel1.CurrentApplication.Commit();
             Assert.True(((LoCal)loCal).CalCompleteAutoEvent.WaitOne(TimeSpan.FromSeconds(10)), "the high band did not run");
+            Assert.True(SpinWait.SpinUntil(() => loggedAtMeas != null, TimeSpan.FromSeconds(5)));
+            ((SystemControl)system.System).SystemStateChangeEvent -= onState;
+            Assert.True(loggedAtMeas, "the system measured again before the high band was logged");
             foreach (IHardwareCalStatus band in new[] { loCal.LowBandCalInfo, loCal.HighBandCalInfo })
             {
                 Assert.Equal(MTEnum.CalStatus.Completed, band.LastCalPerformStatus);
