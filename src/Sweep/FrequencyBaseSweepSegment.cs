@@ -596,18 +596,19 @@ namespace VallaLio.Impl.Sweep
                 else
                 {
                     double tempStop = stopFrequency;
-                    // KeepStepSize: the stop that keeps the step is points * step past the new
-                    // start. When that exceeds the limits, the point count is truncated to what
-                    // still fits. For example, with a step of 10 and a start moved to 50 and a
-                    // limit at 130, 12 points would reach 170; this is capped to 130, giving (170
-                    // - 50) / 10 = 12 recomputed from the unclamped stop.
-                    tempStop = freqNumPoints * stepSize + startFrequency;
+                    // KeepStepSize: the stop that keeps the step is (points - 1) * step past the
+                    // new start. When that exceeds the limits, the point count is truncated to
+                    // what still fits. For example, with a step of 10 and a start moved to 50 and
+                    // a limit at 130, 12 points would reach 160; this is capped to 130, giving
+                    // (130 - 50) / 10 + 1 = 9 points and a stop of 130.
+                    tempStop = (freqNumPoints - 1) * stepSize + startFrequency;
                     double newTempStop = tempStop;
                     retVal = ValidateStop(newTempStop, ref startFrequency, ref newTempStop);
                     if (newTempStop != tempStop)
                     {
-                        freqNumPoints = (int)((tempStop - startFrequency) / stepSize);
+                        freqNumPoints = (int)((newTempStop - startFrequency) / stepSize) + 1;
                     }
+                    stopFrequency = (freqNumPoints - 1) * stepSize + startFrequency;
                 }
                 if (retVal == false)
                 {

@@ -133,12 +133,14 @@ namespace VallaLio.Tests.Sweep
                 Assert.Equal(first.Concat(second), PointFrequencies);
 
                 // Segment 1's points (up, down), its start alone (the stop stays), its IF bandwidth and power, then under
-                // StartStepSizeSpan its points (the step stays, the stop moves), changed while it sweeps, reach the instrument.
+                // StartStepSizeSpan its points (the step stays, the stop moves) and its start alone (step and points stay, the stop
+                // follows), changed while it sweeps, reach the instrument.
                 IFrequencySweepSegment segment = segments.Segments[0];
-                double[] stops = { 2e9, 2e9, 2e9, 2e9, 2.2e9 };
+                double[] stops = { 2e9, 2e9, 2e9, 2e9, 2.2e9, 1.9e9 };
                 Action[] changes = { () => segment.NumPoints = 21, () => segment.NumPoints = 6, () => segment.StartFreq = 1.5e9,
                     () => { segment.SegmentIFBW = 1000; segment.PowerCollections[MTEnum.PortNumberEnum.Port1].SrcPower = -5; },
-                    () => { segment.VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan; segment.NumPoints = 8; } };
+                    () => { segment.VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan; segment.NumPoints = 8; },
+                    () => segment.StartFreq = 1.2e9 };
                 for (int k = 0; k < changes.Length; k++)
                 {
                     changes[k]();
