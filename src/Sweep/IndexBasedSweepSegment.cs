@@ -392,17 +392,19 @@ namespace VallaLio.Impl.Sweep
                         else
                         {
                             double tempStop = stopFrequency;
-                            // Uses the old start, unlike the frequency-based segment. Math.Abs
-                            // keeps the count positive when the step is negative.
-                            tempStop = freqNumPoints * stepSize + origStart;
+                            // KeepStepSize: the stop is (points - 1) * step past the new start; a
+                            // clamp keeps the points that fit. Math.Abs keeps the count positive
+                            // when the step is negative.
+                            tempStop = (freqNumPoints - 1) * stepSize + startFrequency;
 
 
                             double newTempStop = tempStop;
                             retVal = ValidateStop(newTempStop, ref startFrequency, ref newTempStop);
                             if (newTempStop != tempStop)
                             {
-                                FreqNumPoints = Math.Abs((int)((tempStop - startFrequency) / stepSize));
+                                FreqNumPoints = Math.Abs((int)((newTempStop - startFrequency) / stepSize)) + 1;
                             }
+                            stopFrequency = (freqNumPoints - 1) * stepSize + startFrequency;
                         }
 
                         if (retVal == false)

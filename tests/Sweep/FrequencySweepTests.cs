@@ -183,6 +183,15 @@ namespace VallaLio.Tests.Sweep
                     Assert.Equal(first.Concat(second).Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
                 }
 
+                // Under StartStepSizeSpan segment 1's start alone moves: step (50 MHz) and points stay, the stop follows.
+                segments.Segments[0].VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan;
+                segments.Segments[0].StartFreq = 1.2e9;
+                app.Commit();
+                system.WaitForSweeps();
+                Assert.Equal(new[] { 2.2e9, 21.0 }, new[] { Math.Round(segments.Segments[0].StopFreq), segments.Segments[0].NumPoints });
+                Assert.Equal(Enumerable.Range(0, 21).Select(i => 1.2e9 + i * 5e7).Concat(second).Select(f => Math.Round(f)),
+                    PointFrequencies.Select(f => Math.Round(f)));
+
                 SetSegment(Tr.LinearSegmentedSweep.FreqBased.Segments[0], 1e9, 2e9, 6);
                 app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
                 app.Commit();
