@@ -124,7 +124,7 @@ namespace VallaLio.Tests.Sweep
             try
             {
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
-                SetSegment(((SegmentedSweepBase)segments).AddSegment(), 3e9, 4e9, 5);
+                SetSegment(segments.AddSegment(), 3e9, 4e9, 5);
                 ((IApplication)Tr).Commit();
                 system.WaitForSweeps();
 
@@ -171,7 +171,7 @@ namespace VallaLio.Tests.Sweep
             {
                 Assert.Equal(MTEnum.SweepTypeEnum.INDEX_SEGMENTED, app.SweepType);
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
-                SetSegment(((SegmentedSweepBase)segments).AddSegment(), 3e9, 4e9, 5);
+                SetSegment(segments.AddSegment(), 3e9, 4e9, 5);
                 IEnumerable<double> second = Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8);
                 foreach (int segPoints in new[] { 11, 21 })
                 {

@@ -152,6 +152,15 @@ namespace ObneTec.Sweep
 
         /// <summary>Set range to max.</summary>
         void SetRangeToMax();
+
+        /// <summary>Add segment.</summary>
+        IFrequencySweepSegment AddSegment();
+
+        /// <summary>Save segment table.</summary>
+        bool SaveSegmentTable(string pathName);
+
+        /// <summary>Recall segment table.</summary>
+        bool RecallSegmentTable(string pathName);
     }
 
     /// <summary>Public contract of the linear segmented sweep.</summary>
