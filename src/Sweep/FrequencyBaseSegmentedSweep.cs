@@ -787,18 +787,17 @@ namespace VallaLio.Impl.Sweep
 				// attribute makes CompareTo throw, so the error is logged and false is returned.
 				if (displayMode.CompareTo("FreqBase") == 0)
 				{
-					IsFrequencyBasedDisplayMode = true;
 					displayType = MTEnum.SegSweepType.FrequencyBased;
 				}
 				else if (displayMode.CompareTo("IndexBase") == 0)
 				{
-					IsFrequencyBasedDisplayMode = false;
 					displayType = MTEnum.SegSweepType.IndexBased;
 				}
 				else
 				{
 					throw new VNAArgumentException(ExceptionEnum.BadFreqRange, "DisplayMode is incorrect.", "Invalid.");
 				}
+				setup.Type = displayType;
 
 				ReadSegmentedList(r, setup);
 			}
@@ -825,6 +824,8 @@ namespace VallaLio.Impl.Sweep
 		/// <param name="segSetup"></param>
 		protected override void FinalizeRecallTable(IISegSweepSetup segSetup)
 		{
+			// The display mode read from the file is taken only here, once the recall has passed its checks.
+			IsFrequencyBasedDisplayMode = (segSetup.Type == MTEnum.SegSweepType.FrequencyBased);
 			//copy over the new segment list
 			Segments.Clear();
 			// Recalled segments are cloned with the PNA model value regardless of

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using ObneTec;
 using ObneTec.Sweep;
+using ObneTec.VNAException;
 using VallaLio.Impl;
 using VallaLio.Impl.Sweep;
 using Xunit;
@@ -104,11 +105,19 @@ namespace VallaLio.Tests.Limits
             app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
             try
             {
+                // The cleared table's segment stops at 10 GHz, above the channel's 6 GHz: saved under the index display mode, its
+                // recall is refused and leaves the frequency display mode as it was.
+                segments.ClearAllSegments();
+                segments.IsFrequencyBasedDisplayMode = false;
+                Assert.True(segments.SaveSegmentTable(path));
+                segments.IsFrequencyBasedDisplayMode = true;
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
                 SetSegment(table.AddSegment(), 3e9, 4e9, 5);
                 app.Commit();
                 system.WaitForSweeps();
                 List<double> swept = PointFrequencies;
+                Assert.Throws<VNAArgumentException>(() => segments.RecallSegmentTable(path));
+                Assert.True(segments.IsFrequencyBasedDisplayMode);
                 Assert.True(table.SaveSegmentTable(path));
                 segments.ClearAllSegments();
                 app.Commit();
@@ -124,6 +133,7 @@ namespace VallaLio.Tests.Limits
             }
             finally
             {
+                segments.IsFrequencyBasedDisplayMode = true;
                 segments.ClearAllSegments();
                 app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
                 app.Commit();
