@@ -1110,10 +1110,7 @@ namespace VallaLio.Impl.Sweep
             }
             catch (Exception cantFindFile)
             {
-                if (!isRightFile)
-                {
-                    toReturn = false;
-                }
+                toReturn = false;
                 MtELWrapper.WriteErrorToEventLog("Error in recalling Segmented Sweep.", cantFindFile);
             }
             return toReturn;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using AC_Ham;
@@ -159,13 +160,15 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
-        /// <summary>The index-based segmented sweep entered through ObneTec sends its segments one after the other, a segment changed while it runs
-        /// reaches the instrument, and the frequency-based sweep entered afterwards sends its own table again.</summary>
+        /// <summary>The index-based segmented sweep entered through ObneTec sends its segments one after the other, its table saved, cleared and
+        /// recalled sends them again (a blank file name is refused), a segment changed while it runs reaches the instrument, and the
+        /// frequency-based sweep entered afterwards sends its own table again.</summary>
         [Fact]
         public void IndexBasedSegmentedSweepRunsTheSegmentsAndTakesAChange()
         {
             IIndexBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.IndexBased;
             IApplication app = (IApplication)Tr;
+            string path = Path.Combine(Path.GetTempPath(), "segtable-" + Guid.NewGuid().ToString("N") + ".xml");
             app.SweepType = MTEnum.SweepTypeEnum.INDEX_SEGMENTED;
             try
             {
@@ -173,6 +176,23 @@ namespace VallaLio.Tests.Sweep
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
                 SetSegment(segments.AddSegment(), 3e9, 4e9, 5);
                 IEnumerable<double> second = Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8);
+
+                app.Commit();
+                system.WaitForSweeps();
+                List<double> swept = PointFrequencies;
+                Assert.Equal(Enumerable.Range(0, 11).Select(i => 1e9 + i * 1e8).Concat(second).Select(f => Math.Round(f)), swept.Select(f => Math.Round(f)));
+                Assert.True(segments.SaveSegmentTable(path));
+                segments.ClearAllSegments();
+                app.Commit();
+                system.WaitForSweeps();
+                Assert.True(segments.RecallSegmentTable(path));
+                app.Commit();
+                system.WaitForSweeps();
+                Assert.Equal(new[] { 1e9, 2e9, 11, 3e9, 4e9, 5 }, segments.Segments.SelectMany(s => new[] { s.StartFreq, s.StopFreq, s.NumPoints }));
+                Assert.Equal(swept, PointFrequencies);
+                Assert.False(segments.RecallSegmentTable(""));
+                system.WaitForSweeps();
+                Assert.Equal(swept, PointFrequencies);
                 foreach (int segPoints in new[] { 11, 21 })
                 {
                     segments.Segments[0].NumPoints = segPoints;
@@ -202,6 +222,7 @@ namespace VallaLio.Tests.Sweep
             {
                 segments.ClearAllSegments();
                 Tr.LinearSegmentedSweep.FreqBased.ClearAllSegments();
+                File.Delete(path);
             }
         }
 
