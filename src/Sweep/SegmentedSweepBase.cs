@@ -1057,7 +1057,8 @@ namespace VallaLio.Impl.Sweep
                     // read everthing down to freqlistdatafile
                     r.ReadToFollowing(SegmentTableRoot);
                     strSweepType = r.GetAttribute("SweepType");
-                    if (strSweepType.CompareTo(this.SegmentedSweepType.ToString()) != 0)
+                    // The writer's ToString may give any name of the table's value, so the name is compared as a value.
+                    if (!Enum.IsDefined(typeof(SegSweepType), strSweepType) || (SegSweepType)Enum.Parse(typeof(SegSweepType), strSweepType) != this.SegmentedSweepType)
                     {
                         isRightFile = false;
                         throw new VNAArgumentException(ExceptionEnum.FileFormatError, "File not valid for this sweep.", "Invalid File.");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using ObneTec;
 using ObneTec.Sweep;
 using ObneTec.VNAException;
@@ -113,12 +114,15 @@ namespace VallaLio.Tests.Limits
                 segments.IsFrequencyBasedDisplayMode = true;
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
                 SetSegment(table.AddSegment(), 3e9, 4e9, 5);
+                segments.Segments[1].CwMode = true;
                 app.Commit();
                 system.WaitForSweeps();
                 List<double> swept = PointFrequencies;
                 Assert.Throws<VNAArgumentException>(() => segments.RecallSegmentTable(path));
                 Assert.True(segments.IsFrequencyBasedDisplayMode);
                 Assert.True(table.SaveSegmentTable(path));
+                // The table's type named as earlier builds wrote it.
+                File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), "SweepType=\"\\w+\"", "SweepType=\"FrequencyBased\""));
                 segments.ClearAllSegments();
                 app.Commit();
                 system.WaitForSweeps();
@@ -127,7 +131,7 @@ namespace VallaLio.Tests.Limits
                 app.Commit();
                 system.WaitForSweeps();
 
-                Assert.Equal(new[] { 1e9, 2e9, 11, 3e9, 4e9, 5 },
+                Assert.Equal(new[] { 1e9, 2e9, 11, 3e9, 3e9 + 10, 1 },
                     segments.Segments.SelectMany(s => new[] { s.StartFreq, s.StopFreq, s.NumPoints }));
                 Assert.Equal(swept, PointFrequencies);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using AC_Ham;
@@ -160,12 +161,14 @@ namespace VallaLio.Tests.Sweep
         }
 
         /// <summary>The index-based segmented sweep entered through ObneTec sends its segments one after the other, a segment changed while it runs
-        /// reaches the instrument, and the frequency-based sweep entered afterwards sends its own table again.</summary>
+        /// reaches the instrument, the frequency-based sweep entered afterwards sends its own table again, and a segment table or channel setup
+        /// saved and recalled brings the tables back as they were.</summary>
         [Fact]
         public void IndexBasedSegmentedSweepRunsTheSegmentsAndTakesAChange()
         {
             IIndexBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.IndexBased;
             IApplication app = (IApplication)Tr;
+            string file = Path.Combine(Path.GetTempPath(), "segments-" + Guid.NewGuid().ToString("N"));
             app.SweepType = MTEnum.SweepTypeEnum.INDEX_SEGMENTED;
             try
             {
@@ -183,25 +186,49 @@ namespace VallaLio.Tests.Sweep
                     Assert.Equal(first.Concat(second).Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
                 }
 
-                // Under StartStepSizeSpan segment 1's start alone moves: step (50 MHz) and points stay, the stop follows.
+                // The table saved and recalled; under StartStepSizeSpan segment 1's start alone moves: step (50 MHz) and points stay,
+                // the stop follows; segment 2 may start below segment 1's stop, as only index-based segments do.
+                Assert.True(segments.SaveSegmentTable(file + ".xml"));
+                segments.ClearAllSegments();
+                Assert.True(segments.RecallSegmentTable(file + ".xml"));
                 segments.Segments[0].VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan;
                 segments.Segments[0].StartFreq = 1.2e9;
+                segments.Segments[1].StartFreq = 2e9;
                 app.Commit();
                 system.WaitForSweeps();
                 Assert.Equal(new[] { 2.2e9, 21.0 }, new[] { Math.Round(segments.Segments[0].StopFreq), segments.Segments[0].NumPoints });
-                Assert.Equal(Enumerable.Range(0, 21).Select(i => 1.2e9 + i * 5e7).Concat(second).Select(f => Math.Round(f)),
-                    PointFrequencies.Select(f => Math.Round(f)));
+                IEnumerable<double> indexList = Enumerable.Range(0, 21).Select(i => 1.2e9 + i * 5e7).Concat(Enumerable.Range(0, 5).Select(i => 2e9 + i * 5e8));
+                Assert.Equal(indexList.Select(f => Math.Round(f)), PointFrequencies.Select(f => Math.Round(f)));
 
-                SetSegment(Tr.LinearSegmentedSweep.FreqBased.Segments[0], 1e9, 2e9, 6);
+                SetSegment(Tr.LinearSegmentedSweep.FreqBased.Segments[0], 1e9, 2e9, 11);
+                SetSegment(Tr.LinearSegmentedSweep.FreqBased.AddSegment(), 3e9, 4e9, 5);
+                IEnumerable<double> freqList = Enumerable.Range(0, 11).Select(i => 1e9 + i * 1e8).Concat(second);
                 app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
                 app.Commit();
                 system.WaitForSweeps();
-                Assert.Equal(Enumerable.Range(0, 6).Select(i => 1e9 + i * 2e8), PointFrequencies.Select(f => Math.Round(f)));
+                Assert.Equal(freqList, PointFrequencies.Select(f => Math.Round(f)));
+
+                // A channel setup saved and recalled brings both tables back as they were.
+                system.Channel1.SaveChannelSetup(file + ".zip");
+                segments.ClearAllSegments();
+                Tr.LinearSegmentedSweep.FreqBased.ClearAllSegments();
+                system.Channel1.RecallChannelSetup(file + ".zip");
+                app.Commit();
+                system.WaitForSweeps();
+                Assert.Equal(freqList, PointFrequencies.Select(f => Math.Round(f)));
+                app.SweepType = MTEnum.SweepTypeEnum.INDEX_SEGMENTED;
+                segments.Segments[1].StartFreq = 1.5e9;
+                app.Commit();
+                system.WaitForSweeps();
+                Assert.Equal(indexList.Take(21).Concat(Enumerable.Range(0, 5).Select(i => 1.5e9 + i * 6.25e8)).Select(f => Math.Round(f)),
+                    PointFrequencies.Select(f => Math.Round(f)));
             }
             finally
             {
                 segments.ClearAllSegments();
                 Tr.LinearSegmentedSweep.FreqBased.ClearAllSegments();
+                File.Delete(file + ".xml");
+                File.Delete(file + ".zip");
             }
         }
 

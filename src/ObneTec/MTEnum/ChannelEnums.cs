@@ -876,30 +876,20 @@ namespace ObneTec.MTEnum
         DISCRETE_FREQ_SWEEP,
         /// <summary>EachIndex.</summary>
         EachIndex,
-        /// <summary>EachPoint.</summary>
-        EachPoint,
         /// <summary>Error_No_Seg_Sweep.</summary>
         Error_No_Seg_Sweep,
         /// <summary>FREQ_BASED.</summary>
         FREQ_BASED,
-        /// <summary>FreqBased.</summary>
-        FreqBased,
-        /// <summary>FreqBasedSS.</summary>
-        FreqBasedSS,
         /// <summary>FreqSweep.</summary>
         FreqSweep,
         /// <summary>FrequencyBased.</summary>
         FrequencyBased,
         /// <summary>FrequencySweep.</summary>
         FrequencySweep,
-        /// <summary>Index.</summary>
-        Index,
         /// <summary>INDEX_BASED.</summary>
         INDEX_BASED,
         /// <summary>IndexBased.</summary>
         IndexBased,
-        /// <summary>IndexBasedSegSweep.</summary>
-        IndexBasedSegSweep,
         /// <summary>IndexSweep.</summary>
         IndexSweep,
         /// <summary>LINEAR.</summary>
@@ -911,7 +901,17 @@ namespace ObneTec.MTEnum
         /// <summary>SegmentedIPSweep.</summary>
         SegmentedIPSweep,
         /// <summary>Time.</summary>
-        Time
+        Time,
+        /// <summary>The frequency-based segment table as SegmentedSweepBase.ReadIndividualSegment names it (same as FrequencyBased).</summary>
+        FreqBasedSS = FrequencyBased,
+        /// <summary>The frequency-based segment table as the setup recall (SerializerDeserializerFilesHandler.DeserializeChannel) names it (same as FrequencyBased).</summary>
+        FreqBased = FrequencyBased,
+        /// <summary>The frequency-based segment table as LinearSegSweep names it (same as FrequencyBased).</summary>
+        EachPoint = FrequencyBased,
+        /// <summary>The index-based segment table as HelperFunctions.CloneSegmentList names it (same as IndexBased).</summary>
+        Index = IndexBased,
+        /// <summary>The index-based segment table as IndexBaseSegmentedSweep names it (same as IndexBased).</summary>
+        IndexBasedSegSweep = IndexBased
     }
 
     /// <summary>The sweep delay type values.</summary>
