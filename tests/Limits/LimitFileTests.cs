@@ -113,6 +113,7 @@ namespace VallaLio.Tests.Limits
                 segments.IsFrequencyBasedDisplayMode = true;
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
                 SetSegment(table.AddSegment(), 3e9, 4e9, 5);
+                segments.Segments[1].CwMode = true;
                 app.Commit();
                 system.WaitForSweeps();
                 List<double> swept = PointFrequencies;
@@ -127,7 +128,7 @@ namespace VallaLio.Tests.Limits
                 app.Commit();
                 system.WaitForSweeps();
 
-                Assert.Equal(new[] { 1e9, 2e9, 11, 3e9, 4e9, 5 },
+                Assert.Equal(new[] { 1e9, 2e9, 11, 3e9, 3e9 + 10, 1 },
                     segments.Segments.SelectMany(s => new[] { s.StartFreq, s.StopFreq, s.NumPoints }));
                 Assert.Equal(swept, PointFrequencies);
             }
