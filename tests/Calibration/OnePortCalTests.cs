@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using AC_Ham;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using ObneTec.PostProcessing;
 using ObneTec.PostProcessing.Calibration;
+using ObneTec.VNAException;
 using VallaLio.Impl;
 using VallaLio.Impl.PostProcessing;
 using Xunit;
@@ -333,6 +335,56 @@ namespace VallaLio.Tests.Calibration
                 SimulatedBench.Port1 = PortTermination.Device;
                 cal.CalStatus = false;
                 system.Channel1.CurrentApplication.Commit();
+            }
+        }
+
+        /// <summary>
+        /// A one-port cal of port 1 taken on a segmented sweep (1-2 GHz 11 points, 3-4 GHz 5 points) keeps the channel on that sweep, holds
+        /// the segment frequencies and corrects the short at each of them; a segment change is then refused while the cal is on.
+        /// </summary>
+        [Theory]
+        [InlineData(MTEnum.SweepTypeEnum.FREQ_SEGMENTED)]
+        [InlineData(MTEnum.SweepTypeEnum.INDEX_SEGMENTED)]
+        public void OnePortCalTakenOnASegmentedSweepCorrectsTheSegmentPoints(MTEnum.SweepTypeEnum sweepType)
+        {
+            IRFCalibrator cal = Calibrator;
+            IApplication app = system.Channel1.CurrentApplication;
+            ObneTec.Sweep.ILinearSegmentedSweep segmented = system.Channel1.TransmisionReflection.LinearSegmentedSweep;
+            bool freqBased = sweepType == MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+            List<ObneTec.Sweep.IFrequencySweepSegment> segments = freqBased ? segmented.FreqBased.Segments : segmented.IndexBased.Segments;
+            app.SweepType = sweepType;
+            try
+            {
+                segments[0].StopFreq = 2e9;
+                segments[0].StartFreq = 1e9;
+                segments[0].NumPoints = 11;
+                ObneTec.Sweep.IFrequencySweepSegment second = freqBased ? segmented.FreqBased.AddSegment() : segmented.IndexBased.AddSegment();
+                second.StopFreq = 4e9;
+                second.StartFreq = 3e9;
+                second.NumPoints = 5;
+                app.Commit();
+                system.WaitForSweeps();
+                CalBench.CalibratePort1(system.Channel1, cal);
+                SimulatedBench.Port1 = PortTermination.Short;
+                system.WaitForSweeps();
+
+                Assert.Equal(sweepType, app.SweepType);
+                IEnumerable<double> expected = Enumerable.Range(0, 11).Select(i => 1e9 + i * 1e8).Concat(Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8));
+                Assert.Equal(expected, cal.CoefficientsCollection.FrequencyList.Select(f => Math.Round(f)));
+                Assert.Equal(16, Trace1.InOutData.Count);
+                Assert.All(Trace1.InOutData, s11 => Assert.Equal(-1.0, s11.Real, 3));
+                Assert.Throws<VNAArgumentException>(() => segments[0].NumPoints = 21);
+                system.WaitForSweeps();
+                Assert.Equal(16, Trace1.InOutData.Count);
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.CalStatus = false;
+                app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
+                segmented.FreqBased.ClearAllSegments();
+                segmented.IndexBased.ClearAllSegments();
+                app.Commit();
             }
         }
 

@@ -1059,8 +1059,6 @@ namespace ObneTec.MTEnum
         Horizontal_Segmented,
         /// <summary>IFBW.</summary>
         IFBW,
-        /// <summary>IndexBased.</summary>
-        IndexBased,
         /// <summary>IndexSegmented.</summary>
         IndexSegmented,
         /// <summary>INTERNAL_LIST.</summary>
@@ -1083,12 +1081,8 @@ namespace ObneTec.MTEnum
         LinearLogFrequency,
         /// <summary>LinearPower.</summary>
         LinearPower,
-        /// <summary>LinearSegmented.</summary>
-        LinearSegmented,
         /// <summary>List.</summary>
         List,
-        /// <summary>ListFrequency.</summary>
-        ListFrequency,
         /// <summary>ManualFrequencySweep.</summary>
         ManualFrequencySweep,
         /// <summary>MultiPort.</summary>
@@ -1123,8 +1117,6 @@ namespace ObneTec.MTEnum
         SegIndexSweep,
         /// <summary>Segment.</summary>
         Segment,
-        /// <summary>Segmented.</summary>
-        Segmented,
         /// <summary>SEGMENTED_LIN_FREQ.</summary>
         SEGMENTED_LIN_FREQ,
         /// <summary>SEGMENTED_LOG_FREQ.</summary>
@@ -1194,7 +1186,15 @@ namespace ObneTec.MTEnum
         /// <summary>The index-based segmented sweep as SegmentedSweepBase.IsInSegmentedSweep names it (same as INDEX_SEGMENTED).</summary>
         FlexSweep = INDEX_SEGMENTED,
         /// <summary>The index-based segmented sweep as TransmisionReflection names it (same as INDEX_SEGMENTED).</summary>
-        Segmented_RF_index = INDEX_SEGMENTED
+        Segmented_RF_index = INDEX_SEGMENTED,
+        /// <summary>The frequency-based segmented sweep as RFCalibrator.SetCommonParams and the cal merge name it (same as FREQ_SEGMENTED).</summary>
+        Segmented = FREQ_SEGMENTED,
+        /// <summary>The index-based segmented sweep as RFCalibrator.SetCommonParams names it (same as INDEX_SEGMENTED).</summary>
+        IndexBased = INDEX_SEGMENTED,
+        /// <summary>The frequency-based segmented sweep as the cal's point counts (RFCalibrator.GetAppropriateNumPoints, RFCalBase.GetAppropriateNumPointsUsed) name it (same as FREQ_SEGMENTED).</summary>
+        LinearSegmented = FREQ_SEGMENTED,
+        /// <summary>The index-based segmented sweep as RFCalibrator.GetAppropriateNumPoints names it (same as INDEX_SEGMENTED).</summary>
+        ListFrequency = INDEX_SEGMENTED
     }
 
     /// <summary>The variable span type values.</summary>
