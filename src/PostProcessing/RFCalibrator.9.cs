@@ -410,7 +410,7 @@ namespace VallaLio.Impl.PostProcessing {
                         else {
                             aveFactor = 0;
                         }
-                        ifbw = chan.TransmisionReflection.Averaging.IFBWVal;
+                        ifbw = chan.TransmisionReflection.IFBWVal;
                         // Power and iterative sweeps take their start power; other sweeps take
                         // each port's source power.
                         if (chan.CurrentApplication.SweepType == SweepTypeEnum.Power ||

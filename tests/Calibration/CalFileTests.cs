@@ -53,6 +53,7 @@ namespace VallaLio.Tests.Calibration
             ObneTec.Sweep.IFrequencySweep frequency = channel.TransmisionReflection.LinearFrequencySweep.Frequency;
             double start = frequency.StartFreq, stop = frequency.StopFreq;
             int points = frequency.NumPoints;
+            double ifbw = channel.TransmisionReflection.IFBWVal;
             string[] files = { Path.Combine(Path.GetTempPath(), "tcal-merge-low.zip"), Path.Combine(Path.GetTempPath(), "tcal-merge-high.zip") };
             try
             {
@@ -79,6 +80,8 @@ namespace VallaLio.Tests.Calibration
 
                 Assert.True(cal.CalStatus, "merged cal not on");
                 Assert.Equal(bands, cal.CoefficientsCollection.FrequencyList);
+                // The merged sweep takes the first file's IF bandwidth, the one both cals were taken at.
+                Assert.Equal(ifbw, channel.TransmisionReflection.LinearSegmentedSweep.FreqBased.Segments[0].SegmentIFBW);
                 SimulatedBench.Port1 = PortTermination.Short;
                 system.WaitForSweeps();
                 List<FloatComplex> corrected = ((Trace)channel.CurrentApplication.TraceCollection[0]).InOutData;
