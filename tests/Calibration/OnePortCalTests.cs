@@ -366,16 +366,17 @@ namespace VallaLio.Tests.Calibration
                 system.WaitForSweeps();
                 CalBench.CalibratePort1(system.Channel1, cal);
                 SimulatedBench.Port1 = PortTermination.Short;
-                system.WaitForSweeps();
+                List<FloatComplex> corrected = null;
+                system.WaitForSweeps(2, () => corrected = new List<FloatComplex>(Trace1.InOutData));
 
                 Assert.Equal(sweepType, app.SweepType);
                 IEnumerable<double> expected = Enumerable.Range(0, 11).Select(i => 1e9 + i * 1e8).Concat(Enumerable.Range(0, 5).Select(i => 3e9 + i * 2.5e8));
                 Assert.Equal(expected, cal.CoefficientsCollection.FrequencyList.Select(f => Math.Round(f)));
-                Assert.Equal(16, Trace1.InOutData.Count);
-                Assert.All(Trace1.InOutData, s11 => Assert.Equal(-1.0, s11.Real, 3));
+                Assert.Equal(16, corrected.Count);
+                Assert.All(corrected, s11 => Assert.Equal(-1.0, s11.Real, 3));
                 Assert.Throws<VNAArgumentException>(() => segments[0].NumPoints = 21);
-                system.WaitForSweeps();
-                Assert.Equal(16, Trace1.InOutData.Count);
+                system.WaitForSweeps(2, () => corrected = new List<FloatComplex>(Trace1.InOutData));
+                Assert.Equal(16, corrected.Count);
             }
             finally
             {
