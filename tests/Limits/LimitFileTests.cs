@@ -6,7 +6,6 @@ using ObneTec;
 using ObneTec.Sweep;
 using ObneTec.VNAException;
 using VallaLio.Impl;
-using VallaLio.Impl.Sweep;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -100,7 +99,6 @@ namespace VallaLio.Tests.Limits
         public void RecalledSegmentTableSweepsTheSameSegments()
         {
             IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
-            SegmentedSweepBase table = (SegmentedSweepBase)segments;
             IApplication app = (IApplication)Tr;
             app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
             try
@@ -112,19 +110,19 @@ namespace VallaLio.Tests.Limits
                 Assert.True(segments.SaveSegmentTable(path));
                 segments.IsFrequencyBasedDisplayMode = true;
                 SetSegment(segments.Segments[0], 1e9, 2e9, 11);
-                SetSegment(table.AddSegment(), 3e9, 4e9, 5);
+                SetSegment(segments.AddSegment(), 3e9, 4e9, 5);
                 segments.Segments[1].CwMode = true;
                 app.Commit();
                 system.WaitForSweeps();
                 List<double> swept = PointFrequencies;
                 Assert.Throws<VNAArgumentException>(() => segments.RecallSegmentTable(path));
                 Assert.True(segments.IsFrequencyBasedDisplayMode);
-                Assert.True(table.SaveSegmentTable(path));
+                Assert.True(segments.SaveSegmentTable(path));
                 segments.ClearAllSegments();
                 app.Commit();
                 system.WaitForSweeps();
 
-                Assert.True(table.RecallSegmentTable(path));
+                Assert.True(segments.RecallSegmentTable(path));
                 app.Commit();
                 system.WaitForSweeps();
 
