@@ -243,9 +243,13 @@ namespace AC_Ham
             return DspConst.STATUS_TYPE.OK;
         }
 
+        /// <summary>The channel measurement sent last.</summary>
+        public DspConst.MEAS_CONFIG Measurement { get; private set; }
+
         /// <summary>Sets the channel measurement.</summary>
         public DspConst.STATUS_TYPE ChannelMeasurement(DspConst.MEAS_CONFIG config)
         {
+            Measurement = config;
             bool forward = config.Measure_Direction == DspConst.MEASUREMENT_DIRECTION.FWD || config.Measure_Direction == DspConst.MEASUREMENT_DIRECTION.FORWARD;
             bool reverse = config.Measure_Direction == DspConst.MEASUREMENT_DIRECTION.REV || config.Measure_Direction == DspConst.MEASUREMENT_DIRECTION.REVERSE;
             Device.SetDirection(forward || !reverse, reverse || !forward);

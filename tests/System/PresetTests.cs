@@ -48,6 +48,7 @@ namespace VallaLio.Tests.SystemJobs
             Assert.Equal(config.GetLowSrcFreq(), sweep.StartFreq);
             Assert.Equal(config.GetHighSrcFreq(), sweep.StopFreq);
             Assert.Equal(1000.0, app.IFBWVal);
+            Assert.Equal(1000u, ((AC_Ham.ChannelConfig)((SystemControl)system.System).HamClass.DspChannelCollection.GetChannel(0).Config).Measurement.IFBW);
             Assert.Equal(MTEnum.GraphTypeEnum.DB, trace.GraphType);
             Assert.False(trace.Scaling.PhaseUnWrappingMode, "phase unwrapping");
             // Trace 4, whose markers no test turns on: preset turns every marker off.

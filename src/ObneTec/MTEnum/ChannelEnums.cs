@@ -314,112 +314,10 @@ namespace ObneTec.MTEnum
     {
         /// <summary>FBW_1Khz.</summary>
         FBW_1Khz,
-        /// <summary>Hz1.</summary>
-        Hz1,
-        /// <summary>Hz3.</summary>
-        Hz3,
-        /// <summary>Hz5.</summary>
-        Hz5,
-        /// <summary>Hz7.</summary>
-        Hz7,
-        /// <summary>Hz10.</summary>
-        Hz10,
-        /// <summary>Hz30.</summary>
-        Hz30,
-        /// <summary>Hz50.</summary>
-        Hz50,
-        /// <summary>Hz70.</summary>
-        Hz70,
-        /// <summary>Hz100.</summary>
-        Hz100,
-        /// <summary>Hz300.</summary>
-        Hz300,
-        /// <summary>Hz500.</summary>
-        Hz500,
-        /// <summary>Hz700.</summary>
-        Hz700,
-        /// <summary>HzTo1kHz.</summary>
-        HzTo1kHz,
-        /// <summary>HzTo1MHz.</summary>
-        HzTo1MHz,
-        /// <summary>HzTo3kHz.</summary>
-        HzTo3kHz,
-        /// <summary>HzTo5kHz.</summary>
-        HzTo5kHz,
-        /// <summary>HzTo7kHz.</summary>
-        HzTo7kHz,
-        /// <summary>HzTo10kHz.</summary>
-        HzTo10kHz,
-        /// <summary>HzTo30kHz.</summary>
-        HzTo30kHz,
-        /// <summary>HzTo50kHz.</summary>
-        HzTo50kHz,
-        /// <summary>HzTo70kHz.</summary>
-        HzTo70kHz,
-        /// <summary>HzTo100kHz.</summary>
-        HzTo100kHz,
-        /// <summary>HzTo300kHz.</summary>
-        HzTo300kHz,
-        /// <summary>HzTo500kHz.</summary>
-        HzTo500kHz,
-        /// <summary>HzTo700kHz.</summary>
-        HzTo700kHz,
         /// <summary>IFBW1MHz.</summary>
         IFBW1MHz,
         /// <summary>IFBW100KHz.</summary>
         IFBW100KHz,
-        /// <summary>IFBW_1Hz.</summary>
-        IFBW_1Hz,
-        /// <summary>IFBW_1kHz.</summary>
-        IFBW_1kHz,
-        /// <summary>IFBW_1KHz.</summary>
-        IFBW_1KHz,
-        /// <summary>IFBW_3Hz.</summary>
-        IFBW_3Hz,
-        /// <summary>IFBW_3kHz.</summary>
-        IFBW_3kHz,
-        /// <summary>IFBW_5Hz.</summary>
-        IFBW_5Hz,
-        /// <summary>IFBW_5kHz.</summary>
-        IFBW_5kHz,
-        /// <summary>IFBW_7Hz.</summary>
-        IFBW_7Hz,
-        /// <summary>IFBW_7kHz.</summary>
-        IFBW_7kHz,
-        /// <summary>IFBW_10Hz.</summary>
-        IFBW_10Hz,
-        /// <summary>IFBW_10kHz.</summary>
-        IFBW_10kHz,
-        /// <summary>IFBW_30Hz.</summary>
-        IFBW_30Hz,
-        /// <summary>IFBW_30kHz.</summary>
-        IFBW_30kHz,
-        /// <summary>IFBW_50Hz.</summary>
-        IFBW_50Hz,
-        /// <summary>IFBW_50kHz.</summary>
-        IFBW_50kHz,
-        /// <summary>IFBW_70Hz.</summary>
-        IFBW_70Hz,
-        /// <summary>IFBW_70kHz.</summary>
-        IFBW_70kHz,
-        /// <summary>IFBW_100Hz.</summary>
-        IFBW_100Hz,
-        /// <summary>IFBW_100kHz.</summary>
-        IFBW_100kHz,
-        /// <summary>IFBW_300Hz.</summary>
-        IFBW_300Hz,
-        /// <summary>IFBW_300kHz.</summary>
-        IFBW_300kHz,
-        /// <summary>IFBW_500Hz.</summary>
-        IFBW_500Hz,
-        /// <summary>IFBW_500kHz.</summary>
-        IFBW_500kHz,
-        /// <summary>IFBW_700Hz.</summary>
-        IFBW_700Hz,
-        /// <summary>IFBW_700kHz.</summary>
-        IFBW_700kHz,
-        /// <summary>IFBW_1000kHz.</summary>
-        IFBW_1000kHz,
         // The bandwidth steps the IF bandwidth validators map to, in rising order: the range
         // validators compare these values, so a bandwidth lies between its limits only in this order.
         /// <summary>IFBW_ONE.</summary>
@@ -585,7 +483,109 @@ namespace ObneTec.MTEnum
         /// <summary>700 kHz, as the text export names it.</summary>
         E_700KHZ = IFBW_SEVEN_HUNDRED_KHZ,
         /// <summary>1 MHz, as the text export names it.</summary>
-        E_1MHZ = IFBW_ONE_MHZ
+        E_1MHZ = IFBW_ONE_MHZ,
+        /// <summary>1 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz1 = IFBW_ONE,
+        /// <summary>3 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz3 = IFBW_THREE,
+        /// <summary>5 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz5 = IFBW_FIVE,
+        /// <summary>7 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz7 = IFBW_SEVEN,
+        /// <summary>10 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz10 = IFBW_TEN,
+        /// <summary>30 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz30 = IFBW_THIRTY,
+        /// <summary>50 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz50 = IFBW_FIFTY,
+        /// <summary>70 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz70 = IFBW_SEVENTY,
+        /// <summary>100 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz100 = IFBW_ONE_HUNDRED,
+        /// <summary>300 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz300 = IFBW_THREE_HUNDRED,
+        /// <summary>500 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz500 = IFBW_FIVE_HUNDRED,
+        /// <summary>700 Hz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        Hz700 = IFBW_SEVEN_HUNDRED,
+        /// <summary>1 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo1kHz = IFBW_ONE_KHZ,
+        /// <summary>3 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo3kHz = IFBW_THREE_KHZ,
+        /// <summary>5 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo5kHz = IFBW_FIVE_KHZ,
+        /// <summary>7 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo7kHz = IFBW_SEVEN_KHZ,
+        /// <summary>10 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo10kHz = IFBW_TEN_KHZ,
+        /// <summary>30 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo30kHz = IFBW_THIRTY_KHZ,
+        /// <summary>50 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo50kHz = IFBW_FIFTY_KHZ,
+        /// <summary>70 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo70kHz = IFBW_SEVENTY_KHZ,
+        /// <summary>100 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo100kHz = IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>300 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo300kHz = IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>500 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo500kHz = IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>700 kHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo700kHz = IFBW_SEVEN_HUNDRED_KHZ,
+        /// <summary>1 MHz, as ActionHelper.GetDSPIFBW reads it.</summary>
+        HzTo1MHz = IFBW_ONE_MHZ,
+        /// <summary>1 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_1Hz = IFBW_ONE,
+        /// <summary>3 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_3Hz = IFBW_THREE,
+        /// <summary>5 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_5Hz = IFBW_FIVE,
+        /// <summary>7 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_7Hz = IFBW_SEVEN,
+        /// <summary>10 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_10Hz = IFBW_TEN,
+        /// <summary>30 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_30Hz = IFBW_THIRTY,
+        /// <summary>50 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_50Hz = IFBW_FIFTY,
+        /// <summary>70 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_70Hz = IFBW_SEVENTY,
+        /// <summary>100 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_100Hz = IFBW_ONE_HUNDRED,
+        /// <summary>300 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_300Hz = IFBW_THREE_HUNDRED,
+        /// <summary>500 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_500Hz = IFBW_FIVE_HUNDRED,
+        /// <summary>700 Hz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_700Hz = IFBW_SEVEN_HUNDRED,
+        /// <summary>1 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_1kHz = IFBW_ONE_KHZ,
+        /// <summary>3 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_3kHz = IFBW_THREE_KHZ,
+        /// <summary>5 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_5kHz = IFBW_FIVE_KHZ,
+        /// <summary>7 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_7kHz = IFBW_SEVEN_KHZ,
+        /// <summary>10 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_10kHz = IFBW_TEN_KHZ,
+        /// <summary>30 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_30kHz = IFBW_THIRTY_KHZ,
+        /// <summary>50 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_50kHz = IFBW_FIFTY_KHZ,
+        /// <summary>70 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_70kHz = IFBW_SEVENTY_KHZ,
+        /// <summary>100 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_100kHz = IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>300 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_300kHz = IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>500 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_500kHz = IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>700 kHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_700kHz = IFBW_SEVEN_HUNDRED_KHZ,
+        /// <summary>1 MHz, as HelperFunctions.GetClosestIFBW sets it.</summary>
+        IFBW_1000kHz = IFBW_ONE_MHZ,
+        /// <summary>1 kHz, the points to collect default of TransmissionReflectionAction.</summary>
+        IFBW_1KHz = IFBW_ONE_KHZ
     }
 
     /// <summary>The measure sweep values.</summary>
