@@ -59,12 +59,15 @@ namespace VallaLio.Tests.PostProcessing
         {
             ITrace trace = App.TraceCollection[0];
             trace.GraphType = format;
+            App.IFBWVal = 1000;
             App.Commit();
             system.WaitForSweeps();
             List<float> shown = new List<float>(Trace1.FinalData[MTEnum.FinalDataEnum.RealEnum]);
             Trace1.SaveTraceFormattedData(file, MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false);
             List<string[]> points = SavedPoints();
             Assert.Equal(App.LinearFrequencySweep.FrequencyList[1] / 1e9, double.Parse(points[1][0]), 6);
+            Assert.Contains("<!--TR.MEASUREMENT-->", File.ReadAllText(file));
+            Assert.Contains("<!--IF.BANDWIDTH: 1KHZ-->", File.ReadAllText(file));
 
             Trace1.RecallFormattedData(file, true);
             Assert.True(Trace1.MemoryTraceAvailable);

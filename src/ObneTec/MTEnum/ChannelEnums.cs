@@ -472,56 +472,10 @@ namespace ObneTec.MTEnum
         IFBW_SEVEN_HUNDRED_KHZ,
         /// <summary>IFBW_ONE_MHZ.</summary>
         IFBW_ONE_MHZ,
-        /// <summary>kIFBW1.</summary>
-        kIFBW1,
-        /// <summary>kIFBW1KHZ.</summary>
-        kIFBW1KHZ,
-        /// <summary>kIFBW3.</summary>
-        kIFBW3,
-        /// <summary>kIFBW3KHZ.</summary>
-        kIFBW3KHZ,
-        /// <summary>kIFBW10.</summary>
-        kIFBW10,
-        /// <summary>kIFBW30.</summary>
-        kIFBW30,
-        /// <summary>kIFBW50_10labs.</summary>
-        kIFBW50_10labs,
-        /// <summary>kIFBW70_10labs.</summary>
-        kIFBW70_10labs,
-        /// <summary>kIFBW100.</summary>
-        kIFBW100,
-        /// <summary>kIFBW300.</summary>
-        kIFBW300,
-        /// <summary>kIFBW500_10labs.</summary>
-        kIFBW500_10labs,
-        /// <summary>kIFBW700_30labs.</summary>
-        kIFBW700_30labs,
         /// <summary>kISBW1_3labs.</summary>
         kISBW1_3labs,
         /// <summary>kISBW2_3labs.</summary>
         kISBW2_3labs,
-        /// <summary>kWBW1MHZ.</summary>
-        kWBW1MHZ,
-        /// <summary>kWBW5KHZ_3labs.</summary>
-        kWBW5KHZ_3labs,
-        /// <summary>kWBW7KHZ_3labs.</summary>
-        kWBW7KHZ_3labs,
-        /// <summary>kWBW10KHZ.</summary>
-        kWBW10KHZ,
-        /// <summary>kWBW30KHZ.</summary>
-        kWBW30KHZ,
-        /// <summary>kWBW50KHZ_10labs.</summary>
-        kWBW50KHZ_10labs,
-        /// <summary>kWBW70KHZ_10labs.</summary>
-        kWBW70KHZ_10labs,
-        /// <summary>kWBW100KHZ.</summary>
-        kWBW100KHZ,
-        /// <summary>kWBW300KHZ.</summary>
-        kWBW300KHZ,
-        /// <summary>kWBW500KHZ_10labs.</summary>
-        kWBW500KHZ_10labs,
-        /// <summary>kWBW700KHZ_30labs.</summary>
-        kWBW700KHZ_30labs,
         /// <summary>SMALL.</summary>
         SMALL,
         /// <summary>IFBW_1 (same as IFBW_ONE).</summary>
@@ -585,7 +539,53 @@ namespace ObneTec.MTEnum
         /// <summary>700 kHz, as the text export names it.</summary>
         E_700KHZ = IFBW_SEVEN_HUNDRED_KHZ,
         /// <summary>1 MHz, as the text export names it.</summary>
-        E_1MHZ = IFBW_ONE_MHZ
+        E_1MHZ = IFBW_ONE_MHZ,
+        /// <summary>1 Hz, as the trace data file header names it.</summary>
+        kIFBW1 = IFBW_ONE,
+        /// <summary>3 Hz, as the trace data file header names it.</summary>
+        kIFBW3 = IFBW_THREE,
+        /// <summary>10 Hz, as the trace data file header names it.</summary>
+        kIFBW10 = IFBW_TEN,
+        /// <summary>30 Hz, as the trace data file header names it.</summary>
+        kIFBW30 = IFBW_THIRTY,
+        /// <summary>50 Hz, as the trace data file header names it.</summary>
+        kIFBW50_10labs = IFBW_FIFTY,
+        /// <summary>70 Hz, as the trace data file header names it.</summary>
+        kIFBW70_10labs = IFBW_SEVENTY,
+        /// <summary>100 Hz, as the trace data file header names it.</summary>
+        kIFBW100 = IFBW_ONE_HUNDRED,
+        /// <summary>300 Hz, as the trace data file header names it.</summary>
+        kIFBW300 = IFBW_THREE_HUNDRED,
+        /// <summary>500 Hz, as the trace data file header names it.</summary>
+        kIFBW500_10labs = IFBW_FIVE_HUNDRED,
+        /// <summary>700 Hz, as the trace data file header names it.</summary>
+        kIFBW700_30labs = IFBW_SEVEN_HUNDRED,
+        /// <summary>1 kHz, as the trace data file header names it.</summary>
+        kIFBW1KHZ = IFBW_ONE_KHZ,
+        /// <summary>3 kHz, as the trace data file header names it.</summary>
+        kIFBW3KHZ = IFBW_THREE_KHZ,
+        /// <summary>5 kHz, as the trace data file header names it.</summary>
+        kWBW5KHZ_3labs = IFBW_FIVE_KHZ,
+        /// <summary>7 kHz, as the trace data file header names it.</summary>
+        kWBW7KHZ_3labs = IFBW_SEVEN_KHZ,
+        /// <summary>10 kHz, as the trace data file header names it.</summary>
+        kWBW10KHZ = IFBW_TEN_KHZ,
+        /// <summary>30 kHz, as the trace data file header names it.</summary>
+        kWBW30KHZ = IFBW_THIRTY_KHZ,
+        /// <summary>50 kHz, as the trace data file header names it.</summary>
+        kWBW50KHZ_10labs = IFBW_FIFTY_KHZ,
+        /// <summary>70 kHz, as the trace data file header names it.</summary>
+        kWBW70KHZ_10labs = IFBW_SEVENTY_KHZ,
+        /// <summary>100 kHz, as the trace data file header names it.</summary>
+        kWBW100KHZ = IFBW_ONE_HUNDRED_KHZ,
+        /// <summary>300 kHz, as the trace data file header names it.</summary>
+        kWBW300KHZ = IFBW_THREE_HUNDRED_KHZ,
+        /// <summary>500 kHz, as the trace data file header names it.</summary>
+        kWBW500KHZ_10labs = IFBW_FIVE_HUNDRED_KHZ,
+        /// <summary>700 kHz, as the trace data file header names it.</summary>
+        kWBW700KHZ_30labs = IFBW_SEVEN_HUNDRED_KHZ,
+        /// <summary>1 MHz, as the trace data file header names it.</summary>
+        kWBW1MHZ = IFBW_ONE_MHZ
     }
 
     /// <summary>The measure sweep values.</summary>

@@ -139,12 +139,6 @@ namespace ObneTec.MTEnum
         InValid,
         /// <summary>kGainCompression.</summary>
         kGainCompression,
-        /// <summary>kHarmonicMeasurement.</summary>
-        kHarmonicMeasurement,
-        /// <summary>kIntermodulationMeasurement.</summary>
-        kIntermodulationMeasurement,
-        /// <summary>kTransmissionReflection.</summary>
-        kTransmissionReflection,
         /// <summary>Mixer.</summary>
         Mixer,
         /// <summary>MtDotNet.</summary>
@@ -172,7 +166,13 @@ namespace ObneTec.MTEnum
         /// <summary>VallaTix.</summary>
         VallaTix,
         /// <summary>VNA.</summary>
-        VNA
+        VNA,
+        /// <summary>kHarmonicMeasurement, the harmonic measurement, as the trace data file header names it (the application HarmonicApp sets).</summary>
+        kHarmonicMeasurement = Harmonic,
+        /// <summary>kIntermodulationMeasurement, the intermodulation measurement, as the trace data file header names it (the application IMDApp sets).</summary>
+        kIntermodulationMeasurement = IMD,
+        /// <summary>kTransmissionReflection, the transmission/reflection measurement, as the trace data file header names it.</summary>
+        kTransmissionReflection = TransmissionReflection
     }
 
     /// <summary>The preset setup values.</summary>
