@@ -47,6 +47,7 @@ namespace VallaLio.Tests.PostProcessing
         public void Dispose()
         {
             File.Delete(file);
+            App.TraceCollection[0].SetResponse(MTEnum.ResponseEnum.S11);
             Trace1.GraphType = MTEnum.GraphTypeEnum.LogMag;
             Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
             App.Commit();
@@ -65,6 +66,7 @@ namespace VallaLio.Tests.PostProcessing
             Trace1.SaveTraceFormattedData(file, MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false);
             List<string[]> points = SavedPoints();
             Assert.Equal(App.LinearFrequencySweep.FrequencyList[1] / 1e9, double.Parse(points[1][0]), 6);
+            Assert.Contains("<!--PARAMETER:S11-->", File.ReadAllText(file));
 
             Trace1.RecallFormattedData(file, true);
             Assert.True(Trace1.MemoryTraceAvailable);
@@ -268,10 +270,14 @@ namespace VallaLio.Tests.PostProcessing
         [Fact]
         public void UnformattedDataRecallsIntoMemory()
         {
+            ((IResponseSetting)App.TraceCollection[0].UserDefine).Numerator = MTEnum.ParamDefEnum.B2;
+            App.TraceCollection[0].SetResponse(MTEnum.ResponseEnum.UserDefine);
+            App.Commit();
             system.WaitForSweeps();
             List<FloatComplex> measured = new List<FloatComplex>(Trace1.Response.DataBuffer);
             Trace1.SaveTraceUnFormattedData(file, MTEnum.TXTformat.TXT_IS_csv_FORMAT, false);
             List<string[]> points = SavedPoints();
+            Assert.Contains("<!--PARAMETER:B2/A1 PORT1-->", File.ReadAllText(file));
 
             Trace1.RecallUnformattedData(file, true);
             Assert.True(Trace1.MemoryTraceAvailable);

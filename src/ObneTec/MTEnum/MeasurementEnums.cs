@@ -992,24 +992,6 @@ namespace ObneTec.MTEnum
         DC2,
         /// <summary>E0.</summary>
         E0,
-        /// <summary>kParamA1.</summary>
-        kParamA1,
-        /// <summary>kParamA2.</summary>
-        kParamA2,
-        /// <summary>kParamA3.</summary>
-        kParamA3,
-        /// <summary>kParamA4.</summary>
-        kParamA4,
-        /// <summary>kParamB1.</summary>
-        kParamB1,
-        /// <summary>kParamB2.</summary>
-        kParamB2,
-        /// <summary>kParamB3.</summary>
-        kParamB3,
-        /// <summary>kParamB4.</summary>
-        kParamB4,
-        /// <summary>kParamOne.</summary>
-        kParamOne,
         /// <summary>Mark1.</summary>
         Mark1,
         /// <summary>Mark2.</summary>
@@ -1071,7 +1053,25 @@ namespace ObneTec.MTEnum
         /// <summary>A2OverB2: the port 1 test receiver as the receiver cal names it, the receiver bit Dsrc1 (B1).</summary>
         A2OverB2 = Dsrc1,
         /// <summary>B2OverA2: the port 2 test receiver as the receiver cal names it, the receiver bit Dsrc2 (B2).</summary>
-        B2OverA2 = Dsrc2
+        B2OverA2 = Dsrc2,
+        /// <summary>kParamA1, the user ratio's A1 as the trace data file header names it.</summary>
+        kParamA1 = A1,
+        /// <summary>kParamA2, the user ratio's A2 as the trace data file header names it.</summary>
+        kParamA2 = A2,
+        /// <summary>kParamA3, the user ratio's A3 as the trace data file header names it.</summary>
+        kParamA3 = A3,
+        /// <summary>kParamA4, the user ratio's A4 as the trace data file header names it.</summary>
+        kParamA4 = A4,
+        /// <summary>kParamB1, the user ratio's B1 as the trace data file header names it.</summary>
+        kParamB1 = B1,
+        /// <summary>kParamB2, the user ratio's B2 as the trace data file header names it.</summary>
+        kParamB2 = B2,
+        /// <summary>kParamB3, the user ratio's B3 as the trace data file header names it.</summary>
+        kParamB3 = B3,
+        /// <summary>kParamB4, the user ratio's B4 as the trace data file header names it.</summary>
+        kParamB4 = B4,
+        /// <summary>kParamOne, the user ratio's unit term (Nothing) as the trace data file header names it ("1").</summary>
+        kParamOne = Nothing
     }
 
     /// <summary>The recip ortho table values.</summary>
@@ -1248,14 +1248,10 @@ namespace ObneTec.MTEnum
         S11,
         /// <summary>S11Data.</summary>
         S11Data,
-        /// <summary>S11Parameter.</summary>
-        S11Parameter,
         /// <summary>S12.</summary>
         S12,
         /// <summary>S12Data.</summary>
         S12Data,
-        /// <summary>S12Parameter.</summary>
-        S12Parameter,
         /// <summary>S13.</summary>
         S13,
         /// <summary>S14.</summary>
@@ -1264,14 +1260,10 @@ namespace ObneTec.MTEnum
         S21,
         /// <summary>S21Data.</summary>
         S21Data,
-        /// <summary>S21Parameter.</summary>
-        S21Parameter,
         /// <summary>S22.</summary>
         S22,
         /// <summary>S22Data.</summary>
         S22Data,
-        /// <summary>S22Parameter.</summary>
-        S22Parameter,
         /// <summary>S23.</summary>
         S23,
         /// <summary>S24.</summary>
@@ -1304,8 +1296,6 @@ namespace ObneTec.MTEnum
         UserDefined,
         /// <summary>UserDefinedComplex.</summary>
         UserDefinedComplex,
-        /// <summary>UserDesignedParameter.</summary>
-        UserDesignedParameter,
         /// <summary>vbrS11.</summary>
         vbrS11,
         /// <summary>vbrS44.</summary>
@@ -1331,7 +1321,17 @@ namespace ObneTec.MTEnum
         /// <summary>B2r2, S22 as the cal's standard setups name it.</summary>
         B2r2 = S22,
         /// <summary>ScalarRatio, the user-defined receiver ratio as the receiver cal names it (same as UserDefine).</summary>
-        ScalarRatio = UserDefine
+        ScalarRatio = UserDefine,
+        /// <summary>S11Parameter, S11 as the trace data file header names it.</summary>
+        S11Parameter = S11,
+        /// <summary>S12Parameter, S12 as the trace data file header names it.</summary>
+        S12Parameter = S12,
+        /// <summary>S21Parameter, S21 as the trace data file header names it.</summary>
+        S21Parameter = S21,
+        /// <summary>S22Parameter, S22 as the trace data file header names it.</summary>
+        S22Parameter = S22,
+        /// <summary>UserDesignedParameter, the user-defined ratio response as the trace data file header names it (same as UserDefined).</summary>
+        UserDesignedParameter = UserDefined
     }
 
     /// <summary>The s1 pport values.</summary>
