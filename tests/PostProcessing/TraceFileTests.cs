@@ -47,6 +47,7 @@ namespace VallaLio.Tests.PostProcessing
         public void Dispose()
         {
             File.Delete(file);
+            App.TraceCollection[0].SetResponse(MTEnum.ResponseEnum.S11);
             Trace1.GraphType = MTEnum.GraphTypeEnum.LogMag;
             Trace1.ViewTraceMode = MTEnum.ViewTraceEnum.Active;
             App.Commit();
@@ -66,8 +67,10 @@ namespace VallaLio.Tests.PostProcessing
             Trace1.SaveTraceFormattedData(file, MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false);
             List<string[]> points = SavedPoints();
             Assert.Equal(App.LinearFrequencySweep.FrequencyList[1] / 1e9, double.Parse(points[1][0]), 6);
-            Assert.Contains("<!--TR.MEASUREMENT-->", File.ReadAllText(file));
-            Assert.Contains("<!--IF.BANDWIDTH: 1KHZ-->", File.ReadAllText(file));
+            string header = File.ReadAllText(file);
+            Assert.Contains("<!--TR.MEASUREMENT-->", header);
+            Assert.Contains("<!--IF.BANDWIDTH: 1KHZ-->", header);
+            Assert.Contains("<!--PARAMETER:S11-->", header);
 
             Trace1.RecallFormattedData(file, true);
             Assert.True(Trace1.MemoryTraceAvailable);
@@ -271,10 +274,14 @@ namespace VallaLio.Tests.PostProcessing
         [Fact]
         public void UnformattedDataRecallsIntoMemory()
         {
+            App.TraceCollection[0].UserDefine.Numerator = MTEnum.ParamDefEnum.B2;
+            App.TraceCollection[0].SetResponse(MTEnum.ResponseEnum.UserDefine);
+            App.Commit();
             system.WaitForSweeps();
             List<FloatComplex> measured = new List<FloatComplex>(Trace1.Response.DataBuffer);
             Trace1.SaveTraceUnFormattedData(file, MTEnum.TXTformat.TXT_IS_csv_FORMAT, false);
             List<string[]> points = SavedPoints();
+            Assert.Contains("<!--PARAMETER:B2/A1 PORT1-->", File.ReadAllText(file));
 
             Trace1.RecallUnformattedData(file, true);
             Assert.True(Trace1.MemoryTraceAvailable);
