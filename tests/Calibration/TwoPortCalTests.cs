@@ -275,8 +275,18 @@ namespace VallaLio.Tests.Calibration
         public void HybridCalJoinsTheOnePortCalsOfBothPortsAndAThruIntoAFullCalThatCorrectsTheDevice()
         {
             IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
-            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-hybrid-1.zip"), Path.Combine(Path.GetTempPath(), "tcal-hybrid-2.zip") };
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-hybrid-1.zip"), Path.Combine(Path.GetTempPath(), "tcal-hybrid-2.zip"), Path.Combine(Path.GetTempPath(), "tcal-hybrid.txt") };
             PortTermination[] standards = { PortTermination.Open, PortTermination.Short, PortTermination.Load };
+            // The channel text export and trace 1's data file name the cal that is on.
+            Action<string> named = label =>
+            {
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+                system.Channel1.CurrentApplication.SaveTXTFile(files[2], MTEnum.TXTformat.TAB);
+                Assert.Contains("!RF.CORRECTION: " + label, File.ReadAllLines(files[2]));
+                system.Channel1.CurrentApplication.TraceCollection[0].SaveTraceFormattedData(files[2], MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false);
+                Assert.Contains("<!--" + label + "-->", File.ReadAllText(files[2]));
+            };
             Frequency.ConfigureStartStopFreq(1e9, 2e9);
             Frequency.NumPoints = 11;
             try
@@ -300,6 +310,7 @@ namespace VallaLio.Tests.Calibration
                     cal.CalComplete = true;
                     system.Channel1.SaveChannelSetupAndCal(files[k]);
                 }
+                named("REFLECTION.ONLY");
                 cal.CalStatus = false;
                 system.Channel1.CurrentApplication.Commit();
 
@@ -311,6 +322,7 @@ namespace VallaLio.Tests.Calibration
                 Assert.Equal(MTEnum.CalType.FullTwoPort, cal.ExistingCal.CalType);
                 Assert.True(cal.CalStatus, "cal off");
                 AssertTheDeviceIsCorrected();
+                named("12.TERM.CAL");
             }
             finally
             {

@@ -1290,8 +1290,6 @@ namespace ObneTec.MTEnum
         FRLPlus,
         /// <summary>Full2Port.</summary>
         Full2Port,
-        /// <summary>FULL12.</summary>
-        FULL12,
         /// <summary>FULL24.</summary>
         FULL24,
         /// <summary>FULL40.</summary>
@@ -1324,8 +1322,6 @@ namespace ObneTec.MTEnum
         kFOPOnePort5TSR,
         /// <summary>kFOPOnePort7TSR.</summary>
         kFOPOnePort7TSR,
-        /// <summary>kFOPReflectionOnly.</summary>
-        kFOPReflectionOnly,
         /// <summary>kFS2Path2PortBothDividedByRef.</summary>
         kFS2Path2PortBothDividedByRef,
         /// <summary>kFS2Path2PortForward.</summary>
@@ -1338,8 +1334,6 @@ namespace ObneTec.MTEnum
         kFS2Path2PortReverseDividedByRef,
         /// <summary>kFS2Path3Port.</summary>
         kFS2Path3Port,
-        /// <summary>kFSLRR.</summary>
-        kFSLRR,
         /// <summary>kFSLRR8SR6RRR.</summary>
         kFSLRR8SR6RRR,
         /// <summary>kFSLRR8SR6RRR40TL.</summary>
@@ -1450,8 +1444,6 @@ namespace ObneTec.MTEnum
         Reflection1Port,
         /// <summary>Reflection2Port.</summary>
         Reflection2Port,
-        /// <summary>REFLECTION_ONLY.</summary>
-        REFLECTION_ONLY,
         /// <summary>REFLECTION_SHORT_OPEN_LOAD.</summary>
         REFLECTION_SHORT_OPEN_LOAD,
         /// <summary>RespAdapter.</summary>
@@ -1733,7 +1725,15 @@ namespace ObneTec.MTEnum
         /// <summary>Twoportcal, the full two-port cal as the hybrid cal names it.</summary>
         Twoportcal = FullTwoPort,
         /// <summary>ONE_PORT_S22, the full two-port cal network extraction takes as input (both cals, or the active cal for type D).</summary>
-        ONE_PORT_S22 = FullTwoPort
+        ONE_PORT_S22 = FullTwoPort,
+        /// <summary>FULL12, the full two-port (12-term) cal as the channel text export labels it (12.TERM.CAL).</summary>
+        FULL12 = FullTwoPort,
+        /// <summary>kFSLRR, the full two-port (12-term) cal as the trace data file labels it (12.TERM.CAL).</summary>
+        kFSLRR = FullTwoPort,
+        /// <summary>REFLECTION_ONLY, the full one-port (reflection only) cal as the channel text export labels it (REFLECTION.ONLY).</summary>
+        REFLECTION_ONLY = FullPort1,
+        /// <summary>kFOPReflectionOnly, the full one-port (reflection only) cal as the trace data file labels it (REFLECTION.ONLY).</summary>
+        kFOPReflectionOnly = FullPort1
     }
 
     /// <summary>The cal type sub set values.</summary>
