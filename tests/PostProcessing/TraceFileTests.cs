@@ -292,6 +292,8 @@ namespace VallaLio.Tests.PostProcessing
                 Assert.Equal((double)measured[i].Imag, saved.Imag, 1e-6);
                 Assert.Equal(saved, Trace1.MemoryRawBuf[i]);
             }
+            App.SaveTXTFile(file, MTEnum.TXTformat.TAB);
+            Assert.Contains("B2/A1", File.ReadAllLines(file).First(line => line.StartsWith("!PARAMETER:")));
         }
     }
 }

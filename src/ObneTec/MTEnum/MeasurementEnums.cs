@@ -1238,8 +1238,6 @@ namespace ObneTec.MTEnum
         R3,
         /// <summary>R5.</summary>
         R5,
-        /// <summary>RATIO.</summary>
-        RATIO,
         /// <summary>REAL.</summary>
         REAL,
         /// <summary>ReturnLoss.</summary>
@@ -1331,7 +1329,9 @@ namespace ObneTec.MTEnum
         /// <summary>S22Parameter, S22 as the trace data file header names it.</summary>
         S22Parameter = S22,
         /// <summary>UserDesignedParameter, the user-defined ratio response as the trace data file header names it (same as UserDefined).</summary>
-        UserDesignedParameter = UserDefined
+        UserDesignedParameter = UserDefined,
+        /// <summary>RATIO, the user-defined ratio response as the channel text export names it (same as UserDefined).</summary>
+        RATIO = UserDefined
     }
 
     /// <summary>The s1 pport values.</summary>
