@@ -294,6 +294,12 @@ namespace VallaLio.Tests.PostProcessing
             }
             App.SaveTXTFile(file, MTEnum.TXTformat.TAB);
             Assert.Contains("B2/A1", File.ReadAllLines(file).First(line => line.StartsWith("!PARAMETER:")));
+            App.TraceCollection[0].UserDefine.Denominator = MTEnum.ParamDefEnum.Nothing;
+            App.Commit();
+            system.WaitForSweeps();
+            App.SaveTXTFile(file, MTEnum.TXTformat.TAB);
+            App.TraceCollection[0].UserDefine.Denominator = MTEnum.ParamDefEnum.A1;
+            Assert.Contains("B2/1", File.ReadAllLines(file).First(line => line.StartsWith("!PARAMETER:")));
         }
     }
 }

@@ -1038,8 +1038,6 @@ namespace ObneTec.MTEnum
         S33,
         /// <summary>S41.</summary>
         S41,
-        /// <summary>S_1.</summary>
-        S_1,
         /// <summary>Undefined.</summary>
         Undefined,
         /// <summary>Dsrc1.</summary>
@@ -1071,7 +1069,9 @@ namespace ObneTec.MTEnum
         /// <summary>kParamB4, the user ratio's B4 as the trace data file header names it.</summary>
         kParamB4 = B4,
         /// <summary>kParamOne, the user ratio's unit term (Nothing) as the trace data file header names it ("1").</summary>
-        kParamOne = Nothing
+        kParamOne = Nothing,
+        /// <summary>S_1, the user ratio's unit term (Nothing) as the channel text export names it ("1").</summary>
+        S_1 = Nothing
     }
 
     /// <summary>The recip ortho table values.</summary>
