@@ -121,19 +121,16 @@ namespace VallaLio.Impl.ActionClass
                 List<int> temp = list;
                 if (cap > temp.Count)
                 {
-                    // When init is false, the list is zeroed but not grown.
+                    // The list is zeroed and grown to the requested size.
                     int len = (cap - temp.Count);
                     // we should reinitialize the positional values only if init is true. rest everything must be reinitialized to zero.
                     for (int i = 0; i < temp.Count; ++i)
                     {
                         temp[i] = 0;
                     }
-                    if (init == true)
+                    for (int i = 0; i < len; ++i)
                     {
-                        for (int i = 0; i < len; ++i)
-                        {
-                            temp.Add(0);
-                        }
+                        temp.Add(0);
                     }
                 }
                 else if (cap < temp.Count)
@@ -4668,10 +4665,9 @@ namespace VallaLio.Impl.ActionClass
                         tmp++;
                     }
 
-                    // i holds the loop exit value, the start of the next block. This makes each
-                    // block's value strtRange·10^(i·logStepSize) at that block's first point
-                    // index.
-                    rng = strtRange * System.Math.Pow(10, (i * logStepSize));
+                    // The next block's value is strtRange·10^((x+1)·logStepSize), one log step
+                    // per block.
+                    rng = strtRange * System.Math.Pow(10, ((x + 1) * logStepSize));
 					if (rng > stpRange + 0.1)
 					{
 						rng = stpRange;			// we must not exceed stpRange.
