@@ -798,15 +798,15 @@ namespace VallaLio.Impl.ActionClass
                 List<double> copyList = this.ChannelComponents.FrequencyList;
                 List<int> copyFreqIndexesList = this.ChannelComponents.FrequencyIndexes;
                 this.ComputeNewFreqListSize(hybridCal.LastHybridInputFreqList.Count);
-                this.ComputeNewFreqIndexListSize(hybridCal.LastHybridInputFreqList.Count, true);
+                this.ComputeNewFreqIndexListSize(hybridCal.LastHybridInputNumPoints + 1, true);
                 ActionHelper.CopyList<double>(copyList, hybridCal.LastHybridInputFreqList);
 
                 for (int i = 0; i < hybridCal.LastHybridInputNumPoints; i++)
                     copyFreqIndexesList[i] = i;
 
-                // Overwrites the last copied index with -1, the same terminator the other branches
+                // Places -1 after the copied indexes, the same terminator the other branches
                 // place after the data.
-                copyFreqIndexesList[hybridCal.LastHybridInputNumPoints - 1] = -1;
+                copyFreqIndexesList[hybridCal.LastHybridInputNumPoints] = -1;
 
                 return true;
             }
@@ -3016,8 +3016,8 @@ namespace VallaLio.Impl.ActionClass
                         ((FrequencySweep)FreqSweep).StopFrequencyValidator.ValidationSpec.Min = setMin + 10;
                         ((FrequencySweep)FreqSweep).SpanFrequencyValidator.ValidationSpec.Max = setMax - setMin;
                         ((FrequencySweep)FreqSweep).SpanFrequencyValidator.ValidationSpec.Min = 20;
-                        ((FrequencySweep)FreqSweep).CenterFrequencyValidator.ValidationSpec.Max = max - 10;
-                        ((FrequencySweep)FreqSweep).CenterFrequencyValidator.ValidationSpec.Min = min + 10;
+                        ((FrequencySweep)FreqSweep).CenterFrequencyValidator.ValidationSpec.Max = setMax - 10;
+                        ((FrequencySweep)FreqSweep).CenterFrequencyValidator.ValidationSpec.Min = setMin + 10;
                         ((FrequencySweep)FreqSweep).SetValSegMinMax(setMin, setMax);
                         StartFrequency = tempMin;
                         StopFrequency = tempMax;
