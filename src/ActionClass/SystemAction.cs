@@ -2216,7 +2216,10 @@ namespace VallaLio.Impl.ActionClass
 
                                 tmpLoCal.LOCalChannel = this.startFunction.ALCChannel;
                                 tmpLoCal.SerialNumber = "123455";
-                                this.startFunction.PowerMeterAddress = 13;
+                                if (this.startFunction.PowerMeterAddress == 0)
+                                {
+                                    this.startFunction.PowerMeterAddress = 13;
+                                }
                                 tmpLoCal.PowerMeterAddress = this.startFunction.PowerMeterAddress;
 
                                 if (this.m_loCal.Perform() == (int)DspConst.ERRORS.NOERROR)
