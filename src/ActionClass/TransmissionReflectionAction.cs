@@ -196,7 +196,7 @@ namespace VallaLio.Impl.ActionClass
                             // Each tuning request sets sendStart so a sweep is started after
                             // tuning. A failed tuning call is only logged, and its flag is still
                             // cleared.
-                            if (localAction.AnyOn(ActionBitField.Flag.SendHundredMhzReference) && (mobius2 != null))
+                            if (localAction.AnyOn(ActionBitField.Flag.SendTBSInitSrcVCOTunning) && (mobius2 != null))
                             {
                                 try
                                 {
@@ -208,7 +208,7 @@ namespace VallaLio.Impl.ActionClass
                                     {
                                         MtELWrapper.WriteErrorToEventLog(ex.Message + ": Execute()->ActionBitField.Flag.SendTBSInitSrcVCOTunning");
                                     }
-                                    localAction.SetOff(ActionBitField.Flag.SendHundredMhzReference);
+                                    localAction.SetOff(ActionBitField.Flag.SendTBSInitSrcVCOTunning);
                                     MtELWrapper.WriteInfoToEventLog("Send SRC VCO Tunning Mode to DSP.");
                                     sendStart = true;
                                 }
@@ -318,9 +318,9 @@ namespace VallaLio.Impl.ActionClass
                                 localAction.SetOff(ActionBitField.Flag.GetNIOSQuery);
                             }
 
-                            // The self-test is started here. The start-function flag is cleared at
-                            // the end of this block, so the combined start block further down does
-                            // not see it in the same pass.
+                            // The self-test is started here. For a self-test the start-function
+                            // flag is cleared at the end of this block, so the combined start block
+                            // further down does not see it in the same pass.
                             if (localAction.AnyOn(ActionBitField.Flag.SendStartFunction))
                             {
                                 if (mobius2 != null)
@@ -364,7 +364,10 @@ namespace VallaLio.Impl.ActionClass
                                             break;
                                     }
                                 }
-                                localAction.SetOff(ActionBitField.Flag.SendStartFunction);
+                                if ((StartFunction.Function == START_FUNCTION.StartQuickSelfTest) || (StartFunction.Function == START_FUNCTION.StartFullSelfTest))
+                                {
+                                    localAction.SetOff(ActionBitField.Flag.SendStartFunction);
+                                }
                                 MtELWrapper.WriteInfoToEventLog("Send Start Function");
                             }
 
@@ -1486,10 +1489,10 @@ namespace VallaLio.Impl.ActionClass
                 measurementConfiguration.SinglePwr_Mode[0] = (uint)((portPowers1.IsSinglePowerOn == true) ? 1 : 0);
                 measurementConfiguration.SinglePwr_Mode[1] = (uint)((portPowers2.IsSinglePowerOn == true) ? 1 : 0);
 
-                measurementConfiguration.Start_Src_Power[0] = (float)(uint)portPowers1.PowerList[0];
-                measurementConfiguration.Start_Src_Power[1] = (float)(uint)portPowers2.PowerList[0];
-                measurementConfiguration.Stop_Src_Power[0] = (float)(uint)portPowers1.PowerList[portPowers1.PowerList.Count - 1];
-                measurementConfiguration.Stop_Src_Power[1] = (float)(uint)portPowers2.PowerList[portPowers2.PowerList.Count - 1];
+                measurementConfiguration.Start_Src_Power[0] = (float)portPowers1.PowerList[0];
+                measurementConfiguration.Start_Src_Power[1] = (float)portPowers2.PowerList[0];
+                measurementConfiguration.Stop_Src_Power[0] = (float)portPowers1.PowerList[portPowers1.PowerList.Count - 1];
+                measurementConfiguration.Stop_Src_Power[1] = (float)portPowers2.PowerList[portPowers2.PowerList.Count - 1];
 
                 // In a power sweep with single power on, the single power value is used; otherwise
                 // the configured port power is used.
