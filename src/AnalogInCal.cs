@@ -207,7 +207,11 @@ namespace VallaLio.Impl
             {
                 while (!finished)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ok = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
