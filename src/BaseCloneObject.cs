@@ -34,8 +34,8 @@ namespace VallaLio.Impl
                 {
                     // IClonable Object: clone    
                     ICloneable nextLevel = (ICloneable)parentFieldInfo.GetValue(this);
-                    // Throws NullReferenceException if a cloneable field holds null.
-                    sourceFI[index].SetValue(result, nextLevel.Clone());
+                    // A cloneable field that holds null stays null in the clone.
+                    sourceFI[index].SetValue(result, nextLevel == null ? null : nextLevel.Clone());
                 }
                 else
                 {
@@ -46,7 +46,7 @@ namespace VallaLio.Impl
 
                 // does this field implement IEnumerable?
                 Type cloneableEnumType = parentFieldInfo.FieldType.GetInterface("IEnumerable", true);
-                if (null != cloneableEnumType)
+                if (null != cloneableEnumType && null != parentFieldInfo.GetValue(this))
                 {
                     // yes
                     IEnumerable collection = (IEnumerable)parentFieldInfo.GetValue(this);
@@ -59,13 +59,22 @@ namespace VallaLio.Impl
                     int i = 0;
                     if (implementIList != null)
                     {
-                        // Because the list was copied by reference, writing a clone into it here
-                        // also changes the entry in the source object's list.
+                        // A list copied by reference is first replaced by a new list of the same
+                        // type, so writing clones into it leaves the source object's list as is.
                         IList resultListObj = (IList)sourceFI[index].GetValue(result);
+                        if (ReferenceEquals(resultListObj, collection))
+                        {
+                            resultListObj = (IList)Activator.CreateInstance(collection.GetType());
+                            foreach (object entry in collection)
+                            {
+                                resultListObj.Add(entry);
+                            }
+                            sourceFI[index].SetValue(result, resultListObj);
+                        }
 
                         foreach (object entry in collection)
                         {
-                            Type clonableType = entry.GetType().GetInterface("ICloneable", true);
+                            Type clonableType = entry == null ? null : entry.GetType().GetInterface("ICloneable", true);
                             if (null != clonableType)
                             {
                                 ICloneable clonableColEntry = (ICloneable)entry;
@@ -80,17 +89,25 @@ namespace VallaLio.Impl
                     else if (implementIDictionaty != null)
                     {
                         IDictionary resultDictObj = (IDictionary)sourceFI[index].GetValue(result);
+                        if (ReferenceEquals(resultDictObj, collection))
+                        {
+                            resultDictObj = (IDictionary)Activator.CreateInstance(collection.GetType());
+                            foreach (DictionaryEntry entry in (IDictionary)collection)
+                            {
+                                resultDictObj.Add(entry.Key, entry.Value);
+                            }
+                            sourceFI[index].SetValue(result, resultDictObj);
+                        }
 
                         i = 0;
-                        foreach (DictionaryEntry entry in collection)
+                        foreach (DictionaryEntry entry in (IDictionary)collection)
                         {
                             Type clonableType = entry.Value.GetType().GetInterface("ICloneable", true);
                             if (null != clonableType)
                             {
                                 ICloneable clonableColEntry = (ICloneable)entry.Value;
 
-                                // Replaces the value under the same key; the dictionary instance
-                                // itself is the one copied by reference.
+                                // Replaces the value under the same key in the clone's dictionary.
                                 resultDictObj[entry.Key] = clonableColEntry.Clone();
                             }
                             ++i;
