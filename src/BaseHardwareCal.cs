@@ -266,17 +266,21 @@ namespace VallaLio.Impl
             bool ins = true;
             string elem = "";
             bool close = false;
+            bool consumed = false;
             try
             {
                 while (close == false)
                 {
                     // The reader must be positioned on the opening time element. An empty time
                     // element yields no EndElement, so the loop reads past it.
-                    r.Read();
+                    if (!consumed)
+                        r.Read();
+                    consumed = false;
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
                             elem = r.Name;
+                            consumed = true;
                             switch (elem)
                             {
                                 case "Year":
@@ -301,6 +305,9 @@ namespace VallaLio.Impl
                                 case "Second":
                                     time_stamp.Second = (uint)r.ReadElementContentAsInt();
                                     break;
+                                default:
+                                    consumed = false;
+                                    break;
                             }
                             break;
                         case XmlNodeType.EndElement:
@@ -322,15 +329,19 @@ namespace VallaLio.Impl
             bool ins = true;
             string elem = "";
             bool close = false;
+            bool consumed = false;
             try
             {
                 while (close == false)
                 {
-                    r.Read();
+                    if (!consumed)
+                        r.Read();
+                    consumed = false;
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
                             elem = r.Name;
+                            consumed = true;
                             switch (elem)
                             {
                                 case "Year":
@@ -350,6 +361,9 @@ namespace VallaLio.Impl
                                     break;
                                 case "Second":
                                     time_stamp.Second = (uint)r.ReadElementContentAsInt();
+                                    break;
+                                default:
+                                    consumed = false;
                                     break;
                             }
                             break;
