@@ -247,7 +247,15 @@ namespace VallaLio.Impl
                     // abort can copy it back.
                     backUpOldCal(this.CurrentChannelPerform, this.CurrentPortPerform);
                     this.InPowerCalState = true;
-                    PerformCal();
+                    try
+                    {
+                        PerformCal();
+                    }
+                    catch
+                    {
+                        this.InPowerCalState = false;
+                        throw;
+                    }
                 }                
             }
             catch (VNAArgumentException ex)
@@ -506,6 +514,7 @@ namespace VallaLio.Impl
 	        catch (Exception)
 	        {
 	            this.abortNotAllowed = false;
+	            this.InPowerCalState = false;
 	        }
         }
 
