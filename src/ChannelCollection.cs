@@ -225,7 +225,7 @@ namespace VallaLio.Impl
                     else
                     {
                         int start = 0;
-                        int end = 0;
+                        int end = this.ChannelList.Count;
                         int lastDisplayed = start;
                         for (int i = start; i < end; i++)
                         {
@@ -264,7 +264,7 @@ namespace VallaLio.Impl
         /// </summary>
         private void SetIsDisplay(int start)
         {
-            for (int i = start; i < 1; i++)
+            for (int i = start; i < this.ChannelList.Count; i++)
             {
                 ((IIChannel)this.ChannelList[i]).IsDisplay = false;
             }
@@ -704,7 +704,7 @@ namespace VallaLio.Impl
                                 throw new ObneTec.VNAException.VNAArgumentException(ObneTec.VNAException.ExceptionEnum.VNAArgumentError,
                                     "Only 1 channel allow in Troubleshooting", "ChannelLayout");
 
-                        if (value > 1)
+                        if (value > 1 && this.SysCtrl.SystemState == MTEnum.SystemStateEnum.Troubleshooting)
                         {
                             this.numberOfDisplayChannels= 1;
                             throw new ObneTec.VNAException.VNAArgumentException(ObneTec.VNAException.ExceptionEnum.VNAArgumentError,
