@@ -1589,13 +1589,24 @@ namespace VallaLio.Impl
 
                 // This runs even when conversion failed. The current file is then unchanged, and
                 // it is read again.
-                if (readacd() == false)
+                bool readok;
+                try
                 {
+                    readok = readacd();
+                }
+                catch (System.Exception rex)
+                {
+                    exx = rex;
+                    readok = false;
+                }
+                if (readok == false)
+                {
+                    retbb = false;
                     SysCtrl.InformClientOfDisplayMessage("Failed.  Unable to read characterization.", MTEnum.DisplayInfoType.warning);
                     if (System.IO.File.Exists(tempsacd))
                     {
 
-                        System.IO.File.Copy(tempsacd, currentacd);
+                        System.IO.File.Copy(tempsacd, currentacd, true);
                     }
                     else
                     {
@@ -1831,9 +1842,9 @@ namespace VallaLio.Impl
                 this.writeHeaderElement("Serial", int.Parse (serialnum, System.Globalization.NumberStyles.Any , System.Globalization.CultureInfo.InvariantCulture).ToString("x"), tWriter);
                 this.writeHeaderElement("Module.Type", this.moduletype, tWriter);
                 this.writeHeaderElement("Assurance.True", this.hasassurance.ToString(), tWriter);
-                this.writeHeaderElement("Start", startf.ToString (), tWriter);
-                this.writeHeaderElement("Stop", stopf.ToString (), tWriter);
-                this.writeHeaderElement("Deltaf", deltaf.ToString (), tWriter);
+                this.writeHeaderElement("Start", startf.ToString (CultureInfo.InvariantCulture), tWriter);
+                this.writeHeaderElement("Stop", stopf.ToString (CultureInfo.InvariantCulture), tWriter);
+                this.writeHeaderElement("Deltaf", deltaf.ToString (CultureInfo.InvariantCulture), tWriter);
                 this.writeHeaderElement("NumberPts", numpoints.ToString(), tWriter);
 
                 writeFreqElement(tWriter);
@@ -2012,7 +2023,7 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// The frequencies are computed, not read. For example, start 300 and delta 10 give 300,
-        /// 310, 320 and so on. Formatting follows the current culture.
+        /// 310, 320 and so on. Formatting uses the invariant culture.
         /// </summary>
         void writeFreqElement(XmlTextWriter wr)
         {
@@ -2021,7 +2032,7 @@ namespace VallaLio.Impl
 
             for (int i = 0; i < this.numpoints; i++)
             {
-                wr.WriteString(Convert.ToString(startf + deltaf * i));
+                wr.WriteString(Convert.ToString(startf + deltaf * i, CultureInfo.InvariantCulture));
                 wr.WriteString(Environment.NewLine);
             }
             wr.WriteEndElement();
@@ -2038,7 +2049,7 @@ namespace VallaLio.Impl
 
             for (int i = 0; i < numpoints; i++)
             {
-                wr.WriteString(Convert.ToString(br.ReadInt16() * re [(int)calStd]) + ", " + Convert.ToString(br.ReadInt16() * im[(int)calStd]));
+                wr.WriteString(Convert.ToString(br.ReadInt16() * re [(int)calStd], CultureInfo.InvariantCulture) + ", " + Convert.ToString(br.ReadInt16() * im[(int)calStd], CultureInfo.InvariantCulture));
                 wr.WriteString(Environment.NewLine);
             }
             wr.WriteEndElement();
