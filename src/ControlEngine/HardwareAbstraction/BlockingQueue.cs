@@ -40,7 +40,7 @@ namespace VallaLio.Impl.ControlEngine.HardwareAbstraction
 
 		/// <summary>
 		/// This is derived from the runtime type of HamClass. It stays NIVNA_UNKNOWN until a
-		/// Vesuvius or Krakatoa object is assigned, and then Dequeue never re-arms the event.
+		/// Vesuvius or Krakatoa object is assigned, and until then Dequeue does not re-arm the event from hardware state.
 		/// </summary>
 		private NIVNAModel m_NIVNAModel = NIVNAModel.NIVNA_UNKNOWN;
 		internal IHardwareAbstraction HamClass
@@ -290,6 +290,10 @@ namespace VallaLio.Impl.ControlEngine.HardwareAbstraction
 					// event was re-armed from hardware state. In that case o stays null.
 					o = base.Dequeue();
 				}
+				if (base.Count > 0)
+				{
+					availableEvent.Set();
+				}
 				// The event is set again while the hardware still reports DSP info data, so the
 				// next Dequeue passes the wait even if no Enqueue follows.
 				if(m_NIVNAModel == NIVNAModel.NIVNA_VESUVIUS)
@@ -329,6 +333,10 @@ namespace VallaLio.Impl.ControlEngine.HardwareAbstraction
 				if (this.Count > 0)
 				{
 					retObject = base.Dequeue();
+				}
+				if (base.Count > 0)
+				{
+					availableEvent.Set();
 				}
 				
 				if(hmClass.IsGotNewChannelData(channel))
