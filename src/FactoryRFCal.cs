@@ -495,7 +495,9 @@ namespace VallaLio.Impl
                             else
                             {
                                 // The message suppression flags were already changed above and are
-                                // not restored on this throw.
+                                // restored before this throw.
+                                this.SysCtrl.SuppressStatusMessage = this.savedSuppressSystemMsg;
+                                SysCtrl.DoNotSendGCSystemMsg = savedSuppressGCMsg;
                                 throw new VNAArgumentException(ExceptionEnum.ExceptionOccurredInProtectedObject, "Not allow in current state.", "Not Allowed");
                             }
                         }
