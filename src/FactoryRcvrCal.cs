@@ -177,7 +177,7 @@ namespace VallaLio.Impl
         /// </summary>
         public List<double> CalFreqList
         {
-            get { return CalFreqList; }
+            get { throw new Exception("The method or operation is not implemented."); }
         }
         /// <summary>
         /// Gets calibration Sweep
