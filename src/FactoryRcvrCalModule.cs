@@ -363,6 +363,8 @@ namespace VallaLio.Impl
                             }
                             else
                             {
+                                SysCtrl.SuppressStatusMessage = savedSuppressSystemMsg;
+                                SysCtrl.DoNotSendGCSystemMsg = savedSuppressGCMsg;
                                 throw new VNAArgumentException(ExceptionEnum.VNAArgumentException_OutOfRange, "Not allow in current state.",
                                                                "Not Allowed");
                             }
