@@ -140,12 +140,13 @@ namespace VallaLio.Impl
                 calInfo = new VallaLio.Impl.PostProcessing.CalStatusWithoutDSPTimeStamp();
                 ((VallaLio.Impl.PostProcessing.CalStatusWithoutDSPTimeStamp)(calInfo)).SetTimeStamp(true, DateTime.Now);
                 BinarySerializer<FactoryRcvrCalPortCollection> serializer = new BinarySerializer<FactoryRcvrCalPortCollection>(fileName);
-                // Errors are logged and not rethrown, so the caller is not told of a failed save.
+                // Errors are logged and rethrown, so the caller is told of a failed save.
                 serializer.ToStream(this);
             }
             catch (Exception excpObj)
             {
                 MtELWrapper.WriteErrorToEventLog("Error in serialization of FactoryRcvrCalPortCollection", excpObj);
+                throw;
             }
         }
 
