@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using VallaLio.Impl.ActionClass;
 using ObneTec;
 using static AC_ManagedDspTypes.DspConst;
@@ -419,13 +420,9 @@ namespace VallaLio.Impl
         {
             get
             {
-                if (portPower == null)
-                {
-                    // This is resolved once from the channel and port current at first use and
-                    // cached. Later changes to CurrentChannelPerform or CurrentPortPerform do not
-                    // refresh it.
-                    portPower = SysCtrl.ChannelCollection[(int)this.CurrentChannelPerform].CurrentApplication.LinearFrequencySweep.PortPowerCollection[CurrentPortPerform];
-                }
+                // This is resolved from the channel and port current at each use, so changes to
+                // CurrentChannelPerform or CurrentPortPerform are followed.
+                portPower = SysCtrl.ChannelCollection[(int)this.CurrentChannelPerform].CurrentApplication.LinearFrequencySweep.PortPowerCollection[CurrentPortPerform];
                 return portPower;
             }
         }
@@ -510,10 +507,11 @@ namespace VallaLio.Impl
                 catch (VNAException.VNASystemException E)
                 {
 
-                    // Only an aborted function leaves the calibrating state here. Other controller
-                    // errors are swallowed, and PerformCal returns normally.
-                    if (E.ErrorCode == VNAException.ExceptionEnum.FunctionAborted)// 20
-                        InPowerCalState = false;
+                    // Any controller error leaves the calibrating state here. Errors other than an
+                    // aborted function are passed on to the caller.
+                    InPowerCalState = false;
+                    if (E.ErrorCode != VNAException.ExceptionEnum.FunctionAborted)// 20
+                        throw;
                 }
                 // Handlers are attached after Perform returns, on the sweep object the action
                 // holds at that time. Each handler removes itself when its terminal event arrives,
@@ -675,7 +673,7 @@ namespace VallaLio.Impl
                 // many entries.
                 for (int i = 0; i < flatPowerCal.dataPoint; i++)
                 {
-                    XMLHelper.WriteXMLElementString("Index" + i, flatPowerCal.freq[i] + ", " + flatPowerCal.pwr_offset_tbl[i], FileWriter);
+                    XMLHelper.WriteXMLElementString("Index" + i, Convert.ToString(flatPowerCal.freq[i], CultureInfo.InvariantCulture) + ", " + Convert.ToString(flatPowerCal.pwr_offset_tbl[i], CultureInfo.InvariantCulture), FileWriter);
                 }
                 FileWriter.WriteEndElement();
                 XMLHelper.WriteXMLElementInt("Checksum", flatPowerCal.Checksum, FileWriter);
@@ -719,8 +717,8 @@ namespace VallaLio.Impl
 
                                 char[] delimiters = new char[] { ',' };
                                 String[] split = xmlstring.Split(delimiters);
-                                tempCalData.Freq.Add(Convert.ToDouble(split[0].Trim()));
-                                tempCalData.Pwr_offset_tbl.Add((float)(Convert.ToDouble(split[1].Trim())));
+                                tempCalData.Freq.Add(Convert.ToDouble(split[0].Trim(), CultureInfo.InvariantCulture));
+                                tempCalData.Pwr_offset_tbl.Add((float)(Convert.ToDouble(split[1].Trim(), CultureInfo.InvariantCulture)));
                             }
                             break;
 
