@@ -193,6 +193,14 @@ namespace VallaLio.Impl
         /// </summary>
         protected GainRanging(SerializationInfo info, StreamingContext context)
         {
+            grChannels = new List<IGainRangingChannel>();
+            IObjectFactory channelFactory = RootFactory.Instance.GetFactory("");
+            MTEnum.NIVNAModel channelModel = (MTEnum.NIVNAModel)channelFactory.GetRENROTIXModel();
+            for (GainRangingChannelEnum channelIndex = GainRangingChannelEnum.GainChannel1;
+                channelIndex <= GainRangingChannelEnum.GainChannel4; channelIndex++)
+            {
+                grChannels.Add(new GainRangingChannel(this, channelIndex, channelModel));
+            }
             // Each field is read separately so that older saved data missing a key still loads
             // what it can. The outer catch only rethrows.
             try
