@@ -308,12 +308,13 @@ namespace VallaLio.Impl
                     dither = ObneTec.MTEnum.GraphDither.BOTH;
                     break;
 
-                // format1 is not set here, so it keeps its initial 0 and the first column gets an
-                // empty format string even though it is labelled.
+                // The labelled first column holds the resistance in scientific notation, like the
+                // other impedance graphs.
                 case ObneTec.MTEnum.GraphTypeEnum.IMPEDANCE_REAL:
                     numelements = 1;
                     firstpad = 14;
                     secondpad = 0;
+                    format1 = numeric;
                     format2 = reserved;
                     strgraph = "IMPEDANCE.REAL";
                     firstname = "RESISTANCE";
