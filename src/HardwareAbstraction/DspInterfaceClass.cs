@@ -148,9 +148,17 @@ namespace VallaLio.Impl.HardwareAbstraction
             {
                 // In simulation the oldest entry is dropped at 127 items, so the queue holds at
                 // most 127 and the producer never blocks.
-                if (rawDspDataQueue[(int)channelInex].Count >= 127)
+                rwLockRawDspData.AcquireWriterLock(-1);
+                try
                 {
-                    rawDspDataQueue[(int)channelInex].Dequeue();
+                    if (rawDspDataQueue[(int)channelInex].Count >= 127)
+                    {
+                        rawDspDataQueue[(int)channelInex].Dequeue();
+                    }
+                }
+                finally
+                {
+                    rwLockRawDspData.ReleaseWriterLock();
                 }
                 LockandEnqueue(args, channelInex);
                 HamClass.ChannelEventController.SignalTraceEvent((ObneTec.MTEnum.ChannelEnum)channelInex);
