@@ -485,13 +485,14 @@ namespace VallaLio.Impl
                     ActionBitField.Flag StartFlag = ActionBitField.Flag.SendStartFunction;
 
                     // IF and IF filter cals report completion through the SystemAction's
-                    // IFCalStatusEvent, so that handler is subscribed here. Each Perform call adds
-                    // one more subscription.
+                    // IFCalStatusEvent, so that handler is subscribed here. Any earlier
+                    // subscription is removed first, so the handler is held only once.
                     if (this.activeHardwareCal is IFCal)
                     {
                         if (this.ActiveHardwareCal.ActionClass is SystemAction)
                         {
                             SystemAction sysAction = (SystemAction)this.ActiveHardwareCal.ActionClass;
+                            sysAction.IFCalStatusEvent -= new EventHandler<OneParamEventArg<MTEnum.CalStatus>>(sysAction_IFCalStatusEvent);
                             sysAction.IFCalStatusEvent += new EventHandler<OneParamEventArg<MTEnum.CalStatus>>(sysAction_IFCalStatusEvent);
                         }
                         // IF cal alone uses SendStartFunction and the IF_ALIGNING state. Every
@@ -504,6 +505,7 @@ namespace VallaLio.Impl
                         if (this.ActiveHardwareCal.ActionClass is SystemAction)
                         {
                             SystemAction sysAction = (SystemAction)this.ActiveHardwareCal.ActionClass;
+                            sysAction.IFCalStatusEvent -= new EventHandler<OneParamEventArg<MTEnum.CalStatus>>(sysAction_IFCalStatusEvent);
                             sysAction.IFCalStatusEvent += new EventHandler<OneParamEventArg<MTEnum.CalStatus>>(sysAction_IFCalStatusEvent);
                         }
                         StartFlag = ActionBitField.Flag.DSPStartFunction;
