@@ -480,9 +480,9 @@ namespace VallaLio.Impl
                         SavingManualCal = false;
                     }
                     ObneTec.MTEnum.CalStatus tempStatus = HardwareController.CurrentLoadCal.Status;
-                    // Only BoardMisMatched keeps status true; OK and every other status return
+                    // Only OK and BoardMisMatched keep status true; every other status returns
                     // false.
-                    if (tempStatus != ObneTec.MTEnum.CalStatus.BoardMisMatched)
+                    if (tempStatus != ObneTec.MTEnum.CalStatus.OK && tempStatus != ObneTec.MTEnum.CalStatus.BoardMisMatched)
                     {
                         status = false; //indicate failure of 100MHz recalled cal.
                     }
@@ -544,7 +544,7 @@ namespace VallaLio.Impl
                             SavingManualCal = false;
                         }
                         ObneTec.MTEnum.CalStatus tempStatus = HardwareController.CurrentLoadCal.Status;
-                        if (tempStatus != ObneTec.MTEnum.CalStatus.BoardMisMatched)
+                        if (tempStatus != ObneTec.MTEnum.CalStatus.OK && tempStatus != ObneTec.MTEnum.CalStatus.BoardMisMatched)
                         {
                             status = false; //indicate failure of 100MHz recalled cal.
                         }
