@@ -594,8 +594,8 @@ namespace VallaLio.Impl
             if ((this.SysCtrl.NIVNAModel == MTEnum.NIVNAModel.MODEL_ID_3041A) ||
                 (this.SysCtrl.NIVNAModel == MTEnum.NIVNAModel.MODEL_ID_3045))
             {
-                // On failure the state stays MANUAL_CALIBRATION and the front panel stays disabled
-                // until RecoverDisplaySetup runs.
+                // On failure the saved setup is recovered, the state returns to IDLE and the front
+                // panel is enabled again.
                 try // if normalization not able to perform, keep regular cal
                 {
                     SysCtrl.SystemState = MTEnum.SystemStateEnum.MANUAL_CALIBRATION;
@@ -623,6 +623,10 @@ namespace VallaLio.Impl
                 catch (Exception exp)
                 {
                     MtELWrapper.WriteErrorToEventLog("Exception caught in PerformIFNormalization.", exp); 
+                    this.RecoverDisplaySetup();
+                    this.SysCtrl.DisableFrontPanel(false); // set back to enable
+                    this.ListenToEndSweepEvent = false;
+                    this.ListenToStartEvent = false;
                 }
             }
         }        
