@@ -207,11 +207,17 @@ namespace VallaLio.Impl
                         this.CalCompleteAutoEvent.Reset();
 
                         // Only FILTER mode starts hardware; POWER and the POWER_AND_IF default
-                        // start nothing and throw nothing.
+                        // are rejected with an error.
                         if (this.calMode == MTEnum.IFCalMode.FILTER)
                         {
                             HardwareController.Perform(AC_ManagedDspTypes.DspConst.START_FUNCTION.CAL_TR_IF,
                                 this, MTEnum.HardwareCalEnum.TR_CAL_IF);
+                        }
+                        else
+                        {
+                            throw new VNASystemException(VNAException.ExceptionEnum.BAD_STATE,
+                                                          "IF filter cal requires FILTER cal mode :" + this.calMode.ToString(),
+                                                          "Bad state");
                         }
                     }
                     else
