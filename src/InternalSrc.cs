@@ -127,9 +127,8 @@ namespace VallaLio.Impl
 			}
 			finally
 			{
-				// This block reads SrcConfig without the null check made above, so with no parent
-				// it throws here.
-				if(SrcConfig.IsOn)
+				// This block repeats the null check made above, so with no parent nothing is sent.
+				if(SrcConfig != null && SrcConfig.IsOn)
 				{
 					Parent.SendInternalSrcUpdateInfo((IBlankIntSrc)Parent.Sources[(int)this.srcNum], IntMTConstants.ActionType.System,
 						true, ActionClass.ActionBitField.Flag.DSPSystemMeasConfig);
@@ -215,8 +214,9 @@ namespace VallaLio.Impl
 				}
 				finally
 				{
-					 // The update is sent even after a logged error; it uses Parent directly, so
-					 // with no parent this throws.
+					 // The update is sent even after a logged error; with no parent nothing is
+					 // sent.
+					 if(Parent != null)
 					 Parent.SendInternalSrcUpdateInfo((IBlankIntSrc)Parent.Sources[(int)this.srcNum], IntMTConstants.ActionType.System, 
 						change, ActionClass.ActionBitField.Flag.DSPSystemMeasConfig);
 				}
