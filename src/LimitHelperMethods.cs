@@ -196,7 +196,7 @@ namespace VallaLio.Impl
                                     boundaryPointList[i] = new PointF((float)i, newY);
                                 }
                                 // guard if we are up to the last point.
-                                if ((i + 1) < (indexes.Count - 1)) 
+                                if ((i + 1) < indexes.Count) 
                                 {
                                     // Get the linear frequencies for the next two points; Then get the change in Frequencies, then in Power; 
                                     double dCurrentFreq = axisValues[indexes[i + 1]];
@@ -304,7 +304,7 @@ namespace VallaLio.Impl
                 }
                 else
                 {
-                    resultantY1 = segment.Y1 - stepDa;
+                    resultantY1 = segment.Y1 + stepDa;
                 }
             }
             return resultantY1;
@@ -327,7 +327,7 @@ namespace VallaLio.Impl
                 }
                 else
                 {
-                    resultantY2 = segment.Y2 + stepDb;
+                    resultantY2 = segment.Y2 - stepDb;
                 }
             }
 
