@@ -37,17 +37,14 @@ namespace VallaLio.Impl
         #region Private And Protected Methods/Propoerties
 
         /// <summary>
-        /// Resolved lazily and then cached for the life of this object. A later change to
-        /// CurrentChannelPerform or CurrentPortPerform does not re-resolve it.
+        /// Resolved on every access, so a later change to CurrentChannelPerform or
+        /// CurrentPortPerform is picked up.
         /// </summary>
         IPowerSweepPortPower PowerSweepPortPower
         {
             get
             {
-                if (null == powerSweepPortPower)
-                {
-                    powerSweepPortPower = SysCtrl.ChannelCollection[(int)CurrentChannelPerform].TransmisionReflection.LinearPowerSweep.PowerSweepPortPowerCollection[(CurrentPortPerform)];
-                }
+                powerSweepPortPower = SysCtrl.ChannelCollection[(int)CurrentChannelPerform].TransmisionReflection.LinearPowerSweep.PowerSweepPortPowerCollection[(CurrentPortPerform)];
                 return powerSweepPortPower;
             }
         }
@@ -72,8 +69,9 @@ namespace VallaLio.Impl
                 textReader.XmlResolver = null;
                 // The shared temp table is cleared first because readContentAsStringList appends
                 // rows. Without the clear, a second load would stack onto the first load's rows.
-                // DataFreq is not cleared here, so it keeps growing across loads.
+                // DataFreq is cleared with it for the same reason.
                 tempLPCCalData.Pwr_offset_tbl.Clear(); 
+                tempLPCCalData.DataFreq.Clear();
                 // Parsing stops at the first EndElement the reader meets. Every value element is
                 // consumed whole by ReadElementContent*, so that first EndElement is the root's
                 // close tag. An unknown element with child content would end parsing early.
@@ -269,6 +267,10 @@ namespace VallaLio.Impl
                         this.InPowerCalState = false;
 
                     }
+                    else
+                    {
+                        throw;
+                    }
                 }
                 // The sweep handlers are attached only after Perform returns, so events raised
                 // during Perform itself are not forwarded. Each handler detaches itself once it
@@ -300,9 +302,8 @@ namespace VallaLio.Impl
                 this.CalAbortCompleteEvent(this, e);
             }
             VallaLio.Impl.ActionClass.SystemAction actionClass = (VallaLio.Impl.ActionClass.SystemAction)this.ActionClass;
-            // The detach checks m_powerCalFrequencySweep but unsubscribes from
-            // m_powerCalPowerSweep. If the frequency sweep is null, the handler stays attached.
-            if (null != actionClass.m_powerCalFrequencySweep)
+            // The detach checks m_powerCalPowerSweep and unsubscribes from it.
+            if (null != actionClass.m_powerCalPowerSweep)
             {
                 actionClass.m_powerCalPowerSweep.CalAbortCompleteEvent -= m_powerCalPowerSweep_CalAbortCompleteEvent;
             }
@@ -320,7 +321,7 @@ namespace VallaLio.Impl
             if (this.ActionClass is VallaLio.Impl.ActionClass.SystemAction)
             {
                 VallaLio.Impl.ActionClass.SystemAction actionClass = (VallaLio.Impl.ActionClass.SystemAction)this.ActionClass;
-                if (null != actionClass.m_powerCalFrequencySweep)
+                if (null != actionClass.m_powerCalPowerSweep)
                 {
                     actionClass.m_powerCalPowerSweep.PowerCalStatusEvent -= m_powerCalPowerSweep_PowerCalStatusEvent;
                 }
@@ -338,7 +339,7 @@ namespace VallaLio.Impl
             if (e.Arg1 == 100.0 && this.ActionClass is VallaLio.Impl.ActionClass.SystemAction)
             {
                 VallaLio.Impl.ActionClass.SystemAction actionClass = (VallaLio.Impl.ActionClass.SystemAction)this.ActionClass;
-                if (null != actionClass.m_powerCalFrequencySweep)
+                if (null != actionClass.m_powerCalPowerSweep)
                 {
                     actionClass.m_powerCalPowerSweep.CalPercentageChangeEvent -= m_powerCalPowerSweep_CalPercentageChangeEvent;
                 }
@@ -356,7 +357,7 @@ namespace VallaLio.Impl
             if (this.ActionClass is VallaLio.Impl.ActionClass.SystemAction)
             {
                 VallaLio.Impl.ActionClass.SystemAction actionClass = (VallaLio.Impl.ActionClass.SystemAction)this.ActionClass;
-                if (null != actionClass.m_powerCalFrequencySweep)
+                if (null != actionClass.m_powerCalPowerSweep)
                 {
                     actionClass.m_powerCalPowerSweep.CalAbortEvent -= m_powerCalPowerSweep_CalAbortEvent;
                 }
@@ -503,8 +504,10 @@ namespace VallaLio.Impl
             this.ActionClass.StartFunction.ChannelEnum = (int)this.CurrentChannelPerform;
             this.ActionClass.StartFunction.Port = portNum;
             // The front panel stays disabled for the whole send and recall and is re-enabled
-            // before return. An exception here would leave it disabled.
+            // before return, also when an exception is thrown.
             this.SysCtrl.DisableFrontPanel(true);
+            try
+            {
             // The coefficient send is flagged on Chan1's action object and the commit below is
             // forced on Chan1. The result is read from RecallSucceed right after the commit, so it
             // relies on the commit finishing the recall synchronously.
@@ -515,7 +518,11 @@ namespace VallaLio.Impl
             returnValue = ((LinearPowerCalControl)SysCtrl.Diagnostics.HardwareCal.LinearPowerCalCtrl).RecallSucceed;
             this.ActionClass.ActionFlag.SetOn(VallaLio.Impl.ActionClass.ActionBitField.Flag.SendStartSweep);
             this.ActionClass.SettingChanges();
-            this.SysCtrl.DisableFrontPanel(false);
+            }
+            finally
+            {
+                this.SysCtrl.DisableFrontPanel(false);
+            }
             return returnValue;
         }
 
