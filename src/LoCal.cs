@@ -337,7 +337,16 @@ namespace VallaLio.Impl
                     }
 
                     // This overload checks one band only, yet it writes through
-                    // WriteContentToFile, which includes every band whose cal exists.
+                    // WriteContentToFile, which includes every band whose cal exists, so any other
+                    // existing band is read back as well.
+                    if (band == HardwareCalBand.LowBand && CalInfo.CalExist)
+                    {
+                        GetCal(FREQ_TYPE.HIGH_BAND_FREQ);
+                    }
+                    else if (band == HardwareCalBand.HighBand && LowBandCalInfo != null && LowBandCalInfo.CalExist)
+                    {
+                        GetCal(FREQ_TYPE.LOW_BAND_FREQ);
+                    }
                     functionCompleted = GenerateFileToSave(fileName);
                 }
             }
@@ -1332,7 +1341,14 @@ namespace VallaLio.Impl
                 // The event is reset before the hardware is started, so a signal left over from an
                 // earlier cal cannot release a waiter before this cal has finished.
                 this.CalCompleteAutoEvent.Reset();
-                HardwareController.Perform(START_FUNCTION.LO_CAL, this, HardwareCalEnum.LOCal);
+                if (moduleType == LOCalModuleType.ModularBb)
+                {
+                    HardwareController.Perform(START_FUNCTION.LO_CAL, this, HardwareCalEnum.ModularBbLO);
+                }
+                else
+                {
+                    HardwareController.Perform(START_FUNCTION.LO_CAL, this, HardwareCalEnum.LOCal);
+                }
 
 
 
