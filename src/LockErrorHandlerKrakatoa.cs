@@ -182,7 +182,7 @@ using ObneTec.Utilities;
 						{
 							strl += "A";
 						}
-						if (ErrorBits.AnyOn(BitFieldClass.Flag.BitSix))
+						if (bitField.AnyOn(BitFieldClass.Flag.BitSix))
 						{
 							strl += "G";
 						}
