@@ -401,7 +401,7 @@ namespace VallaLio.Impl
                     // page only if nothing there is on.
                     bool isOnPage1 = IsOnPage1(ActiveMarkerNum);
                     //First try to see if the previous marker is valid
-                    if (activeMarkerNum == MarkerEnum.DeltaRefMkr && MarkersList[(int)prevActiveMarkerNum].IsOn )
+                    if (activeMarkerNum == MarkerEnum.DeltaRefMkr && prevActiveMarkerNum != MarkerEnum.InValid && MarkersList[(int)prevActiveMarkerNum].IsOn )
                     {
                         newActiveMarkerNum = prevActiveMarkerNum;
                     }
