@@ -271,7 +271,11 @@ namespace VallaLio.Impl
           List<double> range = GetAppropriateListRange();
           
           rangeForMaxLimit = range[range.Count-1];
+          if (Parent.MarkerType == MTEnum.MarkerTypeEnum.MT_POWER)
+            range = ((PowerSweepPortPower)GetAppropriatePowerSweepPort).EffPowerList.ConvertAll(this.FloatToDouble);
           if (Parent.MarkerType == MTEnum.MarkerTypeEnum.MT_DAC)
+            range = SysCtrl.Diagnostics.TroubleShooting.DacListControl.DacList.ConvertAll(this.UintToDouble);
+          if (Parent.MarkerType == MTEnum.MarkerTypeEnum.MT_DAC || Parent.MarkerType == MTEnum.MarkerTypeEnum.MT_POWER)
           {
             upperPoint = (double)range[ceilPointInt];
             lwerPoint = (double)range[ceilPointInt - 1];
@@ -513,8 +517,8 @@ namespace VallaLio.Impl
     }
     #endregion Continuous Method
     /// <summary>
-    /// Gives the x-axis values at the first and last display points for the marker type. It reads
-    /// the cached accessPoint field, which is set only after AccessPoint has been read once.
+    /// Gives the x-axis values at the first and last display points for the marker type. DAC
+    /// values are read from the DAC list by position directly.
     /// </summary>
     internal void GetMaxMinMarkerPosition(ref double max, ref double min)
     {
@@ -522,8 +526,9 @@ namespace VallaLio.Impl
      max = range[range.Count-1];
      if (Parent.MarkerType == MTEnum.MarkerTypeEnum.MT_DAC)
      {
-       min = (double)range[this.accessPoint.FrequencyIndexes[0]];
-       max = (double)range[this.accessPoint.FrequencyIndexes[Parent.ParentTrace.ActionClass.DisplayDatapoints - 1]];
+       range = SysCtrl.Diagnostics.TroubleShooting.DacListControl.DacList.ConvertAll(this.UintToDouble);
+       min = (double)range[0];
+       max = (double)range[Parent.ParentTrace.ActionClass.DisplayDatapoints - 1];
      }
      else
      {
