@@ -425,11 +425,12 @@ namespace VallaLio.Impl
         {
             try
             {
-                // The fields are set without recomputing the mask here. The mask changes only when
-                // ResponseType is next assigned.
+                // The fields are set first, and the mask is recomputed after the port-update event
+                // has fired.
                 this.Pair1 = pair1;
                 this.pair2 = pair2;
                 ((IIParentTrace)ParentTrace).FireUpdateMixedModePortEvent();
+                CalculateBitMask();
 
             }
             catch (Exception e)
@@ -501,7 +502,7 @@ namespace VallaLio.Impl
                             ((MixedModeResponse)ParentTrace.MixedMode).SetBitField(portC, ResponseHelper.GetReflectionBit(portC), GetAppropriateMeasureSweep(portC));
                             ((MixedModeResponse)ParentTrace.MixedMode).SetBitField(portC, ResponseHelper.GetTransmissionBit(portD, portC), GetAppropriateMeasureSweep(portD));
                             ((MixedModeResponse)ParentTrace.MixedMode).SetBitField(portD, ResponseHelper.GetTransmissionBit(portC, portD), GetAppropriateMeasureSweep(portC));
-                            ((MixedModeResponse)ParentTrace.MixedMode).SetBitField(portD, ResponseHelper.GetTransmissionBit(portD, portD), GetAppropriateMeasureSweep(portD));
+                            ((MixedModeResponse)ParentTrace.MixedMode).SetBitField(portD, ResponseHelper.GetReflectionBit(portD), GetAppropriateMeasureSweep(portD));
                             break;
                     }
 
