@@ -1291,8 +1291,10 @@ namespace VallaLio.Impl {
 
                 done = ValidateAllSrc(newBand_2);
 
-                this.ChannelComponents.InformClientOfDisplayMessage(chanNum, "Not allow to add, Maximum Frequency has been reached.", ObneTec.MTEnum.DisplayInfoType.ERROR);
-                throw new VNAException.VNAArgumentException(VNAException.ExceptionEnum.IFrequencyError, "Maximum Frequency has been reached.", "MultipleSourceControl");
+                if (!done) {
+                    this.ChannelComponents.InformClientOfDisplayMessage(chanNum, "Not allow to add, Maximum Frequency has been reached.", ObneTec.MTEnum.DisplayInfoType.ERROR);
+                    throw new VNAException.VNAArgumentException(VNAException.ExceptionEnum.IFrequencyError, "Maximum Frequency has been reached.", "MultipleSourceControl");
+                }
 
             } catch (Exception pEx) {
 
