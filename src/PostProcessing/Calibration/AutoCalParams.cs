@@ -504,7 +504,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 {
                     if (AutoCalType.AdapterRemoval != value)
                     {                       
-                        // Writes m_eCalType cast to TwoPortCalType, not the incoming value.
+                        // Stores the incoming value in m_eCalType and writes it cast to TwoPortCalType.
+                        m_eCalType = value;
                         m_RFCalibrator.TwoPortCalSubSet[eCalNum].CalType = (TwoPortCalType)m_eCalType;
                         return;
                     }
