@@ -580,6 +580,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         }
         catch (Exception)
         {  
+          throw;
        }
     }
 
