@@ -2066,6 +2066,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     AssignDefaultPortSelection(CalPortsUsed);
                     break;
                 case IntMTE.CalPort.COMP_CAL_PORT_123:
+                case IntMTE.CalPort.COMP_CAL_PORT_124:
                 case IntMTE.CalPort.COMP_CAL_PORT_134:
                 case IntMTE.CalPort.COMP_CAL_PORT_234:
                 {
