@@ -1734,7 +1734,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 this.canMeasureThru = value;
                 // Turning measurement off drops the stored input frequency list, but only when it
                 // holds points. The next successful setup rebuilds it through CreateFreqList.
-                if (!this.canMeasureThru && (this.LastHybridInputFreqList.Count > 0))
+                if (!this.canMeasureThru && (this.LastHybridInputFreqList != null) && (this.LastHybridInputFreqList.Count > 0))
                 {
                     this.LastHybridInputFreqList = null;
                 }
