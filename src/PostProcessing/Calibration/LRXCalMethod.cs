@@ -1,3 +1,4 @@
+using System;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
 
@@ -7,6 +8,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
     /// Each band's method starts as NoCal; only code in this assembly can change it, since the
     /// setters are internal.
     /// </summary>
+    [Serializable]
     class LRXCalMethod : ILRXCalMethod
     {
         private CalMethod bnd1CalMethod = CalMethod.NoCal;
