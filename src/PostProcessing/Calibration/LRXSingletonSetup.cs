@@ -52,6 +52,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             }
             catch
             {
+                throw;
             }
 
         }
