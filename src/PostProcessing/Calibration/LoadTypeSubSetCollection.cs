@@ -130,9 +130,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         /// </summary>
         public ObneTec.MTEnum.LoadType GetAppropriateLoadTypeGivenPort(ObneTec.MTEnum.PortNumberEnum port)
         {
-            // Read first, so a port outside the list throws even when the calibration type would
-            // use CalA.
-            ObneTec.MTEnum.LoadType loadtoreturn = coll[(int)port].LoadType;
+            // Without a parent the port's own entry is read here; otherwise the switch below picks
+            // the set.
+            ObneTec.MTEnum.LoadType loadtoreturn = Parent != null ? default(ObneTec.MTEnum.LoadType) : coll[(int)port].LoadType;
             ObneTec.MTEnum.PortNumberEnum pA = ObneTec.MTEnum.PortNumberEnum.PortA;
             ObneTec.MTEnum.PortNumberEnum pB = ObneTec.MTEnum.PortNumberEnum.PortB;
             if (Parent != null)
