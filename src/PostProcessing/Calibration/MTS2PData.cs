@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using System.IO;
+using System.Globalization;
 using CenterSpace.NMath.Core;
 using ObneTec.MTEnum;
 using ObneTec.PostProcessing.Calibration;
@@ -319,7 +320,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                                 throw new Exception("");
                             }
                             // Frequency is stored in Hz; with GHZ units, "1.5" becomes 1.5e9.
-                            FreqList.Add(factor * Convert.ToDouble(dataitem[0]));
+                            FreqList.Add(factor * Convert.ToDouble(dataitem[0], CultureInfo.InvariantCulture));
 
                             S11.Add(ConvertSParam(convmode, dataitem[1], dataitem[2]));
                             S21.Add(ConvertSParam(convmode, dataitem[3], dataitem[4]));
@@ -366,8 +367,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             double fr = dzero;
             double fi = dzero;
             
-            double tx = Convert.ToDouble(sx);
-            double ty = Convert.ToDouble(sy);
+            double tx = Convert.ToDouble(sx, CultureInfo.InvariantCulture);
+            double ty = Convert.ToDouble(sy, CultureInfo.InvariantCulture);
 
             ConvMode cm = convmode;
 
@@ -427,7 +428,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 sw.WriteLine("# GHZ S {0} R 50.0", ostr);
                 for (int i = 0; i < NumPoints;i++ )
                 {
-                    sw.Write("{0,0:F12}",nscale*FreqList[i]);
+                    sw.Write(string.Format(CultureInfo.InvariantCulture, "{0,0:F12}",nscale*FreqList[i]));
                     rei = ConvertSParamOut(cm, S11[i]);
                     sw.Write(formfloat(rei.Real));
                     sw.Write(formfloat(rei.Imag));
@@ -454,11 +455,11 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 
             if(n < fzero)
             {
-                outvalue = string.Format(" {0,0:E8}",n);
+                outvalue = string.Format(CultureInfo.InvariantCulture, " {0,0:E8}",n);
             }
             else
             {
-                outvalue = string.Format("  {0,0:E8}", n);
+                outvalue = string.Format(CultureInfo.InvariantCulture, "  {0,0:E8}", n);
             }
                 
              return outvalue;
