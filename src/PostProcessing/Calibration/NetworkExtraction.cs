@@ -1198,6 +1198,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             }
             else
             {
+                port = S2PPortEnum.PORT12;
                 order.Add(0, SparamSXPEnum.S11);
                 order.Add(1, SparamSXPEnum.S21);
                 order.Add(2, SparamSXPEnum.S12);
