@@ -407,6 +407,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 					catch
 					{
 						status = false;
+						calcommitted = false;
+						this.RecoverSourcePwr();
+						if (isGpibControl) ACCalCompleteAutoEvent.Set();
 						// status is set before rethrowing so a caller reading the ref sees the
 						// failure.
 						throw;
