@@ -874,7 +874,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     sendCommit();
                     break;
                 case ACDoSteps.doACModConnChangeSinglePort:
-                    ConnectAutoCalModuleToSpecifiedPorts();
+                    ConnectAutoCalModuleToSpecifiedPort();
                     break;
                 //used by thru process.
                 case ACDoSteps.doContextSwitch:
