@@ -78,8 +78,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     //Special case when we have discrete freq list, need to save it
                     if (segSetup.Segments[0].IsDiscrete)
                     {
-                        // Count - 1 copies every entry except the last; RecoverSegmentedSweep
-                        // rebuilds the discrete list from exactly these entries.
+                        // Count - 1 leaves out the last slot, the -1 end marker;
+                        // RecoverSegmentedSweep rebuilds the discrete list from exactly these entries.
                         int count = ChannelComponents.FrequencyList.Count - 1;
 
                         segSetupDiscreteFreqList = new List<double>(count);
@@ -363,8 +363,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 accalstatus = ACEnum.ORIENTFAIL;
                 // Abort runs before ORIENTFAIL is sent, so listeners get ACABORTED first and then
                 // ORIENTFAIL; accalstatus is set before the abort and is not overwritten because
-                // sayabort is true only for ACABORTED.
-                ACCalAbort(true);
+                // sayabort is false here.
+                ACCalAbort(false);
                 ACSendEvent(ACEnum.ORIENTFAIL, 0);
                 return;
             }
@@ -427,12 +427,13 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 CommonRFStructures.SysCtrl.ChannelCollection[ChannelComponents.ChanNum].CurrentApplication.Commit();
 
                 // doingorientation is cleared before OrientRestore, and OrientRestore sets it true
-                // again; that leftover state is then reset by the fields set below.
+                // again, so it is cleared once more after the restore.
                 if (doingorientation)
                 {
                     // clean up after orientation
                     doingorientation = false;
                     this.OrientRestore();       // Restore on abort back to previous sweep..
+                    doingorientation = false;
                 }
                 this.currentcalstep = 0;
 
@@ -992,8 +993,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     LinearSegSweep localLinearSegSweep = (LinearSegSweep)this.ChannelComponents.LinearSegmentedSweep;
                     lowFreq = localLinearSegSweep.FreqList[0];
                     highFreq = lowFreq;
-                    // The loop stops at Count - 1, so the last entry of FreqList never feeds the
-                    // low or high bound; a one-entry list returns that entry for both.
+                    // The loop stops at Count - 1: the last slot of FreqList is the -1 end marker,
+                    // not a frequency; a one-point list returns that point for both.
                     for (int i = 0; i < localLinearSegSweep.FreqList.Count - 1; i++)
                     {
                         if (localLinearSegSweep.FreqList[i] < lowFreq)
