@@ -492,6 +492,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 ACSendEvent(MTEnum.ACEnum.NO_CAL_AC_2, 0);
                 ACWriteGPIBMessage(isGpibControl, "12 Term Cal not applied in Characterization");
                 accalstatus = MTEnum.ACEnum.NO_CAL_AC_2;
+                doingcharacterization = false;
+                ACCalCompleteAutoEvent.Set();
                 throw new ObneTec.VNAException.VNASystemException(ObneTec.VNAException.ExceptionEnum.VNA_SYSTEM_CAL_NO_TWELVE_TERM,"12 Term Cal not applied in Characterization");
             }
 
@@ -516,6 +518,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                             accalstatus = MTEnum.ACEnum.INCORRECT_FREQUENCY_RANGE_4;
                             ACSendEvent(MTEnum.ACEnum.INCORRECT_FREQUENCY_RANGE_4, 0);
                             boret = false;
+                            doingcharacterization = false;
+                            ACCalCompleteAutoEvent.Set();
                             throw new ObneTec.VNAException.VNASystemException(ObneTec.VNAException.ExceptionEnum.VNA_SYSTEM_NO_HW_SUPPORT,"Requested operation not allowed with this module");
                         }
                     break;
@@ -570,9 +574,13 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                         boret = false;
                         ACSendEvent(MTEnum.ACEnum.INCORRECT_FREQ_RANGE, 0);
                         accalstatus = MTEnum.ACEnum.INCORRECT_FREQ_RANGE;
+                        doingcharacterization = false;
+                        ACCalCompleteAutoEvent.Set();
                         throw new ObneTec.VNAException.VNASystemException(ObneTec.VNAException.ExceptionEnum.VNA_SYSTEM_BAD_CAL_FREQUENCY_RANGE,"Incorrect sweep range specified");
                     }
                 }
+                if (boret)
+                {
                 // Display setup, source power, IF bandwidth and the backwards flag are saved
                 // before the run changes them. AbortCharacterization restores them.
                 setupACSteps();
@@ -597,9 +605,12 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 {
                     docharacterizationstep(1);
                 }
-                catch
+                catch (Exception e)
                 {
+                    MtELWrapper.WriteErrorToEventLog("AutoCal: Error in characterization step : " + e.Message);
                     boret = false;
+                    this.AbortCharacterization(false);
+                }
                 }
             }
             // On failure the run flags are cleared and the completion event is released, so that
