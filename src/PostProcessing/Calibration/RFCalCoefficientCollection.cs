@@ -139,7 +139,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {   
             try
             {
-                // Errors are only logged and never rethrown, so the caller cannot tell whether the
+                // Errors are logged and rethrown, so the caller can tell whether the
                 // file was written.
                 BinarySerializer<RFCalCoefficientCollection> validecalObj = new BinarySerializer<RFCalCoefficientCollection>(fileName);
                 validecalObj.ToStream(this);
@@ -147,6 +147,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Error in serialization of coefficientTable", ex);
+                throw;
             }
         }
         
