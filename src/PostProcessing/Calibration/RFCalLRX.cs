@@ -1209,7 +1209,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             //For band1.
             currentLoads = calSetIn.CalculatedMatches[BandNum.One].MatchModels;
             CalKitDataInCalcMatches(cal, currentLoads, StdType.LoadDevice4, calSetIn.PortSelection);
-            if (calSetIn.NumALRMBands > 1)
+            if (this.NumALRMBands > 1)
             {
                 //For ban2.
                 currentLoads = this.CalA.CalculatedMatches[BandNum.Two].MatchModels;
