@@ -156,8 +156,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
 
         
         /// <summary>
-        /// The assigned value is ignored: the setter only reconciles connectors against the current
-        /// base line type and never stores the new type.
+        /// The setter stores the new line type in the base and then reconciles connectors against
+        /// it.
         /// </summary>
         public override LineType LineType
         {
@@ -167,6 +167,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             }
             set
             {
+                base.LineType = value;
                 UpdateConnectors(base.LineType);
             }
         }
