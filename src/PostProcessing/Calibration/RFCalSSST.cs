@@ -143,7 +143,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         public override MTEnum.LineType LineType
         {
             get { return base.LineType; }
-            set { UpdateConnectors(base.LineType); }
+            set { base.LineType = value; UpdateConnectors(value); }
         }
 
         public override void MeasureOffsetShort1(MTEnum.PortNumberEnum port)
