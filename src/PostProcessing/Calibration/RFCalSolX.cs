@@ -152,11 +152,11 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             {
                 return base.LineType;
             }
-            // The incoming value is ignored, and UpdateConnectors receives base.LineType as it
-            // stands, not the new value. base.LineType is never assigned here.
+            // The new value is stored in base.LineType and then passed to UpdateConnectors.
             set
             {
-                UpdateConnectors(base.LineType); 
+                base.LineType = value;
+                UpdateConnectors(value); 
             }
         }
 
