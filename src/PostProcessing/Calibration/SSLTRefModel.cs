@@ -28,7 +28,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         /// </summary>
         private void SetSlidingLoadMinFreq(CalKitConst.SSLTConnectorId id)
         {
-            SlidingLoadMinFreq = 2000000000;
+            slidingLoadMinFreq = 2000000000;
         }
         double slidingLoadMinFreq = 2000000000;
 
