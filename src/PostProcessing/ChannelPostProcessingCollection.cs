@@ -72,12 +72,12 @@ namespace VallaLio.Impl.PostProcessing
         }
          
         /// <summary>
-        /// The getter always returns the transmission set from the dictionary, whatever was
-        /// assigned through the setter.
+        /// The getter returns the set assigned through the setter, or the transmission set from
+        /// the dictionary if none was assigned.
         /// </summary>
         public IIChannelProcessingObjects ActiveProcessingApp
         {
-            get { return ProcessingAppObjects[MTEnum.ApplicationEnum.TRANSMISSION]; }
+            get { return activeProcessingApp ?? ProcessingAppObjects[MTEnum.ApplicationEnum.TRANSMISSION]; }
             set{activeProcessingApp = value ;}
         }
 
