@@ -81,9 +81,13 @@ namespace VallaLio.Impl.PostProcessing
             {
                 emblist = (List<EdeCircuit>)info.GetValue("EmbedList", typeof(List<EdeCircuit>));
                 isOn = info.GetBoolean("IsOn");
-                // A failure from here on is swallowed, and the fields not yet read stay unset. The
-                // list and the on flag are required, and a failure reading them is logged and
-                // rethrown.
+                isS4PTermsIgnored = new Dictionary<SparamSXPEnum, bool>();
+                SetS4PIgnoreTermsAs(false);
+                s4pPortAssignment = new Dictionary<PortNumberEnum, PortNumberEnum>();
+                DefaultS4PPortAssignment();
+                // A failure from here on is swallowed, and the fields not yet read keep their
+                // defaults. The list and the on flag are required, and a failure reading them is
+                // logged and rethrown.
                 try
                 {
                     // The saved coefficients are written only while embedding is on, so they are
