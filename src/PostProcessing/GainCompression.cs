@@ -540,9 +540,9 @@ namespace VallaLio.Impl.PostProcessing
             float refValue = this.LogMagData[(int)refIndex];
             try
             {
-                // The last sample is never looked at, so a peak at the final point is not picked.
+                // Every sample is looked at, including the final point.
                 // On equal values the first one wins.
-                for (int i = 0; i < LogMagData.Count - 1; i++)
+                for (int i = 0; i < LogMagData.Count; i++)
                 {
                     if (LogMagData[i] > refValue)
                     {
@@ -883,10 +883,11 @@ namespace VallaLio.Impl.PostProcessing
                     {
                         findPset(ref refX, ref refY1, ref refY2);
                         // When the target is out of range for Pset or an input-power reference,
-                        // compPt is left unchanged, unlike MaximumPout, which marks it as not
-                        // found.
+                        // compPt is marked as not found, as for MaximumPout.
                         if (validateCPtAgainstLogMagData(RefY1dBm - GainCompressionPt, this.LogMagData))
                             this.findXdBCompressionPtData(ref compPt, plotData, freqIndex);
+                        else
+                            this.setGainCompressToNotFound(freqIndex, ref compPt);
                     }
                     else
                     {
@@ -900,6 +901,8 @@ namespace VallaLio.Impl.PostProcessing
                         this.findInputPower(GainCompressionRefValue, ref refX, ref refY1, ref refY2);
                         if (validateCPtAgainstLogMagData(RefY1dBm - GainCompressionPt, this.LogMagData))
                             this.findXdBCompressionPtData(ref compPt, plotData, freqIndex);
+                        else
+                            this.setGainCompressToNotFound(freqIndex, ref compPt);
                     }
                     else
                     {
