@@ -26,7 +26,7 @@ namespace VallaLio.Impl.PostProcessing {
                 int stopIndex = MemoryInOutBuf.Count - 1;
 
                 if (stopIndex > impedanceReal.Count - 1) {
-                    stopIndex = MemoryData.Count - 1;
+                    stopIndex = impedanceReal.Count - 1;
                 }
 
                 bool displayDataError = DisplayDataErrorWarning();
