@@ -642,7 +642,7 @@ namespace VallaLio.Impl.PostProcessing
                                 item.MinIndex = i;
                                 item.MaxVal = data[i + 1];
                                 item.MinVal = data[i];
-                                item.TransitionType = MTEnum.TransitionEnum.POSITIVE;
+                                item.TransitionType = MTEnum.TransitionEnum.NEGATIVE;
                                 float peakval = item.MaxVal;
                                 int peakidx = item.MaxIndex;
                                 for (int j = item.MaxIndex; j < stop; ++j)
@@ -671,8 +671,8 @@ namespace VallaLio.Impl.PostProcessing
                         // at least 1 here.
                         for (int i = start; i >= stop; --i)
                         {
-                            // MaxVal and MinVal are not assigned in this direction, so peakval
-                            // starts from the item's default MaxVal.
+                            // For a rising crossing, MaxVal and MinVal are taken from the crossing
+                            // pair, so peakval starts from the crossing point.
                             if (count < maxCount && data[i] >= value && data[i - 1] <= value && i != start)
                             {
                                 ++count;
@@ -680,6 +680,8 @@ namespace VallaLio.Impl.PostProcessing
 
                                 item.MaxIndex = i;
                                 item.MinIndex = i - 1;
+                                item.MaxVal = data[i];
+                                item.MinVal = data[i - 1];
                                 item.TransitionType = MTEnum.TransitionEnum.POSITIVE;
                                 float peakval = item.MaxVal;
                                 int peakidx = item.MaxIndex;
@@ -1029,7 +1031,7 @@ namespace VallaLio.Impl.PostProcessing
                                 for (int j = item.MaxIndex; j < stop; ++j)
                                 {
                                     //Check for a valid peak.
-                                    if (data[j] < peakval)
+                                    if (data[j] > peakval)
                                     {
                                         peakfound = true;
                                         break;
