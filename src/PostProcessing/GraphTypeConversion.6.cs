@@ -339,14 +339,14 @@ namespace VallaLio.Impl.PostProcessing
         }
 
         /// <summary>
-        /// The clamp uses the truncated index, not ceil. So 9.5 with 10 points passes through, and
-        /// ceil then reads point 10. Compare the ceil-based clamp in GetMrkrInterpolatedValue.
+        /// The clamp uses ceil(index), so 9.5 with 10 points becomes 9 and the upper read stays at
+        /// point 9. This matches the ceil-based clamp in GetMrkrInterpolatedValue.
         /// </summary>
         private void GetInterpolatedMrkrValue(ref float index, ref float rtnVal, bool useUpper)
         {
             if (!DataPointReady()) { return; }
             // index is passed by ref, so the clamped value goes back to the caller.
-            if ((int)index >= this.ActionClass.DisplayDatapoints)
+            if ((int)Math.Ceiling(index) >= this.ActionClass.DisplayDatapoints)
             { index = (this.ActionClass.DisplayDatapoints - 1); }
 
             double tempIndexUpper = Math.Ceiling(index);
