@@ -665,7 +665,7 @@ namespace VallaLio.Impl.PostProcessing
 					}
 					else
 					{
-						unwrapped = unwrap(unwrapped, phases, start, chunkSize);
+						unwrapped = unwrap(phases, phases, 0, stop);
 					}
 
 					// Writes chunkSize+1 values, covering start through stop inclusive.
