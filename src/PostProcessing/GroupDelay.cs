@@ -252,11 +252,11 @@ namespace VallaLio.Impl.PostProcessing
             get { return this.aperturePercentage; }
             set
             {
-                float val = 0.0f;
+                float val = this.aperturePercentage;
                 try
                 {
                     // A validator that throws anything other than VNAArgumentException skips the
-                    // catch. In that case the finally block still runs with val still at 0.
+                    // catch. In that case the finally block still runs with val still at the current aperture.
                     this.PercentageValidator.Validate(value, ref val);
                     if (val < this.MinAllowableAperturePercentage)
                     {
