@@ -580,6 +580,7 @@ namespace VallaLio.Impl.PostProcessing
             }
             else if ((t.Response.Numerator != ParamDefEnum.S22) || (t.Response.Denominator != ParamDefEnum.S33))
             {
+                savedResponseType = ResponseEnum.Null;
                 savedDenom = t.Response.Denominator;
                 savedNum = t.Response.Numerator;
                 savedDrivingPort = t.Response.DrivingPort;
