@@ -704,6 +704,10 @@ namespace VallaLio.Impl.PostProcessing
                     portX = PortNumberEnum.Port2;
                     portY = PortNumberEnum.Port4;
                     break;
+                case CalPort.S34:
+                    portX = PortNumberEnum.Port3;
+                    portY = PortNumberEnum.Port4;
+                    break;
                 // An unsupported CalPort falls back to Port1 and Port2, and only a service log
                 // entry records it. The caller still gets a usable pair.
                 default:
