@@ -406,13 +406,14 @@ namespace VallaLio.Impl.PostProcessing
             catch (Exception e)
             {
                 // On failure the hybrid state is still cleared so that a later thru measurement is
-                // refused. The exception is logged but not rethrown, and the caller continues.
+                // refused. The exception is logged and rethrown to the caller.
                 if (inHybridCal)
                 {
                     inHybridCal = false;
                     ((HybridCal)HybridCal).CanMeasureThru = false; // when done with the new hybrid cal, turn this back off.
                 }
                 MtELWrapper.WriteErrorToEventLog("Exception caught in processHybridCalCalComplete of RFCalibrator.", e);
+                throw e;
             }
             finally
             {
