@@ -124,7 +124,7 @@ namespace VallaLio.Impl.PostProcessing
 
         /// <summary>
         /// Does the coefficient computation for a completed cal. Exceptions are logged and
-        /// swallowed here, so CalComplete goes on with the assignment and saving even after a
+        /// rethrown here, so CalComplete does not go on with the assignment and saving after a
         /// failure at this step.
         /// </summary>
         private void ProcessCalComplete()
@@ -210,6 +210,7 @@ namespace VallaLio.Impl.PostProcessing
             catch (Exception exc)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in processCalComplete of RFCalibrator.", exc);
+                throw;
             }
             finally
             {
