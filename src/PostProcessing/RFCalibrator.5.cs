@@ -1120,7 +1120,7 @@ namespace VallaLio.Impl.PostProcessing
                                         var param = (SParameter)trcCol[ii].Response;
                                         lock (trcCol[ii].InOutData)
                                         {
-                                            if (trcCol[ii].InOutData.Count >= ProcessingParams.StopIndex)
+                                            if (trcCol[ii].InOutData.Count > ProcessingParams.StopIndex)
                                             {
                                                 for (int i = ProcessingParams.StartIndex; i <= ProcessingParams.StopIndex; i++)
                                                 {
@@ -1128,7 +1128,7 @@ namespace VallaLio.Impl.PostProcessing
                                                     // StopIndex inclusive into both the displayed
                                                     // InOutData and the post-process buffer, so both
                                                     // hold the factory-corrected values. The bound check
-                                                    // above only makes sure Count is at least StopIndex
+                                                    // above only makes sure Count is greater than StopIndex
                                                     // before this copy runs.
                                                     trcCol[ii].InOutData[i] = ((SParameter)trcCol[ii].Response).CorrectedDataInterface.DataBuffer[i];
                                                     param.PostProcessDataInterface.DataBuffer[i] = param.CorrectedDataInterface.DataBuffer[i];
@@ -1188,13 +1188,13 @@ namespace VallaLio.Impl.PostProcessing
             {
                 if (lrxCal != null)
                 {
-                    // With an LRX cal present, only the VBR1 subset is checked.
+                    // With an LRX cal present, the VBR1 subset is checked first.
                     if (isSuperLRM(lrxCal.LRXSubSetCollections[CalNum.VBR1]))
                     {
                         isSuperLrm = true;
                     }
                 }
-                else if (CalType == CalType.FourPortThreePortLRXCal)
+                if (CalType == CalType.FourPortThreePortLRXCal)
                 {
                     if (lrxCal != null && lrxCal.LRXSubSetCollections.ThreePortCalType == LRXThreePortCalType.ThreePortSeparateCals)
                     {
