@@ -22,7 +22,7 @@ namespace VallaLio.Impl.PostProcessing
         {
             // Device2's needed bits depend on its type; portX and portY are set asymmetrically, so
             // swapping them changes which port owns the measurement. Only Device2 flags are
-            // touched here, except in the Offset/O_Selfcal branch.
+            // touched here.
             ObneTec.PostProcessing.Calibration.ILRXDevice lrxDevice2 = subSet.LRXDevice[ObneTec.MTEnum.LRXDevicesNum.LRXDevice2];
 
             // A type not listed in the switch returns without touching any bit, so the earlier
@@ -86,17 +86,17 @@ namespace VallaLio.Impl.PostProcessing
                         }
                         break;
                     }
-                // Offset and O_Selfcal clear the Device1 line and match flags, not the Device2
-                // ones, and write an error to the event log.
+                // Offset and O_Selfcal clear the Device2 line and match flags, and write an
+                // error to the event log.
                 case ObneTec.MTEnum.LRXDeviceType.Offset:
                 case ObneTec.MTEnum.LRXDeviceType.O_Selfcal:
                     {
-                        // Device2 flags are left as they were in this branch.
-                        measurementNeededBitField[portY].SetOff(Calibration.CalMeasurementBitField.Flag.Device1Line);
-                        measurementNeededBitField[portX].SetOff(Calibration.CalMeasurementBitField.Flag.Device1Line);
+                        // Device2 flags are all cleared in this branch.
+                        measurementNeededBitField[portY].SetOff(Calibration.CalMeasurementBitField.Flag.Device2Line);
+                        measurementNeededBitField[portX].SetOff(Calibration.CalMeasurementBitField.Flag.Device2Line);
 
-                        measurementNeededBitField[portX].SetOff(Calibration.CalMeasurementBitField.Flag.Device1Match);
-                        measurementNeededBitField[portY].SetOff(Calibration.CalMeasurementBitField.Flag.Device1Match);
+                        measurementNeededBitField[portX].SetOff(Calibration.CalMeasurementBitField.Flag.Device2Match);
+                        measurementNeededBitField[portY].SetOff(Calibration.CalMeasurementBitField.Flag.Device2Match);
 
 
                         MtELWrapper.WriteErrorToEventLog(
