@@ -188,10 +188,10 @@ namespace VallaLio.Impl.PostProcessing
                                     SParameter rs = (SParameter)traces[i].Response;
                                     lock (traces[i].InOutData)
                                     {
-                                        // The loop below writes up to StopIndex inclusive, so a
-                                        // list whose Count equals StopIndex passes this check yet
-                                        // still indexes one past its end.
-                                        if (traces[i].InOutData.Count >= ProcessingParams.StopIndex)
+                                        // The loop below writes up to StopIndex inclusive, so the
+                                        // list must hold more than StopIndex items to pass this
+                                        // check.
+                                        if (traces[i].InOutData.Count > ProcessingParams.StopIndex)
                                         {
                                             int j;
                                             for (j = ProcessingParams.StartIndex;
