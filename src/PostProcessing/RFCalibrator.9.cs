@@ -389,14 +389,14 @@ namespace VallaLio.Impl.PostProcessing {
                     case SweepTypeEnum.Segmented: {
                         aveFactor = chan.TransmisionReflection.LinearSegmentedSweep.FreqBased[0].AveragingFactor;
                         srcPwrPort1 = chan.TransmisionReflection.LinearSegmentedSweep.FreqBased[0].PowerCollections[PortNumberEnum.PortNumA].SrcPower;
-                        srcPwrPort2 = chan.TransmisionReflection.LinearSegmentedSweep.FreqBased[0].PowerCollections[PortNumberEnum.PortNumA].SrcPower;
+                        srcPwrPort2 = chan.TransmisionReflection.LinearSegmentedSweep.FreqBased[0].PowerCollections[PortNumberEnum.PortNumB].SrcPower;
                         ifbw = chan.TransmisionReflection.LinearSegmentedSweep.FreqBased[0].SegmentIFBW;
                         break;
                     }
                     case SweepTypeEnum.SegmentedIndexBased: {
                         aveFactor = chan.TransmisionReflection.LinearSegmentedSweep.IndexBased[0].AveragingFactor;
                         srcPwrPort1 = chan.TransmisionReflection.LinearSegmentedSweep.IndexBased[0].PowerCollections[PortNumberEnum.PortNumA].SrcPower;
-                        srcPwrPort2 = chan.TransmisionReflection.LinearSegmentedSweep.IndexBased[0].PowerCollections[PortNumberEnum.PortNumA].SrcPower;
+                        srcPwrPort2 = chan.TransmisionReflection.LinearSegmentedSweep.IndexBased[0].PowerCollections[PortNumberEnum.PortNumB].SrcPower;
                         ifbw = chan.TransmisionReflection.LinearSegmentedSweep.IndexBased[0].SegmentIFBW;
                         break;
                     }
@@ -416,7 +416,7 @@ namespace VallaLio.Impl.PostProcessing {
                         if (chan.CurrentApplication.SweepType == SweepTypeEnum.Power ||
                             chan.CurrentApplication.SweepType == SweepTypeEnum.Iterative) {
                             srcPwrPort1 = chan.TransmisionReflection.LinearPowerSweep.PowerSweepPortPowerCollection[PortNumberEnum.PortNumA].StartPower;
-                            srcPwrPort2 = chan.TransmisionReflection.LinearPowerSweep.PowerSweepPortPowerCollection[PortNumberEnum.PortNumA].StartPower;
+                            srcPwrPort2 = chan.TransmisionReflection.LinearPowerSweep.PowerSweepPortPowerCollection[PortNumberEnum.PortNumB].StartPower;
                         }
                         else {
                             srcPwrPort1 = chan.TransmisionReflection.LinearFrequencySweep.PortPowerCollection[PortNumberEnum.PortNumA].SourcePower;
@@ -496,8 +496,8 @@ namespace VallaLio.Impl.PostProcessing {
                     }
              
                     // InRFCalState is set back to false before the result is examined, so the
-                    // channel leaves the RF cal state on both the success and the failure path,
-                    // unless an exception escapes first.
+                    // channel leaves the RF cal state on both the success and the failure path;
+                    // the catch-all below does the same when an exception escapes first.
                     InRFCalState = false;
                     if (retResult == CalFilesErrorEnum.NoError) {
                         CalType = mergedCalType;
@@ -550,6 +550,8 @@ namespace VallaLio.Impl.PostProcessing {
                     excepMsg = vaex.Message;
                 }
                 catch (Exception ex) {
+                    InRFCalState = false;
+                    retResult = CalFilesErrorEnum.MergeFirstFileNotExist;
                     MtELWrapper.WriteErrorToEventLog("Error in PerformManualAdapterRemoval", ex);
                 }
             }
