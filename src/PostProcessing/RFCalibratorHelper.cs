@@ -245,7 +245,7 @@ namespace VallaLio.Impl.PostProcessing
                 listMaster = calA.FrequencyList;
                 iMstCnt = calA.NumPoints;
                 listSlave = calB.FrequencyList;
-                iSlvCnt = calB.Count;
+                iSlvCnt = calB.NumPoints;
             }
             else
             {
@@ -356,7 +356,10 @@ namespace VallaLio.Impl.PostProcessing
                          chosenA2 != chosenB2)
                         retVal = false;
                     else
+                    {
                         retVal = true;
+                        rtnPort = chosenA;
+                    }
                 }
                 else if (isMultiA == true)
                 {
