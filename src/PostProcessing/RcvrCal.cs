@@ -192,7 +192,7 @@ namespace VallaLio.Impl.PostProcessing
             this.calVersionNum = clone.CalVersionNum;
             this.InternalCalInfo.InitializeFromClone(clone.Status);
             CopyRcvrCal(clone);
-            this.isApply = clone.IsApply;
+            this.IsApply = clone.IsApply;
         }
 
         /// <summary>
@@ -1140,10 +1140,9 @@ namespace VallaLio.Impl.PostProcessing
             w.WriteStartElement("CalData");
             for (int i = 0; i < CalNumFreq; i++)
             {
-                // Numbers use the current culture, but the reader parses frequency with the
-                // invariant culture, so the file reads back only where the decimal separators
-                // agree.
-                String tmpStr = CalFreqList[i].ToString() + ";" + CalCoeffList[i].ToString() + ";" +
+                // Frequency uses the invariant culture, as the reader parses it; coefficient and
+                // power use the current culture, as the reader parses them.
+                String tmpStr = CalFreqList[i].ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + CalCoeffList[i].ToString() + ";" +
                                 CalEffPwrUsed[i].ToString();
                 XMLHelper.WriteXMLElementString("Point_" + i.ToString(), tmpStr, w);
             }
