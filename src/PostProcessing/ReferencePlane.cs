@@ -327,8 +327,8 @@ namespace VallaLio.Impl.PostProcessing
 				else
 				{
 					// In a power sweep at a fixed frequency only point 0 is read and stored at the
-					// sweep-frequency slot, and only when that slot lies between 1 and 499.
-					if (this.StartProcessIndex == 0 && ProcessingParams.PwrSwpFreqIndex > 0 && ProcessingParams.PwrSwpFreqIndex < 500)
+					// sweep-frequency slot, and only when that slot lies between 0 and 499.
+					if (this.StartProcessIndex == 0 && ProcessingParams.PwrSwpFreqIndex >= 0 && ProcessingParams.PwrSwpFreqIndex < 500)
 					{
 						float real = trace.InOutData[0].Real;
 						float imag = trace.InOutData[0].Imag;
