@@ -144,7 +144,7 @@ using ObneTec.PostProcessing;
                 distance = value;
                 time = GetTimeBaseOnDistance(distance) ;
                 
-                Controller.InformClientOfTimeDistanceChange(this.port, distance);
+                Controller.InformClientOfTimeDistanceChange(this.port, time);
             }
         }
         public double Time
