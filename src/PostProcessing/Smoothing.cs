@@ -241,13 +241,14 @@ namespace VallaLio.Impl.PostProcessing
 
             set
             {
-                float actualValue = 0;
+                float actualValue = this.percentage;
                 try
                 {
                     try
                     {
                         // The validator writes the value it accepts, possibly clamped, into
-                        // actualValue. If it throws, actualValue stays at 0.
+                        // actualValue, also when it then throws. If it throws before writing,
+                        // actualValue keeps the current percentage.
                         this.PercentageValidator.Validate(value, ref actualValue);
                     }
                     catch (VNAArgumentException ex)
@@ -263,8 +264,8 @@ namespace VallaLio.Impl.PostProcessing
                     //don't pull the rug out from underneath the sweep.
                     if (percentage != actualValue)
                     {
-                        // This line can also run after a validation failure; when percentage was
-                        // not already 0, it becomes 0.
+                        // Runs only when the validator wrote a value, possibly clamped, that
+                        // differs from the current percentage.
                         this.percentage = actualValue;
 
                         this.CalculateSmoothingPoints();
