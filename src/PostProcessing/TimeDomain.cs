@@ -688,7 +688,17 @@ namespace VallaLio.Impl.PostProcessing
                         // Turning apply on while the mode is Off selects Frequency through the
                         // DomainType setter. That setter sets IsApply again and re-enters this
                         // setter.
-                        DomainType = MTEnum.TDModeEnum.Frequency;
+                        try
+                        {
+                            DomainType = MTEnum.TDModeEnum.Frequency;
+                        }
+                        catch (VNAArgumentException)
+                        {
+                            timeDomainApply = false;
+                            ((MarkerCollection)this.ParentTrace.MarkerCollection).InformMarkerModeChange();
+                            ((LimitController)this.ParentTrace.LimitController).InformLimitModeChange();
+                            throw;
+                        }
                     }
                     // += runs on every true assignment, so repeated sets can add more than one
                     // handler. -= removes only one of them per false assignment.
