@@ -532,16 +532,16 @@ namespace VallaLio.Impl.PostProcessing
                     if (tmpStop1 > maxOfStopValidator) stopOOB = true;
                     if (tmpStart1 < minOfStartValidator) startOOB = true;
 
-                    // When a growing span would push only one end past its limit, the center is
-                    // shifted away from that limit by diff and the window is rebuilt around the
-                    // new center. If both ends would cross, only an event log entry is written and
-                    // the window is rebuilt around the unshifted center.
+                    // When a growing span would push only one end past its limit, the window is
+                    // placed against that limit and rebuilt around the new center. If both ends
+                    // would cross, only an event log entry is written and the window is rebuilt
+                    // around the unshifted center.
                     if (stopOOB || startOOB)
                     {
                         if (startOOB && !stopOOB)
-                            tmpCenter = tmpCenter + diff;
+                            tmpCenter = minOfStartValidator + tmpSpan / 2.0;
                         else if (!startOOB && stopOOB)
-                            tmpCenter = tmpCenter - diff;
+                            tmpCenter = maxOfStopValidator - tmpSpan / 2.0;
                         else
                             MtELWrapper.WriteErrorToEventLog("This case not taken care " +
                             "of in SetValidStartStopFromSpan -->timedomain");
@@ -803,9 +803,9 @@ namespace VallaLio.Impl.PostProcessing
         /// <returns>System.Double.</returns>
         private double SetStopForLinearFreq(double value)
         {
-            // tmpStop starts at 0.0, not at the current stop. The finally block stores it even if
+            // tmpStop starts at the current stop. The finally block stores it even if
             // Validate does not write to it.
-            double tmpStop = 0.0;
+            double tmpStop = stop;
 
             try
             {
@@ -984,11 +984,11 @@ namespace VallaLio.Impl.PostProcessing
         /// <param name="Stop">The stop.</param>
         public virtual void ConfigureStartStopRange(double Start, double Stop)
         {
-            // Both temporaries start at 0.0. If Start fails validation, Stop is never validated,
-            // and the finally block still stores whatever the temporaries hold.
-            double tmpStart = 0.0;
+            // Both temporaries start at the current values. If Start fails validation, Stop is never
+            // validated, and the finally block still stores whatever the temporaries hold.
+            double tmpStart = start;
 
-            double tmpStop = 0.0;
+            double tmpStop = stop;
 
             try
             {
@@ -1002,11 +1002,13 @@ namespace VallaLio.Impl.PostProcessing
             }
             finally
             {
-                // Unlike the other setters, this stores start and stop directly: center, span and
-                // the validator limits are not updated here.
+                // Start and stop are stored, then the validator limits, center and span follow them.
                 start = tmpStart;
+                this.ChangeStartSetValidatorAccordingly(tmpStart);
 
                 stop = tmpStop;
+                this.ChangeStopSetValidatorAccordingly(tmpStop);
+                SetValidSpanCntr();
 
                 if (RangeChangedEvent != null)
                     RangeChangedEvent(this,
