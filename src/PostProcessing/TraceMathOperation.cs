@@ -397,7 +397,7 @@ namespace VallaLio.Impl.PostProcessing {
             get {
                 int idx = base.StopProcessIndex;
                 if (this.parentTrace.MFGC != null && this.parentTrace.MFGC.IsOn)
-                    idx = this.parentTrace.MFGC.DisplayStart;
+                    idx = this.parentTrace.MFGC.DisplayStop;
 
                 if (this.parentTrace.GraphType == GraphTypeEnum.GROUPDELAY) {
                     if (this.parentTrace.GroupDelayOrder == GroupDelayOrderTypeEnum.FIRST) {
