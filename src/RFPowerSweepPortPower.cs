@@ -80,7 +80,7 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Copies from a saved port. Attenuators come from the saved values, not the hardware.
-        /// validForCal is never assigned and stays false, even when lists are copied.
+        /// validForCal is copied from the source along with the lists.
         /// </summary>
         public RFPowerSweepPortPower(IRFPowerSweepPort clone, int numPoints, ISystemControl sysCtrl)
         {
@@ -94,6 +94,7 @@ namespace VallaLio.Impl
                 ActionClass.ActionHelper.CopyList<float>(this.powerList, clone.PowerList);
                 HelperFunctions.ComputeNewListSize<int>(numPoints + 1, this.powerIndex, 0);
                 ActionClass.ActionHelper.CopyList<int>(this.powerIndex, clone.PowerIndexList);
+                this.validForCal = clone.ValidForCal;
             }
             this.startPower = clone.StartPower;
             this.stopPower = clone.StopPower;
