@@ -81,6 +81,15 @@ namespace VallaLio.Impl
             set 
             { 
                 RecipOrthoBuffer[(int)key] = value; 
+                switch ((int)key)
+                {
+                    case 0: ayby = value; break;
+                    case 1: axbx = value; break;
+                    case 2: sxx = value; break;
+                    case 3: sxy = value; break;
+                    case 4: syx = value; break;
+                    case 5: syy = value; break;
+                }
             }
         }
         #endregion
