@@ -230,8 +230,8 @@ namespace VallaLio.Impl {
 							data = A2Magnitude / A1Magnitude;
 						}
 						InvertPhaseIfNeeded(ref data, dataIndex);
-						// Applied after phase inversion and only in the unaveraged path, so
-						// averaged S21 never receives this coefficient.
+						// Applied after phase inversion, in both the unaveraged and averaged
+						// paths.
 						if(SysCtrl.gpibData.gcCorrectionisOK) {
 							data = SysCtrl.gpibData.coeffActive * data;
 						}
@@ -255,6 +255,9 @@ namespace VallaLio.Impl {
 						FloatComplex A1MagnitudeThree = channelData.TracePoints[DrivingPort][dataIndex].a1;
 						FloatComplex data = A2MagnitudeTwo / A1MagnitudeThree;
 						InvertPhaseIfNeeded(ref data, dataIndex);
+						if(SysCtrl.gpibData.gcCorrectionisOK) {
+							data = SysCtrl.gpibData.coeffActive * data;
+						}
 						RawDataInterface.DataBuffer[dataIndex] = PostProcessDataInterface.DataBuffer[dataIndex] = (averagingControl.AveragingSweepCount * RawDataInterface.DataBuffer[dataIndex] + data) / (averagingControl.AveragingSweepCount + 1);
 					}
 				}
