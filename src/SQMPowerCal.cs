@@ -718,13 +718,13 @@ namespace VallaLio.Impl
                                     info.Number_Of_Band_Use = (uint)r.ReadElementContentAsInt();
                                     break;
                                 case "Coefficients":
-                                    this.ReadCoefficientElement(r, ref info);
+                                    status &= this.ReadCoefficientElement(r, ref info);
                                     break;
                                 case "DacNum":
-                                    this.ReadDacNumElement(r, ref info);
+                                    status &= this.ReadDacNumElement(r, ref info);
                                     break;
                                 case "Frequency":
-                                    this.ReadFreqElement(r, ref info);
+                                    status &= this.ReadFreqElement(r, ref info);
                                     break;
                                 default:
                                     break;
@@ -749,8 +749,8 @@ namespace VallaLio.Impl
         #endregion
 
         /// <summary>
-        /// The result of ReadInfo is ignored, so a parse error inside it still counts as read with
-        /// loadedCalRead true.
+        /// loadedCalRead is set true only when ReadInfo reports success; a parse error inside it
+        /// leaves it false.
         /// </summary>
         private Boolean ReadCalDetail(XmlTextReader r)
         {
@@ -758,9 +758,9 @@ namespace VallaLio.Impl
             this.loadedCalRead = false;
             try
             {
-                this.ReadInfo(r, ref this.loadedCal);
+                status = this.ReadInfo(r, ref this.loadedCal);
                 
-                this.loadedCalRead = true;
+                this.loadedCalRead = status;
 
             }
             catch (Exception e)
