@@ -515,13 +515,22 @@ namespace VallaLio.Impl
                 scaleFactors[GraphTypeEnum.GroupDelay].Resolution = 0.000001f;
                 scaleFactors[GraphTypeEnum.GroupDelay].LowerResolution = 0.000001f;
 
+                this.refLine = scaleFactors[traceGraphType].ReferenceLine;
+                this.resolution = scaleFactors[traceGraphType].Resolution;
+                this.refValue = scaleFactors[traceGraphType].ReferenceValue;
+                if (activeGraphGroup != GraphTypeGroup.None)
+                {
+                    this.lowerRefLine = scaleFactors[traceGraphType].LowerReferenceLine;
+                    this.lowerResolution = scaleFactors[traceGraphType].LowerResolution;
+                    this.lowerRefValue = scaleFactors[traceGraphType].LowerReferenceValue;
+                }
+
                 //Dummy assignment needed beacuse otherwise GUI Qury for Scale from ChanState will return IVRM
                 if (m_NIVNAModel == NIVNAModel.PICOVNAQ2 || m_NIVNAModel == NIVNAModel.PICOVNAQ1)
                 {
                     this.resolution = this.scaleFactors[ParentTrace.GraphType].Resolution;
                 }
-                // Listeners receive the cached defaults assigned at the top of this method, not
-                // values read back from the factors.
+                // Listeners receive the cached values read back from the active type's factor.
                 if (reflineChanged != null)
                     reflineChanged(this, new ThreeParamEventArgs<int>(refLine, ActionClass.ChannelNumber, ActionClass.AppName));
                 if (lowerReflineChanged != null)
