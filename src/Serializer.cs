@@ -131,8 +131,8 @@ namespace VallaLio.Impl
 
   public string FileName
   {
-   get { return pathName; }
-   set { pathName = value; }
+   get { return fileName; }
+   set { fileName = value; }
   }
 
   public bool IsFileExit()
