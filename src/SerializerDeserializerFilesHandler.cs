@@ -400,7 +400,7 @@ namespace VallaLio.Impl
                     if (sysCtrl.NIVNAModel == NIVNAModel.AC7050)
                     {
                         IDictionary<ObneTec.MTEnum.BandNum, ObneTec.PostProcessing.Calibration.IALRMCalculatedMatch> tempDict = rf.LRXParams.CalculatedMatches;
-                        if (tempDict == null || tempDict.Count == 0)
+                        if ((tempDict == null || tempDict.Count == 0) && refRf.LRXParams != null)
                         {
                             (refRf.LRXParams.LRXSubSetCollections[ObneTec.MTEnum.CalNum.A] as VallaLio.Impl.PostProcessing.Calibration.LRXSubSet).CreateCalculatedMatches();
                         }
@@ -433,8 +433,10 @@ namespace VallaLio.Impl
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    MtELWrapper.WriteErrorToEventLog("Error in assigning rf calibration parameters.", e);
+                    throw;
                 }
 
                 if (includeCoeff)
