@@ -326,9 +326,9 @@ namespace VallaLio.Impl
                                     break;
 
                                 case "Coefficients":
-                                    // Its result is ignored, so a coefficient parse failure does
-                                    // not make the load fail.
-                                    ReadCoefficientElement(r);                                    
+                                    // A coefficient parse failure makes the load fail.
+                                    if (!ReadCoefficientElement(r))
+                                        status = false;
                                     break;   
 
                             }
@@ -386,6 +386,7 @@ namespace VallaLio.Impl
             }
             catch (Exception e)
             {
+                status = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of SourceCal.cs", e);
             }
 
