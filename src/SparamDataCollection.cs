@@ -38,14 +38,14 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// With a subrange, such as startE=S21, the list index no longer equals the enum value; the
-        /// indexer and NumPoints assume the list starts at S11.
+        /// With a subrange, such as startE=S21, buffers from S11 are still created so the list index
+        /// equals the enum value, as the indexer and NumPoints assume the list starts at S11.
         /// </summary>
         internal SparamDataCollection(SparamTableEnum startE, SparamTableEnum stopE, ISystemControl sysCtrl)
             : base(sysCtrl)
         {
             SparamBuffer = new List<IRatioData>();
-            for (SparamTableEnum iter = startE; iter <= stopE; iter++)
+            for (SparamTableEnum iter = SparamTableEnum.S11; iter <= stopE; iter++)
             {
                 RatioData newData = new RatioData(201, sysCtrl.NIVNAModel);
                 SparamBuffer.Add(newData);
