@@ -52,14 +52,14 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// The base default constructor runs here, so the test set flag is false after
-        /// deserialization and the Pair1 setter applies the two-port rule; a failed read leaves the
-        /// object with its field defaults instead of failing the load.
+        /// deserialization; the saved pair is restored to the field without the two-port rule, and
+        /// a failed read leaves the object with its field defaults instead of failing the load.
         /// </summary>
         internal M2PSetup(SerializationInfo info, StreamingContext context)
         {
             try
             {
-                Pair1 = (MTEnum.MixedModePortPairEnum)info.GetValue("Pair1",
+                pair1 = (MTEnum.MixedModePortPairEnum)info.GetValue("Pair1",
                     typeof(MTEnum.MixedModePortPairEnum));
             }
             catch (Exception)
