@@ -21,6 +21,11 @@ namespace VallaLio.Impl.StateMachine
 		/// growth factor of the underlying array
 		/// </summary>
 		protected float growth = 2.0f;
+
+		/// <summary>
+		/// set once Close has been called; Dequeue no longer waits on an empty queue
+		/// </summary>
+		private bool closed = false;
 			
 		/// <summary>
 		///  Default constructor
@@ -232,6 +237,7 @@ namespace VallaLio.Impl.StateMachine
 			lock ( SyncRoot )
 			{
 				base.Clear();
+				closed = true;
 				Monitor.PulseAll(SyncRoot);
 			}
 		}
@@ -272,16 +278,19 @@ namespace VallaLio.Impl.StateMachine
                 // This is a loop rather than an if. Between the pulse and re-acquiring the lock,
                 // another thread may take the item, and PulseAll from Close wakes all waiters, so
                 // Count must be checked again after every wake.
-                while (base.Count == 0)
+                while (base.Count == 0 && !closed)
                 {
                     // release sync lock, and wait until someone enqueues
                     //  and pulses us
                     Monitor.Wait(this.SyncRoot);
                 }
 
-                // delegate to the underlying queue
+                // delegate to the underlying queue; a queue closed while empty gives null
 
-                o = base.Dequeue();
+                if (base.Count > 0)
+                {
+                    o = base.Dequeue();
+                }
             }
 			return o;
 		}
