@@ -9,11 +9,10 @@ namespace VallaLio.Impl.StateMachine
     {
         internal PostProcessingState()
         {
-            // This creates one lock per channel; the loop bound of 1 means only channel 0 gets a
-            // lock. A channel number of 1 or more would index past the list in
-            // ProcessChannelTraceData.
+            // This creates one lock per channel the system builds (NumberChannelMax), so every
+            // channel number indexes a valid entry in ProcessChannelTraceData.
             for (ObneTec.MTEnum.ChannelEnum i = (ObneTec.MTEnum.ChannelEnum)0;
-            (int)i < 1;
+            i < ObneTec.MTEnum.ChannelEnum.NumberChannelMax;
             i++)
             {
                 processLocks.Add(new object());
@@ -115,12 +114,17 @@ public void OnDspEvent(StateController stateController)
 
 							// Waits up to 2 seconds for the channel's lock. On timeout the new
 							// data is skipped for this pass rather than blocking. The lock is
-							// released without finally, so an exception during parsing leaves it
-							// held.
+							// released in finally, even when parsing throws.
 							if (System.Threading.Monitor.TryEnter(ProcessLocks[(int)thisChannel.ChannelNumber], TimeSpan.FromSeconds(2)))
 							{
-								stateController.SysCtrl.HamClass.ParseSingleChannelData(thisChannel, action);
-								System.Threading.Monitor.Exit(ProcessLocks[(int)thisChannel.ChannelNumber]);
+								try
+								{
+									stateController.SysCtrl.HamClass.ParseSingleChannelData(thisChannel, action);
+								}
+								finally
+								{
+									System.Threading.Monitor.Exit(ProcessLocks[(int)thisChannel.ChannelNumber]);
+								}
 							}
 						}
                         ((SystemLimitController)stateController.SysCtrl.SystemLimitController).ProcessLimit(stateController.Channels);
