@@ -828,12 +828,12 @@ namespace VallaLio.Impl.Sweep
 			IsFrequencyBasedDisplayMode = (segSetup.Type == MTEnum.SegSweepType.FrequencyBased);
 			//copy over the new segment list
 			Segments.Clear();
-			// Recalled segments are cloned with the PNA model value regardless of
+			// Recalled segments are cloned with the instrument model from
 			// SysCtrl.RENROTIXModel.
 			int tempTotalPoints = 0;
 
 			//cloning the segments only use the initial start and stop
-			HelperFunctions.CloneSegmentList(segSetup.Segments, Segments, SegmentedSweepType, ref tempTotalPoints, this, MTEnum.RENROTIXModel.PNA, ChannelComponents);
+			HelperFunctions.CloneSegmentList(segSetup.Segments, Segments, SegmentedSweepType, ref tempTotalPoints, this, SysCtrl.RENROTIXModel, ChannelComponents);
 			TotalNumPoints = tempTotalPoints;
 
 			//generate seg freq list
