@@ -40,19 +40,19 @@ namespace VallaLio.Impl.Sweep
         #endregion
 
         /// <summary>
-        /// Default range and CW frequency depend on the model. Reading SysCtrl here requires
-        /// ActionClass to be set beforehand.
+        /// Default range and CW frequency depend on the model. Without ActionClass the model cannot
+        /// be read, so the last set of defaults is used.
         /// </summary>
         internal FrequencySweep()
         {
 
-            if (SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.M5090A)
+            if (ActionClass != null && SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.M5090A)
             {
                 startFrequency = 50000.0;
                 stopFrequency = 8500000000.0;
                 cwFrequency = 50000.0;
             }
-            else if (SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.M5080A)
+            else if (ActionClass != null && SysCtrl.NIVNAModel == ObneTec.MTEnum.NIVNAModel.M5080A)
             {
                 startFrequency = 10000000.0;
                 stopFrequency = 6000000000.0;
@@ -1417,7 +1417,7 @@ namespace VallaLio.Impl.Sweep
 
         private double SetStopFreqForLinearFreq(double value)
         {
-            double propose = 0.0;
+            double propose = stopFrequency;
             try
             {
                 // Stop is raised to at least 20 Hz above the start minimum, mirroring the 20 Hz
@@ -2426,9 +2426,9 @@ namespace VallaLio.Impl.Sweep
                     bool outOfRange = false;
                     double msStart = this.ActionClass.ChannelComponents.MultipleSourceControl.StartFreq;
                     double msStop = this.ActionClass.ChannelComponents.MultipleSourceControl.StopFreq;
-                    if (startFrequency < msStart)
+                    if (start < msStart)
                         outOfRange = true;
-                    else if (stopFrequency > msStop)
+                    else if (stop > msStop)
                         outOfRange = true;
                     if (outOfRange)
                     {
