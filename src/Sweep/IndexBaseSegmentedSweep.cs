@@ -610,7 +610,9 @@ namespace VallaLio.Impl.Sweep
             GenerateSegFreqList();
 
             // Stop is set before start so that the start clamp compares against the recalled stop
-            // rather than the old one.
+            // rather than the old one. The old start is first dropped to the first index so that
+            // the stop clamp does not compare against it.
+            startIndex = StartIndexOfFirstSeg;
             StopIndex = segSetup.StopIndex;
             StartIndex = segSetup.StartIndex;
         }
