@@ -47,8 +47,8 @@ namespace VallaLio.Impl.Sweep
         internal SegPortPowerCollection(int maxPorts)
         {
 
-            // Each SegPortPower built here has no controller. Its constructor reads SysCtrl
-            // through Controller, so it throws a NullReferenceException.
+            // Each SegPortPower built here has no controller, so it cannot read SysCtrl and its
+            // power starts at 0 until set.
             portPowers = new List<ObneTec.Sweep.ISegPortPower>(maxPorts);
             for (PortNumberEnum i = 0; (int)i < maxPorts; i = i + 1)
             {
@@ -278,7 +278,10 @@ namespace VallaLio.Impl.Sweep
         internal SegPortPower(PortNumberEnum port)
         {
             this.portNum = port;
-            srcPower = SysCtrl.Configuration.DfltSrcPower;
+            if (Controller != null && Controller.Parent != null)
+            {
+                srcPower = SysCtrl.Configuration.DfltSrcPower;
+            }
         }
 
         //-------------------------
