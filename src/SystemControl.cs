@@ -457,6 +457,8 @@ namespace VallaLio.Impl
             if (!parsingLckErrors)
             {
                 parsingLckErrors = true;
+                try
+                {
                 if (e.Arg1.IsAnyError)
                 {
                     if (m_NIVNAModel == MTEnum.NIVNAModel.Mobius)
@@ -498,9 +500,13 @@ namespace VallaLio.Impl
                         }
                     }
                 }
-                // The flag is cleared only on the normal path. An exception above would leave it
-                // set and block later reports.
-                parsingLckErrors = false;
+                }
+                finally
+                {
+                    // The flag is cleared on every path, so a failed parse does not block later
+                    // reports.
+                    parsingLckErrors = false;
+                }
             }
         }
 
@@ -3555,6 +3561,7 @@ namespace VallaLio.Impl
         public MTEnum.SuccessFailStatus PassThruRead(uint size)
         {
             MTEnum.SuccessFailStatus status = MTEnum.SuccessFailStatus.Fail;
+            IDspChannel stoppedDsp = null;
             try
             {
                 status = ValidatePassThruAddress();
@@ -3576,8 +3583,9 @@ namespace VallaLio.Impl
                             IDspChannel dsp = dspChanelCollection.GetChannel(1);
                             // The sweep is stopped before the pass-through transfer and restarted
                             // afterward in both the success and the failure branch. An exception
-                            // in between skips the restart and is only logged.
+                            // in between is logged, the sweep is restarted and Fail is returned.
                             dsp.Execute.Stop(DspConst.STOP_FUNCTION.VNA_SWEPT_STOP_IMMEDIATE);
+                            stoppedDsp = dsp;
                             DspConst.PASS_THROUGH_CONFIG tr = new DspConst.PASS_THROUGH_CONFIG();
                             tr.attr = new DspConst.PASS_THROUGH_ATTRIBUTES();
                             tr.attr.GPIB_addr = (uint)gpibdata.GpibAddress;
@@ -3606,6 +3614,7 @@ namespace VallaLio.Impl
                             {
                                 status = MTEnum.SuccessFailStatus.Fail;
                             }
+                            stoppedDsp = null;
                             dsp.Execute.Start(DspConst.START_FUNCTION.VNA_SWEPT_START_IMMEDIATE);
                         }
                         else
@@ -3618,6 +3627,18 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in PassThruRead.", e);
+                status = MTEnum.SuccessFailStatus.Fail;
+                if (stoppedDsp != null)
+                {
+                    try
+                    {
+                        stoppedDsp.Execute.Start(DspConst.START_FUNCTION.VNA_SWEPT_START_IMMEDIATE);
+                    }
+                    catch (Exception ex)
+                    {
+                        MtELWrapper.WriteErrorToEventLog("Exception caught restarting sweep in PassThruRead.", ex);
+                    }
+                }
             }
             return status;
         }
