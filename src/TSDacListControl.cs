@@ -451,7 +451,7 @@ namespace VallaLio.Impl
                     if(type == RangeMode.Start)
                     { stp = start + 1; strt = start; }
                     else if (type == RangeMode.Stop)
-                    {strt = stop - 1; stp = stop; } 
+                    {strt = stop > 0 ? stop - 1 : 0; stp = stop > 0 ? stop : 1; } 
                 }
                 else if(start == stop && !ActionClass.ChannelComponents.ApplicationConfiguration.IsPowerSweepMode) //start == stop
                 {
@@ -526,7 +526,11 @@ namespace VallaLio.Impl
                     }   
 
                     if(valid != stopDac)  //to satisfy when ValidationSpec.Min = stopDac
+                    {
+                        doAssignment = false;
                         StartValidator.Validate(value, ref valid);
+                        doAssignment = true;
+                    }
                 }
 
                 catch(VNAArgumentException e)
@@ -560,10 +564,14 @@ namespace VallaLio.Impl
                         throw new VNAArgumentException(ExceptionEnum.NOT_SUPPORTED_MODE, "Cannot change value if not sweeping Dac.", "Not Allowed");
                     }
 
-                    // valid was just set to stopDac, so this comparison is always false and the
-                    // StopValidator check never runs here.
-                    if(valid != stopDac) //to satisfy when ValidationSpec.Max = stopDac
+                    // Validation is skipped when start currently equals stop, because then the
+                    // spec Min equals stop.
+                    if(startDac != stopDac) //to satisfy when ValidationSpec.Max = stopDac
+                    {
+                        doAssignment = false;
                         StopValidator.Validate(value, ref valid);
+                        doAssignment = true;
+                    }
                 }
 
                 catch (VNAArgumentException e)
