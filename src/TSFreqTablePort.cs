@@ -52,7 +52,7 @@ namespace VallaLio.Impl
         #region ITSFreqTablePort Members
 
         /// <summary>
-        /// The setter stores the value only; the controller is not informed here.
+        /// The setter stores the value and informs the controller that an update is needed.
         /// </summary>
         public uint SrcClampDacNumber
         {
@@ -63,6 +63,7 @@ namespace VallaLio.Impl
             set
             {
                 srcClampDacNumber = value;
+                InformUpdateNeeded();
             }
         }
 
@@ -75,6 +76,7 @@ namespace VallaLio.Impl
             set
             {
                 srcLevelDacNumber = value; 
+                InformUpdateNeeded();
             }
         }
 
@@ -87,6 +89,7 @@ namespace VallaLio.Impl
             set
             {
                 srcShaperDacNumber = value;
+                InformUpdateNeeded();
             }
         }
         #endregion
