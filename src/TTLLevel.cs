@@ -116,7 +116,7 @@ namespace VallaLio.Impl
                         // The field is updated first so listeners and the parent already read the
                         // new level.
                         ttlLevel = value;
-                        if (ttlLevelChangeEvent != null)
+                        if (ttlLevelChangeEvent != null && parent != null)
                         {
                             // The event args carry the parent's channel, application name and this
                             // port, so a handler shared across channels and ports can tell which
