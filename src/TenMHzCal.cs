@@ -455,9 +455,9 @@ namespace VallaLio.Impl
                         SavingManualCal = false;
                     }
                     CalStatus stat = HardwareController.CurrentLoadCal.Status;
-                    // Only WARNING counts as success here; even DONE makes the method return
-                    // false, though DONE is still logged.
-                    if (stat != CalStatus.WARNING) val = false;
+                    // DONE and WARNING count as success here; any other status makes the method
+                    // return false.
+                    if (stat != CalStatus.WARNING && stat != CalStatus.DONE) val = false;
                     LogLoadedCal(stat);
                 }
             }
