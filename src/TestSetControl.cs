@@ -471,7 +471,7 @@ namespace VallaLio.Impl
 					        // given, with no further validation.
 					        isMMWavePanorama = value;
 						   
-						    if ((SysCtrl.ExternalSrcs != null) &&
+						    if (!value && (SysCtrl.ExternalSrcs != null) &&
 						        (SysCtrl.ExternalSrcs[ExtSrcEnum.RF].IsOn == true) &&
 						        SysCtrl.ExternalSrcs[ExtSrcEnum.LO].IsOn == true)
 						    {
