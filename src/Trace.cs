@@ -1949,7 +1949,7 @@ namespace VallaLio.Impl
         private bool AssignBufferIfInHold()
         {
             bool allocationMade = false;
-            if (this.SysCtrl.HoldSetup[MTEnum.ChannelEnum.Channel1].Function == MTEnum.HoldFunctionEnum.Read && this.Response is SParameter)
+            if (this.SysCtrl.HoldSetup[this.ActionClass.ChannelNumber].Function == MTEnum.HoldFunctionEnum.Read && this.Response is SParameter)
             {
                 allocationMade = true;
 
@@ -2751,7 +2751,7 @@ namespace VallaLio.Impl
                 float R0 = 50.0f;
                 float refMag = 0.0f;
                 float temp = 0.0f;
-                for (int i = 0; i < this.numPoints; i++)
+                for (int i = 0; i < Math.Min(ans.NumPoints, path.Count); i++)
                 {
                     re = path[i].Real;
                     im = path[i].Imag;
@@ -3057,14 +3057,16 @@ namespace VallaLio.Impl
         public void SetTraceData(List<float> realBuff, List<float> imagBuff, int numPonts)
         {
             int pointsNum = this.numPoints;
+            bool countValid = false;
             try
             {
                 try
                 {
-                    if (pointsNum != this.InOutDataAfterMFGC.Count)
+                    if (pointsNum != this.InOutDataAfterMFGC.Count || numPonts < pointsNum || realBuff.Count < pointsNum || imagBuff.Count < pointsNum)
                     {
                         throw new VNAException.VNAArgumentException(VNAException.ExceptionEnum.InvalidOperation, "Numpoint does not match", "Wrong NumPoint");
                     }
+                    countValid = true;
                 }
                 catch (VNAException.VNAArgumentException ex)
                 {
@@ -3073,6 +3075,7 @@ namespace VallaLio.Impl
             }
             finally
             {
+                if (countValid)
                 lock (this.InOutDataAfterMFGC)
                 {
                     for (int i = 0; i < pointsNum; i++)
@@ -3092,6 +3095,7 @@ namespace VallaLio.Impl
         public void SetTraceData(float[] dataIn)
         {
             int pointsNum = dataIn.Length / 2;
+            bool countValid = false;
             try
             {
                 try
@@ -3100,6 +3104,7 @@ namespace VallaLio.Impl
                     {
                         throw new VNAException.VNAArgumentException(VNAException.ExceptionEnum.InvalidOperation, "Numpoint does not match", "Wrong NumPoint");
                     }
+                    countValid = true;
                 }
                 catch (VNAException.VNAArgumentException ex)
                 {
@@ -3108,6 +3113,7 @@ namespace VallaLio.Impl
             }
             finally
             {
+                if (countValid)
                 lock (this.InOutDataAfterMFGC)
                 {
                     int index = 0;
@@ -3285,6 +3291,7 @@ namespace VallaLio.Impl
             // to the raw buffer. Afterwards, every trace in the channel showing the same
             // S-parameter re-queues its time-domain processing.
             int pointsNum = dataIn.Length / 2;
+            bool countValid = false;
             try
             {
                 try
@@ -3293,6 +3300,7 @@ namespace VallaLio.Impl
                     {
                         throw new VNAException.VNAArgumentException(VNAException.ExceptionEnum.InvalidOperation, "Numpoint does not match", "Wrong NumPoint");
                     }
+                    countValid = true;
                 }
                 catch (VNAException.VNAArgumentException ex)
                 {
@@ -3302,6 +3310,7 @@ namespace VallaLio.Impl
             finally
             {
                 List<FloatComplex> dataBeforePP = this.Response.DataBuffer;
+                if (countValid)
                 lock (dataBeforePP)
                 {
                     int index = 0;
@@ -3321,11 +3330,11 @@ namespace VallaLio.Impl
                 }
 
                 // if other traces with same spara are on, re-call/process its data later
-                if (this.Response is SParameter)
+                if (countValid && this.Response is SParameter)
                 {
                     foreach (ITrace tr in this.ActionClass.ChannelComponents.TraceCollection)
                     {
-                        if (tr.Response is SParameter && ((IResponseSetting)tr.Response).ParamName == ((IResponseSetting)this.Response).ParamName)
+                        if (tr.Response is SParameter && ((IResponseSetting)tr.Response).ParamName == ((IResponseSetting)this.Response).ParamName && tr.TimeDomain != null)
                         {
                             // re-call into timedomain processing
                             ((TimeDomain)tr.TimeDomain).AddToProcessQueue(true);
@@ -4353,7 +4362,7 @@ namespace VallaLio.Impl
                 }
                 numberOfDecimals = Math.Abs(numberOfDecimals);
 
-                string referenceResult = rawRefernceValue.ToString(string.Format("N{0}", numberOfDecimals));
+                string referenceResult = rawRefernceValue.ToString(string.Format("N{0}", numberOfDecimals), CultureInfo.InvariantCulture);
 
                 double parsedReferenceValue = double.Parse(referenceResult,
                    NumberStyles.Any, CultureInfo.InvariantCulture);
@@ -5088,8 +5097,8 @@ namespace VallaLio.Impl
                 GetFinalScaleValue(new ScaleItem(rawScale, singvalue), out final);
                 try // custom exception handling
                 {
-                    this.Scaling.Resolution = Convert.ToSingle(final.scale);
-                    this.Scaling.ReferenceValue = Convert.ToSingle(final.reference);
+                    this.Scaling.LowerResolution = Convert.ToSingle(final.scale);
+                    this.Scaling.LowerReferenceValue = Convert.ToSingle(final.reference);
                 }
                 catch (Exception exp)
                 {
