@@ -487,10 +487,10 @@ namespace VallaLio.Impl
             get { return numberOfDisplayTrace; }
             set
             {
-                // dispTrace starts at 0, so if Validate throws before assigning it, the finally
-                // block applies 0 displayed traces. Every trace is then hidden, and the later
-                // active-trace index works out to -1.
-                int dispTrace = 0;
+                // dispTrace starts at the current count, so if Validate throws before assigning
+                // it, the finally block re-applies the current count and the exception still
+                // propagates.
+                int dispTrace = numberOfDisplayTrace; //Save for exception case
                 try
                 {
                     numberOfTraceValidator.Validate(value, ref dispTrace);
