@@ -252,6 +252,8 @@ namespace VallaLio.Impl
                 Int32 ZInt13 = Averaging.AveragingSweepCount;
                 IFBWEnum ZIFBWEnum = ChannelComponents.ApplicationConfiguration.IFBW;
                 Int32 ZInt52 = (int)ChannelComponents.ChannelData.DisplayNumPoints;
+                if (isMemoryTrace)
+                    ZInt52 = Math.Min(ZInt52, Parent.MemoryData.NumPoints);
                 Int32 tracenum = 0;
                 String tstring, filestring, ZString9, workstring, xstring;
                 Single fTraceGetX, fTraceGetY;
@@ -1572,7 +1574,8 @@ namespace VallaLio.Impl
         {
             Int32 numPointsToRead = 0;
             Boolean isSuccessful = true;
-            // One less than the index count; it caps the points loaded into the trace.
+            // One less than the index count, which holds one entry past the last point; it caps
+            // the points loaded into the trace at the channel's point count.
             Int32 maxFreqIndexes = ChannelComponents.FrequencyIndexes.Count - 1;
 
             try
@@ -1597,9 +1600,9 @@ namespace VallaLio.Impl
                     ReadValuesBoth(reader, realValues, imagValues, numPointsToRead);        
                     
                 }
-                // The trace case caps the count at FrequencyIndexes.Count - 1, so a file holding
-                // every index loads one point fewer than it states. In the memory case the cap
-                // equals NumPoints, so NumPoints is used as it stands.
+                // The trace case caps the count at FrequencyIndexes.Count - 1, the channel's point
+                // count, so a file of that many points loads all of them. In the memory case the
+                // cap equals NumPoints, so NumPoints is used as it stands.
                 Int32 actualNumPointsToRead = maxFreqIndexes; 
                 if (numPointsToRead > maxFreqIndexes)
                 {
@@ -1625,6 +1628,7 @@ namespace VallaLio.Impl
             }
             catch (Exception ex)
             {
+                isSuccessful = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
             }            
             return isSuccessful;
@@ -1732,6 +1736,7 @@ namespace VallaLio.Impl
             }
             catch (Exception ex)
             {
+                isSuccessful = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
             }
             return isSuccessful;
