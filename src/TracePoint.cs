@@ -287,7 +287,7 @@ namespace VallaLio.Impl
         private void ReduceTracePoints(uint numPoints)
         {
             int pointsToRemove = this.TracePoints[MTEnum.PortNumberEnum.Receiver_A].Count - (int)numPoints;
-            int startIndex = (int)numPoints - 1;
+            int startIndex = (int)numPoints;
             for (MTEnum.PortNumberEnum rcv = MTEnum.PortNumberEnum.Receiver_A; rcv <= MTEnum.PortNumberEnum.Ext_B; ++rcv)
             {
                 this.tracePoints[rcv].RemoveRange(startIndex, pointsToRemove);
