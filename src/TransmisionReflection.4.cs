@@ -243,17 +243,17 @@ namespace VallaLio.Impl
                     switch (currentUnit)
                     {
                         case MTEnum.FreqMode.GHZ:
-                            freqStr = this.padsize(13, String.Format("{0,0:F9}", freqList[i_cnt] / 1.0e9));
+                            freqStr = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", freqList[i_cnt] / 1.0e9));
                             break;
                         case MTEnum.FreqMode.MHZ:
-                            freqStr = this.padsize(13, String.Format("{0,0:F6}", freqList[i_cnt] / 1.0e6));
+                            freqStr = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", freqList[i_cnt] / 1.0e6));
                             break;
                         case MTEnum.FreqMode.KHZ:
-                            freqStr = this.padsize(13, String.Format("{0,0:F3}", freqList[i_cnt] / 1.0e3));
+                            freqStr = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", freqList[i_cnt] / 1.0e3));
                             break;
                         case MTEnum.FreqMode.HZ:
                         default:
-                            freqStr = this.padsize(13, String.Format("{0,0:F0}", freqList[i_cnt]));
+                            freqStr = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freqList[i_cnt]));
                             break;
                     }
                     // Every point's value in every buffer is formatted first, then written out in
