@@ -52,7 +52,7 @@ namespace VallaLio.Impl
                         indlist_2_use.Add(i);
                         // Every point gets this same value; a 201-point power sweep writes 201
                         // rows with one identical frequency column.
-                        freqlist_2_use.Add(ppp.PwrSwpFreqIndex);
+                        freqlist_2_use.Add(ChannelComponents.FrequencySweep.FreqListDisplay[(Int32)ppp.PwrSwpFreqIndex]);
                     }
                 }
 
@@ -314,7 +314,7 @@ namespace VallaLio.Impl
                     for (Int32 i = 0; i < maxpt; i++)
                     {
                         indlist_2_use.Add(i);
-                        freqlist_2_use.Add(ppp.PwrSwpFreqIndex);
+                        freqlist_2_use.Add(ChannelComponents.FrequencySweep.FreqListDisplay[(Int32)ppp.PwrSwpFreqIndex]);
                     }
                 }
 
