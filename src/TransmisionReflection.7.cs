@@ -586,6 +586,15 @@ namespace VallaLio.Impl
             {
                 // The label index is tracenum + 1 from the caller's raw number, not from
                 // localTrace. So for input 0 or 17 it does not follow the resolved trace.
+                if (localTrace == 17)
+                {
+                    // "All traces": use the first displayed trace of the first four.
+                    localTrace = 0;
+                    while (titr[(MTEnum.TraceEnum)localTrace].IsDisplay == false)
+                    {
+                        localTrace++;
+                    }
+                }
                 graphdetails gd = new graphdetails(titr[localTrace].GraphType, tracenum + 1);
                 ginflag = gd.dither;
             }
