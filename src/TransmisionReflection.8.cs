@@ -12,8 +12,8 @@ namespace VallaLio.Impl
     {
         /// <summary>
         /// Loads a two-port file, resamples it onto the channel's displayed sweep and writes it
-        /// into the S-parameter buffers. Any exception is logged here and not rethrown, so the
-        /// caller gets no sign that the recall failed.
+        /// into the S-parameter buffers. Any exception is logged here and then rethrown, so the
+        /// caller sees that the recall failed.
         /// </summary>
         public override void RecallS2PFile(string fileName)
         {
@@ -87,6 +87,7 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in RecallS2PFile.", e);
+                throw (e);
             }
         }
 
