@@ -466,6 +466,10 @@ namespace VallaLio.Impl
 
                 throw;
             }
+            finally
+            {
+                b.Dispose();
+            }
         }
 
         public override void SaveJPGFile(string fileName)
@@ -482,6 +486,10 @@ namespace VallaLio.Impl
                 MtELWrapper.WriteErrorToEventLog("Could not create file", ex);
 
                 throw;
+            }
+            finally
+            {
+                b.Dispose();
             }
         }
 
