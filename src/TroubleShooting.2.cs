@@ -51,7 +51,8 @@ namespace VallaLio.Impl
         private bool InMiddleOfWrite()
         {
             bool retVal = false;
-            // The flag checked here differs from the one WriteLatch raises.
+            // WriteLatch raises DSPSendTBSWriteLatchInfoConfig: this bit plus the sweep stop/start
+            // bits that other changes raise too. This bit is cleared once the write is sent.
             if (this.ActiveActionObj.ActionFlag.AnyOn(ActionBitField.Flag.SendTBSWriteLatchInfoConfig) ||
                 this.ActiveActionObj.LocalAction.AnyOn(ActionBitField.Flag.SendTBSWriteLatchInfoConfig))
             {
@@ -843,7 +844,7 @@ namespace VallaLio.Impl
                     else
                     {
                         // With no parent the value is stored unclamped in both fields, and the
-                        // finally block then dereferences Parent.
+                        // finally block sends no update.
                         tempPower = this.targetPower = value;
                     }
                 }
@@ -859,10 +860,11 @@ namespace VallaLio.Impl
                 #endregion
                 finally
                 {
-                    // This runs on every set, even after a logged failure, so subscribers always
-                    // hear of the attempt. The DSP flag is raised only when the source was on.
-                    Parent.SendExternalSrcUpdateInfo((IBlankExtSrc)Parent.Sources[(int)this.srcNum],
-                        IntMTConstants.ActionType.System, sendDspChange, ActionBitField.Flag.DSPSystemMeasConfig);
+                    // This runs on every set with a parent, even after a logged failure, so subscribers
+                    // always hear of the attempt. The DSP flag is raised only when the source was on.
+                    if (this.Parent != null)
+                        Parent.SendExternalSrcUpdateInfo((IBlankExtSrc)Parent.Sources[(int)this.srcNum],
+                            IntMTConstants.ActionType.System, sendDspChange, ActionBitField.Flag.DSPSystemMeasConfig);
                 }
             }
         }
