@@ -162,7 +162,7 @@ namespace VallaLio.Impl.Validation
             }
             else if (newValue > iPortPower.StopPower)
             {
-                result = iPortPower.StopPower = 1f;
+                result = iPortPower.StopPower - 1f;
             }
             valSpec.Val = result;
         }
