@@ -192,6 +192,14 @@ namespace VallaLio.Impl.Validation
         {
         }
 
+        private FreqValidationSpec(SerializationInfo info, StreamingContext context)
+            : base(info.GetDouble("Min"), info.GetDouble("Max"), info.GetDouble("StepSize"),
+                   (ActionClass.ActionBitField.Flag)info.GetValue("ActionNeeded", typeof(ActionClass.ActionBitField.Flag)))
+        {
+            DefaultVal = info.GetDouble("DefaultVal");
+            Val = info.GetDouble("Val");
+        }
+
         /// <summary>
         /// Keeps Max at least Min: when the new Max falls below Min, Min is moved one step under
         /// it. Example: Min 100, StepSize 10, setting Max to 50 makes Min 40.
