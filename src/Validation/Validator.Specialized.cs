@@ -513,21 +513,21 @@ namespace VallaLio.Impl.Validation
 					}
 				// When the running total would reach Max, result is recomputed against a fixed
 				// per-model constant rather than valSpec.Max. Example for Strata: TotalPoint 3000
-				// and result 300 give testVal 3300, and 3300 - 3201 = 99.
+				// and result 300 give testVal 3300, so result becomes 3201 - 3000 = 201.
 				var testVal = TotalPoint + result;
 				if (testVal >= valSpec.Max)
 				{
 					if (NIVNAModel == NIVNAModel.Strata)
 					{
-						result = testVal - 3201;
+						result = 3201 - TotalPoint;
 					}
 					else if (NIVNAModel == NIVNAModel.ENA)
 					{
-						result = testVal - 20001;
+						result = 20001 - TotalPoint;
 					}
 					else
 					{
-						result = testVal - 25000;
+						result = 25000 - TotalPoint;
 					}
 				}
 
@@ -659,7 +659,7 @@ namespace VallaLio.Impl.Validation
 				else
 					if (newValue > StopFreq)
 					{
-						result = (StopFreq = 10);
+						result = StopFreq - 10;
 					}
 			valSpec.Val = result;
 		}
