@@ -735,9 +735,8 @@ namespace VallaLio
                 }
             }
             /// <summary>
-            /// Order matters here. isSPGCA is cleared first, so the next three setters see isSPGCA
-            /// false and ignore their assignments. Those flags therefore keep their earlier values
-            /// and are not set to false.
+            /// isSPGCA is cleared through its property. The three SP sub-mode fields are cleared
+            /// directly, because their setters ignore changes while isSPGCA is false.
             /// </summary>
             public bool isSFGCA
             {
@@ -751,9 +750,9 @@ namespace VallaLio
                     if (this.issfgca)
                     {
                         this.isSPGCA = false;
-                        this.isSPGCT = false;
-                        this.isSPAMPMT = false;
-                        this.isMFGCT = false;
+                        this.isspgct = false;
+                        this.isspampmt = false;
+                        this.ismfgct = false;
                     }
                 }
             }
