@@ -1069,7 +1069,7 @@ namespace VallaLio.Impl.VectorStar
                     }
 
                     // the first port should do an alc offset
-                    GenerateALCSequence(type, firstPort, localBand, true);
+                    GenerateALCSequence(type, firstPort, localBand, DetermineIfNeedToDoALCOffset());
                     GenerateALCSequence(type, secondPort, localBand, false);
                 }
                 GetReadyForNewCal(type);
@@ -2078,7 +2078,7 @@ namespace VallaLio.Impl.VectorStar
                 }
                 else
                 {
-                    if (AlcOffsetCalInfo.CalExist == false)
+                    if (AnyAlcCalExists() == false)
                     {
                         bRtn = false;
                         throw new VNAException.VNASystemException(VNAException.ExceptionEnum.NO_CALIBRATION_DATA,
@@ -2705,6 +2705,7 @@ namespace VallaLio.Impl.VectorStar
                     }
 
                     bRtn = ReadAlcOffsetDetail(r);
+                    loadAlcOffsetRead = bRtn;
 
                     if (bRtn == true)
                     {
@@ -2737,6 +2738,7 @@ namespace VallaLio.Impl.VectorStar
             }
             catch (Exception ex)
             {
+                bRtn = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
             }
             return bRtn;
@@ -2966,6 +2968,7 @@ namespace VallaLio.Impl.VectorStar
             }
             catch (Exception ex)
             {
+                bRtn = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
             }
             return bRtn;
