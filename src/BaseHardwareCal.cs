@@ -390,15 +390,19 @@ namespace VallaLio.Impl
             bool ins = true;
             string elem = "";
             bool close = false;
+            bool consumed = false;
             try
             {
                 while (close == false)
                 {
-                    r.Read();
+                    if (!consumed)
+                        r.Read();
+                    consumed = false;
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
                             elem = r.Name;
+                            consumed = true;
                             switch (elem)
                             {
                                 case "Year":
@@ -418,6 +422,9 @@ namespace VallaLio.Impl
                                     break;
                                 case "Second":
                                     ((TimeStamp)time_stamp).Second = (uint)r.ReadElementContentAsInt();
+                                    break;
+                                default:
+                                    consumed = false;
                                     break;
                             }
                             break;
