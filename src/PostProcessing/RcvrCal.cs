@@ -1161,16 +1161,20 @@ namespace VallaLio.Impl.PostProcessing
             bool finTimeStamp = false;
 
             TimeStamp tmpStamp = new TimeStamp();
+            bool consumed = false;
 
             try
             {
                 while (!finTimeStamp)
                 {
-                    r.Read();
+                    if (!consumed)
+                        r.Read();
+                    consumed = false;
                     switch (r.NodeType)
                     {
                         case System.Xml.XmlNodeType.Element:
                             elementStr = r.Name;
+                            consumed = true;
 
                             switch (elementStr)
                             {
@@ -1191,6 +1195,9 @@ namespace VallaLio.Impl.PostProcessing
                                     break;
                                 case "Second":
                                     tmpStamp.Second = (uint)r.ReadElementContentAsInt();
+                                    break;
+                                default:
+                                    consumed = false;
                                     break;
                             }
                             break;
