@@ -392,7 +392,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        val = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
