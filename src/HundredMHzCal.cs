@@ -406,7 +406,11 @@ namespace VallaLio.Impl
             {
                 while (!stop)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        status = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
