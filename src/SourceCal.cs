@@ -305,7 +305,11 @@ namespace VallaLio.Impl
             {                
                 while (!endOfElement)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        status = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                     
