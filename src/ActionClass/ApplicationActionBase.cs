@@ -514,14 +514,11 @@ namespace VallaLio.Impl.ActionClass
                         //Resetting to zeros.
                         freqList[i] = 0;
                     }
-                    if (init)
+                    //Increase the list size
+                    for (int i = 0; i < diff; i++)
                     {
-                        //Increase the list size
-                        for (int i = 0; i < diff; i++)
-                        {
-                            //The list will be expanded
-                            freqList.Add(0);
-                        }
+                        //The list will be expanded
+                        freqList.Add(0);
                     }
 
                 }
