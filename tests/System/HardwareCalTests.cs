@@ -204,6 +204,16 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void AFlatPowerCalTheVesuviusChannelCannotRunLeavesTheFrontPanelUnlocked()
+        {
+            IFlatTestPortCalibration flatCal = system.Channel1.CurrentApplication.LinearFrequencySweep.PortPowerCollection[MTEnum.PortNumberEnum.Port1].FlatTestPort;
+            // The cal enters its power cal state, which locks the front panel, before its sweep fails on Vesuvius's channel configuration.
+            Assert.Throws<InvalidCastException>(() => flatCal.Perform());
+            Assert.False(system.System.FrontPanelLockedOut, "the front panel stayed locked");
+            system.WaitForSweeps();
+        }
+
+        [Fact]
         public void PowerMeterCalsTheVesuviusChannelCannotRunLeaveItMeasuring()
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
