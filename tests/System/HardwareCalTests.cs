@@ -186,6 +186,24 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void TenMHzCalFileWithAnEmptyCalElementFailsToLoad()
+        {
+            ISystemReferenceCal cal = system.System.Diagnostics.HardwareCal.TenMHzCal;
+            string path = Path.Combine(Path.GetTempPath(), "ReferenceCal-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<HardwareCal CalType=\"TenMHzCal\" />\n");
+                Task<bool> load = Task.Run(() => cal.LoadCal(path));
+                Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the load of the empty cal did not end");
+                Assert.False(load.Result);
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path);
+            }
+        }
+
+        [Fact]
         public void SourceCalRunsOnTheInstrumentAndSweepingResumes()
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
