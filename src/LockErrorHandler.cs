@@ -133,8 +133,8 @@ namespace VallaLio.Impl
             
             if (ErrorBits.AnyOn())
             {
-                // Bit six is reported as ALC unleveled, and is listed again as G in the
-                // individual-bit branch.
+                // Bit six is reported as ALC unleveled; it is taken out of the copy, so it is not
+                // listed again as G in the individual-bit branch.
                 if (ErrorBits.AnyOn(BitFieldClass.Flag.BitSix))
                 {
                     errorStr += "Src1 ALC Unleveled";
@@ -173,7 +173,7 @@ namespace VallaLio.Impl
                             errorStr += PLLSrc1Locked;
                         if (ErrorBits.AnyOn(BitFieldClass.Flag.BitFive))
                             errorStr += RefPhaseLock;
-                        if (ErrorBits.AnyOn(BitFieldClass.Flag.BitSix))
+                        if (tempErrorBits.AnyOn(BitFieldClass.Flag.BitSix))
                             errorStr += "G";
                         if (ErrorBits.AnyOn(BitFieldClass.Flag.BitSeven))
                             errorStr += "H";
