@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Mobius_USB_Interface;
 using Mobius_USB_Interface_Krakatoa;
@@ -524,7 +525,7 @@ namespace VallaLio.Impl
                             {
                                 // The last field is the 1-based port number. The reader subtracts
                                 // 1 to get back the 0-based port used in the DspConfig lists.
-                                XMLHelper.WriteXMLElementString("Index" + cnt, ALCFreqPowerOffsetListPort1[cnt].frequency + ", " + ALCFreqPowerOffsetListPort1[cnt].powerOffset + ", " + i + ", 1", tw);
+                                XMLHelper.WriteXMLElementString("Index" + cnt, Convert.ToString(ALCFreqPowerOffsetListPort1[cnt].frequency, CultureInfo.InvariantCulture) + ", " + Convert.ToString(ALCFreqPowerOffsetListPort1[cnt].powerOffset, CultureInfo.InvariantCulture) + ", " + i + ", 1", tw);
                             }
                         }
                         tw.WriteEndElement();
@@ -545,7 +546,7 @@ namespace VallaLio.Impl
                                 // The DAC is written as hexadecimal, for example 255 becomes "FF".
                                 // The reader parses it back with AllowHexSpecifier, so both sides
                                 // must stay in hex.
-                                XMLHelper.WriteXMLElementString("Index" + cnt, ALCCalPowerDacListPort1[cnt].power + ", " + ALCCalPowerDacListPort1[cnt].dac.ToString("X") + ", " + i + ", 1", tw);
+                                XMLHelper.WriteXMLElementString("Index" + cnt, Convert.ToString(ALCCalPowerDacListPort1[cnt].power, CultureInfo.InvariantCulture) + ", " + ALCCalPowerDacListPort1[cnt].dac.ToString("X") + ", " + i + ", 1", tw);
                             }
                         }
                         tw.WriteEndElement();        
@@ -572,7 +573,7 @@ namespace VallaLio.Impl
 
                             for (; cnt < ALCFreqPowerOffsetListPort2.Count && ALCFreqPowerOffsetListPort2[cnt].band == i; cnt++)
                             {
-                                XMLHelper.WriteXMLElementString("Index" + cnt, ALCFreqPowerOffsetListPort2[cnt].frequency + ", " + ALCFreqPowerOffsetListPort2[cnt].powerOffset + ", " + i + ", 2", tw);
+                                XMLHelper.WriteXMLElementString("Index" + cnt, Convert.ToString(ALCFreqPowerOffsetListPort2[cnt].frequency, CultureInfo.InvariantCulture) + ", " + Convert.ToString(ALCFreqPowerOffsetListPort2[cnt].powerOffset, CultureInfo.InvariantCulture) + ", " + i + ", 2", tw);
                             }
                         }
                         tw.WriteEndElement();
@@ -588,7 +589,7 @@ namespace VallaLio.Impl
 
                             for (; cnt < ALCCalPowerDacListPort2.Count && ALCCalPowerDacListPort2[cnt].band == i; cnt++)
                             {
-                                XMLHelper.WriteXMLElementString("Index" + cnt, ALCCalPowerDacListPort2[cnt].power + ", " + ALCCalPowerDacListPort2[cnt].dac.ToString("X") + ", " + i + ", 2", tw);
+                                XMLHelper.WriteXMLElementString("Index" + cnt, Convert.ToString(ALCCalPowerDacListPort2[cnt].power, CultureInfo.InvariantCulture) + ", " + ALCCalPowerDacListPort2[cnt].dac.ToString("X") + ", " + i + ", 2", tw);
                             }
                         }
                         tw.WriteEndElement();
@@ -746,8 +747,8 @@ namespace VallaLio.Impl
 
                                 if (a_FreqPowerOffsetTable)
                                 {
-                                    freqPwrOffset.frequency = Convert.ToDouble(result[0].Trim());
-                                    freqPwrOffset.powerOffset = (float)Convert.ToDouble(result[1].Trim());
+                                    freqPwrOffset.frequency = Convert.ToDouble(result[0].Trim(), CultureInfo.InvariantCulture);
+                                    freqPwrOffset.powerOffset = (float)Convert.ToDouble(result[1].Trim(), CultureInfo.InvariantCulture);
                                     freqPwrOffset.band = (int)Convert.ToDouble(result[2].Trim());
                                     // File ports are 1-based. "…, 2" stores port 1, which is the
                                     // second port in the 0-based lists.
@@ -756,7 +757,7 @@ namespace VallaLio.Impl
                                 }
                                 else
                                 {
-                                    pwrDac.power = (float)Convert.ToDouble(result[0].Trim());
+                                    pwrDac.power = (float)Convert.ToDouble(result[0].Trim(), CultureInfo.InvariantCulture);
                                     // The DAC field is hex, matching the writer's ToString("X"). A
                                     // decimal-looking value such as "100" is read as 256.
                                     pwrDac.dac = Int32.Parse(result[1].Trim(), System.Globalization.NumberStyles.AllowHexSpecifier);
@@ -1164,7 +1165,7 @@ namespace VallaLio.Impl
                 {
                     // LO frequency is written in MHz and the DAC in hex. 1500000000 Hz with DAC
                     // 255 is written as "1500, FF, power".
-                    XMLHelper.WriteXMLElementString("Index" + cnt, (dspConfig.LOFreqAndDACTable[cnt].Frequency / 1000000.0) + ", " + dspConfig.LOFreqAndDACTable[cnt].Dac.ToString("X") + ", " + dspConfig.LOFreqAndDACTable[cnt].Power, tw);
+                    XMLHelper.WriteXMLElementString("Index" + cnt, Convert.ToString(dspConfig.LOFreqAndDACTable[cnt].Frequency / 1000000.0, CultureInfo.InvariantCulture) + ", " + dspConfig.LOFreqAndDACTable[cnt].Dac.ToString("X") + ", " + Convert.ToString(dspConfig.LOFreqAndDACTable[cnt].Power, CultureInfo.InvariantCulture), tw);
                 }
 
                 tw.WriteEndElement();
@@ -1273,9 +1274,9 @@ namespace VallaLio.Impl
                                 result = CurrElementText.Split(',');
                                 // This is the inverse of the writer: the MHz field is scaled back
                                 // to Hz and the DAC is parsed as hex.
-                                freqDac.Frequency = Convert.ToDouble(result[0].Trim()) * 1000000;
+                                freqDac.Frequency = Convert.ToDouble(result[0].Trim(), CultureInfo.InvariantCulture) * 1000000;
                                 freqDac.Dac = Int32.Parse(result[1].Trim(), System.Globalization.NumberStyles.AllowHexSpecifier);
-                                freqDac.Power = (float) Convert.ToDouble(result[2].Trim());
+                                freqDac.Power = (float) Convert.ToDouble(result[2].Trim(), CultureInfo.InvariantCulture);
                                 dspConfig.LOFreqAndDACTable.Add(freqDac);
                             }
                             break;
