@@ -296,6 +296,7 @@ namespace VallaLio.Tests.SystemJobs
             IMsVesuviusCal cal = system.System.Diagnostics.HardwareCal.KrakatoaCal;
             List<POWER_DAC> measured = new List<POWER_DAC>(config.ALCCalPowerDacList);
             string path = Path.Combine(Path.GetTempPath(), "AlcCal-" + Guid.NewGuid() + ".xml");
+            System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             try
             {
                 Assert.True(cal.SaveALCCal(path));
@@ -304,9 +305,18 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.True(cal.LoadALCCal(path));
                 Assert.Equal(measured, config.ALCCalPowerDacList);
                 Assert.True(AlcAvailable(config));
+
+                // Saved and loaded under a locale that writes decimals with a comma, the table comes back the same.
+                FactoryCalFiles.Delete(path);
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.True(cal.SaveALCCal(path));
+                config.ALCCalPowerDacList.Clear();
+                Assert.True(cal.LoadALCCal(path));
+                Assert.Equal(measured, config.ALCCalPowerDacList);
             }
             finally
             {
+                Thread.CurrentThread.CurrentCulture = culture;
                 FactoryCalFiles.Delete(path);
             }
             system.WaitForSweeps();
