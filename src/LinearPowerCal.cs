@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.Serialization;
 using System.IO;
 using System.ComponentModel;
@@ -562,13 +563,13 @@ namespace VallaLio.Impl
                 for (int i = 0; i < linearPowerCal.numFreqPts; i++)
                 {
                     xw.WriteStartElement("PowerOffsetTable");
-                    xw.WriteAttributeString("Freq", linearPowerCal.datafreq[i].ToString());
+                    xw.WriteAttributeString("Freq", linearPowerCal.datafreq[i].ToString(CultureInfo.InvariantCulture));
                     for (int j = 0; j < linearPowerCal.power_Pts; j++)
                     {
                         // The offset table is laid out with a fixed row stride of 200 per
                         // frequency point, whatever power_Pts is, so power_Pts must not exceed
                         // 200. Example: i = 2, j = 5 reads index 405.
-                        XMLHelper.WriteXMLElementString("PowerIndex" + j, linearPowerCal.pwr_offset_tbl[j + i * (200)].ToString(), xw);
+                        XMLHelper.WriteXMLElementString("PowerIndex" + j, linearPowerCal.pwr_offset_tbl[j + i * (200)].ToString(CultureInfo.InvariantCulture), xw);
                     }
                     xw.WriteEndElement();
                 }
@@ -591,7 +592,7 @@ namespace VallaLio.Impl
             bool InExitTemp = false;
             // The Freq attribute is taken by position 0, so it must stay the first attribute on
             // the element. This line runs outside the try, so a bad value is not wrapped.
-            tempCalData.DataFreq.Add(Convert.ToDouble(r.GetAttribute(0)));
+            tempCalData.DataFreq.Add(Convert.ToDouble(r.GetAttribute(0), CultureInfo.InvariantCulture));
             try
             {
                 while (!InExitTemp)
@@ -607,7 +608,7 @@ namespace VallaLio.Impl
                             if (s.Contains("PowerIndex"))
                             {
                                 string Tempstring = r.ReadElementContentAsString();
-                                tempCalData.Pwr_offset_tbl.Add((float)(Convert.ToDouble(Tempstring.Trim())));
+                                tempCalData.Pwr_offset_tbl.Add((float)(Convert.ToDouble(Tempstring.Trim(), CultureInfo.InvariantCulture)));
                             }
                             break;
                         case System.Xml.XmlNodeType.EndElement:
