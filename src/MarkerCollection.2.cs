@@ -780,9 +780,13 @@ namespace VallaLio.Impl
                         higherInt = parent.TotalPointsMinus1;
                     List<double> list = HelperRoutine.GetAppropriateListRange();
                     rangeVal = list[list.Count - 1]; //get the last item
-                    // DAC markers index the list directly. Every other type maps the point through
-                    // IndexList first.
+                    if (Parent.MarkerType == MTEnum.MarkerTypeEnum.Power)
+                        list = ((PowerSweepPortPower)HelperRoutine.GetAppropriatePowerSweepPort).EffPowerList.ConvertAll(HelperRoutine.FloatToDouble);
                     if (Parent.MarkerType == MTEnum.MarkerTypeEnum.Dac)
+                        list = Parent.ParentTrace.SysCtrl.Diagnostics.TroubleShooting.DacListControl.DacList.ConvertAll(HelperRoutine.UintToDouble);
+                    // DAC and power markers index their own list directly. Every other type maps
+                    // the point through IndexList first.
+                    if (Parent.MarkerType == MTEnum.MarkerTypeEnum.Dac || Parent.MarkerType == MTEnum.MarkerTypeEnum.Power)
                     {
                         higherVal = list[(int)higherInt];
                         lowerVal = list[(int)higherInt - 1];
