@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using CenterSpace.NMath.Core;
@@ -185,7 +186,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     }
                     if (pending.Count == expected)
                     {
-                        freqlist.Add(freqmult * Convert.ToDouble(pending[0]));
+                        freqlist.Add(freqmult * Convert.ToDouble(pending[0], CultureInfo.InvariantCulture));
                         for (int i = 0; i < fileOrder.Length; i++)
                         {
                             list[fileOrder[i]].Add(ConvertSParam(mode, pending[1 + 2 * i], pending[2 + 2 * i]));
@@ -243,8 +244,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         /// </summary>
         public FloatComplex ConvertSParam(ConvMode convmode, string sx, string sy)
         {
-            double tx = Convert.ToDouble(sx);
-            double ty = Convert.ToDouble(sy);
+            double tx = Convert.ToDouble(sx, CultureInfo.InvariantCulture);
+            double ty = Convert.ToDouble(sy, CultureInfo.InvariantCulture);
             switch (convmode)
             {
                 case ConvMode.LogMagPhase:
@@ -306,7 +307,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         /// </summary>
         public string formfloat(float n)
         {
-            return n < 0 ? string.Format(" {0,0:E8}", n) : string.Format("  {0,0:E8}", n);
+            return n < 0 ? string.Format(CultureInfo.InvariantCulture, " {0,0:E8}", n) : string.Format(CultureInfo.InvariantCulture, "  {0,0:E8}", n);
         }
 
         /// <summary>
@@ -316,7 +317,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
         {
             for (int i = 0; i < NumPoints; i++)
             {
-                sw.Write("{0,0:F12}", multiplier * FreqList[i]);
+                sw.Write(string.Format(CultureInfo.InvariantCulture, "{0,0:F12}", multiplier * FreqList[i]));
                 for (int t = 0; t < fileOrder.Length; t++)
                 {
                     FloatComplex value = ConvertSParamOut(cnvmode, list[fileOrder[t]][i]);
