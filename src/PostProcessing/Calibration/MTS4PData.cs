@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 using CenterSpace.NMath.Core;
 using ObneTec;
@@ -232,7 +233,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             {
                 // The multiplier rescales the stored Hz value for the output. For example, 2.5e9
                 // with a multiplier of 1e-9 is written as 2.5.
-                sw.Write("{0,0:F12}", multiplier * FreqList[i]);
+                sw.Write(string.Format(CultureInfo.InvariantCulture, "{0,0:F12}", multiplier * FreqList[i]));
                 // The values are converted into the format given by cnvmode before the real and
                 // imaginary parts are written.
                 FloatComplex tmp = ConvertSParamOut(cnvmode, S11[i]);
@@ -432,7 +433,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                                 }
                                 // Stored frequencies are in Hz. For example, 2.5 under a "# MHZ"
                                 // header is stored as 2500000.
-                                FreqList.Add(freqmult * Convert.ToDouble(strparts[0]));
+                                FreqList.Add(freqmult * Convert.ToDouble(strparts[0], CultureInfo.InvariantCulture));
 
                                 // The pairs come in row order S11 to S14, then S21 to S24 and so
                                 // on. This matches the order that writeValues writes.
