@@ -244,6 +244,31 @@ namespace VallaLio.Tests.Markers
         }
 
         [Fact]
+        public void DeltaReferenceMarkerTurnedOnWithNoActiveMarkerCanBeDeactivated()
+        {
+            MarkerCollection markers = (MarkerCollection)trace.MarkerCollection;
+            IMarker deltaRef = trace.MarkerCollection.DeltaRefMarker;
+            Marker1.IsOn = false;
+            markers.ActiveMarkerNum = MTEnum.MarkerEnum.InValid;
+            deltaRef.IsOn = false;
+            try
+            {
+                Assert.Null(trace.MarkerCollection.ActiveMarker);
+                deltaRef.IsOn = true;
+                Assert.Same(deltaRef, trace.MarkerCollection.ActiveMarker);
+
+                // No marker was active before it, and none other is on to take its place.
+                markers.ActiveMarkerNum = MTEnum.MarkerEnum.InValid;
+                Assert.Null(trace.MarkerCollection.ActiveMarker);
+            }
+            finally
+            {
+                deltaRef.IsOn = false;
+                Marker1.IsOn = true;
+            }
+        }
+
+        [Fact]
         public void TargetSearchFindsTheNextCrossing()
         {
             trace.MarkerCollection.IsDiscreteMode = false;
