@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using AC_Ham;
@@ -49,12 +50,28 @@ namespace VallaLio.Tests.Calibration
             }
         }
 
-        [Fact]
-        public void MegahertzDecibelFileIsReadInHertzAndLinearUnits()
+        [Theory]
+        [InlineData("")]
+        [InlineData("de-DE")]
+        public void MegahertzDecibelFileIsReadInHertzAndLinearUnits(string culture)
         {
             File.WriteAllText(path, "! two lines\n#  MHZ  S  DB  R 50\n100 -6.0206 90 -20 0 -40 180 0 -90\n");
 
-            MTS2PData read = new MTS2PData(path);
+            // The file's dot decimals read the same under a culture whose decimal separator is a comma.
+            CultureInfo was = Thread.CurrentThread.CurrentCulture;
+            if (culture.Length > 0)
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            }
+            MTS2PData read;
+            try
+            {
+                read = new MTS2PData(path);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = was;
+            }
 
             Assert.Equal(1, read.NumPoints);
             Assert.Equal(1e8, read.FreqList[0], 3);
