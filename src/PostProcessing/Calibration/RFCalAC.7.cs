@@ -244,8 +244,8 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             }
             set
             {
-                // The incoming value is ignored. Connectors are re-mapped using the current
-                // base.LineType, and base.LineType itself is not changed.
+                // The new value is stored in base.LineType and connectors are re-mapped for it.
+                base.LineType = value;
                 UpdateConnectors(base.LineType);
             }
         }
