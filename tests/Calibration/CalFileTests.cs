@@ -54,7 +54,8 @@ namespace VallaLio.Tests.Calibration
             double start = frequency.StartFreq, stop = frequency.StopFreq;
             int points = frequency.NumPoints;
             double ifbw = channel.TransmisionReflection.IFBWVal;
-            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-merge-low.zip"), Path.Combine(Path.GetTempPath(), "tcal-merge-high.zip") };
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-merge-low.zip"), Path.Combine(Path.GetTempPath(), "tcal-merge-high.zip"),
+                Path.Combine(Path.GetTempPath(), "tcal-merge-text.zip") };
             try
             {
                 List<double> bands = new List<double>();
@@ -75,6 +76,9 @@ namespace VallaLio.Tests.Calibration
                 cal.CalStatus = false;
                 channel.CurrentApplication.Commit();
                 Assert.Equal(MTEnum.CalFilesErrorEnum.FILE_NONEXIST, cal.PerformCalMerge(files[0], files[0] + ".none"));
+                // A first file that is no cal archive fails the merge, and the next merge is still taken.
+                File.WriteAllText(files[2], "no cal archive");
+                Assert.NotEqual(MTEnum.CalFilesErrorEnum.NoError, cal.PerformCalMerge(files[2], files[1]));
 
                 Assert.Equal(MTEnum.CalFilesErrorEnum.NoError, cal.PerformCalMerge(files[0], files[1]));
 
