@@ -106,6 +106,69 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void CalMergeSetsEachPortsPowerOfTheFirstFilesSegment()
+        {
+            IChannel channel = system.Channel1;
+            IApplication app = channel.CurrentApplication;
+            IRFCalibrator cal = channel.TransmisionReflection.RFCalibrator;
+            ObneTec.Sweep.IFrequencySweep frequency = channel.TransmisionReflection.LinearFrequencySweep.Frequency;
+            ObneTec.Sweep.ILinearSegmentedSweep segmented = channel.TransmisionReflection.LinearSegmentedSweep;
+            double start = frequency.StartFreq, stop = frequency.StopFreq;
+            int points = frequency.NumPoints;
+            ObneTec.Sweep.ISegPortPowerCollection powers = segmented.FreqBased.Segments[0].PowerCollections;
+            float powerA = powers[MTEnum.PortNumberEnum.PortNumA].SrcPower, powerB = powers[MTEnum.PortNumberEnum.PortNumB].SrcPower;
+            string[] files = { Path.Combine(Path.GetTempPath(), "tcal-merge-segment.zip"), Path.Combine(Path.GetTempPath(), "tcal-merge-lin.zip") };
+            try
+            {
+                // The first cal is taken on a segment whose ports have powers of their own; the merge sets them again.
+                cal.CalStatus = false;
+                app.SweepType = MTEnum.SweepTypeEnum.FREQ_SEGMENTED;
+                ObneTec.Sweep.IFrequencySweepSegment segment = segmented.FreqBased.Segments[0];
+                segment.StopFreq = 1.2e9;
+                segment.StartFreq = 1e9;
+                segment.NumPoints = 5;
+                powers[MTEnum.PortNumberEnum.PortNumA].SrcPower = -12;
+                powers[MTEnum.PortNumberEnum.PortNumB].SrcPower = -6;
+                app.Commit();
+                system.WaitForSweeps(1);
+                CalBench.CalibratePort1(channel, cal);
+                channel.SaveChannelSetupAndCal(files[0]);
+
+                cal.CalStatus = false;
+                powers[MTEnum.PortNumberEnum.PortNumA].SrcPower = powers[MTEnum.PortNumberEnum.PortNumB].SrcPower = powerA;
+                app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
+                frequency.StopFreq = 1.5e9;
+                frequency.StartFreq = 1.3e9;
+                frequency.NumPoints = 5;
+                app.Commit();
+                system.WaitForSweeps(1);
+                CalBench.CalibratePort1(channel, cal);
+                channel.SaveChannelSetupAndCal(files[1]);
+                cal.CalStatus = false;
+                app.Commit();
+
+                Assert.Equal(MTEnum.CalFilesErrorEnum.NoError, cal.PerformCalMerge(files[0], files[1]));
+                ObneTec.Sweep.ISegPortPowerCollection merged = segmented.FreqBased.Segments[0].PowerCollections;
+                Assert.Equal(-12f, merged[MTEnum.PortNumberEnum.PortNumA].SrcPower);
+                Assert.Equal(-6f, merged[MTEnum.PortNumberEnum.PortNumB].SrcPower);
+            }
+            finally
+            {
+                cal.CalStatus = false;
+                app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
+                powers[MTEnum.PortNumberEnum.PortNumA].SrcPower = powerA;
+                powers[MTEnum.PortNumberEnum.PortNumB].SrcPower = powerB;
+                segmented.FreqBased.ClearAllSegments();
+                segmented.IndexBased.ClearAllSegments();
+                frequency.NumPoints = points;
+                frequency.StartFreq = start;
+                frequency.StopFreq = stop;
+                app.Commit();
+                Array.ForEach(files, File.Delete);
+            }
+        }
+
+        [Fact]
         public void SavedSOLXKitLoadsBackItsEditedValue()
         {
             ICalKitAccessPoint kits = system.System.CalKitAccess;
