@@ -712,7 +712,9 @@ namespace VallaLio.Impl.PostProcessing
 
                                 item.MaxIndex = i;
                                 item.MinIndex = i - 1;
-                                item.TransitionType = MTEnum.TransitionEnum.POSITIVE;
+                                item.MaxVal = data[i];
+                                item.MinVal = data[i - 1];
+                                item.TransitionType = MTEnum.TransitionEnum.NEGATIVE;
                                 float peakval = item.MaxVal;
                                 int peakidx = item.MaxIndex;
                                 for (int j = item.MaxIndex; j > stop; --j)
@@ -897,6 +899,8 @@ namespace VallaLio.Impl.PostProcessing
 
                                 item.MaxIndex = i;
                                 item.MinIndex = i - 1;
+                                item.MaxVal = data[i];
+                                item.MinVal = data[i - 1];
                                 item.TransitionType = MTEnum.TransitionEnum.POSITIVE;
                                 float peakval = item.MaxVal;
                                 int peakidx = item.MaxIndex;
@@ -1061,6 +1065,8 @@ namespace VallaLio.Impl.PostProcessing
 
                                 item.MaxIndex = i;
                                 item.MinIndex = i - 1;
+                                item.MaxVal = data[i];
+                                item.MinVal = data[i - 1];
                                 item.TransitionType = MTEnum.TransitionEnum.NEGATIVE;
                                 float peakval = item.MaxVal;
                                 int peakidx = item.MaxIndex;
