@@ -172,9 +172,9 @@ namespace VallaLio.Impl.PostProcessing
 
                                 lock (tc[j].InOutData)
                                 {
-                                    // This guard allows Count == StopIndex, but then the inclusive
-                                    // loop writes index StopIndex, one past the last item.
-                                    if (tc[j].InOutData.Count >= ProcessingParams.StopIndex)
+                                    // The inclusive loop writes index StopIndex, so the list must
+                                    // hold more than StopIndex items.
+                                    if (tc[j].InOutData.Count > ProcessingParams.StopIndex)
                                     {
                                         for (int i = ProcessingParams.StartIndex; i <= ProcessingParams.StopIndex; i++)
                                         {
