@@ -276,7 +276,7 @@ namespace VallaLio.Impl.PostProcessing
 								SParameter sparam = (SParameter)traceCol[traceCount].Response;
 								lock (traceCol[traceCount].InOutData)
 								{
-									if (traceCol[traceCount].InOutData.Count >= ProcessingParams.StopIndex)
+									if (traceCol[traceCount].InOutData.Count > ProcessingParams.StopIndex)
 									{
 										for (int equIndex = ProcessingParams.StartIndex; equIndex <= ProcessingParams.StopIndex; equIndex++)
 										{
@@ -307,7 +307,7 @@ namespace VallaLio.Impl.PostProcessing
 				return;
 			}
 
-			if (trace.InOutData.Count >= processingParams.StopIndex)
+			if (trace.InOutData.Count > processingParams.StopIndex)
 			{
 				if(!this.ChannelComponents.ApplicationConfiguration.IsPowerSweepSweptFreq)
 				{
