@@ -330,7 +330,7 @@ namespace VallaLio.Impl.PostProcessing
                             {
                                 lock (trace.InOutData)
                                 {
-                                    if (trace.InOutData.Count >= param.StopIndex)
+                                    if (trace.InOutData.Count > param.StopIndex)
 
                                     {
                                         for (int i = param.StartIndex; i <= param.StopIndex; i++)
@@ -470,7 +470,7 @@ namespace VallaLio.Impl.PostProcessing
                             {
                                 lock (trace.InOutData)
                                 {
-                                    if (trace.InOutData.Count >= param.StopIndex)
+                                    if (trace.InOutData.Count > param.StopIndex)
 
                                     {
                                         for (int i = param.StartIndex; i <= param.StopIndex; i++)
