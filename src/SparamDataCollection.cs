@@ -69,7 +69,7 @@ namespace VallaLio.Impl
             : base(sysCtrl)
         {
             SparamBuffer = new List<IRatioData>();
-            for (SparamTableEnum iter = startE; iter <= stopE; iter++)
+            for (SparamTableEnum iter = SparamTableEnum.S11; iter <= stopE; iter++)
             {
                 RatioData newData = new RatioData(num, sysCtrl.NIVNAModel);
                 SparamBuffer.Add(newData);
