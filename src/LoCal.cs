@@ -923,17 +923,17 @@ namespace VallaLio.Impl
                                         {
                                             // A band without points is written as an empty element, which has no end tag of its own.
                                             if (!r.IsEmptyElement)
-                                                ReadCoefficientElement(r, ref info);
+                                                functionCompleted &= ReadCoefficientElement(r, ref info);
                                         }
                                         break;
                                     case "DacNum":
                                         {
-                                            ReadDacNumElement(r, ref info);
+                                            functionCompleted &= ReadDacNumElement(r, ref info);
                                         }
                                         break;
                                     case "Frequency":
                                         {
-                                            ReadFreqElement(r, ref info);
+                                            functionCompleted &= ReadFreqElement(r, ref info);
                                         }
                                         break;
 
@@ -994,14 +994,14 @@ namespace VallaLio.Impl
                                 {
                                     case "LowBand":
                                         {
-                                            ReadBandInfo(r, ref lowLoadedCal);
-                                            this.lowLoadedCalRead = true;
+                                            this.lowLoadedCalRead = ReadBandInfo(r, ref lowLoadedCal);
+                                            functionCompleted &= this.lowLoadedCalRead;
                                         }
                                         break;
                                     case "HighBand":
                                         {
-                                            ReadBandInfo(r, ref highLoadedCal);
-                                            this.highLoadedCalRead = true;
+                                            this.highLoadedCalRead = ReadBandInfo(r, ref highLoadedCal);
+                                            functionCompleted &= this.highLoadedCalRead;
                                         }
                                         break;
                                 }
