@@ -2603,7 +2603,8 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// This stream overload records per-band load failures only in the log, so it still returns
-        /// true when a band fails. It returns false only when parsing or the offset load fails.
+        /// true when a band fails. It returns false only when parsing or the offset load fails, or
+        /// when the load throws.
         /// </summary>
         internal override bool LoadCal(XmlTextReader r)
         {
@@ -2694,6 +2695,7 @@ namespace VallaLio.Impl
             }
             catch (Exception e)
             {
+                retVal = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", e);
             }
             return retVal;
