@@ -2838,6 +2838,7 @@ namespace VallaLio.Impl.VectorStar
             }
             catch (Exception ex)
             {
+                bRtn = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
             }
             return bRtn;
