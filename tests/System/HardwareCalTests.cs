@@ -219,6 +219,28 @@ namespace VallaLio.Tests.SystemJobs
             Assert.False(hardwareCal.CalInProgress);
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             system.WaitForSweeps();
+
+            // The saved cal loads back; a file with six source coefficients (the cal holds five) is a failed load.
+            ISourceCal cal = hardwareCal.SourceCal;
+            Func<string, bool> load = file =>
+            {
+                Task<bool> loading = Task.Run(() => cal.LoadCal(file));
+                Assert.True(loading.Wait(TimeSpan.FromSeconds(10)), "the instrument did not answer the loaded cal");
+                return loading.Result;
+            };
+            string path = Path.Combine(Path.GetTempPath(), "SourceCal-" + Guid.NewGuid() + ".xml"), edited = path + ".xml";
+            try
+            {
+                Assert.True(cal.SaveCal(path));
+                FactoryCalFiles.Edit(path, edited, "//HardwareCal[@CalType='PretuneCal']/Coefficients/Source", "1.5;2;0;0;0;0");
+                Assert.False(load(edited));
+                Assert.True(load(path));
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path, edited);
+            }
+            system.WaitForSweeps();
         }
 
         [Fact]
