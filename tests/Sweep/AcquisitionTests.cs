@@ -66,9 +66,31 @@ namespace VallaLio.Tests.Sweep
                 FloatComplex open = S11;
                 Assert.True(Distance(averaged, open) > 1e-4, "averaged data is the last sweep's data");
                 Assert.True(Distance(averaged, open) < Distance(device, open), "averaged data did not move toward the new measurement");
+
+                // The gain-compression correction coefficient scales S21 with averaging on as it does without.
+                SimulatedBench.Port1 = PortTermination.Device;
+                ITrace trace = App.TraceCollection[0];
+                trace.SetResponse(MTEnum.ResponseEnum.S21);
+                system.System.gpibData.coeffActive = new FloatComplex(2, 0);
+                system.System.gpibData.gcCorrectionisOK = true;
+                App.Commit();
+                system.WaitForSweeps();
+                FloatComplex corrected = trace.Response.DataBuffer[0];
+                averaging.AveragingIsOn = true;
+                App.Commit();
+                system.Channel1.RestartSweep();
+                App.Commit();
+                Assert.True(SpinWait.SpinUntil(() => averaging.AveragingSweepCount == 4, 10000), "the averaging count did not reach the factor");
+                system.WaitForSweeps();
+                FloatComplex averagedS21 = trace.Response.DataBuffer[0];
+                Assert.True(Distance(averagedS21, corrected) < 0.1 * Distance(corrected, new FloatComplex(0, 0)),
+                    "averaged S21 " + averagedS21 + ", unaveraged " + corrected);
             }
             finally
             {
+                system.System.gpibData.gcCorrectionisOK = false;
+                system.System.gpibData.coeffActive = new FloatComplex(1, 0);
+                App.TraceCollection[0].SetResponse(MTEnum.ResponseEnum.S11);
                 SimulatedBench.Port1 = PortTermination.Device;
                 averaging.AveragingIsOn = false;
                 averaging.AveragingFactor = 1;
