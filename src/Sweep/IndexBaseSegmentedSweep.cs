@@ -602,9 +602,9 @@ namespace VallaLio.Impl.Sweep
         {
             Segments.Clear();
             int numpoints = 0;
-            // The segments are cloned with the VNA1020 model regardless of the current model.
+            // The segments are cloned with the instrument model from SysCtrl.RENROTIXModel.
             HelperFunctions.CloneSegmentList(segSetup.Segments, this.Segments, this.SegmentedSweepType, ref numpoints, this,
-                (ObneTec.MTEnum.RENROTIXModel)ObneTec.MTEnum.NIVNAModel.VNA1020, this.ChannelComponents); // SegmentedSweepBase is a little more functional than interface
+                this.SysCtrl.RENROTIXModel, this.ChannelComponents); // SegmentedSweepBase is a little more functional than interface
             this.TotalNumPoints = numpoints;
             NeedToGenerateFreqList = true;
             GenerateSegFreqList();
