@@ -1129,6 +1129,8 @@ namespace VallaLio.Impl
                 if (!parsingLckErrors)
                 {
                     parsingLckErrors = true;
+                    try
+                    {
                     bool unLevelOccurred = false;
                     string mesg = "";
                     if (m_NIVNAModel == MTEnum.NIVNAModel.Mobius)
@@ -1149,7 +1151,11 @@ namespace VallaLio.Impl
                     {
                         LockErrEvent(this, new OneParamEventArg<string>(mesg));
                     }
-                    parsingLckErrors = false;
+                    }
+                    finally
+                    {
+                        parsingLckErrors = false;
+                    }
                 }
             }
         }
@@ -3646,6 +3652,7 @@ namespace VallaLio.Impl
         public MTEnum.SuccessFailStatus PassThruWrite()
         {
             MTEnum.SuccessFailStatus status = MTEnum.SuccessFailStatus.Fail;
+            IDspChannel stoppedDsp = null;
             try
             {
                 status = ValidatePassThruAddress();
@@ -3662,6 +3669,7 @@ namespace VallaLio.Impl
                             IDspChannelCollection dspChanelCollection = HamClass.DspChannelCollection;
                             IDspChannel dsp = dspChanelCollection.GetChannel(1);
                             dsp.Execute.Stop(DspConst.STOP_FUNCTION.VNA_SWEPT_STOP_IMMEDIATE);
+                            stoppedDsp = dsp;
                             DspConst.PASS_THROUGH_CONFIG tr = new DspConst.PASS_THROUGH_CONFIG();
                             tr.attr = new DspConst.PASS_THROUGH_ATTRIBUTES();
                             tr.attr.GPIB_addr = (uint)gpibData.GpibAddress;
@@ -3687,6 +3695,7 @@ namespace VallaLio.Impl
                             {
                                 status = MTEnum.SuccessFailStatus.Fail;
                             }
+                            stoppedDsp = null;
                             dsp.Execute.Start(DspConst.START_FUNCTION.VNA_SWEPT_START_IMMEDIATE);
                         }
                         else
@@ -3699,6 +3708,18 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in PassThruWrite.", e);
+                status = MTEnum.SuccessFailStatus.Fail;
+                if (stoppedDsp != null)
+                {
+                    try
+                    {
+                        stoppedDsp.Execute.Start(DspConst.START_FUNCTION.VNA_SWEPT_START_IMMEDIATE);
+                    }
+                    catch (Exception ex)
+                    {
+                        MtELWrapper.WriteErrorToEventLog("Exception caught restarting sweep in PassThruWrite.", ex);
+                    }
+                }
             }
             return status;
         }
