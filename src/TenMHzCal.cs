@@ -523,7 +523,7 @@ namespace VallaLio.Impl
                             SavingManualCal = false;
                         }
                         CalStatus stat = HardwareController.CurrentLoadCal.Status;
-                        if (stat != CalStatus.WARNING) val = false;
+                        if (stat != CalStatus.WARNING && stat != CalStatus.DONE) val = false;
                         LogLoadedCal(stat);
                     }
                 }//using
