@@ -4889,7 +4889,7 @@ namespace VallaLio.Impl
                     }
 
                     int decimalPlace = GetDecimalPlace(strA);
-                    float parseFloat = float.Parse(strA, NumberStyles.Any, CultureInfo.InvariantCulture);
+                    float parseFloat = float.Parse(strA, NumberStyles.Any, CultureInfo.CurrentCulture);
                     decimalPlace = decimalPlace - 4;
                     if (decimalPlace <= 0)
                     {
@@ -4910,7 +4910,7 @@ namespace VallaLio.Impl
                     numberOfZero = tempR.Length - (sepratorLocation + zeroReferenceStringForSeparator.Length);
                 }
 
-                string referenceString = rawRefernceValue.ToString(string.Format("N{0}", numberOfZero));
+                string referenceString = rawRefernceValue.ToString(string.Format("N{0}", numberOfZero), CultureInfo.InvariantCulture);
                 double parsedReferenceValue = double.Parse(referenceString, NumberStyles.Any, CultureInfo.InvariantCulture);
 
                 return (float)parsedReferenceValue;
