@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using CenterSpace.NMath.Core;
 using ObneTec;
 using VallaLio.Impl;
@@ -337,6 +339,22 @@ namespace VallaLio.Tests.PostProcessing
                     scale.LowerResolution = lowerResolution;
                     scale.LowerReferenceValue = lowerReference;
                 }
+            }
+        }
+
+        [Fact]
+        public void AutoscaleFitsTheTraceIntoTheGraphUnderACommaDecimalCulture()
+        {
+            // The reference is rounded through a number string; a caller in a culture writing 1,24 must get the same fit.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                AutoscaleFitsTheTraceIntoTheGraph();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 
