@@ -26,5 +26,20 @@ namespace VallaLio.Tests.StateMachine
             Assert.Equal(new object[] { "first", "second" }, reader.Result);
             Assert.Empty(queue);
         }
+
+        [Fact]
+        public void CloseReleasesAReaderWaitingOnTheEmptyQueue()
+        {
+            BlockingQueue queue = new BlockingQueue(32, 2f);
+            Task<object> reader = Task.Run(() => queue.Dequeue());
+
+            Thread.Sleep(100);
+            Assert.False(reader.IsCompleted);
+
+            queue.Close();
+
+            Assert.True(reader.Wait(5000));
+            Assert.Null(reader.Result);
+        }
     }
 }
