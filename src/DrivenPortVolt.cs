@@ -76,7 +76,7 @@ namespace VallaLio.Impl
                         // informs the parent, and only then does the exception reach the caller.
                         // Setting -15 stores -10 the same way.
                         drivenPortVolt = originalValue;
-                        if (drivenPortVoltChangeEvent != null)
+                        if (drivenPortVoltChangeEvent != null && parent != null)
                         {
                             // Listeners get the stored value, which can differ from the one
                             // requested.
