@@ -366,15 +366,13 @@ namespace VallaLio.Impl.HardwareAbstraction
                     }
                     catch (ArgumentNullException )
                     {
-                        // The channel lock must be released on this path too, because a null
-                        // packet raises ArgumentNullException from FlushQueue before the normal
-                        // Exit below is reached.
-                        Monitor.Exit(channel.SynObject);
                         return false;
                     }
-
-                    // unlock channel
-                    Monitor.Exit(channel.SynObject);
+                    finally
+                    {
+                        // unlock channel, also when FlushQueue throws
+                        Monitor.Exit(channel.SynObject);
+                    }
 
                     // dsp port numbers 0 & 1 are really to be looked at only in case of FOR0
                     // Unfortunately port numbers are  not consistent all the way from dsp to tsc
