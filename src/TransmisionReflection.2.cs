@@ -281,7 +281,7 @@ namespace VallaLio.Impl
                 List<double> dispfreqlist = new List<double>();
 
                 // In a power sweep the frequency is fixed. Every point then gets its own index and
-                // the same display value, param.PwrSwpFreqIndex, repeated npts times.
+                // the same display frequency, the one at param.PwrSwpFreqIndex, repeated npts times.
                 if (false == ChannelComponents.ApplicationConfiguration.IsPowerSweepSweptFreq)
                 {
                     indexes = ChannelComponents.FrequencyIndexes;
@@ -293,8 +293,7 @@ namespace VallaLio.Impl
                     for (int i = 0; i < npts; i++)
                     {
                         indexes.Add(i);
-                        // This casts the stored power sweep frequency to double.
-                        dispfreqlist.Add((double)param.PwrSwpFreqIndex);
+                        dispfreqlist.Add(ChannelComponents.FrequencySweep.FreqListDisplay[param.PwrSwpFreqIndex]);
                     }
                 }
 
