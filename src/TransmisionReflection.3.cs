@@ -57,10 +57,10 @@ namespace VallaLio.Impl
 
                         freqindex.Add(i);
 
-                        // In a power sweep there is no frequency list, so every point gets the
-                        // same value and the index is simply the point number. The frequency
+                        // In a power sweep every point gets the display frequency at
+                        // PwrSwpFreqIndex and the index is simply the point number. The frequency
                         // column then repeats one value for all numpts rows.
-                        freq.Add(pwr.PwrSwpFreqIndex);
+                        freq.Add(ChannelComponents.FrequencySweep.FreqListDisplay[pwr.PwrSwpFreqIndex]);
                     }
                 }
                 bool calstat = ChannelComponents.TrCalibrator.CalStatus;
@@ -317,7 +317,7 @@ namespace VallaLio.Impl
 
                         // Every row gets the same power-sweep frequency, so the frequency column
                         // is constant across points.
-                        freq.Add(pwr.PwrSwpFreqIndex);
+                        freq.Add(ChannelComponents.FrequencySweep.FreqListDisplay[pwr.PwrSwpFreqIndex]);
 
                     }
 
