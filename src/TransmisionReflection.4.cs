@@ -34,8 +34,9 @@ namespace VallaLio.Impl
                 List<double> freqList = new List<double>();
 
                 // In a power sweep the frequency does not change, so every point gets the same
-                // value, PwrSwpFreqIndex, and the index list is just 0..numPoints-1. For numPoints
-                // = 3 that gives indexes {0,1,2} and three equal frequencies.
+                // value, the display frequency at PwrSwpFreqIndex, and the index list is just
+                // 0..numPoints-1. For numPoints = 3 that gives indexes {0,1,2} and three equal
+                // frequencies.
                 if (!this.ChannelComponents.ApplicationConfiguration.IsPowerSweepSweptFreq)
                 {
                     freqIndexes = this.ChannelComponents.FrequencyIndexes;
@@ -47,7 +48,7 @@ namespace VallaLio.Impl
                     for (int i = 0; i < numPoints; ++i)
                     {
                         freqIndexes.Add(i);
-                        freqList.Add(post_Param.PwrSwpFreqIndex);
+                        freqList.Add(this.ChannelComponents.FrequencySweep.FreqListDisplay[post_Param.PwrSwpFreqIndex]);
                     }
                 }
 
@@ -435,7 +436,7 @@ namespace VallaLio.Impl
                     for (int i = 0; i < numPoints; ++i)
                     {
                         freqIndexes.Add(i);
-                        freqList.Add(post_Param.PwrSwpFreqIndex);
+                        freqList.Add(this.ChannelComponents.FrequencySweep.FreqListDisplay[post_Param.PwrSwpFreqIndex]);
                     }
                 }
 
