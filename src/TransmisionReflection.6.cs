@@ -32,7 +32,7 @@ namespace VallaLio.Impl
                     for (int i = 0; i <= pointnum - 1; i++)
                     {
                         freqpnts.Add(i);
-                        frqlst.Add(pp.PwrSwpFreqIndex);
+                        frqlst.Add(ChannelComponents.FrequencySweep.FreqListDisplay[pp.PwrSwpFreqIndex]);
                     }
                 }
 
@@ -232,7 +232,7 @@ namespace VallaLio.Impl
                     for (int i = 0; i <= pointnum - 1; i++)
                     {
                         freqpnts.Add(i);
-                        frqlst.Add(pp.PwrSwpFreqIndex);
+                        frqlst.Add(ChannelComponents.FrequencySweep.FreqListDisplay[pp.PwrSwpFreqIndex]);
                     }
                 }
 
