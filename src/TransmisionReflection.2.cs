@@ -427,17 +427,17 @@ namespace VallaLio.Impl
                         // Hz: 2.5e9 Hz in GHz gives 2.500000000, in MHz 2500.000000. Every value
                         // is padded to 13 characters.
                         case FreqMode.GHz:
-                            freqstr = padsize(13, string.Format("{0,0:F9}", dispfreqlist[j] / 1e9));
+                            freqstr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", dispfreqlist[j] / 1e9));
                             break;
                         case FreqMode.MHz:
-                            freqstr = padsize(13, string.Format("{0,0:F6}", dispfreqlist[j] / 1e6));
+                            freqstr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", dispfreqlist[j] / 1e6));
                             break;
                         case FreqMode.KHz:
-                            freqstr = padsize(13, string.Format("{0,0:F3}", dispfreqlist[j] / 1.0e3));
+                            freqstr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", dispfreqlist[j] / 1.0e3));
                             break;
                         case FreqMode.Hz:
                         default:
-                            freqstr = padsize(13, string.Format("{0,0:F0}", dispfreqlist[j]));
+                            freqstr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", dispfreqlist[j]));
                             break;
                     }
 
