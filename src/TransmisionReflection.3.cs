@@ -223,18 +223,18 @@ namespace VallaLio.Impl
                             // The divisor and decimal count keep 1 Hz resolution in every unit.
                             // For example, 2 500 000 001 Hz gives 2.500000001 in GHz with F9, and
                             // 2500.000001 in MHz with F6.
-                            FreqStr = padsize(13, string.Format("{0,0:F9}", freq[i1] / 1000000000.0));
+                            FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", freq[i1] / 1000000000.0));
                             break;
                         case FreqMode.MHZ:
-                            FreqStr = padsize(13, string.Format("{0,0:F6}", freq[i1] / 1000000.0));
+                            FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", freq[i1] / 1000000.0));
                             break;
                         case FreqMode.KHZ:
-                            FreqStr = padsize(13, string.Format("{0,0:F3}", freq[i1] / 1000.0));
+                            FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", freq[i1] / 1000.0));
                             break;
                         default:
                             // In plain hertz the value is rounded to a whole number, so any
                             // fractional hertz is dropped.
-                            FreqStr = padsize(13, string.Format("{0,0:F0}", freq[i1]));
+                            FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freq[i1]));
                             break;
                     }
 
@@ -517,7 +517,7 @@ namespace VallaLio.Impl
 
                                 // Same scaling as ProcessM3PFile: 1 Hz resolution in every unit.
                                 // For example, 750 000 Hz is written as 750.000 in kHz.
-                                FreqStr = padsize(13, string.Format("{0,0:F9}", freq[i1] / 1000000000.0));
+                                FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", freq[i1] / 1000000000.0));
 
                                 break;
 
@@ -525,7 +525,7 @@ namespace VallaLio.Impl
                         case FreqMode.MHZ:
                             {
 
-                                FreqStr = padsize(13, string.Format("{0,0:F6}", freq[i1] / 1000000.0));
+                                FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", freq[i1] / 1000000.0));
 
                                 break;
 
@@ -533,7 +533,7 @@ namespace VallaLio.Impl
                         case FreqMode.KHZ:
                             {
 
-                                FreqStr = padsize(13, string.Format("{0,0:F3}", freq[i1] / 1000.0));
+                                FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", freq[i1] / 1000.0));
 
                                 break;
 
@@ -542,7 +542,7 @@ namespace VallaLio.Impl
                         default:
                             {
 
-                                FreqStr = padsize(13, string.Format("{0,0:F0}", freq[i1]));
+                                FreqStr = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freq[i1]));
 
                                 break;
 
