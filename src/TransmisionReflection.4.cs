@@ -625,17 +625,17 @@ namespace VallaLio.Impl
                     switch (currentUnit)
                     {
                         case MTEnum.FreqMode.GHZ:
-                            freq = this.padsize(13, String.Format("{0,0:F9}", freqList[i_cnt]/1.0e9));
+                            freq = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", freqList[i_cnt]/1.0e9));
                             break;
                         case MTEnum.FreqMode.MHZ:
-                            freq = this.padsize(13, String.Format("{0,0:F6}", freqList[i_cnt]/1.0e6));
+                            freq = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", freqList[i_cnt]/1.0e6));
                             break;
                         case MTEnum.FreqMode.KHZ:
-                            freq = this.padsize(13, String.Format("{0,0:F3}", freqList[i_cnt]/1.0e3));
+                            freq = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", freqList[i_cnt]/1.0e3));
                             break;
                         case MTEnum.FreqMode.HZ:
                         default:
-                            freq = this.padsize(13, String.Format("{0,0:F0}", freqList[i_cnt]));
+                            freq = this.padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freqList[i_cnt]));
                             break;
                     }
                     IDictionary<int, String> formattedStringPortSelection = new Dictionary<int, String>();
