@@ -250,19 +250,19 @@ namespace VallaLio.Impl
                         case MTEnum.FreqMode.Hz:
                             // padsize(13, ...) is used for every unit so the frequency column has
                             // the same width throughout.
-                            forstr = padsize(13, String.Format("{0,0:F0}", freqlist_2_use[n]));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freqlist_2_use[n]));
                             break;
                         case MTEnum.FreqMode.kHz:
-                            forstr = padsize(13, String.Format("{0,0:F3}", freqlist_2_use[n] / 1e3));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", freqlist_2_use[n] / 1e3));
                             break;
                         case MTEnum.FreqMode.MHz:
-                            forstr = padsize(13, String.Format("{0,0:F6}", freqlist_2_use[n] / 1e6));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", freqlist_2_use[n] / 1e6));
                             break;
                         case MTEnum.FreqMode.GHz:
-                            forstr = padsize(13, String.Format("{0,0:F9}", freqlist_2_use[n] / 1e9));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", freqlist_2_use[n] / 1e9));
                             break;
                         default:
-                            forstr = padsize(13, String.Format("{0,0:F0}", freqlist_2_use[n]));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freqlist_2_use[n]));
                             break;
                     }
 
@@ -542,19 +542,19 @@ namespace VallaLio.Impl
                     switch (thedisplaymode)
                     {
                         case MTEnum.FreqMode.Hz:
-                            forstr = padsize(13, String.Format("{0,0:F0}", freqlist_2_use[n]));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freqlist_2_use[n]));
                             break;
                         case MTEnum.FreqMode.kHz:
-                            forstr = padsize(13, String.Format("{0,0:F3}", freqlist_2_use[n] / 1e3));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", freqlist_2_use[n] / 1e3));
                             break;
                         case MTEnum.FreqMode.MHz:
-                            forstr = padsize(13, String.Format("{0,0:F6}", freqlist_2_use[n] / 1e6));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", freqlist_2_use[n] / 1e6));
                             break;
                         case MTEnum.FreqMode.GHz:
-                            forstr = padsize(13, String.Format("{0,0:F9}", freqlist_2_use[n] / 1e9));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", freqlist_2_use[n] / 1e9));
                             break;
                         default:
-                            forstr = padsize(13, String.Format("{0,0:F0}", freqlist_2_use[n]));
+                            forstr = padsize(13, String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", freqlist_2_use[n]));
                             break;
                     }
 
