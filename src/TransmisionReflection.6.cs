@@ -166,23 +166,23 @@ namespace VallaLio.Impl
                     {
                         case FreqMode.GHz:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F9}", frqlst[i] / 1E9));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", frqlst[i] / 1E9));
                                 break;
                             }
                         case FreqMode.MHz:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F6}", frqlst[i] / 1E6));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", frqlst[i] / 1E6));
                                 break;
                             }
                         case FreqMode.kHz:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F3}", frqlst[i] / 1000));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", frqlst[i] / 1000));
                                 break;
                             }
                         case FreqMode.Hz:
                         default:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F0}", frqlst[i] * 1));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", frqlst[i] * 1));
                                 break;
                             }
                     }
@@ -338,23 +338,23 @@ namespace VallaLio.Impl
                     {
                         case FreqMode.GHz:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F9}", frqlst[i] / 1E9));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F9}", frqlst[i] / 1E9));
                                 break;
                             }
                         case FreqMode.MHz:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F6}", frqlst[i] / 1E6));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F6}", frqlst[i] / 1E6));
                                 break;
                             }
                         case FreqMode.kHz:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F3}", frqlst[i] / 1000));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F3}", frqlst[i] / 1000));
                                 break;
                             }
                         case FreqMode.Hz:
                         default:
                             {
-                                strfreq = padsize(13, string.Format("{0,0:F0}", frqlst[i] * 1));
+                                strfreq = padsize(13, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F0}", frqlst[i] * 1));
                                 break;
                             }
                     }
@@ -387,22 +387,22 @@ namespace VallaLio.Impl
             {
                 case ConvMode.MagPhase:
                     {
-                        s1t = string.Format("{0,0:E6}", CenterSpace.NMath.Core.NMathFunctions.Sqrt(((dtreal * dtreal) + (dtimag * dtimag))));
-                        s2t = string.Format("{0,0:F7}", 57.295776f * CenterSpace.NMath.Core.NMathFunctions.Atan2(dtimag, dtreal));
+                        s1t = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:E6}", CenterSpace.NMath.Core.NMathFunctions.Sqrt(((dtreal * dtreal) + (dtimag * dtimag))));
+                        s2t = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F7}", 57.295776f * CenterSpace.NMath.Core.NMathFunctions.Atan2(dtimag, dtreal));
                         dtout = s1t + padsize(13, s2t);
                         break;
                     }
                 case ConvMode.LogPhase:
                     {
-                        s1t = string.Format("{0,0:F7}", 10 * CenterSpace.NMath.Core.NMathFunctions.Log10((dtreal * dtreal) + (dtimag * dtimag)));
-                        s2t = string.Format("{0,0:F7}", 57.295776f * CenterSpace.NMath.Core.NMathFunctions.Atan2(dtimag, dtreal));
+                        s1t = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F7}", 10 * CenterSpace.NMath.Core.NMathFunctions.Log10((dtreal * dtreal) + (dtimag * dtimag)));
+                        s2t = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F7}", 57.295776f * CenterSpace.NMath.Core.NMathFunctions.Atan2(dtimag, dtreal));
                         dtout = padsize(13, s1t) + padsize(13, s2t);
                         break;
                     }
                 case ConvMode.RealImag:
                     {
-                        s1t = string.Format("{0,0:F7}", dtreal);
-                        s2t = string.Format("{0,0:F7}", dtimag);
+                        s1t = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F7}", dtreal);
+                        s2t = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0,0:F7}", dtimag);
                         dtout = padsize(13, s1t) + padsize(13, s2t);
                         break;
                     }
