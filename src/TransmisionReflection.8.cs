@@ -141,8 +141,8 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// One-port recall checks the file first. An invalid file raises a VNAArgumentException,
-        /// which is rethrown to the caller. Other exceptions are only logged, so parse or
-        /// interpolation errors leave the buffers untouched and give no signal to the caller.
+        /// which is rethrown to the caller. Other exceptions, such as parse or interpolation
+        /// errors, are logged and rethrown, so the caller sees that the recall failed.
         /// </summary>
         private void RecallS1PFile(string fileName)
         {
@@ -206,13 +206,14 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in RecallS2PFile.", e);
+                throw (e);
             }
         }
 
         /// <summary>
         /// Three-port recall follows the same rules as one-port recall: invalid files are rethrown
-        /// as VNAArgumentException and other exceptions are logged only. It is reached only when
-        /// the external test set is on.
+        /// as VNAArgumentException and other exceptions are logged and rethrown. It is reached
+        /// only when the external test set is on.
         /// </summary>
         private void RecallS3PFile(string fileName)
         {
@@ -309,6 +310,7 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in RecallS2PFile.", e);
+                throw (e);
             }
         }
 
