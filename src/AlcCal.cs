@@ -927,9 +927,7 @@ namespace VallaLio.Impl
                     {
                         theBand = MTEnum.LowHighCalBand.High;
                     }
-                    // For a single band this always requests the offset step, unlike the other
-                    // entry points, which ask DetermineIfNeedToDoALCOffset.
-                    GenerateALCSequence(type, firstPort, theBand, true);
+                    GenerateALCSequence(type, firstPort, theBand, DetermineIfNeedToDoALCOffset());
                     GenerateALCSequence(type, secondPort, theBand, false);
                 }
                 GetReadyForNewCal(type);
@@ -1873,9 +1871,7 @@ namespace VallaLio.Impl
                 }
                 else
                 {
-                    // This demands an offset cal regardless of module type, unlike
-                    // SaveCal(string), which accepts any port cal for ModularBB.
-                    if (!AlcOffsetCalInfo.CalExist)
+                    if (!AnyAlcCalExists())
                     {
                         retVal = false;
                         throw new VNAException.VNASystemException(
@@ -2559,6 +2555,7 @@ namespace VallaLio.Impl
                        "File not valid for this cal.", "Invalid File");
                     }
                     retVal = ReadAlcOffsetDetail(r);
+                    loadAlcOffsetRead = retVal;
                     if (retVal)
                     {
                         MTEnum.CalStatus readStatus = MTEnum.CalStatus.LoadCalFailed;
@@ -2596,6 +2593,7 @@ namespace VallaLio.Impl
             }
             catch (Exception e)
             {
+                retVal = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", e);
             }
             return retVal;
