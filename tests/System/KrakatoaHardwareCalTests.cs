@@ -368,7 +368,7 @@ namespace VallaLio.Tests.SystemJobs
             AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
             system.WaitForSweeps();
             AC_Ham.SimulatedBench.Port2 = AC_Ham.PortTermination.Short;
-            string path = Path.Combine(Path.GetTempPath(), "AlcOffsetCal-" + Guid.NewGuid() + ".xml");
+            string path = Path.Combine(Path.GetTempPath(), "AlcOffsetCal-" + Guid.NewGuid() + ".xml"), edited = path + ".xml";
             try
             {
                 alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.AlcOffSetDetectorCalOnly, MTEnum.PortNumberEnum.Port1, MTEnum.LowHighCalBand.High,
@@ -383,11 +383,19 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(measured.dac, alcCal.AlcOffsetSavedCalSetup.dac);
                 Assert.Equal(measured.voltage, alcCal.AlcOffsetSavedCalSetup.voltage);
                 Assert.Contains("<Port_2>" + measured.dac[1] + "</Port_2>", File.ReadAllText(path));
+                // The saved cal, port 2's DAC edited, loads back into the instrument.
+                FactoryCalFiles.Edit(path, edited, "//AlcOffset/Dac/Port_2", (measured.dac[1] + 1).ToString());
+                Task<bool> load = Task.Run(() => alcCal.LoadAlcOffsetCal(edited));
+                Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the instrument did not answer the loaded cal");
+                Assert.True(load.Result, "the loaded ALC offset cal was reported as failed");
+                AC_ManagedDspTypes.DspConst.ALC_OFFSET_CAL_COEFF loaded = new AC_ManagedDspTypes.DspConst.ALC_OFFSET_CAL_COEFF();
+                ((SystemControl)system.System).HamClass.DspChannelCollection.GetChannel(0).Query.GetAlcOffsetCal(ref loaded);
+                Assert.Equal(measured.dac[1] + 1, loaded.dac[1]);
             }
             finally
             {
                 AC_Ham.SimulatedBench.Port2 = AC_Ham.PortTermination.Device;
-                FactoryCalFiles.Delete(path);
+                FactoryCalFiles.Delete(path, edited);
             }
             Assert.True(SpinWait.SpinUntil(() => system.System.SystemState == MTEnum.SystemStateEnum.MEAS, TimeSpan.FromSeconds(5)));
             system.WaitForSweeps();
