@@ -110,8 +110,10 @@ namespace VallaLio.Tests.Calibration
             system.Channel1.CurrentApplication.Commit();
         }
 
-        [Fact]
-        public void SavedFileHoldsTheParametersInTouchstoneOrder()
+        [Theory]
+        [InlineData("")]
+        [InlineData("de-DE")]
+        public void SavedFileHoldsTheParametersInTouchstoneOrder(string culture)
         {
             IApplication app = system.Channel1.CurrentApplication;
             ITraceCollection traces = app.TraceCollection;
@@ -123,11 +125,21 @@ namespace VallaLio.Tests.Calibration
             system.WaitForSweeps();
             system.WaitForSweeps();
             List<FloatComplex> s11, s21;
-            lock (app.AppAccessPoint.PostProcessingParam.SynchObject)
+            // A locale with a decimal comma writes the same file.
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try
             {
-                app.SaveSXPFile(path, MTEnum.SXPFileType.S2P);
-                s11 = new List<FloatComplex>(traces[0].InOutData);
-                s21 = new List<FloatComplex>(traces[1].InOutData);
+                lock (app.AppAccessPoint.PostProcessingParam.SynchObject)
+                {
+                    app.SaveSXPFile(path, MTEnum.SXPFileType.S2P);
+                    s11 = new List<FloatComplex>(traces[0].InOutData);
+                    s21 = new List<FloatComplex>(traces[1].InOutData);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
             }
 
             // The reader takes the pairs in Touchstone's order S11, S21, S12, S22.
