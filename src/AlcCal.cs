@@ -2053,7 +2053,11 @@ namespace VallaLio.Impl
             {
                 while (!foundEndCalCoeffElement)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        retVal = false;
+                        break;
+                    }
 
                     switch (r.NodeType)
                     {
@@ -2481,7 +2485,11 @@ namespace VallaLio.Impl
             {
                 while (!foundEndCalCoeffElement)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        retVal = false;
+                        break;
+                    }
 
                     switch (r.NodeType)
                     {
