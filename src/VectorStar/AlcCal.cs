@@ -2249,7 +2249,11 @@ namespace VallaLio.Impl.VectorStar
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        bRtn = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -2628,7 +2632,11 @@ namespace VallaLio.Impl.VectorStar
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        bRtn = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
