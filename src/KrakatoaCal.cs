@@ -946,7 +946,11 @@ namespace VallaLio.Impl
                
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        SUCCESS = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
@@ -1318,7 +1322,11 @@ namespace VallaLio.Impl
 
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        SUCCESS = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
@@ -1727,7 +1735,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
@@ -1995,7 +2007,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
@@ -2290,7 +2306,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -2805,7 +2825,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -2996,7 +3020,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -3587,7 +3615,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -3874,7 +3906,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        ret = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
