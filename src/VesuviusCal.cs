@@ -594,7 +594,11 @@ namespace VallaLio.Impl
             {
                 while (!loopQuit)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        didSucceed = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -866,7 +870,11 @@ namespace VallaLio.Impl
             {
                 while (!loopQuit)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        didSucceed = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -1139,7 +1147,11 @@ namespace VallaLio.Impl
             {
                 while (!loopQuit)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        didSucceed = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -1497,7 +1509,11 @@ namespace VallaLio.Impl
             {
                 while (!loopQuit)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        didSucceed = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -2033,7 +2049,11 @@ namespace VallaLio.Impl
             {
                 while (!loopQuit)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        didSucceed = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -2299,7 +2319,11 @@ namespace VallaLio.Impl
             {
                 while (!loopQuit)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        retVal = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
