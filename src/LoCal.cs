@@ -981,7 +981,11 @@ namespace VallaLio.Impl
             {
                 while (!done)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        functionCompleted = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
