@@ -698,7 +698,11 @@ namespace VallaLio.Impl
             {
                 while (!fEnd)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        status = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
