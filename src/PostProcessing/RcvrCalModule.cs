@@ -1950,7 +1950,11 @@ namespace VallaLio.Impl.PostProcessing
             {
                 while (endSect == false)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        retVal = false;
+                        break;
+                    }
                     XmlNodeType nType = r.NodeType;
                     switch (nType)
                     {
