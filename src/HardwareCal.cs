@@ -1879,7 +1879,11 @@ namespace VallaLio.Impl
                 // LoadCal call therefore ends the loop early.
                 while (!finish)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        retVal = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
