@@ -36,11 +36,12 @@ namespace VallaLio.Impl
                 // appends, and a second load would otherwise add its rows after the old ones.
                 tempCalData.Freq.Clear();
                 tempCalData.Pwr_offset_tbl.Clear();
-                // There is no check for end of file. If the document ends before an end element is
-                // seen, Read keeps returning false and the loop never ends.
                 while (!endLoopFlag)
                 {
-                    reader.Read();
+                    if (!reader.Read())
+                    {
+                        throw new XmlException("Unexpected end of file.");
+                    }
 
                     switch (reader.NodeType)
                     {
@@ -754,7 +755,10 @@ namespace VallaLio.Impl
                     reader.XmlResolver = null;
                     while (!endLoopFlag)
                     {
-                        reader.Read();
+                        if (!reader.Read())
+                        {
+                            throw new XmlException("Unexpected end of file.");
+                        }
 
                         switch (reader.NodeType)
                         {
