@@ -78,7 +78,10 @@ namespace VallaLio.Impl
                 // close tag. An unknown element with child content would end parsing early.
                 while (!InExit)
                 {
-                    textReader.Read();
+                    if (!textReader.Read())
+                    {
+                        throw new XmlException("Unexpected end of file.");
+                    }
                     switch (textReader.NodeType)
                     {
                         case System.Xml.XmlNodeType.Element:
@@ -639,7 +642,10 @@ namespace VallaLio.Impl
                     xTR.XmlResolver = null;
                     while (!InExit)
                     {
-                        xTR.Read();
+                        if (!xTR.Read())
+                        {
+                            throw new XmlException("Unexpected end of file.");
+                        }
 
                         switch (xTR.NodeType)
                         {
