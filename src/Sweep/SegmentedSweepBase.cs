@@ -1006,7 +1006,11 @@ namespace VallaLio.Impl.Sweep
             string lastReadField = "";
             while (!doneReading)
             {
-                r.Read();
+                if (!r.Read())
+                {
+                    toReturn = false;
+                    break;
+                }
                 switch (r.NodeType)
                 {
                     case XmlNodeType.Element:
