@@ -1485,7 +1485,11 @@ namespace VallaLio.Impl
                 // shorter than NumPoints.
                 while (!reachedEnd && ix < numPoints)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        isSuccessful = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -1533,7 +1537,11 @@ namespace VallaLio.Impl
             {
                 while (!reachedEnd && ix < numPoints)
                 {
-                    r.Read();
+                    if (!r.Read())
+                    {
+                        isSuccessful = false;
+                        break;
+                    }
                     switch (r.NodeType)
                     {
                         case XmlNodeType.Element:
