@@ -1489,10 +1489,10 @@ namespace VallaLio.Impl.ActionClass
                 measurementConfiguration.SinglePwr_Mode[0] = (uint)((portPowers1.IsSinglePowerOn == true) ? 1 : 0);
                 measurementConfiguration.SinglePwr_Mode[1] = (uint)((portPowers2.IsSinglePowerOn == true) ? 1 : 0);
 
-                measurementConfiguration.Start_Src_Power[0] = (float)portPowers1.PowerList[0];
-                measurementConfiguration.Start_Src_Power[1] = (float)portPowers2.PowerList[0];
-                measurementConfiguration.Stop_Src_Power[0] = (float)portPowers1.PowerList[portPowers1.PowerList.Count - 1];
-                measurementConfiguration.Stop_Src_Power[1] = (float)portPowers2.PowerList[portPowers2.PowerList.Count - 1];
+                measurementConfiguration.Start_Src_Power[0] = portPowers1.PowerList[0];
+                measurementConfiguration.Start_Src_Power[1] = portPowers2.PowerList[0];
+                measurementConfiguration.Stop_Src_Power[0] = portPowers1.PowerList[portPowers1.PowerList.Count - 1];
+                measurementConfiguration.Stop_Src_Power[1] = portPowers2.PowerList[portPowers2.PowerList.Count - 1];
 
                 // In a power sweep with single power on, the single power value is used; otherwise
                 // the configured port power is used.
