@@ -359,7 +359,11 @@ namespace VallaLio.Impl.ActionClass
             SendHundredMhzReference = 576460752303423488,    //+576 460 752 303 423 488
             SetGetFirstUseTimeStamp = 288230376151711744,    // +288 230 376 151 711 744
 
-            SendTBSInitSrcVCOTunning = 576460752303423488,  // + 576 460 752 303 423 488
+            /// <summary>
+            /// All 64 bits are taken and bit 59 is the hundred MHz reference's, so this shares
+            /// the bit of SendTBSDacNumberList, which nothing sends or reads.
+            /// </summary>
+            SendTBSInitSrcVCOTunning = SendTBSDacNumberList,  // +17 179 869 184
             SendTBSInitLOVCOTunning = 1152921504606846976,  // +1 152 921 504 606 846 976
             SendTBSInitRefVCOTunning = 2305843009213693952,  // +2 305 843 009 213 693 952
             SendTBSInitDefault = 4611686018427387904,        // +4 611 686 018 427 387 904
@@ -415,7 +419,7 @@ namespace VallaLio.Impl.ActionClass
             DSPSendTBSALCConfig = 68727865376,// 68 727 865 376
             DSPSendTBSAllFreqTableConfig = SendTBSAllFreqTableConfig,//+274 877 906 944
 
-            DSPSendTBSSrcVCOTunning = SendTBSInitSrcVCOTunning + SendStopSweep,// + 576 460 752 303 423 520
+            DSPSendTBSSrcVCOTunning = SendTBSInitSrcVCOTunning + SendStopSweep,// + 17 179 869 216
             DSPSendTBSLOVCOTunning = SendTBSInitLOVCOTunning + SendStopSweep,// +1 152 921 504 606 847 008
             DSPSendTBSRefVCOTunning = SendTBSInitRefVCOTunning + SendStopSweep,// +2 305 843 009 213 693 984
             DSPSendTBSDefault = SendTBSInitDefault + SendStopSweep,// + 4 611 686 018 427 387 936

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ObneTec;
 using VallaLio.Impl;
+using VallaLio.Impl.ActionClass;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
 
@@ -120,6 +121,14 @@ namespace VallaLio.Tests.SystemJobs
                 system.Channel1.CurrentApplication.Commit();
                 system.WaitForSweeps();
             }
+        }
+
+        [Fact]
+        public void HundredMHzReferenceActionDoesNotReadAsTheSourceVcoTuningAction()
+        {
+            // Krakatoa's channel start sets the 100 MHz reference action; the channel's action reads the tuning bit first.
+            Assert.False(new ActionBitField(ActionBitField.Flag.DSPSetHundredMHzReference).AnyOn(ActionBitField.Flag.SendTBSInitSrcVCOTunning));
+            Assert.False(new ActionBitField(ActionBitField.Flag.DSPSendTBSSrcVCOTunning).AnyOn(ActionBitField.Flag.SendHundredMhzReference));
         }
     }
 }
