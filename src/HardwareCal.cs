@@ -1635,8 +1635,8 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// Blocks until DisplayInfoUtil_HardwareCalStatusEvent sets LoadedCalCompleteEvent. The
-        /// front panel stays disabled until the end.
+        /// Blocks until DisplayInfoUtil_HardwareCalStatusEvent sets LoadedCalCompleteEvent, for up
+        /// to 10 s. The front panel stays disabled until the end.
         /// </summary>
         public void LoadCalFile(IIHardwareCal activeHWCal)
         {
@@ -1654,14 +1654,15 @@ namespace VallaLio.Impl
 
                 SysCtrl.ForceCommit(MTEnum.ChannelEnum.ServiceChannel);
 
-                // No timeout is given, so this waits as long as the processor takes to answer.
-                ActiveHardwareCal.LoadedCalCompleteEvent.WaitOne();
+                // Waits up to 10 s for the processor's answer; without one the load fails below.
+                signaled = ActiveHardwareCal.LoadedCalCompleteEvent.WaitOne(10000);
 
                 if (!signaled)
                 {
                     MtELWrapper.WriteErrorToEventLog("Didn't get response from DSP.");
                     ActiveHardwareCal.ActionClass.ActionFlag.SetOn(ActionBitField.Flag.SendStartSweep);
                     SysCtrl.ForceCommit(MTEnum.ChannelEnum.ServiceChannel);
+                    SysCtrl.DisableFrontPanel((bool)false);
                     throw new VNASystemException(ExceptionEnum.DspNoResponseException,
                         "Didn't Get Response from DSP.",
                         "Internal Error.");

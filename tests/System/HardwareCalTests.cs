@@ -204,6 +204,19 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void ACalLoadTheInstrumentDoesNotAnswerFailsAndUnlocksTheFrontPanel()
+        {
+            HardwareCal hardwareCal = (HardwareCal)system.System.Diagnostics.HardwareCal;
+            // A cal name the controller sends nothing for: the instrument gets no load, so it never answers.
+            hardwareCal.CurrentLoadCal.CurrentCalName = MTEnum.HardwareCalEnum.None;
+            Task load = Task.Run(() => hardwareCal.LoadCalFile((TenMHzCal)hardwareCal.TenMHzCal));
+            AggregateException failed = Assert.Throws<AggregateException>(() => load.Wait(TimeSpan.FromSeconds(20)));
+            Assert.IsType<VNASystemException>(failed.InnerException);
+            Assert.False(system.System.FrontPanelLockedOut, "the front panel stayed locked");
+            system.WaitForSweeps();
+        }
+
+        [Fact]
         public void SourceCalRunsOnTheInstrumentAndSweepingResumes()
         {
             IHardwareCal hardwareCal = system.System.Diagnostics.HardwareCal;
