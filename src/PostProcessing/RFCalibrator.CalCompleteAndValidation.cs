@@ -645,7 +645,7 @@ namespace VallaLio.Impl.PostProcessing
                         }
                     }
 
-                    if (powerSweepPortPower.Attenuation.RefAttenuator != SysCtrl.SystemPortCollection[powerSweepPortPower.PortNum].Attenuation.RefAttenuator)
+                    if (powerSweepPortPower.Attenuation.RefAttenuator != calPowerSweepSetupPort.RefAttenuator)
                     {
                         isValidPowerSweepSetup = false;
                         break;
