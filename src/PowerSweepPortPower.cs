@@ -648,9 +648,8 @@ namespace VallaLio.Impl
         /// </summary>
         private float SetStopPower(float value)
         {
-            // Starts at 0, not the old stop. If Validate throws, stopPower is set to 0 in the
-            // finally block.
-            float tempCloseVal = 0;
+            // Starts as the old stop, so an error before Validate writes it leaves stop unchanged.
+            float tempCloseVal = stopPower;
 
             try
             {
@@ -697,6 +696,7 @@ namespace VallaLio.Impl
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Error in setting stopFreq.", ex);
+                throw;
             }
             finally
             {
