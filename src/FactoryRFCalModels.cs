@@ -14,15 +14,18 @@ namespace VallaLio.Impl
         private List<IFactoryRFCalThruModel> thruModels;
 
         /// <summary>
-        /// Always builds exactly one thru model, for Port12. maxPorts does not change how many thru
-        /// entries exist.
+        /// Always builds one thru model per pair, Port12 through Port34, at the positions the
+        /// indexer maps them to. maxPorts does not change how many thru entries exist.
         /// </summary>
         internal FactoryRFCalThruModelCollection(ObneTec.MTEnum.PortNumberEnum maxPorts)
         {
             thruModels = new List<IFactoryRFCalThruModel>();
 
-            IFactoryRFCalThruModel thruModel = new FactoryRFCalThruModel(ObneTec.MTEnum.TransmissionPort.Port12);
-            thruModels.Add(thruModel);
+            for (ObneTec.MTEnum.TransmissionPort pair = ObneTec.MTEnum.TransmissionPort.Port12; pair <= ObneTec.MTEnum.TransmissionPort.Port34; pair++)
+            {
+                IFactoryRFCalThruModel thruModel = new FactoryRFCalThruModel(pair);
+                thruModels.Add(thruModel);
+            }
         }
 
 
@@ -137,8 +140,7 @@ namespace VallaLio.Impl
             return result;
         }
         /// <summary>
-        /// Reads the list at the mapped position. The constructor fills only position 0, so keys
-        /// mapping above 0 index past the end of the list.
+        /// Reads the list at the mapped position. The constructor fills positions 0 to 5.
         /// </summary>
         public IFactoryRFCalThruModel this[ObneTec.MTEnum.TransmissionPort key]
         {

@@ -31,6 +31,13 @@ namespace VallaLio.Tests.SystemJobs
                 "//HardwareCal[@CalType='KFactor']/Gain_30dB/Imag", "-0.25",
                 "//HardwareCal[@CalType='VCO']/LOVoltageTuning/Point_4", "4000000000;77");
         }
+
+        [Fact]
+        public void FactoryRFCalThruModelsHoldEveryPortPair()
+        {
+            FactoryRFCalThruModelCollection thrus = new FactoryRFCalThruModelCollection(ObneTec.MTEnum.PortNumberEnum.Port4);
+            Assert.Equal(ObneTec.MTEnum.TransmissionPort.Port34, ((FactoryRFCalThruModel)thrus[ObneTec.MTEnum.TransmissionPort.Port34]).PortId);
+        }
     }
 
     /// <summary>The hardware cals the diagnostics hold, their status read from the instrument, saved into one file and loaded back.</summary>
