@@ -301,10 +301,8 @@ namespace VallaLio.Impl.PostProcessing
                             {
                                 lock (trace.InOutData)
                                 {
-                                    // The bound is checked against StopIndex, not StopIndex + 1,
-                                    // so when Count equals StopIndex the loop still writes index
-                                    // StopIndex; callers must size InOutData to cover it.
-                                    if (trace.InOutData.Count >= param.StopIndex)
+                                    // The loop writes index StopIndex, so Count must exceed it.
+                                    if (trace.InOutData.Count > param.StopIndex)
                                     {
                                         for (int i = param.StartIndex; i <= param.StopIndex; i++)
                                             trace.InOutData[i] = trace.Response.DataBuffer[i];
@@ -353,7 +351,7 @@ namespace VallaLio.Impl.PostProcessing
                             {
                                 lock (trace.InOutData)
                                 {
-                                    if (trace.InOutData.Count >= param.StopIndex)
+                                    if (trace.InOutData.Count > param.StopIndex)
                                     {
                                         for (int j = param.StartIndex; j <= param.StopIndex; j++)
                                             trace.InOutData[j] = trace.Response.DataBuffer[j];
@@ -444,7 +442,7 @@ namespace VallaLio.Impl.PostProcessing
                             {
                                 lock (trace.InOutData)
                                 {
-                                    if (trace.InOutData.Count >= param.StopIndex)
+                                    if (trace.InOutData.Count > param.StopIndex)
                                     {
                                         for (int i = param.StartIndex; i <= param.StopIndex; i++)
                                             trace.InOutData[i] = trace.Response.DataBuffer[i];
