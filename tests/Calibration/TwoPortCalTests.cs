@@ -189,6 +189,16 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void SecondALRMStageSendsCalAsMatchesToItsPorts()
+        {
+            RFCalLRX lrx = (RFCalLRX)system.Channel1.TransmisionReflection.RFCalibrator.LRXParams;
+            lrx.LRXSubSetCollections[MTEnum.CalNum.Cal_A].CalculatedMatches[MTEnum.BandNum.One].MatchModels[MTEnum.PortNumberEnum.Port2_2ndParam].Length = 0.02;
+            Rendalor.Calibration.BaseCal cal = new Rendalor.Calibration.CalFactory(null).orderCal(MTEnum.NIVNAModel.VNAS);
+            lrx.CalKitDataInForTwoStageALRM(cal);
+            Assert.Equal(0.02, cal.getLengthZALRM(MTEnum.CalPort.port2, MTEnum.BandNum.One), 9);
+        }
+
+        [Fact]
         public void FlexibleCalCorrectsOnlyTheResponsesWhoseTermsAreOn()
         {
             Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },

@@ -1162,24 +1162,24 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                     CalPort calPortX = HelperFunctions.ConvertPortNumToCalPort(portX);
                     CalPort calPortY = HelperFunctions.ConvertPortNumToCalPort(portY);
                     //BX
-                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.PortX].Inductance0 = this.BaseCal.getIndZALRM(calPortX, BandNum.One);
-                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.PortY].Inductance0 = this.BaseCal.getIndZALRM(calPortY, BandNum.One);
-                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.PortX].Length = this.BaseCal.getLengthZALRM(calPortX, BandNum.One);
-                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.PortY].Length = this.BaseCal.getLengthZALRM(calPortY, BandNum.One);
-                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.PortX].LineImped = this.BaseCal.getLINEIMPALRM(calPortX, BandNum.One);
-                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.PortY].LineImped = this.BaseCal.getLINEIMPALRM(calPortY, BandNum.One);
+                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.Port1_1stParam].Inductance0 = this.BaseCal.getIndZALRM(calPortX, BandNum.One);
+                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.Port2_2ndParam].Inductance0 = this.BaseCal.getIndZALRM(calPortY, BandNum.One);
+                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.Port1_1stParam].Length = this.BaseCal.getLengthZALRM(calPortX, BandNum.One);
+                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.Port2_2ndParam].Length = this.BaseCal.getLengthZALRM(calPortY, BandNum.One);
+                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.Port1_1stParam].LineImped = this.BaseCal.getLINEIMPALRM(calPortX, BandNum.One);
+                    this.CalculatedMatches[BandNum.One].MatchModels[PortNumberEnum.Port2_2ndParam].LineImped = this.BaseCal.getLINEIMPALRM(calPortY, BandNum.One);
                     // NumALRMBands adds the bands of Cal A and, when it counts, Cal B. A total
                     // above one therefore means band two is filled even when each set has only one
                     // band. For example, one band in Cal A plus one in Cal B gives 2.
                     if (this.NumALRMBands > 1)
                     {
                         //AX
-                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.PortX].Inductance0 = this.BaseCal.getIndZALRM(calPortX, BandNum.Two);
-                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.PortY].Inductance0 = this.BaseCal.getIndZALRM(calPortY, BandNum.Two);
-                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.PortX].Length = this.BaseCal.getLengthZALRM(calPortX, BandNum.Two);
-                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.PortY].Length = this.BaseCal.getLengthZALRM(calPortY, BandNum.Two);
-                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.PortX].LineImped = this.BaseCal.getLINEIMPALRM(calPortX, BandNum.Two);
-                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.PortY].LineImped = this.BaseCal.getLINEIMPALRM(calPortY, BandNum.Two);
+                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.Port1_1stParam].Inductance0 = this.BaseCal.getIndZALRM(calPortX, BandNum.Two);
+                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.Port2_2ndParam].Inductance0 = this.BaseCal.getIndZALRM(calPortY, BandNum.Two);
+                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.Port1_1stParam].Length = this.BaseCal.getLengthZALRM(calPortX, BandNum.Two);
+                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.Port2_2ndParam].Length = this.BaseCal.getLengthZALRM(calPortY, BandNum.Two);
+                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.Port1_1stParam].LineImped = this.BaseCal.getLINEIMPALRM(calPortX, BandNum.Two);
+                        this.CalculatedMatches[BandNum.Two].MatchModels[PortNumberEnum.Port2_2ndParam].LineImped = this.BaseCal.getLINEIMPALRM(calPortY, BandNum.Two);
                     }
                     if (this.ALRMStage1CompleteEvent != null)
                     {
@@ -1269,9 +1269,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             HelperFunctions.GetPortEnumPairFromTransmissionPort(ref portX, ref portY, p);
 
             ILoadModel curLoad = null;
-            // The loads are indexed by the generic PortX and PortY. They are then mapped to the
-            // real ports of the pair.
-            curLoad = currentLoads[PortNumberEnum.PortX];
+            // The loads are indexed by the pair's first and second port (positions 0 and 1). They
+            // are then mapped to the real ports of the pair.
+            curLoad = currentLoads[PortNumberEnum.Port1_1stParam];
             CalPort calPortX = HelperFunctions.ConvertPortNumToCalPort(portX);
             cal.CalKitDataIn(
                 deviceName,
@@ -1289,7 +1289,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 calPortX,
                 curLoad.LineImped);
 
-            curLoad = currentLoads[PortNumberEnum.PortY];
+            curLoad = currentLoads[PortNumberEnum.Port2_2ndParam];
             CalPort calPortY = HelperFunctions.ConvertPortNumToCalPort(portY);
             cal.CalKitDataIn(
                 deviceName,
