@@ -199,6 +199,31 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void SecondALRMStageOfTheThreePortTwoLRLLayoutSendsCalBsPortItsOwnMatches()
+        {
+            RFCalLRX lrx = (RFCalLRX)system.Channel1.TransmisionReflection.RFCalibrator.LRXParams;
+            LRXSubSetCollection sets = (LRXSubSetCollection)lrx.LRXSubSetCollections;
+            MTEnum.CalType calType = lrx.CalType;
+            MTEnum.LRXThreePortCalType layout = sets.ThreePortCalType;
+            try
+            {
+                lrx.CalType = MTEnum.CalType.FourPortCalTypeThreePort;
+                sets.ThreePortCalType = MTEnum.LRXThreePortCalType.ThreePortTwoLRL;
+                sets[MTEnum.CalNum.Cal_A].CalculatedMatches[MTEnum.BandNum.One].MatchModels[MTEnum.PortNumberEnum.Port2_2ndParam].Length = 0.02;
+                sets[MTEnum.CalNum.Cal_B].CalculatedMatches[MTEnum.BandNum.One].MatchModels[MTEnum.PortNumberEnum.Port2_2ndParam].Length = 0.01;
+                Rendalor.Calibration.BaseCal cal = new Rendalor.Calibration.CalFactory(null).orderCal(MTEnum.NIVNAModel.VNAS);
+                lrx.CalKitDataInForTwoStageALRM(cal);
+                // Cal B's pair is CalBPortForThreePortTwoLRL, 2-3 by default, whose port 3 is its second port.
+                Assert.Equal(0.01, cal.getLengthZALRM(MTEnum.CalPort.port3, MTEnum.BandNum.One), 9);
+            }
+            finally
+            {
+                sets.ThreePortCalType = layout;
+                lrx.CalType = calType;
+            }
+        }
+
+        [Fact]
         public void FlexibleCalCorrectsOnlyTheResponsesWhoseTermsAreOn()
         {
             Calibrate(MTEnum.CalMethod.SOLT, UseIdealKits, cal => new Action<MTEnum.PortNumberEnum>[] { cal.MeasureOpen, cal.MeasureShort, cal.MeasureLoad },

@@ -1220,6 +1220,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
             {
                 if (coll.ThreePortCalType == LRXThreePortCalType.ThreePortTwoLRL)
                 {
+                    calSetIn = coll[CalNum.Cal_B];
                     //For Cal Set 2.
                     //For band1.
                     currentLoads = calSetIn.CalculatedMatches[BandNum.One].MatchModels;
