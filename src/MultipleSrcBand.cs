@@ -82,8 +82,9 @@ namespace VallaLio.Impl
         }
 
         #region MultipleSrcBand(ForDefineButton)
-        public MultipleSrcBand()
+        public MultipleSrcBand(MultipleSourceControl controller)
         {
+            this.msController = controller;
             this.IsBlankBand = true;
             this.msEqnCollections = new Dictionary<MSEqnSrc, IMSEqnInfoCollection>();
             MSEqnInfoCollection intCollection = new MSEqnInfoCollection(SysCtrl.InternalSrcs.Count, this, MSEqnSrc.INTERNAL);

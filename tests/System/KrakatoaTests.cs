@@ -255,6 +255,14 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void ABlankMultipleSourceBandHoldsAnEquationForEachInternalSource()
+        {
+            MultipleSourceControl control = (MultipleSourceControl)((IIApplicationAccessPoint)system.Channel1.CurrentApplication.AppAccessPoint).MultipleSourceControl;
+            MultipleSrcBand band = new MultipleSrcBand(control);
+            Assert.NotNull(band.MSEquations[MTEnum.MSEqnSrc.INTERNAL][MTEnum.SrcEnum.Src2]);
+        }
+
+        [Fact]
         public void EmbeddingOrDeEmbeddingANetworkInFrontOfTheShortChangesItsCorrectedReflection()
         {
             ITransmissionReflection tr = system.Channel1.TransmisionReflection;
