@@ -28,7 +28,7 @@ namespace VallaLio.Impl
     TKey key = kvp.Key;
 
     info.AddValue(collectionName + "Item" + i.ToString(), key);
-    info.AddValue(key.ToString(), coreObject);
+    info.AddValue(collectionName + "Value" + i.ToString(), coreObject);
 
     ++i;
    }
@@ -47,7 +47,7 @@ namespace VallaLio.Impl
     // create a element key based on collectionName for serialization/deserialization
     string tmpElementKey = collectionName + "Item" + i.ToString();
     TKey key = (TKey)info.GetValue(tmpElementKey, typeof(TKey));
-    TValue coreObject = (TValue)info.GetValue(key.ToString(), typeof(TValue));
+    TValue coreObject = (TValue)info.GetValue(collectionName + "Value" + i.ToString(), typeof(TValue));
 
     // add
     try

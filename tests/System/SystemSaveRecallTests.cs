@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization;
 using ObneTec;
 using ObneTec.Sweep;
+using VallaLio.Impl;
 using VNAException = ObneTec.VNAException;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -94,6 +97,19 @@ namespace VallaLio.Tests.SystemJobs
                 system.Channel1.CurrentApplication.Commit();
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void TwoDictionariesWithTheSameKeysAreSavedIntoOneObjectAndReadBack()
+        {
+            SerializationInfo info = new SerializationInfo(typeof(object), new FormatterConverter());
+            Dictionary<int, string> first = new Dictionary<int, string> { { 1, "a" } };
+            Dictionary<int, string> second = new Dictionary<int, string> { { 1, "b" } };
+            SerializerHelper.SerializeGenericCollection(info, new StreamingContext(), ref first, "First");
+            SerializerHelper.SerializeGenericCollection(info, new StreamingContext(), ref second, "Second");
+
+            Assert.Equal("a", SerializerHelper.DeSerializeGenericCollection<int, string>(info, new StreamingContext(), "First")[1]);
+            Assert.Equal("b", SerializerHelper.DeSerializeGenericCollection<int, string>(info, new StreamingContext(), "Second")[1]);
         }
     }
 }
