@@ -203,7 +203,7 @@ namespace VallaLio.Impl.Sweep
             }
             else
             {
-                stepSize = value;
+                stepSize = absValue;
             }
 
             if (isNeg)

@@ -246,6 +246,25 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>A descending index-based segment takes a negative step as given: under StartStepSizeSpan the stop follows below the start.</summary>
+        [Fact]
+        public void IndexBasedSegmentTakesANegativeStepForADescendingSweep()
+        {
+            IIndexBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.IndexBased;
+            try
+            {
+                IFrequencySweepSegment segment = segments.Segments[0];
+                SetSegment(segment, 2e9, 1e9, 11);
+                segment.VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan;
+                segment.StepSize = -5e7;
+                Assert.Equal(new[] { -5e7, 1.5e9 }, new[] { segment.StepSize, Math.Round(segment.StopFreq) });
+            }
+            finally
+            {
+                segments.ClearAllSegments();
+            }
+        }
+
         /// <summary>A segmented sweep with averaging on (OnePointSmoothing) takes each sweep's S11 as measured, without the running mean of the linear sweep.</summary>
         [Fact]
         public void SegmentedSweepWithAveragingOnTakesEachSweepAsMeasured()
