@@ -22,6 +22,7 @@ namespace VallaLio.Impl
         bool enableA1B_20DB_L;
         bool enableA1B_10DB_L;
         bool enablePLLDAC_SH_RF;
+        bool enablePLLDAC_SH_LO;
         bool enableREF_TUNE_SEL1;
         bool enableDIVA_SW1;
         bool enableDIV1_DIS;
@@ -89,14 +90,10 @@ namespace VallaLio.Impl
             set { enableOUTGT4G = value;  InformParentUpdateNeeded(); }
         }
 
-        /// <summary>
-        /// Reads and writes the same field as EnablePLLDAC_SH_RF, so the two properties always show
-        /// the same value.
-        /// </summary>
         public bool EnablePLLDAC_SH_LO
         {
-            get { return enablePLLDAC_SH_RF; }
-            set { enablePLLDAC_SH_RF = value; InformParentUpdateNeeded(); }
+            get { return enablePLLDAC_SH_LO; }
+            set { enablePLLDAC_SH_LO = value; InformParentUpdateNeeded(); }
         }
 
         public bool EnableDBLR_EN
@@ -165,9 +162,6 @@ namespace VallaLio.Impl
             set { enableREF_TUNE_SEL1 = value; InformParentUpdateNeeded(); }
         }
 
-        /// <summary>
-        /// Shares its field with EnablePLLDAC_SH_LO.
-        /// </summary>
         public bool EnablePLLDAC_SH_RF
         {
             get { return enablePLLDAC_SH_RF; }

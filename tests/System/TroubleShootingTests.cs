@@ -53,6 +53,16 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
         }
 
+        /// <summary>The frequency table's LO and RF sample-hold flags (control register bits 11 and 29) are set apart.</summary>
+        [Fact]
+        public void TheFreqTableKeepsTheLOAndRFSampleHoldFlagsApart()
+        {
+            ITSFreqTable table = new TSFreqTable();
+            table.EnablePLLDAC_SH_LO = true;
+            table.EnablePLLDAC_SH_RF = false;
+            Assert.Equal(new[] { true, false }, new[] { table.EnablePLLDAC_SH_LO, table.EnablePLLDAC_SH_RF });
+        }
+
         [Fact]
         public void ALatchWrittenInTroubleshootingReachesTheInstrument()
         {
