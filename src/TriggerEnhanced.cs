@@ -63,8 +63,8 @@ namespace VallaLio.Impl
 			}
 		}
 		/// <summary>
-		/// The mode goes through the guarded setter, so it can throw in calibration or
-		/// troubleshooting states before the assignments are reset.
+		/// The mode goes through the guarded setter, which takes Internal in calibration and
+		/// troubleshooting states alike, before the assignments are reset.
 		/// </summary>
 		public void SetToDefault()
 		{
@@ -167,11 +167,11 @@ namespace VallaLio.Impl
 					{
 						if (this.SysCtrl.IsInTroubleshootingState == false)
 						{
-							// During RF or receiver calibration, switching to Internal is refused.
-							// Switching to any other mode is allowed.
+							// During RF or receiver calibration, switching away from Internal is
+							// refused. Switching to Internal is allowed.
 							if (this.SysCtrl.AnyChannelInRFCalState())
 							{
-								if (value == TriggerMode.Internal)
+								if (value != TriggerMode.Internal)
 								{
 									throw new VNASystemException(VNAException.ExceptionEnum.SystemError, "Not allowed to change Trigger Mode while in RFCalState.", "Not allowed.");
 								}
@@ -184,7 +184,7 @@ namespace VallaLio.Impl
 							{
                                 if (SysCtrl.AnyChannelInRcvrCalState())
 								{
-									if (value == TriggerMode.Internal)
+									if (value != TriggerMode.Internal)
 									{
 										throw new VNASystemException(VNAException.ExceptionEnum.SystemError, "Not allowed to change Trigger Mode during rcvr cal.", "Not allowed.");
 									}
@@ -359,7 +359,7 @@ namespace VallaLio.Impl
 
 		internal void CheckIfNeedToSetToInternal(bool checkRFState)
 		{
-			if (this.TriggerMode == TriggerMode.Internal)
+			if (this.TriggerMode != TriggerMode.Internal)
 			{
 				if (checkRFState == true)
 				{

@@ -92,6 +92,30 @@ namespace VallaLio.Tests.SystemJobs
             VallaLio.Tests.Sweep.AcquisitionTests.HoldSingleSweepAndManualTrigger(system);
         }
 
+        /// <summary>The cal's trigger check puts a Manual trigger to Internal while channel 1 is in its RF cal state.</summary>
+        [Fact]
+        public void TheCalsTriggerCheckPutsAManualTriggerToInternal()
+        {
+            TriggerEnhanced trigger = (TriggerEnhanced)system.System.Trigger;
+            SystemControl sys = (SystemControl)system.System;
+            MTEnum.ChannelStateEnum state = system.Channel1.ChannelState;
+            trigger.TriggerMode = MTEnum.TriggerMode.MANUAL;
+            sys.SetRfCalStateBit(MTEnum.ChannelEnum.Channel1, true);
+            try
+            {
+                trigger.CheckIfNeedToSetToInternal(true);
+                Assert.Equal(MTEnum.TriggerMode.INTERNAL, trigger.TriggerMode);
+            }
+            finally
+            {
+                sys.SetRfCalStateBit(MTEnum.ChannelEnum.Channel1, false);
+                ((Channel)system.Channel1).SetChannelStateWithoutEvent(state);
+                trigger.TriggerMode = MTEnum.TriggerMode.INTERNAL;
+                system.Channel1.CurrentApplication.Commit();
+                system.WaitForSweeps();
+            }
+        }
+
         [Fact]
         public void TouchstoneTwoPortFileHoldsTheFourMeasuredParameters()
         {
