@@ -389,6 +389,41 @@ namespace VallaLio.Tests.Calibration
             }
         }
 
+        /// <summary>A one-port cal of port 1 taken on a linear power sweep (11 powers at 2 GHz) is applied and corrects the short.</summary>
+        [Fact]
+        public void OnePortCalTakenOnALinearPowerSweepIsApplied()
+        {
+            IRFCalibrator cal = Calibrator;
+            IApplication app = system.Channel1.CurrentApplication;
+            ObneTec.Sweep.ILinearPowerSweep power = system.Channel1.TransmisionReflection.LinearPowerSweep;
+            double frequencyUsed = power.FrequencyUsed;
+            int powerPoints = power.NumPoints;
+            app.SweepType = MTEnum.SweepTypeEnum.POWER_LINEAR;
+            try
+            {
+                power.FrequencyUsed = 2e9;
+                power.NumPoints = 11;
+                app.Commit();
+                system.WaitForSweeps();
+                CalBench.CalibratePort1(system.Channel1, cal);
+                Assert.True(cal.CalStatus, "cal not applied");
+                SimulatedBench.Port1 = PortTermination.Short;
+                List<FloatComplex> corrected = null;
+                system.WaitForSweeps(2, () => corrected = new List<FloatComplex>(Trace1.InOutData));
+                Assert.Equal(11, corrected.Count);
+                Assert.All(corrected, s11 => Assert.Equal(-1.0, s11.Real, 3));
+            }
+            finally
+            {
+                SimulatedBench.Port1 = PortTermination.Device;
+                cal.CalStatus = false;
+                app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
+                power.FrequencyUsed = frequencyUsed;
+                power.NumPoints = powerPoints;
+                app.Commit();
+            }
+        }
+
         [Fact]
         public void ReflectionResponseCalOfPort1CorrectsTheStandardsThePortsResponseTypeNames()
         {

@@ -3396,7 +3396,7 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                 {
                     segSetup = new SegSweepSetup(param.SegSetup.StartIndex, param.SegSetup.StopIndex, param.SegSetup.Segments, param.ChannelComponents);
                 }
-                else if (CalSweepType == IntMTE.SweepTypeEnum.LinearPower)
+                else if (CalSweepType == IntMTE.SweepTypeEnum.POWER_LINEAR)
                 {
                     ((RFPowerSweepPortPowerCollection)powerSweepSetup).AssignValues(param.ChannelComponents.LinearPowerSweep, param.ChannelComponents.FrequencyIndexes, param, param.NonSinglePwrPoints);
                 }
