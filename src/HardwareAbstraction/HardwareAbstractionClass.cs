@@ -653,7 +653,7 @@ namespace VallaLio.Impl.HardwareAbstraction
 
         /// <summary>
         /// True for the power, user-switch, zero and OPC display ids, including their in-cal
-        /// variants, when these are compared against a status value.
+        /// variants.
         /// </summary>
         protected bool IsExternalSrcMsg(UInt32 id)
         {
@@ -725,7 +725,7 @@ namespace VallaLio.Impl.HardwareAbstraction
         }
 
         /// <summary>
-        /// The branch order matters. Status values are tested first, then the lock-fail id, then
+        /// The branch order matters. Status values are tested first, then the external-source and lock-fail ids, then
         /// sweep time, and only then the value type. A message matching an earlier branch is never
         /// raised on a later event.
         /// </summary>
@@ -763,7 +763,7 @@ namespace VallaLio.Impl.HardwareAbstraction
                 dispArg.m_Status = (STATUS_TYPE)rawHeader.m_Status;
                 FireDspInfoEvent(DspAlcVerifyFailInfo, dispArg, new AsyncCallback(DspInfoAsAlcVerifyInfoCompleted));
             }
-            else if (IsExternalSrcMsg(rawHeader.m_Status))
+            else if (IsExternalSrcMsg(rawHeader.m_Id))
             {
                 // we need to place constraints here to enforce storage of proper srcnum and value, and also generalInfo  a little better than in the past...
                 DspDisplayInfoArgs<DspExtSrcDisplayInfo> dispArg = new DspDisplayInfoArgs<DspExtSrcDisplayInfo>();

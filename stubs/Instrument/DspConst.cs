@@ -599,7 +599,7 @@ namespace AC_ManagedDspTypes
             CURRENT_MAXERR_HUNDRED_MHZREF,
             CURRENT_MAXERR_LPC,
             CURRENT_MAXERR_TEN_MHZREF,
-            // Numbered apart from the display ids that the info dispatcher also compares statuses against.
+            // Numbered apart from the display ids.
             DSP_RCVD_CAL_ABORT = 64,
             DSP_SELFTEST_FAILED = 7,
             DSP_SELFTEST_INFO_INDIVIDUAL,

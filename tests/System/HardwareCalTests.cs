@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -281,6 +282,46 @@ namespace VallaLio.Tests.SystemJobs
             Assert.False(hardwareCal.CalInProgress);
             Assert.Equal(MTEnum.SystemStateEnum.MEAS, system.System.SystemState);
             SourceCalRunsOnTheInstrumentAndSweepingResumes();
+        }
+
+        /// <summary>
+        /// The board's info messages go to the handler of their display id: an external phase cal's completion on the channel
+        /// overview to the plain message handler, a power id's message to the external source handler.
+        /// </summary>
+        [Fact]
+        public void DspInfoMessagesReachTheHandlerOfTheirDisplayId()
+        {
+            InfoHam ham = new InfoHam();
+            ham.Dispatch(AC_ManagedDspTypes.DspConst.DIF_INFO_DISPLAY_ID.CH_OVERVIEW, AC_ManagedDspTypes.DspConst.STATUS_TYPE.EXT_SRC_FPC_DONE);
+            ham.Dispatch(AC_ManagedDspTypes.DspConst.DIF_INFO_DISPLAY_ID.DSI_PW, AC_ManagedDspTypes.DspConst.STATUS_TYPE.START_GETING_POINT_SCANS_EXT_SRC_DATA);
+            // The handlers run on pool threads, in no set order.
+            string[] raised = new string[2];
+            Assert.True(ham.Raised.TryTake(out raised[0], 5000) && ham.Raised.TryTake(out raised[1], 5000));
+            Array.Sort(raised, StringComparer.Ordinal);
+            Assert.Equal(new[] { "external source DSI_PW", "object EXT_SRC_FPC_DONE" }, raised);
+        }
+
+        private class InfoHam : VallaLio.Impl.HardwareAbstraction.HardwareAbstractionClass
+        {
+            internal readonly BlockingCollection<string> Raised = new BlockingCollection<string>();
+
+            internal InfoHam()
+            {
+                DspInfoAsObject += (sender, e) => Raised.Add("object " + e.m_Status);
+                DspExtSrcInfo += (sender, e) => Raised.Add("external source " + e.m_Id);
+            }
+
+            /// <summary>Dispatches a message of a bare PCMSG_HEADER: status, sub statuses, id, channel, value type, value.</summary>
+            internal void Dispatch(AC_ManagedDspTypes.DspConst.DIF_INFO_DISPLAY_ID id, AC_ManagedDspTypes.DspConst.STATUS_TYPE status)
+            {
+                MemoryStream m = new MemoryStream();
+                BinaryWriter w = new BinaryWriter(m);
+                foreach (uint field in new uint[] { (uint)status, 0, 0, (uint)id, 0, (uint)AC_ManagedDspTypes.DspConst.DSP_DATA_TYPE.TYPE_VOID, 0 })
+                {
+                    w.Write(field);
+                }
+                DispatchDspInfoEvent(new AC_Ham.DspInfoEventArgs { byteData = m.ToArray() });
+            }
         }
     }
 }
