@@ -258,8 +258,8 @@ namespace VallaLio.Impl
                         // complete this one early.
                         this.CalCompleteAutoEvent.Reset();
 
-                        // POWER_AND_IF, the default mode, matches neither branch, so no hardware
-                        // calibration is started in that mode.
+                        // POWER_AND_IF, the default mode, matches neither branch, so it is
+                        // rejected with an error, as every other mode without a hardware cal is.
                         if (this.calMode == MTEnum.IFCalMode.POWER)
                         {
                             HardwareController.Perform(DspConst.START_FUNCTION.CAL_IF_POWER,
@@ -269,6 +269,12 @@ namespace VallaLio.Impl
                         {
                             HardwareController.Perform(DspConst.START_FUNCTION.CAL_TR_IF,
                                 this, MTEnum.HardwareCalEnum.TR_CAL_IF);
+                        }
+                        else
+                        {
+                            throw new VNASystemException(VNAException.ExceptionEnum.BAD_STATE,
+                                                          "IF cal requires POWER or FILTER cal mode :" + this.calMode.ToString(),
+                                                          "Bad state");
                         }
                     }
                     else
