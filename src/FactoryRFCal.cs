@@ -92,8 +92,8 @@ namespace VallaLio.Impl
         public void MeasureOpenOrShort(PortNumberEnum port, FactoryRFCalResponseType type)
         {
             // Every Measure method follows one pattern: VNASystemException, including the
-            // not-started guard, reaches the caller, while any other exception is only written to
-            // the event log and the call returns normally.
+            // not-started guard, reaches the caller, and any other exception is written to the
+            // event log and then reaches the caller too.
             try
             {
                 // Measuring is allowed only between StartCal and the end of the cal; the
@@ -123,6 +123,7 @@ namespace VallaLio.Impl
                 // This message names MeasureTransmission in every Measure method, so the log text
                 // alone does not show which standard failed.
                 MtELWrapper.WriteErrorToEventLog("Exception caught in MeasureTransmission of FactoryRFCal.", e);
+                throw;
             }
         }
 
@@ -146,6 +147,7 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in MeasureTransmission of FactoryRFCal.", e);
+                throw;
             }
         }
 
@@ -168,6 +170,7 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in MeasureTransmission of FactoryRFCal.", e);
+                throw;
             }
         }
 
@@ -190,6 +193,7 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in MeasureTransmission of FactoryRFCal.", e);
+                throw;
             }
         }
 
@@ -213,6 +217,7 @@ namespace VallaLio.Impl
             catch (Exception e)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in MeasureTransmission of FactoryRFCal.", e);
+                throw;
             }
         }
 
