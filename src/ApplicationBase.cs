@@ -1676,7 +1676,7 @@ namespace VallaLio.Impl
                     break;
                 default:
                     ((MultipleSourceControl)multipleSrcControl).IsMultipleSourceOn = false;
-                    ((TestSetControl)this.TestSet).IsMMWavePanorama = false;
+                    ((TestSetControl)this.testSetControl).IsMMWavePanorama = false;
                     break;
             }
         }

@@ -286,6 +286,15 @@ namespace VallaLio.Tests.SystemJobs
             Assert.NotNull(band.MSEquations[MTEnum.MSEqnSrc.INTERNAL][MTEnum.SrcEnum.Src2]);
         }
 
+        /// <summary>Without its option a configuration type is refused with that reason, and the channel stays standard.</summary>
+        [Fact]
+        public void AConfigTypeWithoutItsOptionIsRefusedAndTheChannelStaysStandard()
+        {
+            IApplication app = system.Channel1.CurrentApplication;
+            Assert.Throws<ObneTec.VNAException.VNASystemException>(() => app.AppConfigType = MTEnum.AppConfigType.EXTERNAL_A_INPUT);
+            Assert.Equal(MTEnum.AppConfigType.STANDARD, app.AppConfigType);
+        }
+
         [Fact]
         public void EmbeddingOrDeEmbeddingANetworkInFrontOfTheShortChangesItsCorrectedReflection()
         {
