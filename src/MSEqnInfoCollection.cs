@@ -558,8 +558,8 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// prevValue starts at 0 and not at the current multiplier, so the result depends on what
-        /// the double validator writes back by ref.
+        /// prevValue starts at the current multiplier, so the multiplier is left unchanged unless
+        /// the double validator writes a value back by ref.
         /// </summary>
         public double Multiplier
         {
@@ -569,7 +569,7 @@ namespace VallaLio.Impl
             }
             set
             {
-                double prevValue = 0;
+                double prevValue = this.multiplier;
                 try
                 {
                     this.RangeValidatorDouble.Validate(value, ref prevValue);

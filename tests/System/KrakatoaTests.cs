@@ -286,6 +286,16 @@ namespace VallaLio.Tests.SystemJobs
             Assert.NotNull(band.MSEquations[MTEnum.MSEqnSrc.INTERNAL][MTEnum.SrcEnum.Src2]);
         }
 
+        /// <summary>A multiplier the validator does not write back (none is set for it) leaves the equation's multiplier as it was.</summary>
+        [Fact]
+        public void AMultiplierNotTakenKeepsTheBandEquationsMultiplier()
+        {
+            MultipleSourceControl control = (MultipleSourceControl)((IIApplicationAccessPoint)system.Channel1.CurrentApplication.AppAccessPoint).MultipleSourceControl;
+            MSEqnInfo eqn = (MSEqnInfo)new MultipleSrcBand(control).MSEquations[MTEnum.MSEqnSrc.INTERNAL][MTEnum.SrcEnum.Src1];
+            Assert.ThrowsAny<Exception>(() => eqn.Multiplier = 2);
+            Assert.Equal(1, eqn.Multiplier);
+        }
+
         /// <summary>Without its option a configuration type is refused with that reason, and the channel stays standard.</summary>
         [Fact]
         public void AConfigTypeWithoutItsOptionIsRefusedAndTheChannelStaysStandard()
