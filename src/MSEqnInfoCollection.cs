@@ -528,7 +528,7 @@ namespace VallaLio.Impl
 
                         bool retValue = true;
                         if (!this.InDefineMode)
-                            this.BandCtrl.MSControl.ValidateBand(new MultipleSrcEventArgs(this.BandCtrl, this.EqnSrc, this));
+                            retValue = this.BandCtrl.MSControl.ValidateBand(new MultipleSrcEventArgs(this.BandCtrl, this.EqnSrc, this));
 
                         this.divisor = tmpValue;
                         if (!retValue)
@@ -653,7 +653,7 @@ namespace VallaLio.Impl
 
                         bool retValue = true;
                         if (!this.InDefineMode)
-                            this.BandCtrl.MSControl.ValidateBand(new MultipleSrcEventArgs(this.BandCtrl, this.EqnSrc, this));
+                            retValue = this.BandCtrl.MSControl.ValidateBand(new MultipleSrcEventArgs(this.BandCtrl, this.EqnSrc, this));
 
                         this.offset = tmpValue;
                         if (!retValue)
