@@ -590,7 +590,7 @@ namespace VallaLio.Impl
 
                         bool retValue = true;
                         if (!this.InDefineMode)
-                            this.BandCtrl.MSControl.ValidateBand(new MultipleSrcEventArgs(this.BandCtrl, this.EqnSrc, this));
+                            retValue = this.BandCtrl.MSControl.ValidateBand(new MultipleSrcEventArgs(this.BandCtrl, this.EqnSrc, this));
 
                         this.multiplier = tmpValue;
                         if (!retValue)
