@@ -88,15 +88,15 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Copies the state through the public setters, so each step raises its event and runs its
-        /// checks. The order matters: IsAuto overwrites isActive, so the clone's IsActive value
-        /// only survives when IsAuto stays unchanged.
+        /// checks. The order matters: IsAuto overwrites isActive, so it runs first and IsActive
+        /// then takes the clone's value.
         /// </summary>
         internal void InitializeFromClone(IInternalSrcChanConfig clone)
         {
             try
             {
-                this.IsActive = clone.IsActive;
                 this.IsAuto = clone.IsAuto;
+                this.IsActive = clone.IsActive;
                 this.FlatnessCalActive = clone.FlatnessCalActive;
             }
             catch (VNAArgumentException gg) { }

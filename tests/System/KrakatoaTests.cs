@@ -278,6 +278,26 @@ namespace VallaLio.Tests.SystemJobs
             }
         }
 
+        /// <summary>A channel's internal source setup copied from a manual, inactive one ends manual and inactive.</summary>
+        [Fact]
+        public void AnInternalSourceSetupCopiedFromAManualInactiveOneStaysInactive()
+        {
+            InternalSrcChanConfig config = (InternalSrcChanConfig)system.Channel1.InternalSrcControl[MTEnum.IntSrcEnum.Src1];
+            InternalSrcChanConfig clone = new InternalSrcChanConfig(MTEnum.IntSrcEnum.Src1);
+            clone.IsAuto = false;
+            clone.IsActive = false;
+            try
+            {
+                config.InitializeFromClone(clone);
+                Assert.False(config.IsAuto);
+                Assert.False(config.IsActive);
+            }
+            finally
+            {
+                config.SetToDefault();
+            }
+        }
+
         [Fact]
         public void ABlankMultipleSourceBandHoldsAnEquationForEachInternalSource()
         {
