@@ -1767,7 +1767,7 @@ namespace VallaLio.Impl
                         break;
                     case SweepTypeEnum.INDEX_SEGMENTED:
                         startRange =
-                            this.channelComponents.LinearSegmentedSweep.IndexBased.DisplayStopIndex;
+                            this.channelComponents.LinearSegmentedSweep.IndexBased.DisplayStartIndex;
                         break;
                     default:
                         // Every non-segmented type, power sweeps included, reports the linear

@@ -246,6 +246,34 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>An application without a sweep range of its own (here harmonics) reports the index-based segmented sweep's display
+        /// range as transmission/reflection does: its first index as start, its last as stop.</summary>
+        [Fact]
+        public void AnotherApplicationOnTheIndexBasedSegmentedSweepReportsItsFirstIndexAsStart()
+        {
+            TransmisionReflection tr = (TransmisionReflection)Tr;
+            IGainRanging gainRanging = tr.ChannelComponents.GainRanging;
+            IIndexBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.IndexBased;
+            ((IApplication)Tr).SweepType = MTEnum.SweepTypeEnum.INDEX_SEGMENTED;
+            using (HarmonicApp harmonic = new HarmonicApp(tr.AppActionClass, tr.ChannelNumber))
+            {
+                try
+                {
+                    tr.ChannelComponents.GainRanging = gainRanging;
+                    harmonic.AppConfig = tr.AppConfig;
+                    SetSegment(segments.Segments[0], 1e9, 2e9, 11);
+                    ((IApplication)Tr).Commit();
+                    system.WaitForSweeps();
+                    Assert.Equal(new[] { tr.StartRange, tr.StopRange }, new[] { harmonic.StartRange, harmonic.StopRange });
+                    Assert.NotEqual(harmonic.StartRange, harmonic.StopRange);
+                }
+                finally
+                {
+                    segments.ClearAllSegments();
+                }
+            }
+        }
+
         /// <summary>A descending index-based segment takes a negative step as given: under StartStepSizeSpan the stop follows below the start.</summary>
         [Fact]
         public void IndexBasedSegmentTakesANegativeStepForADescendingSweep()
