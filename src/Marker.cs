@@ -1407,7 +1407,7 @@ namespace VallaLio.Impl
                 }
                 else if (Parent.MarkerType == MTEnum.MarkerTypeEnum.Power)
                 {
-                    center = Math.Abs(GetAppropriatePowerSweepPort.EffStopPower - GetAppropriatePowerSweepPort.EffStartPower) / 2.0f;
+                    center = (GetAppropriatePowerSweepPort.EffStopPower + GetAppropriatePowerSweepPort.EffStartPower) / 2.0f;
                 }
                 else
                 {

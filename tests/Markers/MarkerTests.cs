@@ -140,6 +140,36 @@ namespace VallaLio.Tests.Markers
         }
 
         [Fact]
+        public void PowerMarkerToCenterGoesToTheMiddleOfThePowerSweep()
+        {
+            IApplication app = system.Channel1.CurrentApplication;
+            ILinearPowerSweep power = system.Channel1.TransmisionReflection.LinearPowerSweep;
+            IPowerSweepPortPower port = power.PowerSweepPortPowerCollection.CurrentPort;
+            MTEnum.MarkerTypeEnum type = trace.MarkerCollection.MarkerType;
+            MTEnum.SweepTypeEnum sweep = app.SweepType;
+            app.SweepType = MTEnum.SweepTypeEnum.POWER_LINEAR;
+            try
+            {
+                app.Commit();
+                system.WaitForSweeps();
+                trace.MarkerCollection.MarkerType = MTEnum.MarkerTypeEnum.Power;
+                List<float> p = Enumerable.Range(0, power.NumPoints).Select(i => port.PowerList[port.PowerIndexList[i]]).ToList();
+                float middle = (p.First() + p.Last()) / 2;
+                Assert.NotEqual(0f, p.First());
+
+                Marker1.MarkerToCenter();
+                Assert.Equal(p.IndexOf(p.OrderBy(x => Math.Abs(x - middle)).First()), (int)Marker1.MarkerDataPointValue);
+            }
+            finally
+            {
+                trace.MarkerCollection.MarkerType = type;
+                app.SweepType = sweep;
+                app.Commit();
+                system.WaitForSweeps();
+            }
+        }
+
+        [Fact]
         public void StatisticsOverTheSweepMatchTheTrace()
         {
             int count = trace.ActionClass.DisplayDatapoints;
