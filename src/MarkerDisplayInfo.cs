@@ -323,7 +323,7 @@ namespace VallaLio.Impl
                             // time readouts use the same units.
                             value = GetAppropriateTimePosition(value);
                             readoutValue = 
-                                UnitConversion.GetAppropDisplayValueAndUnitsTrimZero(value, GetAppropriateTerminatorType());
+                                UnitConversion.GetAppropDisplayValueAndUnitsTrimZero(value, Terminator.TerminatorType.Unitless) + " m";
                             break;
                         }
                     default:

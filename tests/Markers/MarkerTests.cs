@@ -470,6 +470,28 @@ namespace VallaLio.Tests.Markers
         }
 
         [Fact]
+        public void TimeMarkerReadoutShowsItsDistanceInMetres()
+        {
+            MTEnum.MarkerTypeEnum type = trace.MarkerCollection.MarkerType;
+            trace.MarkerCollection.MarkerType = MTEnum.MarkerTypeEnum.MarkerTypeTime;
+            try
+            {
+                Marker1.MarkerDataPointValue = 30;
+                ObneTec.PostProcessing.IReferencePlane plane = trace.ActionClass.ChannelComponents.ReferencePlane;
+                // The readout is the marker's time, or its difference to the delta reference marker while that is on.
+                double time = trace.MarkerCollection.DeltaRefMarker.IsOn ? Marker1.DeltaMarkerPosition : Marker1.GetMarkerPosition;
+                double metres = time * 2.99792458e8 / Math.Sqrt(plane != null ? plane.DielectricVal : 1.000649);
+                string readout = ((MarkerDisplayInfo)Marker1.MarkerDisplayInfo).PositionReadout;
+                Assert.EndsWith(" m", readout);
+                Assert.Equal(1.0, double.Parse(readout.Split(' ')[0]) / metres, 6);
+            }
+            finally
+            {
+                trace.MarkerCollection.MarkerType = type;
+            }
+        }
+
+        [Fact]
         public void TableRowOfAPhaseOrRealTraceShowsTheMarkersValue()
         {
             MTEnum.GraphTypeEnum format = trace.GraphType;
