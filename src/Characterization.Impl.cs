@@ -1928,11 +1928,16 @@ namespace VallaLio.Impl
 
         /// <summary>
         /// Same header handling as ConvertBinaryToXML, but it stops before the frequency list and
-        /// the standards. No closing root element is written before Close.
+        /// the standards, and reads the header into locals, so this object's values stay as they
+        /// were. No closing root element is written before Close.
         /// </summary>
         bool ConvertBinaryHeaderToXML(string filename, string target)
         {
             bool retb = true;
+            string version, moduletype, serialnum;
+            int numpoints;
+            bool hasassurance;
+            double startf, stopf, deltaf;
 
             FileStream outfile = System.IO.File.Create(target);
             XmlTextWriter tWriter = new XmlTextWriter(outfile, null);

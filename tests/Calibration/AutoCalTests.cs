@@ -32,6 +32,31 @@ namespace VallaLio.Tests.Calibration
             Run(system, MTEnum.CalType.FullTwoPort, MTEnum.CalPort.port12, PortTermination.Short, PortTermination.Load, PortTermination.Thru);
         }
 
+        [Fact]
+        public void SerialOfABinaryFileNotInstalledLeavesTheInstalledCharacterizationAlone()
+        {
+            Characterization installed = (Characterization)system.System.Characterization;
+            string path = Path.Combine(Path.GetTempPath(), "Header-" + Guid.NewGuid() + ".acd");
+            // A version 2 header: 3 points, module type 6, serial 255, 1 to 2 GHz in 0.5 GHz steps.
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write((ushort)2); writer.Write((ushort)3); writer.Write((ushort)6); writer.Write(255u);
+                writer.Write(1e9); writer.Write(2e9); writer.Write(5e8);
+            }
+            string serial = installed.serialnum;
+            int points = installed.numpoints;
+            try
+            {
+                Assert.Equal("ff", installed.readSerialNum(path));
+                Assert.Equal(serial, installed.serialnum);
+                Assert.Equal(points, installed.numpoints);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         /// <summary>
         /// Runs the AutoCal of the given type and ports over 1 to 2 GHz; the module's given standards, connected in turn, then read the
         /// -1 (short), 0 (load, measured by the first step) and 1 (thru) its characterization gives them.
