@@ -640,9 +640,6 @@ namespace VallaLio.Impl
                 // completion can copy temp.xml back; the backup path ignores the portNum argument
                 // and uses the fields.
                 backUpOldCal(CurrentChannelPerform, (MTEnum.PortNumberEnum)portNum);
-                // Must run before the load changes state, because restoreCalOnStatus later depends
-                // on what this records.
-                checkIfRestoreCalOnNeeded();
 
                 //Create directories if they don't exist already
                 MakeSurePathExists(sp.DependenciesFolderPath);
@@ -668,6 +665,9 @@ namespace VallaLio.Impl
                     {
                         return success;
                     }
+                    // Must run before the load changes state, because restoreCalOnStatus later depends
+                    // on what this records; a refused file leaves the cal as it was.
+                    checkIfRestoreCalOnNeeded();
 
                     // Slot 0 is seeded only when the collection is empty and port 1 is loaded, so
                     // the first load of port 1 fills both key 0 and key 1 with the same object;

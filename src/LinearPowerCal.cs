@@ -412,7 +412,6 @@ namespace VallaLio.Impl
                 string calType = readCalType(fileName);
                 this.backUpOldCal(this.CurrentChannelPerform, (MTEnum.PortNumberEnum)port);
 
-                this.checkIfRestoreCalOnNeeded();
                 MakeSurePathExists(this.sp.DependenciesFolderPath);
                 MakeSurePathExists(this.setupdir);
                 PowerCalPowerSweep powertemp;
@@ -431,6 +430,8 @@ namespace VallaLio.Impl
                     {
                         return returnValue;
                     }
+                    // The cal is switched off only once the file is read, so a refused file leaves it as it was.
+                    this.checkIfRestoreCalOnNeeded();
                     // When the dictionary is empty and port 1 is being loaded, slot 0 also gets
                     // the same object. Later loads replace only their own port key.
                     if(config.PowerSweepPowerCalCoeffients.Count == 0 && port == 1)

@@ -67,6 +67,10 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(saved.FrequencyPowerOffsetList.ConvertAll(o => o.powerOffset), loaded.FrequencyPowerOffsetList.ConvertAll(o => o.powerOffset));
                 // A loaded file is the channel's current cal: the cal saved after it holds the loaded offsets, not the run's.
                 FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveCal, cal.LoadCal, "//PowerOffsetTable/Index0", frequencies[0] + ", 7.5");
+                // A file of the other cal type is refused and leaves the loaded cal on.
+                FactoryCalFiles.Edit(path, path, "//HardwareCal/@CalType", "LinearPowerCal");
+                Assert.False(cal.LoadCal(path));
+                Assert.True(system.Channel1.CurrentApplication.LinearFrequencySweep.PortPowerCollection[MTEnum.PortNumberEnum.Port1].IsFlatnessCal);
             }
             finally
             {
@@ -121,6 +125,10 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(offsets.ConvertAll(o => o.powerOffset.ToString()), loaded.CWFrequencyPowerOffsetList.ConvertAll(o => o.powerOffset.ToString()));
                 // A loaded file is the channel's current cal: the cal saved after it holds the loaded offsets, not the run's.
                 FactoryCalFiles.LoadEditedAndReadBack(system, cal.SaveCal, cal.LoadCal, "//PowerOffsetTable/PowerIndex0", "7.5");
+                // A file of the other cal type is refused and leaves the loaded cal on.
+                FactoryCalFiles.Edit(path, path, "//HardwareCal/@CalType", "FlatPowerCal");
+                Assert.False(cal.LoadCal(path));
+                Assert.True(port.IsLinearCalOn);
             }
             finally
             {
