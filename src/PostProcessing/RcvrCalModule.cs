@@ -514,7 +514,8 @@ namespace VallaLio.Impl.PostProcessing
 
                 // The event is reset before any checks. Callers waiting on CalCompleteAutoEvent
                 // then block until this cal completes or fails, and both failure paths call
-                // SetCalCompleteEvent so they are released.
+                // SetCalCompleteEvent so they are released, except a request refused while a cal
+                // runs, which leaves that cal's event and channel state alone.
                 this.calCompleteEvent.Reset();
 
                 if (SysCtrl.SystemState != SystemStateEnum.IdleState)
@@ -572,7 +573,10 @@ namespace VallaLio.Impl.PostProcessing
             }
             catch (VNAArgumentException e)
             {
-                this.SetCalCompleteEvent();
+                if (this.inRcvrCalState == false)
+                {
+                    this.SetCalCompleteEvent();
+                }
                 MtELWrapper.WriteErrorToEventLog("VNA exception thrown in performing rcvr cal.", e);
                 throw e;
             }

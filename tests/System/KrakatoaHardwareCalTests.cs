@@ -170,6 +170,33 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void ReceiverCalRequestedWhileOneRunsIsRefusedAndLeavesTheRunningCalAwaited()
+        {
+            VallaLio.Impl.PostProcessing.RcvrCalModule rcvrCal = (VallaLio.Impl.PostProcessing.RcvrCalModule)system.Channel1.CurrentApplication.RcvrCalModule;
+            ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
+            int points = frequency.NumPoints;
+            frequency.NumPoints = 11;
+            system.Channel1.CurrentApplication.Commit();
+            system.WaitForSweeps();
+            try
+            {
+                rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port2, MTEnum.PortNumberEnum.Port1);
+                Assert.ThrowsAny<ArgumentException>(() => rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2));
+                // The cal's end leaves the cal state before it sets the event: the event set while the state holds is the refusal's.
+                bool released = rcvrCal.CalCompleteAutoEvent.WaitOne(0);
+                Assert.False(released && rcvrCal.InRcvrCalState, "the refused request released the running cal's waiters");
+                system.Channel1.CurrentApplication.Commit();
+                Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
+            }
+            finally
+            {
+                frequency.NumPoints = points;
+                system.Channel1.CurrentApplication.Commit();
+            }
+            system.WaitForSweeps();
+        }
+
+        [Fact]
         public void ReceiverCalLoadOfABlankOrMissingFileFails()
         {
             IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
