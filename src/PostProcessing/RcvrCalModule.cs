@@ -540,6 +540,14 @@ namespace VallaLio.Impl.PostProcessing
 
                 this.SetChannelState(ChannelStateEnum.CalibratingState);
 
+                // The selection is stored before SaveDisplaySetup, which saves the power settings
+                // of these ports for RecoverDisplaySetup to put back on them, and before
+                // InitializeSetupBeforeCal, which reads this.drivingPort to build Trace1 and pick
+                // power-sweep port settings.
+                this.receiverType = rvrType;
+                this.receiverPort = rcvrPort;
+                this.drivingPort = srcPort;
+
                 // SetupAlreadySave is cleared before saving, so that a failure inside
                 // SaveDisplaySetup (which logs and does not throw) leaves it false and
                 // RecoverDisplaySetup will not restore a half-saved setup.
@@ -547,12 +555,6 @@ namespace VallaLio.Impl.PostProcessing
                 this.SaveDisplaySetup();
 
                 MtELWrapper.WriteErrorToEventLog("-------after SaveDisplaySetup() in Rcvr cal.");
-
-                // The selection is stored before InitializeSetupBeforeCal, which reads
-                // this.drivingPort to build Trace1 and pick power-sweep port settings.
-                this.receiverType = rvrType;
-                this.receiverPort = rcvrPort;
-                this.drivingPort = srcPort;
 
                 this.InitializeSetupBeforeCal(rcvrPort, drivingPort, rvrType);
 
