@@ -33,6 +33,16 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void CharacterizationOfPort4IsKeptUnderPort4()
+        {
+            // The port of the module's standards is mapped by a private helper that reads no state.
+            object[] args = { MTEnum.PortNumberEnum.PORT_4, null };
+            typeof(VallaLio.Impl.PostProcessing.Calibration.RFCalAC).GetMethod("GetPortsABForCharacterization", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(VallaLio.Impl.PostProcessing.Calibration.RFCalAC)), args);
+            Assert.Equal(MTEnum.CalPort.Port4, (MTEnum.CalPort)args[1]);
+        }
+
+        [Fact]
         public void SerialOfABinaryFileNotInstalledLeavesTheInstalledCharacterizationAlone()
         {
             Characterization installed = (Characterization)system.System.Characterization;

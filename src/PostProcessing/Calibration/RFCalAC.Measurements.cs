@@ -34,6 +34,9 @@ namespace VallaLio.Impl.PostProcessing.Calibration
                  case MTEnum.PortNumberEnum.PORT_3:
                     ePort = MTEnum.CalPort.PORT_3;
                 break;
+                case MTEnum.PortNumberEnum.PORT_4:
+                    ePort = MTEnum.CalPort.Port4;
+                break;
                 
             }
         }
