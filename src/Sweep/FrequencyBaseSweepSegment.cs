@@ -369,10 +369,10 @@ namespace VallaLio.Impl.Sweep
 
                         double tempStopPts = ((stop - startFrequency) / stepSize + 1);
 
-                        // Convert.ToInt64 rounds to the nearest integer instead of truncating. A
+                        // The ratio is truncated, so the last point stays at or below the limit. A
                         // zero step makes the ratio infinite or NaN, and the conversion then
                         // throws an OverflowException, which is logged rather than rethrown.
-                        long ll1 = System.Convert.ToInt64(tempStopPts);
+                        long ll1 = System.Convert.ToInt64(Math.Floor(tempStopPts));
 
                         if (ll1 < myMaxPoints)
                         {

@@ -395,6 +395,27 @@ namespace VallaLio.Tests.Sweep
             }
         }
 
+        /// <summary>Under StartStepSizeSpan a segment's points stop below the next segment: 2.15 GHz over 200 MHz steps holds 11 points, not 12.</summary>
+        [Fact]
+        public void ASegmentKeepingItsStepStopsBelowTheNextSegment()
+        {
+            IFreqBasedSegmentedSweep segments = Tr.LinearSegmentedSweep.FreqBased;
+            try
+            {
+                IFrequencySweepSegment segment = segments.Segments[0];
+                SetSegment(segment, 1e9, 2e9, 11);
+                SetSegment(segments.AddSegment(), 3.15e9, 4e9, 5);
+                segment.VariableSpanType = MTEnum.VariableSpanTypeEnum.StartStepSizeSpan;
+                segment.StepSize = 2e8;
+                Assert.Throws<VNAArgumentException>(() => segment.NumPoints = 20);
+                Assert.Equal(new[] { 11, 3e9 }, new[] { segment.NumPoints, Math.Round(segment.StopFreq) });
+            }
+            finally
+            {
+                segments.ClearAllSegments();
+            }
+        }
+
         [Fact]
         public void OutOfRangeSettingsStopAtTheModelLimitsAndEveryPointIsMeasured()
         {
