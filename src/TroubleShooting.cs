@@ -751,6 +751,7 @@ namespace VallaLio.Impl
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Error in SetTroubleshootingMode.", ex);
+                throw;
             }// all validated in subsequent calls.
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using ObneTec;
+using ObneTec.VNAException;
 using VallaLio.Impl;
 using Xunit;
 using MTEnum = ObneTec.MTEnum;
@@ -51,6 +52,24 @@ namespace VallaLio.Tests.SystemJobs
             Assert.Equal(traces, app.TraceCollection.NumberOfDisplayTrace);
             app.Commit();
             system.WaitForSweeps();
+        }
+
+        /// <summary>A mode requested in a state that refuses troubleshooting is refused to the caller as well.</summary>
+        [Fact]
+        public void AModeRequestedInAStateThatRefusesEntryThrows()
+        {
+            ITroubleShooting ts = system.System.Diagnostics.TroubleShooting;
+            SystemControl sys = (SystemControl)system.System;
+            sys.SystemState = MTEnum.SystemStateEnum.Active;
+            try
+            {
+                Assert.Throws<VNAArgumentException>(() => ts.SetTroubleshootingMode(MTEnum.TroubleShootingMode.Normal));
+                Assert.False(ts.InTroubleShootingMode);
+            }
+            finally
+            {
+                sys.SystemState = MTEnum.SystemStateEnum.Normal;
+            }
         }
 
         /// <summary>The frequency table's LO and RF sample-hold flags (control register bits 11 and 29) are set apart.</summary>
