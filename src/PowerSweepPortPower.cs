@@ -891,10 +891,10 @@ namespace VallaLio.Impl
             return allowOneDataPoint;
         }
         /// <summary>
-        /// A zero step is raised to 0.01 unless one point is allowed. The point count is recomputed
-        /// as round(span/step + 1) and capped to the channel maximum, with the step then stretched
-        /// to fit. For example, a span of 30 with step 0.01 gives 3001 points; with a cap of 1601
-        /// the step becomes 30/1600 = 0.01875.
+        /// A zero step is raised to 0.01 unless one point is allowed, and then gives one point. The
+        /// point count is otherwise recomputed as round(span/step + 1) and capped to the channel
+        /// maximum, with the step then stretched to fit. For example, a span of 30 with step 0.01
+        /// gives 3001 points; with a cap of 1601 the step becomes 30/1600 = 0.01875.
         /// </summary>
         public float StepSize
         {
@@ -925,9 +925,9 @@ namespace VallaLio.Impl
                     {
                         stepSize = tempVal;
 
-                        // A zero step with a nonzero span gives infinity, and the (int) cast of
-                        // that is undefined. A zero span gives NaN the same way.
-                        int tempNumPoint = (int)Math.Round((double)(SpanPower / stepSize + 1.0f));
+                        // A zero step, kept only where one data point is allowed, gives one
+                        // point; the span divided by it would be infinite or NaN.
+                        int tempNumPoint = stepSize == 0 ? 1 : (int)Math.Round((double)(SpanPower / stepSize + 1.0f));
                         if (tempNumPoint > SysConfig.MaxNumPointAvailable ||
                             tempNumPoint > WorkingChan.MaxPointsAllow)
                         {
