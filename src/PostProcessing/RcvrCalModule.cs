@@ -750,8 +750,9 @@ namespace VallaLio.Impl.PostProcessing
         {
             // During a power sweep this runs once per end-of-sweep event, with cnt as the point
             // index. Only buffer point 0 of Trace1 is read, because each sweep holds one power
-            // step. The cnt bound stops writes past the number of saved display points.
-            if (this.InRcvrCalState == true && cnt < this.savedDisplayNumPoints)
+            // step. The cnt bound stops writes past the points the receiver cal keeps (one, at the
+            // power sweep's frequency), so the sweeps beyond them are only counted.
+            if (this.InRcvrCalState == true && cnt < this.ActiveRcvrCal.CalNumFreq)
             {
                 float effPower;
 

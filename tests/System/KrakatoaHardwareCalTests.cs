@@ -170,6 +170,39 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void ReceiverCalOnAPowerSweepFinishesWithOnePointAtItsFrequency()
+        {
+            IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
+            IRcvrCal test2 = rcvrCal.RcvrCalCoeffPorts[MTEnum.PortNumberEnum.Port2].TestRcvrCal;
+            IApplication app = system.Channel1.CurrentApplication;
+            ObneTec.Sweep.ILinearPowerSweep power = system.Channel1.TransmisionReflection.LinearPowerSweep;
+            ObneTec.Sweep.IFrequencySweep frequency = system.Channel1.TransmisionReflection.LinearFrequencySweep.Frequency;
+            int points = frequency.NumPoints, powerPoints = power.NumPoints;
+            // The cal counts one sweep per display point of the frequency sweep: few points keep it short.
+            frequency.NumPoints = 11;
+            app.SweepType = MTEnum.SweepTypeEnum.POWER_LINEAR;
+            power.NumPoints = 11;
+            app.Commit();
+            system.WaitForSweeps();
+            try
+            {
+                rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port2, MTEnum.PortNumberEnum.Port1);
+                app.Commit();
+                Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
+                Assert.Equal(1, test2.CalNumFreq);
+                Assert.Equal(power.FrequencyUsed, test2.CalFreqList[0]);
+            }
+            finally
+            {
+                app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
+                frequency.NumPoints = points;
+                power.NumPoints = powerPoints;
+                app.Commit();
+            }
+            system.WaitForSweeps();
+        }
+
+        [Fact]
         public void ReceiverCalRequestedWhileOneRunsIsRefusedAndLeavesTheRunningCalAwaited()
         {
             VallaLio.Impl.PostProcessing.RcvrCalModule rcvrCal = (VallaLio.Impl.PostProcessing.RcvrCalModule)system.Channel1.CurrentApplication.RcvrCalModule;
