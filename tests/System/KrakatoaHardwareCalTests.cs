@@ -182,18 +182,31 @@ namespace VallaLio.Tests.SystemJobs
             frequency.NumPoints = 11;
             app.SweepType = MTEnum.SweepTypeEnum.POWER_LINEAR;
             power.NumPoints = 11;
+            IPowerSweepPortPower port1 = power.PowerSweepPortPowerCollection[MTEnum.PortNumberEnum.Port1];
+            float start1 = port1.StartPower;
             app.Commit();
             system.WaitForSweeps();
             try
             {
+                // Port 1 sweeps from another start than port 2 (uncoupled); the module's last selection drove port 2.
+                system.Channel1.TransmisionReflection.LinearFrequencySweep.PortPowerCollection.CouplePwrItems = false;
+                port1.StartPower = power.PowerSweepPortPowerCollection[MTEnum.PortNumberEnum.Port2].StartPower + 3;
+                float userStart = port1.StartPower;
+                ((VallaLio.Impl.PostProcessing.RcvrCalModule)rcvrCal).DrivingPortSelected = MTEnum.PortNumberEnum.Port2;
+                ((VallaLio.Impl.PostProcessing.RcvrCalModule)rcvrCal).ReceiverPortSelected = MTEnum.PortNumberEnum.Port1;
                 rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port2, MTEnum.PortNumberEnum.Port1);
                 app.Commit();
                 Assert.True(SpinWait.SpinUntil(() => !rcvrCal.InRcvrCalState, TimeSpan.FromSeconds(30)), "the receiver cal did not finish");
                 Assert.Equal(1, test2.CalNumFreq);
                 Assert.Equal(power.FrequencyUsed, test2.CalFreqList[0]);
+                // The cal puts back the driving port's own start power and single-power flag.
+                Assert.Equal(userStart, port1.StartPower);
+                Assert.False(port1.IsSinglePowerOn);
             }
             finally
             {
+                system.Channel1.TransmisionReflection.LinearFrequencySweep.PortPowerCollection.CouplePwrItems = true;
+                port1.StartPower = start1;
                 app.SweepType = MTEnum.SweepTypeEnum.LinearFrequency;
                 frequency.NumPoints = points;
                 power.NumPoints = powerPoints;
