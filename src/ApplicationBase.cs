@@ -899,7 +899,7 @@ namespace VallaLio.Impl
                         if(processingParams.StopIndex < processingParams.StartIndex)
                             processingParams.StopIndex = 1;
                     }
-                    if (processingParams.StopIndex > appNumPoints)
+                    if (processingParams.StopIndex > appNumPoints - 1)
                     {
                         // Example with 101 application points and a stop of 150: stop becomes 100.
                         // A start of 120 would then also be pulled to 100.
@@ -915,10 +915,10 @@ namespace VallaLio.Impl
                     }
 
                     // This recomputes the count when the start plus the DSP count runs past the
-                    // sweep. Example: start 0, stop 100, DSP count 201, 101 points gives 100.
+                    // sweep. Example: start 0, stop 100, DSP count 201, 101 points gives 101.
                     if (processingParams.TotalNumPoints + processingParams.StartIndex > appNumPoints)
                     {
-                        processingParams.TotalNumPoints = processingParams.StopIndex - processingParams.StartIndex;
+                        processingParams.TotalNumPoints = processingParams.StopIndex - processingParams.StartIndex + 1;
                     }
 
                     // The RENROTIX_17GHZ and RENROTIX_9GHZ models, and simulation mode, always use

@@ -432,6 +432,35 @@ namespace VallaLio.Tests.Sweep
             FloatComplex last = trace.Response.DataBuffer[3200];
             Assert.Equal(10 * Math.Log10(last.Real * last.Real + last.Imag * last.Imag), trace.FinalData[MTEnum.FinalDataEnum.LogMag][3200], 3);
         }
+
+        [Fact]
+        public void APassStillOnTheOldPointCountCountsEveryPointOfTheNewSweep()
+        {
+            IApplication app = (IApplication)Tr;
+            IHold hold = system.Channel1.Hold;
+            Apply(start, stop, 201);
+            try
+            {
+                hold.HoldChannel();
+                Frequency.NumPoints = 101;
+                app.Commit();
+                Thread.Sleep(500);
+                // The instrument's trace still reports the 201 points of the sweep before the change.
+                ChannelData data = ((Trace)Tr.TraceCollection[MTEnum.TraceEnum.T1]).ActionClass.ChannelComponents.ChannelData;
+                data.DspParams[data.RefChannel].TraceStartIndex = 0;
+                data.DspParams[data.RefChannel].TraceStopIndex = 200;
+                ((IIApplicationBase)app).Run();
+                IPostProcessingParam param = app.AppAccessPoint.PostProcessingParam;
+                Assert.Equal(100, param.StopIndex);
+                Assert.Equal(101, param.TotalNumPoints);
+            }
+            finally
+            {
+                hold.ContinueChannel();
+                app.Commit();
+                system.WaitForSweeps();
+            }
+        }
     }
 
     /// <summary>A power sweep set right after the start, before channel 1's first pass has built the power lists.</summary>
