@@ -2021,8 +2021,8 @@ namespace VallaLio.Impl.PostProcessing
                     // fetched.
                     r.XmlResolver = null;
 
-                    // The front panel is disabled while loading. If an exception is thrown before
-                    // the line that enables it again, it stays disabled.
+                    // The front panel is disabled while loading. A load that throws enables it
+                    // again in the catch below.
                     SysCtrl.DisableFrontPanel(true);
 
                     // Reading starts at the RcvrCal root element that GenerateHeader writes.
@@ -2043,6 +2043,7 @@ namespace VallaLio.Impl.PostProcessing
             {
                 retVal = false;
                 MtELWrapper.WriteErrorToEventLog("Error in LoadCal of RcvrCal.cs", e);
+                SysCtrl.DisableFrontPanel(false);
             }
             return retVal;
         }

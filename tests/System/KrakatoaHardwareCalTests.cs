@@ -250,6 +250,25 @@ namespace VallaLio.Tests.SystemJobs
             Assert.False(rcvrCal.LoadCal(Path.Combine(Path.GetTempPath(), "RcvrCal-" + Guid.NewGuid() + ".xml")));
         }
 
+        [Fact]
+        public void ReceiverCalLoadOfAMissingOrMalformedFileLeavesTheFrontPanelEnabled()
+        {
+            IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
+            string path = Path.Combine(Path.GetTempPath(), "RcvrCal-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                Assert.False(rcvrCal.LoadCal(path));
+                Assert.False(system.System.FrontPanelLockedOut, "the front panel stayed locked after a missing file");
+                File.WriteAllText(path, "no cal");
+                Assert.False(rcvrCal.LoadCal(path));
+                Assert.False(system.System.FrontPanelLockedOut, "the front panel stayed locked after a malformed file");
+            }
+            finally
+            {
+                FactoryCalFiles.Delete(path);
+            }
+        }
+
         /// <summary>
         /// Runs the ALC cal of a port's high band (port 1's by default) with the GPIB power meter; the instrument's configuration holds what it measured.
         /// </summary>
