@@ -577,6 +577,11 @@ namespace VallaLio.Impl.PostProcessing
             {
                 if (this.inRcvrCalState == false)
                 {
+                    // A failure after the setup was saved puts it back, as the end of a cal does.
+                    if (this.SetupAlreadySave == true)
+                    {
+                        this.RecoverDisplaySetup();
+                    }
                     this.SetCalCompleteEvent();
                 }
                 MtELWrapper.WriteErrorToEventLog("VNA exception thrown in performing rcvr cal.", e);
@@ -584,8 +589,10 @@ namespace VallaLio.Impl.PostProcessing
             }
             catch (Exception e)
             {
+                this.RecoverDisplaySetup();
                 this.SetCalCompleteEvent();
                 MtELWrapper.WriteErrorToEventLog("Exception caught in performing rcvr cal.", e);
+                throw;
             }
             MtELWrapper.WriteErrorToEventLog("-------returning from PerformCal in Rcvr cal. Starting cal");
         }

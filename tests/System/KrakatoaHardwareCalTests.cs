@@ -243,6 +243,32 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
+        public void ReceiverCalOnAPortTheInstrumentLacksFailsAndPutsBackTheSetup()
+        {
+            IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
+            ITrace trace1 = system.Channel1.CurrentApplication.TraceCollection[MTEnum.TraceEnum.Trace1];
+            MTEnum.ResponseEnum response = trace1.Response.ParamName;
+            system.WaitForSweeps();
+            // The two-port instrument has no port 3: neither as the driving port nor as the receiver (found as the cal runs).
+            try
+            {
+                Assert.ThrowsAny<ArgumentException>(() => rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port2, MTEnum.PortNumberEnum.Port3));
+                Assert.Equal(response, trace1.Response.ParamName);
+                Assert.False(system.System.SuppressStatusMessage, "status messages stayed suppressed");
+                Assert.ThrowsAny<ArgumentException>(() => rcvrCal.PerformRcvrCal(MTEnum.MeasChannelEnum.Test, MTEnum.PortNumberEnum.Port3, MTEnum.PortNumberEnum.Port1));
+                Assert.False(system.System.SuppressStatusMessage, "status messages stayed suppressed");
+                Assert.False(rcvrCal.InRcvrCalState);
+            }
+            finally
+            {
+                // The missing receiver port also fails the save of the setup, so the cal's trace is set back here.
+                trace1.SetResponse(response);
+                system.Channel1.CurrentApplication.Commit();
+            }
+            system.WaitForSweeps();
+        }
+
+        [Fact]
         public void ReceiverCalLoadOfABlankOrMissingFileFails()
         {
             IRcvrCalModule rcvrCal = system.Channel1.CurrentApplication.RcvrCalModule;
