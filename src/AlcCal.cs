@@ -985,10 +985,10 @@ namespace VallaLio.Impl
                 GenerateALCSequence(type, secondPort, firstBand, false);
 
                 // This overwrites the first queued step, which may be the offset step, so that it
-                // uses Port3, Channel1 and the given address before PerformCal reads them.
+                // uses the first port, Channel1 and the given address before PerformCal reads them.
                 if (CurrentAlcSequence != null)
                 {
-                    CurrentAlcSequence.PortUse = MTEnum.PortNumberEnum.Port3;
+                    CurrentAlcSequence.PortUse = firstPort;
                     CurrentAlcSequence.Channel = MTEnum.PowerMeterChannel.Channel1;
                     CurrentAlcSequence.PowerMeterAddress = powerMeterAddress;
                 }

@@ -296,9 +296,11 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         /// <summary>
-        /// Runs the ALC cal of a port's high band (port 1's by default) with the GPIB power meter; the instrument's configuration holds what it measured.
+        /// Runs the ALC cal of a port's high band (port 1's by default, or as perform starts it) with the GPIB power meter; the instrument's
+        /// configuration holds what it measured.
         /// </summary>
-        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system, MTEnum.PortNumberEnum port = MTEnum.PortNumberEnum.Port1)
+        internal static Mobius_USB_Interface_Krakatoa.DspConfig RunAlcCal(StartedSystem system, MTEnum.PortNumberEnum port = MTEnum.PortNumberEnum.Port1,
+            Action<IAlcCal> perform = null)
         {
             AlcCal alcCal = (AlcCal)system.System.Diagnostics.HardwareCal.AlcCal;
             var config = (Mobius_USB_Interface_Krakatoa.DspConfig)((SystemControl)system.System).HamClass.DspChannelCollection
@@ -306,8 +308,15 @@ namespace VallaLio.Tests.SystemJobs
             system.WaitForSweeps();
             config.ALCCalPowerDacList.RemoveAll(p => p.port == (int)port);
             config.SetALCAvailable((int)port, false);
-            alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, port, MTEnum.LowHighCalBand.High,
-                MTEnum.PowerMeterChannel.Channel1, 13);
+            if (perform != null)
+            {
+                perform(alcCal);
+            }
+            else
+            {
+                alcCal.PerformOnePortLowOrHighBand(MTEnum.ALCPartialType.CalibratePower, port, MTEnum.LowHighCalBand.High,
+                    MTEnum.PowerMeterChannel.Channel1, 13);
+            }
             system.Channel1.CurrentApplication.Commit();
             Assert.True(SpinWait.SpinUntil(() => alcCal.AlcCalPorts[port].HighBandCalInfo.CalExist
                 && AlcAvailable(config, (int)port), TimeSpan.FromSeconds(30)), "the ALC cal did not complete");
@@ -335,6 +344,14 @@ namespace VallaLio.Tests.SystemJobs
                 Assert.Equal(metered, config.ALCCalPowerDacList[i].power);
                 Assert.Equal(-5 + i - metered, config.ALCCalFrequencyPowerOffsetList[i].powerOffset, 4);
             }
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void TwoPortFullBandAlcCalStartsWithTheFirstPortsFirstBand()
+        {
+            RunAlcCal(system, MTEnum.PortNumberEnum.Port1, alcCal => alcCal.PerformBothPortsFullBandWithFullRangePowerMeter(MTEnum.ALCPartialType.CalibratePower,
+                MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2, MTEnum.LowHighCalBand.High, 13));
             system.WaitForSweeps();
         }
 
