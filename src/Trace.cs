@@ -3350,8 +3350,7 @@ namespace VallaLio.Impl
         #region ITrace Members
 
         /// <summary>
-        /// Only VNAArgumentException reaches the caller. Any other failure while writing the file
-        /// is logged and swallowed.
+        /// Any failure while writing the file is logged and passed on to the caller.
         /// </summary>
         public void SaveTraceFormattedData(string fileName, bool tabflag, bool useMemoryData)
         {
@@ -3377,6 +3376,7 @@ namespace VallaLio.Impl
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in SaveTraceFormattedData.", ex);
+                throw;
             }
         }
 
@@ -3398,6 +3398,7 @@ namespace VallaLio.Impl
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in SaveTraceFormattedData.", ex);
+                throw;
             }
         }
 
@@ -3425,6 +3426,7 @@ namespace VallaLio.Impl
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in SaveTraceFormattedData.", ex);
+                throw;
             }
         }
 
@@ -3451,6 +3453,7 @@ namespace VallaLio.Impl
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Exception caught in SaveTraceFormattedData.", ex);
+                throw;
             }
         }
 

@@ -1388,14 +1388,14 @@ namespace VallaLio.Impl
             {
                 isSuccessful = false;
                 // VNASystemException is passed up to the caller. Any other failure is logged and
-                // reported through the false return, which the internal Generate* wrappers
-                // discard.
+                // then passed up as well.
                 throw vex;                
             }
             catch (Exception ex)
             {
                 MtELWrapper.WriteErrorToEventLog("Error in GenerateUnFormattedDataToSave.", ex);
                 isSuccessful = false;
+                throw;
             }
             finally
             {
@@ -1432,6 +1432,7 @@ namespace VallaLio.Impl
             {
                 MtELWrapper.WriteErrorToEventLog("Error in GenerateFormattedDataToSave.", ex);
                 isSuccessful = false;
+                throw;
             }
             finally
             {

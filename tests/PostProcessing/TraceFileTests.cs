@@ -272,6 +272,15 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         [Fact]
+        public void SavingIntoAFolderThatDoesNotExistThrows()
+        {
+            string missing = Path.Combine(Path.GetTempPath(), "TraceFileTests-" + Guid.NewGuid().ToString("N"), "trace.xml");
+            ITrace trace = App.TraceCollection[0];
+            Assert.ThrowsAny<IOException>(() => trace.SaveTraceFormattedData(missing, MTEnum.TXTformat.TXT_IS_tsv_FORMAT, false));
+            Assert.ThrowsAny<IOException>(() => trace.SaveTraceUnFormattedData(missing, false, false));
+        }
+
+        [Fact]
         public void UnformattedDataRecallsIntoMemory()
         {
             App.TraceCollection[0].UserDefine.Numerator = MTEnum.ParamDefEnum.B2;
