@@ -438,13 +438,12 @@ namespace VallaLio.Impl
                 throw new VNAException.VNASystemException(VNAException.ExceptionEnum.KeyAlreadyInUse, "Key already in use.", "Device In Use.");
         }
         /// <summary>
-        /// The key includes the short local time, so two calls for the same device within the same
-        /// minute share a session and calls in different minutes build separate ones. The caller
-        /// cannot recover this key for Shutdown.
+        /// The key is built from the device id alone, so every call for the same device returns
+        /// its session until it is shut down with that session's Key.
         /// </summary>
         public ISystemControl GetSystemControl(UInt32 deviceId)
         {
-            string key = "DeviceId_" + deviceId.ToString()+DateTime.Now.ToShortTimeString();
+            string key = "DeviceId_" + deviceId.ToString();
 
             if (SessionList.ContainsKey(key))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using ObneTec;
 using VallaLio.Impl;
 using Xunit;
@@ -8,7 +9,7 @@ using MTEnum = ObneTec.MTEnum;
 namespace VallaLio.Tests.SystemJobs
 {
     /// <summary>
-    /// The start: the firmware version read from the instrument.
+    /// The start: the firmware version read from the instrument and the session a device id gets.
     /// </summary>
     public class StartTests
     {
@@ -22,6 +23,31 @@ namespace VallaLio.Tests.SystemJobs
             HelperFunctions.ConvertVesuviusVersion(ref version, packed, true);
 
             Assert.Equal("3.2.7b300", version);
+        }
+
+        [Fact]
+        public void ADeviceIdGetsItsSessionAgainInALaterMinute()
+        {
+            IObjectFactory factory = RootFactory.Instance.GetFactory("1.0");
+            MTEnum.RENROTIXModel previousModel = factory.GetRENROTIXModel();
+            factory.RENROTIXModel = MTEnum.RENROTIXModel.Vesuvius;
+            ISystemControl first = factory.GetSystemControl(0u);
+            ISystemControl later = first;
+            try
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(60 - DateTime.Now.Second));
+                later = factory.GetSystemControl(0u);
+                Assert.Same(first, later);
+            }
+            finally
+            {
+                factory.Shutdown(first.Key);
+                factory.Shutdown(later.Key);
+                if (previousModel != MTEnum.RENROTIXModel.NotSupported)
+                {
+                    factory.RENROTIXModel = previousModel;
+                }
+            }
         }
     }
 
