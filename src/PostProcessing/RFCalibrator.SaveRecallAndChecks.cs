@@ -274,8 +274,8 @@ namespace VallaLio.Impl.PostProcessing {
                     throw vaex;
                 }
 
-                // A failure before retResult is assigned leaves it null. The resulting
-                // NullReferenceException is caught and logged, and the method then returns null.
+                // A failure before retResult is assigned, or while the removed cal is applied,
+                // is caught and logged below and reported as FILE_NOT_FOUND on PORT_A.
                 if (retResult.ErrorCode == CalFilesErrorEnum.NoError) {
                     // A successful adapter removal always produces a twelve-term cal. CalExist and
                     // CalStatus are set before the cal lists are generated for the selected port.
@@ -297,6 +297,9 @@ namespace VallaLio.Impl.PostProcessing {
             catch (Exception ex) {
                 // e.g.File name wrong
                 MtELWrapper.WriteErrorToEventLog("Error in PerformManualAdapterRemoval", ex);
+                if (retResult == null || retResult.ErrorCode == CalFilesErrorEnum.NoError) {
+                    retResult = new ManualAdapterRemovalMsg(PortNumberEnum.PORT_A, CalFilesErrorEnum.FILE_NOT_FOUND);
+                }
             }
             finally {
                 // The temporary folders are deleted even when removal fails, so each call starts

@@ -307,6 +307,22 @@ namespace VallaLio.Tests.Calibration
         }
 
         [Fact]
+        public void AdapterRemovalOfAFileThatIsNoZipReportsFileNotFound()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "tcal-notzip.zip");
+            File.WriteAllText(file, "no cal");
+            try
+            {
+                IManualAdapterRemovalMsg result = system.Channel1.TransmisionReflection.RFCalibrator.PerformManualAdapterRemoval(file, file, 0);
+                Assert.Equal(MTEnum.CalFilesErrorEnum.FILE_NOT_FOUND, result?.ErrorCode);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void HybridCalJoinsTheOnePortCalsOfBothPortsAndAThruIntoAFullCalThatCorrectsTheDevice()
         {
             IRFCalibrator cal = system.Channel1.TransmisionReflection.RFCalibrator;
