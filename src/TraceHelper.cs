@@ -1639,6 +1639,7 @@ namespace VallaLio.Impl
             {
                 isSuccessful = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
+                throw;
             }            
             return isSuccessful;
         }
@@ -1747,6 +1748,7 @@ namespace VallaLio.Impl
             {
                 isSuccessful = false;
                 MtELWrapper.WriteErrorToEventLog("Error in ReadCalDetail of AlcCal.cs", ex);
+                throw;
             }
             return isSuccessful;
         }

@@ -281,6 +281,14 @@ namespace VallaLio.Tests.PostProcessing
         }
 
         [Fact]
+        public void RecallingAFileThatDoesNotExistThrows()
+        {
+            ITrace trace = App.TraceCollection[0];
+            Assert.ThrowsAny<IOException>(() => trace.RecallFormattedData(file, true));
+            Assert.ThrowsAny<IOException>(() => trace.RecallUnformattedData(file, true));
+        }
+
+        [Fact]
         public void UnformattedDataRecallsIntoMemory()
         {
             App.TraceCollection[0].UserDefine.Numerator = MTEnum.ParamDefEnum.B2;
