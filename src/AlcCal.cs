@@ -406,6 +406,29 @@ namespace VallaLio.Impl
             {
                 CalStatusEvent(this, arg);
             }
+            // A step that succeeded with steps left logs itself and starts the next one, or waits
+            // at a connection change step for ContinueNextStep; a failure or the last step ends
+            // the whole sequence.
+            currentStepNum++;
+            if (((arg.Arg1 == MTEnum.CalStatus.SUCCESS) || (arg.Arg1 == MTEnum.CalStatus.OperationSucceessful)) &&
+                (currentStepNum < AlcSequenceNeeded.Count))
+            {
+                LogStatus(arg.Arg1);
+                HardwareController.InMultipleCals = true;
+                if (CurrentAlcSequence.Step != MTEnum.ALCSequenceType.ChangePortPowMeterConnect)
+                {
+                    if (SysCtrl.SystemState != MTEnum.SystemStateEnum.SWEEPING)
+                    {
+                        PerformCal();
+                        this.SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.Commit();
+                    }
+                }
+                else if (InformUserInteractionNeededEvent != null)
+                {
+                    InformUserInteractionNeededEvent(this, null);
+                }
+                return;
+            }
             CalComplete(arg);
             // CalComplete logs using PrevSequence, and HandleCalEnded then drops the display
             // subscriptions, so event handlers no longer fire after completion.
@@ -480,13 +503,14 @@ namespace VallaLio.Impl
         }
 
         /// <summary>
-        /// Every Perform* entry calls this first, so each run builds its sequence from scratch. It
-        /// also resets allowContinueStep, which only a full-band or both-band plan with a
-        /// connection change turns back on.
+        /// Every Perform* entry calls this first, so each run builds its sequence from scratch and
+        /// starts at its first step. It also resets allowContinueStep, which only a full-band or
+        /// both-band plan with a connection change turns back on.
         /// </summary>
         private void ClearAlcSequenceList()
         {
             this.allowContinueStep = false;
+            this.currentStepNum = 0;
             this.AlcSequenceNeeded.Clear();
         }
 
@@ -516,12 +540,29 @@ namespace VallaLio.Impl
 
         private void GetReadyForNewCal(MTEnum.ALCPartialType type)
         {
-           
+            AlcTypePerform = type;
+            CheckPowerMeterIfNeeded(type);
+            ListenToEvent(true);
         }
 
+        /// <summary>
+        /// This moves past the connection change step the sequence waits at and starts the next
+        /// step. It is allowed once per plan that holds such a step.
+        /// </summary>
         public void ContinueNextStep()
         {
-
+            if (allowContinueStep)
+            {
+                allowContinueStep = false;
+                currentStepNum++;
+                PerformCal();
+                this.SysCtrl.ChannelCollection.ActiveChannel.CurrentApplication.Commit();
+            }
+            else
+            {
+                throw new VNAException.VNAArgumentException(VNAException.ExceptionEnum.CANNOT_PERFORM_NEXT_STEP,
+                    "Cannot call ContinueNextStep, no step to follow", "Not Allowed.");
+            }
         }
 
 

@@ -2131,6 +2131,9 @@ namespace VallaLio.Impl.ActionClass
                                         alcCal.AlcBandList.Clear();
                                     }
 
+                                    // The port is read before the cal runs: the cal's completion may already start the
+                                    // next step of an ALC sequence on another port.
+                                    DspConst.PORT_NUM_TYPE alcPort = this.startFunction.DSPPort;
                                     if (this.m_alcCal.Perform() == (int)DspConst.ERRORS.NOERROR)
                                     {
                                         if (SysCtrl.HamClass.DspChannelCollection.GetChannel((int)StartFunction.DSPChannel).Config is Mobius_USB_Interface_Krakatoa.DspConfig)
@@ -2138,8 +2141,8 @@ namespace VallaLio.Impl.ActionClass
                                             Mobius_USB_Interface_Krakatoa.DspConfig tmpConfig = (Mobius_USB_Interface_Krakatoa.DspConfig)SysCtrl.HamClass.DspChannelCollection.GetChannel((int)StartFunction.DSPChannel).Config;
                                             // The calibrated port's rows of the Krakatoa lists are
                                             // replaced; the other port keeps its ALC cal.
-                                            tmpConfig.ALCCalPowerDacList.RemoveAll(p => p.port == (int)this.startFunction.DSPPort);
-                                            tmpConfig.ALCCalFrequencyPowerOffsetList.RemoveAll(p => p.port == (int)this.startFunction.DSPPort);
+                                            tmpConfig.ALCCalPowerDacList.RemoveAll(p => p.port == (int)alcPort);
+                                            tmpConfig.ALCCalFrequencyPowerOffsetList.RemoveAll(p => p.port == (int)alcPort);
                                             tmpConfig.AlcBandList.Clear();
                                             foreach (HardwareConfiguration.FREQ_POWER_POWEROFFSET tmpFreqPowerOffset in alcCal.FrequencyPowerOffsetList)
                                             {
@@ -2167,7 +2170,7 @@ namespace VallaLio.Impl.ActionClass
                                             // The cal information is compiled per port. Any port
                                             // other than port 1 or port 2 marks and compiles both
                                             // ports.
-                                            switch (this.startFunction.DSPPort)
+                                            switch (alcPort)
                                             {
                                                 case DspConst.PORT_NUM_TYPE.PORT1:
                                                     tmpConfig.SetALCAvailable(0, true);

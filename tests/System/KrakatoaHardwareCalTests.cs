@@ -350,8 +350,30 @@ namespace VallaLio.Tests.SystemJobs
         [Fact]
         public void TwoPortFullBandAlcCalStartsWithTheFirstPortsFirstBand()
         {
-            RunAlcCal(system, MTEnum.PortNumberEnum.Port1, alcCal => alcCal.PerformBothPortsFullBandWithFullRangePowerMeter(MTEnum.ALCPartialType.CalibratePower,
+            var config = RunAlcCal(system, MTEnum.PortNumberEnum.Port1, alcCal => alcCal.PerformBothPortsFullBandWithFullRangePowerMeter(MTEnum.ALCPartialType.CalibratePower,
                 MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2, MTEnum.LowHighCalBand.High, 13));
+            // Port 2's tables go again, so the tests of port 1 alone find port 1's only.
+            config.ALCCalPowerDacList.RemoveAll(p => p.port == 1);
+            config.ALCCalFrequencyPowerOffsetList.RemoveAll(p => p.port == 1);
+            system.WaitForSweeps();
+        }
+
+        [Fact]
+        public void TwoPortFullBandAlcCalRunsEveryStepAndCalsBothBandsOfBothPorts()
+        {
+            DateTime start = DateTime.Now.AddSeconds(-1);
+            var config = RunAlcCal(system, MTEnum.PortNumberEnum.Port1, alcCal => alcCal.PerformBothPortsFullBandWithFullRangePowerMeter(
+                MTEnum.ALCPartialType.CalibratePower, MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2, MTEnum.LowHighCalBand.High, 13));
+            IAlcCalPortCollection ports = system.System.Diagnostics.HardwareCal.AlcCal.AlcCalPorts;
+            foreach (MTEnum.PortNumberEnum port in new[] { MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2 })
+            {
+                Assert.True(ports[port].LowBandCalInfo.TimeStamp >= start, port + " low band not calibrated");
+                Assert.True(ports[port].HighBandCalInfo.TimeStamp >= start, port + " high band not calibrated");
+                Assert.True(AlcAvailable(config, (int)port), port + " not available");
+            }
+            // Port 2's tables go again, so the tests of port 1 alone find port 1's only.
+            config.ALCCalPowerDacList.RemoveAll(p => p.port == 1);
+            config.ALCCalFrequencyPowerOffsetList.RemoveAll(p => p.port == 1);
             system.WaitForSweeps();
         }
 
