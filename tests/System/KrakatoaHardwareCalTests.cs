@@ -348,17 +348,6 @@ namespace VallaLio.Tests.SystemJobs
         }
 
         [Fact]
-        public void TwoPortFullBandAlcCalStartsWithTheFirstPortsFirstBand()
-        {
-            var config = RunAlcCal(system, MTEnum.PortNumberEnum.Port1, alcCal => alcCal.PerformBothPortsFullBandWithFullRangePowerMeter(MTEnum.ALCPartialType.CalibratePower,
-                MTEnum.PortNumberEnum.Port1, MTEnum.PortNumberEnum.Port2, MTEnum.LowHighCalBand.High, 13));
-            // Port 2's tables go again, so the tests of port 1 alone find port 1's only.
-            config.ALCCalPowerDacList.RemoveAll(p => p.port == 1);
-            config.ALCCalFrequencyPowerOffsetList.RemoveAll(p => p.port == 1);
-            system.WaitForSweeps();
-        }
-
-        [Fact]
         public void TwoPortFullBandAlcCalRunsEveryStepAndCalsBothBandsOfBothPorts()
         {
             DateTime start = DateTime.Now.AddSeconds(-1);
